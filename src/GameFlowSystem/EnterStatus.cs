@@ -1,0 +1,13 @@
+namespace GameFlowSystem
+{
+	public enum EnterStatus : uint
+	{
+		/// <summary>
+		/// eLeaving follows eEntered and returns to eNotEntered.
+		/// </summary>
+		eNotEntered,
+		eEntering,
+		eEntered,
+		eLeaving
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses only the base behaviour with no override.
+/// </summary>
+public class MainMenuPoseAnimState : BaseAnimState
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses only the swing behaviour with no override.
+/// </summary>
+public class StrongChipAnimState : SwingAnimState
+{
+}

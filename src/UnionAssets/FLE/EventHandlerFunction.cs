@@ -1,0 +1,7 @@
+namespace UnionAssets.FLE
+{
+	/// <summary>
+	/// A handler that takes no event data.
+	/// </summary>
+	public delegate void EventHandlerFunction();
+}
