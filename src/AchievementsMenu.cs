@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameflowData;
-using Fixit;
 
 public class AchievementsMenu : BaseMenu 
 {

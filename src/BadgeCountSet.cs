@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ProductConstants;
 using System.Collections.Generic;
 
 public class BadgeCountsData

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using GameflowData;
 using GameFlowSystem;
-using Fixit;
 
 /// <summary>
 /// Base for menus. It gates input during fades, tells the game flow about context changes through

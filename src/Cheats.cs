@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.iOS;
-using Purchasing.Common;
 using System;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using LoginFeedbackMode = FBManager.LoginFeedbackMode;
 
 public class CustomLoginFeedback
 {

@@ -1,5 +1,4 @@
 using System;
-using Ball;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MarketingService;
 
 public class GameCenterLoginButton : MonoBehaviour
 {

@@ -1,3 +1,4 @@
+using MiviDex.Game.PushNotifications;
 public interface IPNDataHandler
 {
     void OnRequestCompleted(PNServer server, IRESTRequest request);

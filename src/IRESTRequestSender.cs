@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// <para>IRESTRequestSender represents an webserver based HTTP request sender.</para> 
 /// </summary>
-internal interface IRESTRequestSender {
+public interface IRESTRequestSender {
     #region Events
     /// <summary>
     /// Raised with the raw HttpWebResponse, before the request's own progress changes to Completed.
@@ -56,6 +56,8 @@ internal interface IRESTRequestSender {
 
     /// <summary>
     /// Prepares and sends an HTTP request for the specified restRequest. The outcome is reported through its <see cref="RESTRequestProgress"/> and the success and failure listeners.
+    /// Returns an IEnumerator, so the caller must drive it, either as a Unity coroutine or by
+    /// calling MoveNext.
     /// </summary>
     /// <param name="restRequest"></param>
     /// <returns></returns>

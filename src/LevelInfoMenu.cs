@@ -1,4 +1,3 @@
-using GameLogicAssets;
 using UnityEngine;
 
 /// <summary>

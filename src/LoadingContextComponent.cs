@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GameFlowSystem;
-using IAPCatalog;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Context that loads a course, then drives play or replay until play ends, a quit, or a reload,

@@ -1,5 +1,4 @@
 using GameFlowSystem;
-using IAPCatalog;
 using UnityEngine;
 
 /// <summary>

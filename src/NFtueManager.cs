@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Valteren.HUD;
-using Valteren.Util;
 using System.Collections.Generic;
-using Valteren.Util.StateMachine;
 using System.Linq;
 using System;
 using System.Runtime.InteropServices;
@@ -118,11 +115,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_jobsBtn];
+            return UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_jobsBtn];
         }
         private set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_jobsBtn] = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_jobsBtn] = value;
             SaveFtue();
 
             if (value)
@@ -136,11 +133,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_versusBtn];
+            return UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_versusBtn];
         }
         private set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_versusBtn] = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_versusBtn] = value;
             SaveFtue();
 
             if(value)
@@ -154,11 +151,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_dailyBtn];
+            return UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_dailyBtn];
         }
         private set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_dailyBtn] = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_dailyBtn] = value;
             SaveFtue();
             if(value)
             {
@@ -171,11 +168,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_myGolferBtn];
+            return UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_myGolferBtn];
         }
         private set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_myGolferBtn] = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_myGolferBtn] = value;
             SaveFtue();
             if(value)
             {
@@ -188,11 +185,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_careerBtn];
+            return UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_careerBtn];
         }
         private set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_careerBtn] = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[_careerBtn] = value;
             SaveFtue();
             if(value)
             {
@@ -205,11 +202,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowLevelBtn;
+            return UnityService<PersistentManager>.Instance.ProfileFtue.AllowLevelBtn;
         }
         private set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowLevelBtn = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.AllowLevelBtn = value;
             SaveFtue();
         }
     }
@@ -218,11 +215,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowStore;
+            return UnityService<PersistentManager>.Instance.ProfileFtue.AllowStore;
         }
         private set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowStore = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.AllowStore = value;
             SaveFtue();
         }
     }
@@ -231,11 +228,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowRanked;
+            return UnityService<PersistentManager>.Instance.ProfileFtue.AllowRanked;
         }
         private set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.AllowRanked = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.AllowRanked = value;
             SaveFtue();
         }
     }
@@ -249,11 +246,11 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.IsVsPlayer1;
+            return UnityService<PersistentManager>.Instance.ProfileFtue.IsVsPlayer1;
         }
         set
         {
-            UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.IsVsPlayer1 = value;
+            UnityService<PersistentManager>.Instance.ProfileFtue.IsVsPlayer1 = value;
             SaveFtue();
         }
     }
@@ -276,7 +273,7 @@ public class NFtueManager : UnityService<NFtueManager>
     {
         get
         {
-            return !UnityService<Valteren.Util.PersistentManager>.Instance.ProfileFtue.HasCompletedFtue;
+            return !UnityService<PersistentManager>.Instance.ProfileFtue.HasCompletedFtue;
         }
     }
 
@@ -1196,7 +1193,7 @@ public class NFtueManager : UnityService<NFtueManager>
             // tutorial keeps running after this point. The guard makes the FTUE achievement fire
             // only once.
             UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
-            UnityService<FeedbackManager>.Instance.ForceHandleAchievementEarned(Valteren.Game.AchievementIdentifier.FTUE.ToString());
+            UnityService<FeedbackManager>.Instance.ForceHandleAchievementEarned(AchievementIdentifier.FTUE.ToString());
         }
     }
 

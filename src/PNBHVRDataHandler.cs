@@ -1,3 +1,4 @@
+using MiviDex.Game.PushNotifications;
 using System;
 using System.Collections.Generic;
 /// <summary>

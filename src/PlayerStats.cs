@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Alsanor.MissedPutt.Config;
-using Alsanor.MissedPutt.PersistentStorage;
-using Alsanor.MissedPutt.Progression;
-using Alsanor.MissedPutt.Service;
-using Alsanor.MissedPutt.WWWBackend;
 
 /// <summary>
 /// Player stats. Contains all the persistent data relating to the player's profile.
@@ -561,7 +556,7 @@ public class PlayerStats : BaseProfileData
 	public void SetLastCourseIndexSelected(int courseNumber)
 	{
 		LastCourseIndexSelected = courseNumber;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 	
 	/// <summary>
@@ -572,7 +567,7 @@ public class PlayerStats : BaseProfileData
 	public void SetLastMapPosition(int levelNumber)
 	{
 		LastMapPosition = levelNumber;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -582,7 +577,7 @@ public class PlayerStats : BaseProfileData
 	public void SetHasCompletedFtue()
 	{
 		HasCompletedFtue = true;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -593,7 +588,7 @@ public class PlayerStats : BaseProfileData
 	{
 		HasSeenGearUpMenu = true;
 		// Saves only locally, while FlagForSave is used for most other changes in this class.
-		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(ProfileName.PlayerStats);
 	}
 
 
@@ -603,7 +598,7 @@ public class PlayerStats : BaseProfileData
 	public void SetHasSeenGenderSelectionMenu()
 	{
 		HasSeenGenderSelectionMenu = true;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(ProfileName.PlayerStats);
 	}
 
 
@@ -613,26 +608,26 @@ public class PlayerStats : BaseProfileData
 	public void SetHasPlayedRankedMode()
 	{
 		HasPlayedRankedMode = true;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(ProfileName.PlayerStats);
 	}
 	
 	public void SetHasVipMembership()
 	{
 		HasVipMembership = true;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(ProfileName.PlayerStats);
 		UnityService<MarketingServices>.Instance.LogVipMemebership();
 	}
 
 	public void SetRemovedAllLegacyMatches()
 	{
 		IsLegacyMatchesRemoved = true;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(ProfileName.PlayerStats);
 	}
 
 	public void SetHasClearedMatchesV2()
 	{
 		HasClearedMatchesV2 = true;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(ProfileName.PlayerStats);
 	}
 	public void CreateMatchTurnInfo(string matchId)
 	{
@@ -651,7 +646,7 @@ public class PlayerStats : BaseProfileData
 					int retries = ConfigPattern<VersusGameDataSettings, VersusGameSettings>.Instance.GetRetriesForGameType(gameTypeId);
 					
 					VersusMatchTurnInfoList.Add(new VersusMatchTurnInfo(matchId, retries));
-					UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+					UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 				}
 			}
 		}
@@ -669,7 +664,7 @@ public class PlayerStats : BaseProfileData
 		// now set or has been cleared.
 		UnityService<TransientDataManager>.Instance.MatchIdToSetInProgress = string.Empty;
 		SetCreatingRankedMatchTypeId(0);
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		
 		// An empty id means no versus match is active, so online saving is turned back on here.
 		if (string.IsNullOrEmpty(matchId))
@@ -694,7 +689,7 @@ public class PlayerStats : BaseProfileData
 	public void SetCreatingRankedMatchTypeId(int typeId)
 	{
 		CreatingRankedMatchTypeId = typeId;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 	/// <summary>
@@ -716,7 +711,7 @@ public class PlayerStats : BaseProfileData
 		if (retryInfo != null)
 		{
 			retryInfo.RetriesLeft--;
-			UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 
 			return retryInfo.RetriesLeft;
 		}
@@ -787,7 +782,7 @@ public class PlayerStats : BaseProfileData
 
 				// A loss changes HasReceivedReward and the weekly count but does not call
 				// FlagForSave here.
-				UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+				UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 			}
 		}
 		return rewardReceived;
@@ -868,7 +863,7 @@ public class PlayerStats : BaseProfileData
 
 		if (VersusMatchTurnInfoList.RemoveAll(x => toDelete.Contains(x)) > 0)
 		{
-			UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		}
 	}
 
@@ -926,7 +921,7 @@ public class PlayerStats : BaseProfileData
 		// The name must exist in the club config, because the returned index goes straight into
 		// ClubLevels. An equipped item that is not bought gets level -1.
 		EquippedClubLevel = ClubLevels[ConfigPattern<ClubConfig, UnityClubConfig>.Instance.GetClubStatsIndex(name)];
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -975,7 +970,7 @@ public class PlayerStats : BaseProfileData
 	{
 		EquippedBallName = name;
 		EquippedBallLevel = BallLevels[ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetBallStatsIndex(name)];
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1100,7 +1095,7 @@ public class PlayerStats : BaseProfileData
 	{
 		RankBallsCollected = balls;
 		
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1115,7 +1110,7 @@ public class PlayerStats : BaseProfileData
 			RankLevel--;
 			CheckForRankAchievement();
 
-			UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		}
 	}
 
@@ -1131,7 +1126,7 @@ public class PlayerStats : BaseProfileData
 			RankLevel++;
 			CheckForRankAchievement();
 			
-			UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		}
 	}
 
@@ -1180,11 +1175,11 @@ public class PlayerStats : BaseProfileData
 		if (GetRankedSoftCurrencyRewardEarnedToday() < maxDailyAmount)
 		{
 			CurrentRankedSoftCurrencyRewardTotal += amount;
-			UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(Alsanor.MissedPutt.PersistentStorage.Wallet.WalletName.SoftCurrency, amount, "RankedVictory");
+			UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, amount, "RankedVictory");
 			// The timestamp is taken from the same clock as the reset check, so the daily reset
 			// stays consistent.
 			LastRankedSoftCurrencyRewardDate = WWWCache.Instance.IsServerTimeValid ? WWWCache.Instance.GetServerTime() : DateTime.Now;
-			UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 			addCurrency = true;
 		}
 		return addCurrency;
@@ -1198,7 +1193,7 @@ public class PlayerStats : BaseProfileData
 	{
 		PowerUpStat.IncrementUsedCount(type);
 		UnityService<MarketingServices>.Instance.LogPowerUpUsed(type);
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1209,7 +1204,7 @@ public class PlayerStats : BaseProfileData
 	{
 		PowerUpStat.UpdatePurchasedCount(type, qty, isIAP);
 		UnityService<MarketingServices>.Instance.LogPowerUpPurchased(type, isIAP);
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 	
@@ -1225,7 +1220,7 @@ public class PlayerStats : BaseProfileData
 			UnityService<MarketingServices>.Instance.LogFirstSpentAfterSCPurchased(source);
 
 			IAPStat.LogFirstSpentAfterSCPurchased = false;
-			UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 
 		}
 	}
@@ -1250,7 +1245,7 @@ public class PlayerStats : BaseProfileData
 	{
 		AchievementEarned++;
 		UnityService<MarketingServices>.Instance.LogAchievementEarned(target);
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	} 
 
 
@@ -1261,7 +1256,7 @@ public class PlayerStats : BaseProfileData
 	{
 		StarsCollected++;
 		UnityService<MarketingServices>.Instance.LogCollectedStars(levelNumber, (starIndex + 1));
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1326,7 +1321,7 @@ public class PlayerStats : BaseProfileData
 			IAPStat.LogFirstSpentAfterSCPurchased = true;
 		}
 
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);					
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);					
 	}
 
 
@@ -1345,7 +1340,7 @@ public class PlayerStats : BaseProfileData
 		}
 
 		UnityService<MarketingServices>.Instance.LogFriendlyGameInviteSent();
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1362,7 +1357,7 @@ public class PlayerStats : BaseProfileData
 		}
 		
 		UnityService<MarketingServices>.Instance.LogFriendlyGameInviteAccepted();
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1382,7 +1377,7 @@ public class PlayerStats : BaseProfileData
 		// Notifications-enabled and in-FTUE state are logged again at every game start.
 		UnityService<MarketingServices>.Instance.LogNotificationsEnabled();
 		UnityService<MarketingServices>.Instance.LogInFtue();
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1401,7 +1396,7 @@ public class PlayerStats : BaseProfileData
 		UnityService<MarketingServices>.Instance.LogFriendlyGameStarted();
 		UnityService<MarketingServices>.Instance.LogNotificationsEnabled();
 		UnityService<MarketingServices>.Instance.LogInFtue();
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1437,7 +1432,7 @@ public class PlayerStats : BaseProfileData
 		
 		UnityService<MarketingServices>.Instance.LogSinglePayerGamePlayed();
 		UnityService<MarketingServices>.Instance.LogLastGameTypePlayed("Single Player");
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		
 		RegisterTotalGamePlayed();
 	}
@@ -1452,7 +1447,7 @@ public class PlayerStats : BaseProfileData
 		
 		UnityService<MarketingServices>.Instance.LogDailyCompleted();
 		UnityService<MarketingServices>.Instance.LogLastGameTypePlayed("Daily");
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		
 		RegisterTotalGamePlayed();
 	}
@@ -1467,7 +1462,7 @@ public class PlayerStats : BaseProfileData
 		
 		UnityService<MarketingServices>.Instance.LogRankedGamePlayed();
 		UnityService<MarketingServices>.Instance.LogLastGameTypePlayed("Ranked");
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		
 		// All three ranked achievements get a step each game; the thresholds are handled by the
 		// achievement handler.
@@ -1485,7 +1480,7 @@ public class PlayerStats : BaseProfileData
 	public void RegisterRankedGamesAborted()
 	{
 		RankedGamesAborted ++;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1495,7 +1490,7 @@ public class PlayerStats : BaseProfileData
 	public void RegisterRankedGameWonbyCancellation()
 	{
 		RankedGamesWonByCancellation ++;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 	/// <summary>
@@ -1504,7 +1499,7 @@ public class PlayerStats : BaseProfileData
 	public void RegisterVersusGamesAborted()
 	{
 		VersusGamesAborted ++;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1514,7 +1509,7 @@ public class PlayerStats : BaseProfileData
 	public void RegisterFriendlyHolesPlayed()
 	{
 		FriendlyHolesPlayed ++;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1527,7 +1522,7 @@ public class PlayerStats : BaseProfileData
 		
 		UnityService<MarketingServices>.Instance.LogFriendlyGamePlayed();
 		UnityService<MarketingServices>.Instance.LogLastGameTypePlayed("Friendly");
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		
 		UnityService<AchievementHandler>.Instance.IncrementAchievement(AchievementIdentifier.PlayFriendly1.ToString(), 1);
 
@@ -1541,7 +1536,7 @@ public class PlayerStats : BaseProfileData
 	public void RegisterFriendlyGamesWon()
 	{
 		FriendlyGamesWon ++;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		
 		UnityService<AchievementHandler>.Instance.IncrementAchievement(AchievementIdentifier.WinFriendly5.ToString(), 1);
 		UnityService<AchievementHandler>.Instance.IncrementAchievement(AchievementIdentifier.WinFriendly25.ToString(), 1);
@@ -1580,7 +1575,7 @@ public class PlayerStats : BaseProfileData
 		GameSession ++;
 
 		UnityService<MarketingServices>.Instance.LogGameSession();
-		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(ProfileName.PlayerStats);
 	}
 
 
@@ -1597,7 +1592,7 @@ public class PlayerStats : BaseProfileData
 	{
 		FirstPurchaseDone = true;
 		
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1613,7 +1608,7 @@ public class PlayerStats : BaseProfileData
 	public void IncrementProgressRegressionCount()
 	{
 		ProgressRegressionCount ++;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1657,7 +1652,7 @@ public class PlayerStats : BaseProfileData
 			FacebookFirstConnectionFlag = true;
 
 			UnityService<MarketingServices>.Instance.LogFirstFacebookConnection();
-			UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		}
 	}
 
@@ -1753,7 +1748,7 @@ public class PlayerStats : BaseProfileData
 	{
 		GameCenterLoginAlready = true;
 
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1779,7 +1774,7 @@ public class PlayerStats : BaseProfileData
 		// The persisted value is kept in step with the cleared flags so the reset survives a
 		// reload.
 		FtueFunnelStepValue = _ftueFunnelStep.FlagValue;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1804,7 +1799,7 @@ public class PlayerStats : BaseProfileData
 	{
 		_ftueFunnelStep.SetFlag((int)step);
 		FtueFunnelStepValue = _ftueFunnelStep.FlagValue;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 
@@ -1890,7 +1885,7 @@ public class PlayerStats : BaseProfileData
 		if(DeepLinkRewardClaimed != null)
 		{
 			DeepLinkRewardClaimed.Clear();
-			UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 		}
 	}
 	/// <summary>
@@ -1953,7 +1948,7 @@ public class PlayerStats : BaseProfileData
 			{
 				HaveDisplayCourseUnlockPopup.Add(false);
 			}
-			UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+			UnityService<PersistentManager>.Instance.Profile.FlagForSaveLocally(ProfileName.PlayerStats);
 		}
 	}	
 
@@ -1965,7 +1960,7 @@ public class PlayerStats : BaseProfileData
 		CurrentLeague = (int)currentLeagueType;
 		CurrentWeeklyVersusReward = 0;
 		CurrentWeeklyVersusGamesPlayed = 0;
-		UnityService<PersistentManager>.Instance.Profile.FlagForSave(Alsanor.MissedPutt.PersistentStorage.ProfileName.PlayerStats);
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using Holoville.HOTween;
 using UnityEngine;
 using System.Collections.Generic;
-using MarketingService;
 
 /// <summary>
 /// Power-up shop: buy a bundle when the stock is zero, otherwise equip or unequip, with

@@ -6,7 +6,6 @@ using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.LoadBalancing;
 using Facebook;
 using UnityEngine;
-using ValterenUnityStore;
 
 public class VersusBettingMenu : BaseMenu
 {

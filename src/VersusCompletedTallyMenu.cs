@@ -1,10 +1,6 @@
-using HutongGames.Base;
 
 using UnityEngine;
 
-using GameFlow;
-using Zillionaire.Net;
-using Zillionaire.Command;
 
 public class VersusCompletedTallyMenu : BaseMenu
 {

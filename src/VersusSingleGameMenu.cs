@@ -1,10 +1,7 @@
-using HutongGames.Base;
 
-using Zillionaire.Net;
 
 using UnityEngine;
 
-using GameFlow;
 
 /// <summary>
 /// Menu for choosing a random or friend versus game; each choice checks the soft-currency entry fee
