@@ -1,4 +1,3 @@
-using DigitalOpus.MB.Core;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using UnityEngine;

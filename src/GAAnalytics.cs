@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using GameAnalyticsSDK.Setup;
 using Swrve;
 using Swrve.ResourceManager;
-using Swrve.ResourceManager.Json;
-using Swrve.Device;
 
 /// <summary>
 /// Game analytics, analytics class for Game analytic .

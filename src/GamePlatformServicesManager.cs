@@ -532,7 +532,7 @@ public class GamePlatformServicesManager : MonoBehaviour
 
         // Disconnecting first makes connect() pick up the newly chosen account instead of keeping
         // the old connection.
-        if (GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED)
+        if ((GPConnectionState)GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED)
         {
             SA_Singleton<GooglePlayConnection>.instance.disconnect(); // Remove the previous choice to connect to Google Play
         }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using UrbanAirshipIntegration;
 
 public class NotificationManager : UnityService<NotificationManager>
 {

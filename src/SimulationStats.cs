@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ProceduralToolkit;
 
 /// <summary>
 /// Contains all stats relevant to the simulation, including game play, all-shot and per-shot data.

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Swrve;
 using Swrve.ResourceManager;
-using Swrve.ResourceManager.Json;
-using Swrve.Device;
 
 /// <summary>
 /// Pulls remotely tested resources and applies them to game data once the game side is ready; the

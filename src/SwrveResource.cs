@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Swrve;
 using Swrve.ResourceManager;
-using Swrve.ResourceManager.Json;
-using Swrve.Device;
 
 /// <summary>
 /// A game-side view of one class of remote resource: reset, parse each matching remote entry, then

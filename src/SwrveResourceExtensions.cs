@@ -1,6 +1,5 @@
 using Swrve;
 using Swrve.ResourceManager;
-using Swrve.ResourceManager.Json;
 
 public static class SwrveResourceExtensions
 {

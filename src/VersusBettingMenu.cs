@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ExitGames.Client.Photon;
-using ExitGames.Client.Photon.LoadBalancing;
 using Facebook;
 using UnityEngine;
 

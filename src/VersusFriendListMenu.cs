@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.ootii.Messages;
 
 /// <summary>
 /// Lists the player's friends with a challenge button each, plus an invite button for friends who

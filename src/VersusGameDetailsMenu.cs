@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.ootii.Messages;
 
 /// <summary>
 /// Shows one match's per-hole and total scores and the actions allowed in its current state.

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using com.ootii.Messages;
-using HutongGames.PlayMaker;
 
 /// <summary>
 /// Lists the player's active matches and keeps those on the player's turn at the top.

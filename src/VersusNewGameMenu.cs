@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using com.ootii.Messages;
-using HutongGames.PlayMaker;
 
 /// <summary>
 /// Carousel of game types for starting a new match, limited by the slot cap.

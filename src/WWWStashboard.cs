@@ -1,5 +1,4 @@
 using UnityEngine;
-using SgLib;
 
 /// <summary>
 /// www manager
