@@ -158,6 +158,15 @@ namespace UnityEngine
 			_colors[propertyName] = color;
 		}
 
+		/// <summary>Sets a texture property; "_MainTex" is the main texture.</summary>
+		public void SetTexture(string propertyName, Texture texture)
+		{
+			if (propertyName == "_MainTex")
+			{
+				mainTexture = texture;
+			}
+		}
+
 		/// <summary>A colour property (white when never set).</summary>
 		public Color GetColor(string propertyName)
 		{
