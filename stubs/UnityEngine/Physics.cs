@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: physics (colliders, rigidbodies, raycasts); no physics runs and raycasts hit nothing.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	/// <summary>Base of colliders.</summary>
@@ -72,15 +74,24 @@ namespace UnityEngine
 	/// <summary>Layers by name.</summary>
 	public struct LayerMask
 	{
-		private static readonly string[] _names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+		private static readonly List<string> _names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 
 		/// <summary>The mask bits.</summary>
 		public int value { get; set; }
 
-		/// <summary>The layer index of the built-in layer name, or -1.</summary>
+		/// <summary>The layer index of the name: the built-in layers 0..5, the game's own layers numbered from 8 as first asked, -1 past 31.</summary>
 		public static int NameToLayer(string layerName)
 		{
-			return System.Array.IndexOf(_names, layerName);
+			lock (_names)
+			{
+				int index = _names.IndexOf(layerName);
+				if (index < 0 && _names.Count < 32)
+				{
+					_names.Add(layerName);
+					index = _names.Count - 1;
+				}
+				return index;
+			}
 		}
 
 		/// <summary>The mask bits.</summary>

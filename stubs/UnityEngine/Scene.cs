@@ -448,8 +448,17 @@ namespace UnityEngine
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null)
 			{
-				Object copy = original.ShallowCopy();
-				copy._destroyed = false;
+				Object copy;
+				if (original is ScriptableObject)
+				{
+					copy = (Object)Activator.CreateInstance(original.GetType(), true);
+					Serialization.CopyFields(original, copy, new Dictionary<Object, Object>());
+				}
+				else
+				{
+					copy = original.ShallowCopy();
+					copy._destroyed = false;
+				}
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
