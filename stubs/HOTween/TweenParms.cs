@@ -21,6 +21,7 @@ namespace Holoville.HOTween
         internal readonly List<PropDef> Props = new List<PropDef>();
         internal EaseType EaseType = EaseType.EaseOutQuad;
         internal float DelayTime;
+        internal TweenDelegate.TweenCallback OnStartCallback;
         internal TweenDelegate.TweenCallback OnCompleteCallback;
 
         /// <summary>
@@ -57,6 +58,15 @@ namespace Holoville.HOTween
         public TweenParms Delay(float delay)
         {
             DelayTime = delay;
+            return this;
+        }
+
+        /// <summary>
+        /// Sets the function called when the tween starts, after its delay.
+        /// </summary>
+        public TweenParms OnStart(TweenDelegate.TweenCallback function)
+        {
+            OnStartCallback = function;
             return this;
         }
 

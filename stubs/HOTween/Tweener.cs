@@ -30,8 +30,10 @@ namespace Holoville.HOTween
         private readonly EaseType _ease;
         private readonly bool _isFrom;
         private readonly List<PropTween> _props = new List<PropTween>();
+        private readonly TweenDelegate.TweenCallback _onStart;
         private TweenDelegate.TweenCallback _onComplete;
         private bool _started;
+        private bool _onStartCalled;
         private float _elapsed;
 
         internal Tweener(object target, float duration, TweenParms parms, bool isFrom)
@@ -41,6 +43,7 @@ namespace Holoville.HOTween
             _delay = parms.DelayTime;
             _ease = parms.EaseType;
             _isFrom = isFrom;
+            _onStart = parms.OnStartCallback;
             _onComplete = parms.OnCompleteCallback;
             foreach (TweenParms.PropDef def in parms.Props)
             {
@@ -91,6 +94,12 @@ namespace Holoville.HOTween
                 return;
             if (!_started)
                 Startup();
+            if (!_onStartCalled)
+            {
+                _onStartCalled = true;
+                if (_onStart != null)
+                    _onStart();
+            }
             float part = _duration > 0f ? Math.Min((time - _delay) / _duration, 1f) : 1f;
             Apply(Equations.Evaluate(_ease, part));
             if (part >= 1f)
@@ -170,7 +179,7 @@ namespace Holoville.HOTween
             if (a is Vector3)
                 return (Vector3)a + ((Vector3)b - (Vector3)a) * t;
             if (a is Quaternion)
-                return Quaternion.SlerpUnclamped((Quaternion)a, (Quaternion)b, t);
+                return Quaternion.Slerp((Quaternion)a, (Quaternion)b, t);
             throw new NotSupportedException("HOTween: cannot tween a " + a.GetType().Name);
         }
     }

@@ -38,8 +38,23 @@ public class Localization : MonoBehaviour
     /// <summary>
     /// Text of <paramref name="key"/> in the current language; the key itself when there is none.
     /// </summary>
-    public string Get(string key)
+    public static string Get(string key)
     {
         return key;
+    }
+}
+
+/// <summary>
+/// The game calls Get both on the class and on <see cref="Localization.instance"/> (NGUI's later
+/// and earlier forms); C# can't hold both as members, so the instance form is this extension.
+/// </summary>
+public static class LocalizationInstanceGet
+{
+    /// <summary>
+    /// Text of <paramref name="key"/> in the current language, as <see cref="Localization.Get"/>.
+    /// </summary>
+    public static string Get(this Localization localization, string key)
+    {
+        return Localization.Get(key);
     }
 }
