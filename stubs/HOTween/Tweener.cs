@@ -89,6 +89,13 @@ namespace Holoville.HOTween
         {
             if (IsKilled || isComplete)
                 return;
+            UnityEngine.Object engineTarget = _target as UnityEngine.Object;
+            if (!ReferenceEquals(engineTarget, null) && engineTarget == null)
+            {
+                // Its target is destroyed: the tween dies with it, as in HOTween.
+                Kill();
+                return;
+            }
             _elapsed = time;
             if (time < _delay)
                 return;
