@@ -49,7 +49,7 @@ public class DriveAnimState : BaseAnimState
     /// </summary>
     protected override void SetupGolferOffset()
     {
-        if (ClubSet.Instance.CurrentClub.ClubType == ClubInfo.Type.Wood)
+        if (ClubSet.Instance.CurrentClub.ClubType == Club.ClubTypes.Wood)
         {
             _golferOffset = WoodOffset;
         }
@@ -61,13 +61,13 @@ public class DriveAnimState : BaseAnimState
 
     protected virtual void SetupSubAnim()
     {
-        if (ClubSet.Instance.CurrentClub.ClubType == ClubInfo.Type.Wood)
+        if (ClubSet.Instance.CurrentClub.ClubType == Club.ClubTypes.Wood)
         {
-            _animator.SetFloat("AnimationSubID", (float)Golfer.AnimSubState.DriveStandIn);
+            _animator.SetFloat("AnimationSubID", (float)Golfer.AnimSubState.DriveWoodSlope);
         }
         else
         {
-            _animator.SetFloat("AnimationSubID", (float)Golfer.AnimSubState.DriveStandInIron);
+            _animator.SetFloat("AnimationSubID", (float)Golfer.AnimSubState.DriveIronSlope);
         }
         // Slope is read after the golfer has been placed by the calling OnEnter.
         SetupSlopeAnim();

@@ -341,8 +341,8 @@ public class DriveCameraState : FollowCameraState
         _curForward = (TargetPosition - Ball.Instance.CachedTransform.position).normalized;
         _curRight = Vector3.Cross(Vector3.up, _curForward);
 
-        // Any mode other than Offset starts with the rig cleared to the origin.
-        if (followMode != CameraFollowMode.Offset)
+        // Any mode other than None starts with the rig cleared to the origin.
+        if (followMode != CameraFollowMode.None)
         {
             _camYPivot.position = Vector3.zero;
             _camYPivot.rotation = Quaternion.identity;

@@ -23,11 +23,11 @@ public class PuttStandAnimState : PuttAnimState
         float golferAndHoleDistance = (ManagerSingleton<Hole>.Instance.CachedTransform.position - Ball.Instance.CachedTransform.position).magnitude;
         if (golferAndHoleDistance > ClosePuttRange)
         {
-            _animator.SetFloat("AnimationSubID", (float)Golfer.AnimSubState.PuttStandIdle);
+            _animator.SetFloat("AnimationSubID", (float)Golfer.AnimSubState.PuttStand);
         }
         else
         {
-            _animator.SetFloat("AnimationSubID", (float)Golfer.AnimSubState.PuttStandInCloseIdle);
+            _animator.SetFloat("AnimationSubID", (float)Golfer.AnimSubState.PuttStandClose);
         }
     }
 }

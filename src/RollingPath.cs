@@ -103,7 +103,7 @@ public class RollingPath : BaseTrajectory
     /// Resets all per-roll state before carrying flight spin over. Top spin is handled before back
     /// spin and both run before base.Init so that the spin kicks are already in the start velocity.
     /// </summary>
-    public virtual void InitRolling(UnityEngine.Vector3 pos0, UnityEngine.Vector3 v0, float time, float friction, GolfProjectileSpin carryTopSpin, GolfProjectileSpin carryBackSpin, float carryEffectiveRatio)
+    public virtual void InitRolling(UnityEngine.Vector3 pos0, UnityEngine.Vector3 v0, float time, float friction, GolfProjectileSpin carryTopSpin = null, GolfProjectileSpin carryBackSpin = null, float carryEffectiveRatio = 1f)
     {
         ResetFloorInfo();
         _frictionForce          = 0f;

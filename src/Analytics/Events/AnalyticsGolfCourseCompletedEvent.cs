@@ -123,8 +123,8 @@ public static class GolfCourseCompletedExtensions
         e.MatchType = transientData.CurrentGameMode.ToString();
         e.UserLevel = persistentData.ProfilePlayerStats.GetRankLevel();
         // The wind limits are converted to kilometres per hour before sending.
-        e.WindLowLimit = UnitConvertor.ToKPH(ambianceData.CurrentWind.CurrentMinWindForce);
-        e.WindMaxLimit = UnitConvertor.ToKPH(ambianceData.CurrentWind.CurrentMaxWindForce);
+        e.WindLowLimit = UnitConvertor.ToKPH(ambianceData.CurrentWind.MinWindForce);
+        e.WindMaxLimit = UnitConvertor.ToKPH(ambianceData.CurrentWind.MaxWindForce);
 
         return e;
     }
