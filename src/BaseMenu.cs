@@ -173,9 +173,9 @@ public class BaseMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// The default of None leaves the choice of destination to the flow handler.
+    /// The default of 0 (no context) leaves the choice of destination to the flow handler.
     /// </summary>
-    protected void RequestBackTransition(GameFlowContextGroup.ContextID previousContextID = GameFlowContextGroup.ContextID.None, bool doFadeTransition = true)
+    protected void RequestBackTransition(GameFlowContextGroup.ContextID previousContextID = 0, bool doFadeTransition = true)
     {
         if (doFadeTransition)
         {

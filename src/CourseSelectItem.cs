@@ -413,7 +413,7 @@ public class CourseSelectItem : MonoBehaviour
         // If button Yes Not Enough Coin
         if (buttonIndex == 1) // OK
         {
-            UnityService<GameFlowService>.Instance.RequestTransition(ContextUid.CourseSelect, ContextUid.StorePopup);
+            UnityService<GameFlowService>.Instance.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.IAPShop);
         }
 
     }

@@ -327,7 +327,7 @@ public class DailyTodayMenu : MonoBehaviour
 	{
 		Owner.PopupUID = string.Empty;
 		if(buttonIndex == 1) {
-			UnityService<GameFlowService>.Instance.RequestTransition((uint)FlowContextGroup.Core, (uint)GameFlowContextGroup.ContextID.IAPShop, 0, true);
+			UnityService<GameFlowService>.Instance.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.IAPShop, 0, true);
 		}
 	}
 }

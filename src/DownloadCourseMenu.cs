@@ -63,7 +63,7 @@ public class DownloadCourseMenu : BaseMenu
 			{
 				RequestBackTransition(GameFlowContextGroup.ContextID.Map);
 			}
-			else if(MainMenu.Instance != null && UnityService<GameFlowService>.Instance.GetPreviousContextUid((uint)FlowContextGroup.Core) == (uint)GameFlowContextGroup.ContextID.Main)
+			else if(MainMenu.Instance != null && UnityService<GameFlowService>.Instance.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID) == (uint)GameFlowContextGroup.ContextID.Main)
 			{
 				RequestContextTransition(GameFlowContextGroup.ContextID.Map, true);
 			}
@@ -78,7 +78,7 @@ public class DownloadCourseMenu : BaseMenu
 			{
 				RequestBackTransition(GameFlowContextGroup.ContextID.Map);
 			}
-			else if(MainMenu.Instance != null && UnityService<GameFlowService>.Instance.GetPreviousContextUid((uint)FlowContextGroup.Core) == (uint)GameFlowContextGroup.ContextID.Main)
+			else if(MainMenu.Instance != null && UnityService<GameFlowService>.Instance.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID) == (uint)GameFlowContextGroup.ContextID.Main)
 			{
 				RequestBackTransition(GameFlowContextGroup.ContextID.Main);
 			}

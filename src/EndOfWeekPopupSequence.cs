@@ -44,18 +44,18 @@ public class EndOfWeekPopupSequence {
     private void HandleNewWeek(System.DateTime today) {
         // Only context 20u runs the reward chain; it is also the context WeekExpiredPopupCallback
         // transitions to, so the new week is picked up there on a later call.
-        if (UnityService<GameFlowService>.Instance.GetCurrentContextUid() == 20u) {
+        if (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == 20u) {
             // Defer the switching of accumulated values for the week till after the popup is done
             UnityService<PersistentManager>.Instance.ProfilePlayerStats.LastWeekDate = today;
 
             SetupCurrentEndOfWeekReward();
             ShowDailyRewardPopup();
         }
-        else if (UnityService<GameFlowService>.Instance.GetCurrentContextUid() == 16u ||
-                 UnityService<GameFlowService>.Instance.GetCurrentContextUid() == 13u ||
-                 UnityService<GameFlowService>.Instance.GetCurrentContextUid() == 11u ||
-                 UnityService<GameFlowService>.Instance.GetCurrentContextUid() == 12u ||
-                 UnityService<GameFlowService>.Instance.GetCurrentContextUid() == 14u) {
+        else if (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == 16u ||
+                 UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == 13u ||
+                 UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == 11u ||
+                 UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == 12u ||
+                 UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == 14u) {
             // We should not handle the new week while in warmup, show the popup later instead
             _inWeeklyPopupSequence = true;
             MessagePopup.Instance.Show(Localization.instance.Get("id_week_expired_description"), Localization.instance.Get("id_common_ok"), WeekExpiredPopupCallback, Localization.instance.Get("id_warning_title"), false);
@@ -181,7 +181,7 @@ public class EndOfWeekPopupSequence {
         UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.SinglePlayer;
         // The stack is cleared before the transition so back navigation cannot return to the
         // warm-up context.
-        UnityService<GameFlowService>.Instance.ClearNavigationStack();
+        UnityService<GameFlowService>.Instance.ClearNavigationStack(GameFlowContextGroup.kContextGroupID);
         UnityService<GameFlowService>.Instance.RequestTransition(0u, 20u, 0u, true);
     }
 }

@@ -86,7 +86,7 @@ public class FeedbackManager : UnityService<FeedbackManager>
 
     private bool CanUpdate()
     {
-        return UnityService<GameFlowService>.Instance.GetCurrentContextUid() != 1u; // Not LoadingScreen
+        return UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) != 1u; // Not LoadingScreen
     }
 
     private void HandleAchievementEarned(string identifier)

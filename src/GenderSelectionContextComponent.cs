@@ -151,7 +151,7 @@ public class GenderSelectionContextComponent : BaseSlidingMenuContextComponent
             // target is the main menu.
             Fader.FadeOut(1.0f, delegate()
             {
-                if(arg.ContextID == (uint)ContextManager.Context.MainMenu)
+                if(arg.ContextID == (uint)GameFlowContextGroup.ContextID.Main)
                 {
 					ManagerSingleton<LevelManager>.Instance.CreateGolferFromCustomization(UnityService<PersistentManager>.Instance.ProfileCustomization.Gender, UnityService<PersistentManager>.Instance.ProfileCustomization.GetGolferParts());
 					

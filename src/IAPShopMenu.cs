@@ -215,7 +215,7 @@ public class IAPShopMenu : BaseMenu
 	{		
 		// Goes back only if the shop is still the current context, so a late cancel does not pop
 		// another menu.
-		if(UnityService<GameFlowService>.Instance.GetCurrentContextUid() == (uint)GameFlowContextGroup.ContextID.Menu_IAP)
+		if(UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == (uint)GameFlowContextGroup.ContextID.IAPShop)
 		{
 			RequestBackTransition();
 		}

@@ -650,7 +650,7 @@ public class LevelDownloader : BaseDownloader<LevelDownloader>
 
         // Request going to loading context first because all interactions and renderings are stopped and unmounted while context switching.
         // This will reduce memory consumption as well and avoid ugly viewport exceed catching in game when download size is huge.
-		UnityService<GameFlowService>.Instance.RequestTransition((uint)GameFlowService.CONTEXT.REQ_TAP_TO_CONTINUE_MENU, (uint)GameFlowService.CONTEXT.PROCEED_TAP_TO_CONTINUE_MENU_QUIT_CONFIRM_MENU, (uint)TransitionInfo.MODE.IMMEDIATE, true);
+		UnityService<GameFlowService>.Instance.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.Loading, 0, true);
 
         // Until context change is done, no download will be initiated.  
         ChangeDownloadState(DownloadState.WaitForContextChange);

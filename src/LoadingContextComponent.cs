@@ -78,8 +78,8 @@ public class LoadingContextComponent : ContextComponent
         // Coming back from context 15 or 18 means the course is already loaded: 18 resumes at
         // LoadingCommons, any other of the two goes straight to Playing. Every other previous
         // context starts a load or a restart.
-        if (UnityService<GameFlowService>.Instance.GetPreviousContextUid() != 15 &&
-            UnityService<GameFlowService>.Instance.GetPreviousContextUid() != 18)
+        if (UnityService<GameFlowService>.Instance.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID) != 15 &&
+            UnityService<GameFlowService>.Instance.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID) != 18)
         {
             // Restart modes skip loading entirely; _ready is set so Run never looks up the loading
             // menu, which is not present in this case.
@@ -121,7 +121,7 @@ public class LoadingContextComponent : ContextComponent
         }
         else 
         {
-            if (UnityService<GameFlowService>.Instance.GetPreviousContextUid() == 18)
+            if (UnityService<GameFlowService>.Instance.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID) == 18)
             {
                 _state = InternalState.LoadingCommons;
             }
@@ -291,7 +291,7 @@ public class LoadingContextComponent : ContextComponent
 
                         // After gender selection the screen is already dark, so StayFadeOut is
                         // used in place of a new fade out.
-                        if (UnityService<GameFlowService>.Instance.GetPreviousContextUid() != 18)
+                        if (UnityService<GameFlowService>.Instance.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID) != 18)
                         {
                             Fader.FadeOut(2, () => {
                                 _state = InternalState.LoadingFadeOutDone;
@@ -441,7 +441,7 @@ public class LoadingContextComponent : ContextComponent
                 
                 // The navigation stack is cleared so back navigation from the next screen cannot
                 // return into the finished course.
-                UnityService<GameFlowService>.Instance.ClearNavigationStack();
+                UnityService<GameFlowService>.Instance.ClearNavigationStack(GameFlowContextGroup.kContextGroupID);
 
                 if(UnityService<TransientDataManager>.Instance.CurrentGameMode == TransientDataManager.GameMode.Versus &&
                     UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasCompletedFtue)

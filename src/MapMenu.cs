@@ -91,8 +91,8 @@ public class MapMenu : TopMenu
 		
 		UnityService<MarketingServices>.Instance.LogMenuEvent(MenuEventLocation.MapMenu, _visitMapMenuCountThisLaunch);
 		// Online saving is enabled on every entry except when returning from LevelInfo or
-		// WhiteScreen.
-		if(UnityService<GameFlowService>.Instance.GetPreviousContextUid() != (uint)GameFlowContextGroup.ContextID.LevelInfo && UnityService<GameFlowService>.Instance.GetPreviousContextUid() != (uint)GameFlowContextGroup.ContextID.WhiteScreen)
+		// Boot.
+		if(UnityService<GameFlowService>.Instance.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID) != (uint)GameFlowContextGroup.ContextID.LevelInfo && UnityService<GameFlowService>.Instance.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID) != (uint)GameFlowContextGroup.ContextID.Boot)
 		{
 			UnityService<PersistentManager>.Instance.Profile.EnableSaveOnline( true );
 		}
@@ -214,7 +214,7 @@ public class MapMenu : TopMenu
 			_readyForNetworkRequests = false;
 		}
 
-        if (UnityService<GameFlowService>.Instance.GetCurrentContextUid() == (uint)GameFlowContextGroup.ContextID.MapMenu)
+        if (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == (uint)GameFlowContextGroup.ContextID.Map)
         {
             // Escape is handled only while this menu is the current context and no message popup
             // is showing. An open course select popup is closed first; otherwise the map goes back
@@ -358,7 +358,7 @@ public class MapMenu : TopMenu
         if (InputAvailable)
         {
             // The navigation stack is cleared before the transition to the main menu.
-            UnityService<GameFlowService>.Instance.ClearNavigationStack();
+            UnityService<GameFlowService>.Instance.ClearNavigationStack(GameFlowContextGroup.kContextGroupID);
             RequestContextTransition(GameFlowContextGroup.ContextID.Main, true);
         }
     }

@@ -158,7 +158,7 @@ public class MyGolferMenu : BaseMenu
     {
         // Leave before base.Update so that nothing, including Escape, runs outside this menu's
         // context.
-        if (UnityService<GameFlowService>.Instance.GetCurrentContextUid() != MyGolferContextUid)
+        if (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) != MyGolferContextUid)
         {
             return;
         }
@@ -275,7 +275,7 @@ public class MyGolferMenu : BaseMenu
     /// </summary>
     public void OnReboot()
     {
-        if (UnityService<GameFlowService>.Instance.GetCurrentContextUid() != MyGolferContextUid)
+        if (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) != MyGolferContextUid)
         {
             return;
         }

@@ -1118,7 +1118,7 @@ public class NFtueManager : UnityService<NFtueManager>
             return NonContextMenuName;
         }
 
-        return UnityService<GameFlowService>.Instance.GetCurrentContext().ToString();
+        return UnityService<GameFlowService>.Instance.GetCurrentContext(GameFlowContextGroup.kContextGroupID).ToString();
     }
     private void OnlyBackToMainMenuButtons()
     {

@@ -11,57 +11,57 @@ public class OpenIAPShopButton : MonoBehaviour
 		// When the transient flag is off, clicks are ignored.
 		if (UnityService<TransientDataManager>.Instance.IAPShopMenuButtonAvailable)
 		{
-		    switch (UnityService<GameFlowService>.Instance.GetCurrentContextUid())
+		    switch (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID))
             {
-                case ContextUid.Map:
+                case (uint)GameFlowContextGroup.ContextID.Map:
                     FindObjectOfType<MapMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.Settings:
+                case (uint)GameFlowContextGroup.ContextID.Settings:
                     FindObjectOfType<SettingsMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.MyGolfer:
+                case (uint)GameFlowContextGroup.ContextID.MyGolfer:
                     FindObjectOfType<MyGolferMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.VersusBettingMenu:
+                case (uint)GameFlowContextGroup.ContextID.VersusBettingMain:
                     FindObjectOfType<VersusBettingMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.VersusMainMenu:
+                case (uint)GameFlowContextGroup.ContextID.VersusMain:
                     FindObjectOfType<VersusMainMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.VersusNewMenu:
+                case (uint)GameFlowContextGroup.ContextID.VersusNew:
                     FindObjectOfType<VersusNewMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.VersusRoundParametersMenu:
+                case (uint)GameFlowContextGroup.ContextID.VersusRoundParameters:
                     FindObjectOfType<VersusRoundParametersMenu>().OnCurrencySelected();
                     break;
                     
-                case ContextUid.GTChallengeMenu:
+                case (uint)GameFlowContextGroup.ContextID.DailyMain:
                     FindObjectOfType<DailyMainMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.LevelInfo:
+                case (uint)GameFlowContextGroup.ContextID.LevelInfo:
                     FindObjectOfType<LevelInfoMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.GearUp:
+                case (uint)GameFlowContextGroup.ContextID.GearUp:
                     FindObjectOfType<GearUpMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.Clubhouse:
+                case (uint)GameFlowContextGroup.ContextID.Clubhouse:
                     FindObjectOfType<ClubhouseMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.SmartTipsPopup:
+                case (uint)GameFlowContextGroup.ContextID.SmartTips:
                     FindObjectOfType<SmartTipsMenu>().OnCurrencySelected();
                     break;
 
-                case ContextUid.MainMenu:
+                case (uint)GameFlowContextGroup.ContextID.Main:
                     FindObjectOfType<MainMenu>().OnCurrencySelected();
                     break;
 

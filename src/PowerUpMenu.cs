@@ -439,7 +439,7 @@ public class PowerUpMenu : ScalingMenu<PowerUpMenu>
         if (buttonIndex == 1)
         {
             UnityService<MarketingServices>.Instance.LogNotEnoughSCPopupYes(); 
-            UnityService<GameFlowService>.Instance.RequestTransition((uint)GameFlowService.GameMode.Frontend, (uint)GameFlowService.GameStates.Store);
+            UnityService<GameFlowService>.Instance.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.IAPShop);
         }
         else { UnityService<MarketingServices>.Instance.LogNotEnoughSCPopupNo(); }
         IgnoreInputs = false;
@@ -447,7 +447,7 @@ public class PowerUpMenu : ScalingMenu<PowerUpMenu>
 
     private void OnCurrencySelected()
     {
-        UnityService<GameFlowService>.Instance.RequestTransition((uint)GameFlowService.GameMode.Frontend, (uint)GameFlowService.GameStates.Store);
+        UnityService<GameFlowService>.Instance.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.IAPShop);
     }
 
     public void ShowPowerUpLabels(bool show)

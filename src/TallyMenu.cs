@@ -314,7 +314,7 @@ public class TallyMenu : BaseMenu
 
     private void GoToBack()
     {
-        UnityService<GameFlowService>.Instance.ClearNavigationStack();
+        UnityService<GameFlowService>.Instance.ClearNavigationStack(GameFlowContextGroup.kContextGroupID);
         RequestContextTransition(GameFlowContextGroup.ContextID.Main);
     }
 
@@ -326,7 +326,7 @@ public class TallyMenu : BaseMenu
         {
             case TransientDataManager.GameMode.SinglePlayer:
                 UnityService<TransientDataManager>.Instance.FinishedSinglePlayerHole = true;
-                UnityService<GameFlowService>.Instance.ClearNavigationStack();
+                UnityService<GameFlowService>.Instance.ClearNavigationStack(GameFlowContextGroup.kContextGroupID);
                 RequestContextTransition(GameFlowContextGroup.ContextID.Map);
                 break;
             case TransientDataManager.GameMode.Daily:
@@ -358,7 +358,7 @@ public class TallyMenu : BaseMenu
                 }
                 break;
             case TransientDataManager.GameMode.Versus:
-                UnityService<GameFlowService>.Instance.ClearNavigationStack();
+                UnityService<GameFlowService>.Instance.ClearNavigationStack(GameFlowContextGroup.kContextGroupID);
                 RequestContextTransition(GameFlowContextGroup.ContextID.Main);
                 break;
             default:
@@ -372,7 +372,7 @@ public class TallyMenu : BaseMenu
         // Read in OnDestroy to restart rather than reset the in-game sounds.
         _flagForRestart = true;
         UnityService<TransientDataManager>.Instance.CurrentRestartMode = TransientDataManager.RestartMode.Tally;
-        UnityService<GameFlowService>.Instance.RequestTransition((uint)GameFlowContextGroup.Context.Course, (uint)GameFlowContextGroup.Context.NoLoading, 0);
+        UnityService<GameFlowService>.Instance.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.Loading, 0);
     }
 
     /// <summary>

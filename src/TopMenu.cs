@@ -22,7 +22,7 @@ public class TopMenu : BaseMenu
 	public Transform		BuyVIPRoot;
 
 	// private members
-	private GameFlowContextGroup.ContextID _nextContextId = GameFlowContextGroup.ContextID.None;
+	private GameFlowContextGroup.ContextID _nextContextId = 0;
 	private bool _darkPanelTweening = false;
 	protected bool _uiDirty = true;
 	public bool IsTakingScreenshot{ get; set;} 
@@ -151,7 +151,7 @@ public class TopMenu : BaseMenu
 	}
 
 	#region Dark Panel
-	public void ShowDarkPanel( bool show, GameFlowContextGroup.ContextID nextContextId = GameFlowContextGroup.ContextID.None, float timeToFade = 0.3f )
+	public void ShowDarkPanel( bool show, GameFlowContextGroup.ContextID nextContextId = 0, float timeToFade = 0.3f )
 	{
 		// Requests made during a running fade are dropped, including their context transition.
 		if ( DarkenPanel != null &&
@@ -174,10 +174,10 @@ public class TopMenu : BaseMenu
 	{
 		// Only values above None trigger a transition, and the stored target is used once, then
 		// reset.
-		if ( _nextContextId > GameFlowContextGroup.ContextID.None )
+		if ( _nextContextId > 0 )
 		{
 			RequestContextTransition( _nextContextId, false ) ;
-			_nextContextId = GameFlowContextGroup.ContextID.None ;
+			_nextContextId = 0 ;
 		}
 		_darkPanelTweening = false ;
 	}

@@ -114,15 +114,15 @@ public class VersusBettingMenu : BaseMenu
 			{
 				case VersusMenuType.Loading:
 					UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.SinglePlayer;
-					this.RequestBackTransition(GameFlowContextGroup.ContextID.None);
+					this.RequestBackTransition(0);
 					break;
 				case VersusMenuType.NewGameList:
 					UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.SinglePlayer;
-					this.RequestBackTransition(GameFlowContextGroup.ContextID.None);
+					this.RequestBackTransition(0);
 					break;
 				case VersusMenuType.ActiveGameList:
 					UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.SinglePlayer;
-					this.RequestBackTransition(GameFlowContextGroup.ContextID.None);
+					this.RequestBackTransition(0);
 					break;
 				case VersusMenuType.SingleGameOption:
 					this.GoToNewGameListMenu();
@@ -800,7 +800,7 @@ public class VersusBettingMenu : BaseMenu
 	private void InitAfterGhostMatchesProcess()
 	{
 		// Only proceed if we are still on the versus context
-		if (UnityService<GameFlowService>.Instance.GetCurrentContextUid() == (uint)GameFlowContextGroup.ContextID.VersusBettingMain)
+		if (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == (uint)GameFlowContextGroup.ContextID.VersusBettingMain)
 		{
 			UnregisterGhostMatchCallbacks();
 			RegisterMatchCallbacks();

@@ -74,7 +74,7 @@ public class VersusNewMenu : BaseMenu
 
     private void OnBackSelected()
     {
-        RequestBackTransition(GameFlowContextGroup.ContextID.NONE, true);
+        RequestBackTransition(0, true);
     }
 
     private void OnSocialInviteSelected()

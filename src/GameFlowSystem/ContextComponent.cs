@@ -322,7 +322,7 @@ namespace GameFlowSystem
         {
           LoadStatus lContextLoadStatus = mContext.LoadStatus;
           lLoadStatus = (lContextLoadStatus == LoadStatus.eLoading || lContextLoadStatus == LoadStatus.eLoaded) ?
-            LoadStatus.eLoaded : LoadStatus.eUnloaded;
+            LoadStatus.eLoaded : LoadStatus.eNotLoaded;
         }
 
         return lLoadStatus;
@@ -339,7 +339,7 @@ namespace GameFlowSystem
         {
           EnterStatus lContextEnterStatus = mContext.EnterStatus;
           lEnterStatus = (lContextEnterStatus == EnterStatus.eEntering || lContextEnterStatus == EnterStatus.eEntered) ?
-            EnterStatus.eEntered : EnterStatus.eLeft;
+            EnterStatus.eEntered : EnterStatus.eNotEntered;
         }
 
         return lEnterStatus;
