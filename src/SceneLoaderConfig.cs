@@ -8,12 +8,12 @@ using UnityEngine;
 public class SceneLoaderConfig : ScriptableObject
 {
     /// <summary>
-    /// Context ids of the main flow group, under their menu names.
+    /// Context ids of the main flow group (GameFlowContextGroup.ContextID), under their menu names.
     /// </summary>
     public enum Context
     {
-        GenderSelectionMenu = (int)GameFlowContextGroup.ContextID.GenderSelection,
-        MainMenu = (int)GameFlowContextGroup.ContextID.Main
+        GenderSelectionMenu = 18,
+        MainMenu = 20
     }
 
     /// <summary>
