@@ -323,7 +323,7 @@ public class DriveCameraState : FollowCameraState
             }
             else
             {
-                nextMarkerPosition = UnityService<TransientDataManager>.Instance.CurrentLevelInfo.GetTeePosition() == DataService.TeePosition.Short ? ManagerSingleton<ShortTee>.Instance.NextMarker.transform.position : ManagerSingleton<LongTee>.Instance.NextMarker.transform.position;
+                nextMarkerPosition = UnityService<TransientDataManager>.Instance.CurrentLevelInfo.GetTeePosition() == LevelInfo.StartPosition.ShortTee ? ManagerSingleton<ShortTee>.Instance.NextMarker.transform.position : ManagerSingleton<LongTee>.Instance.NextMarker.transform.position;
             }
             // Uses the pivot's own height so LookAt only turns the pivot around the vertical axis.
             return new Vector3(nextMarkerPosition.x, _camYPivot.position.y, nextMarkerPosition.z);

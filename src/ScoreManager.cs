@@ -75,7 +75,7 @@ public class ScoreManager : UnityService<ScoreManager>
 				// overwrite earlier pars, and a course with more than 18 levels throws. Unused
 				// slots keep par 0.
 				int[] coursePars = new int[18];
-				for (int courseIndex = 0; courseIndex < ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses.Count; courseIndex++) {
+				for (int courseIndex = 0; courseIndex < ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses.Length; courseIndex++) {
 						CourseInfo courseInfo = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses [courseIndex];
 						for (int nLevel = 0; nLevel < courseInfo.Levels.Count; nLevel++) {
 								coursePars [nLevel] = courseInfo.Levels [nLevel].Par;

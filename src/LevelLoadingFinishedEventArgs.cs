@@ -1,0 +1,8 @@
+using System;
+
+/// <summary>
+/// Arguments of the level-loading-finished event.
+/// </summary>
+public class LevelLoadingFinishedEventArgs : EventArgs
+{
+}
