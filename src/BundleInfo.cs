@@ -683,7 +683,7 @@ public class BundleInfo
             {
                 bundleWeight += BundleConfig.Instance.WeightOfLanguage;
             }
-            else if (!BundleConfig.Instance.CurrentiDeviceGeneration.Equals(BundleTags.Generation.Unknown) &&
+            else if (!BundleConfig.Instance.CurrentiDeviceGeneration.Equals(BundleTags.iDeviceGeneration.Unknown) &&
                      localTag == iDeviceGenerationString)
             {
                 bundleWeight += BundleConfig.Instance.WeightOfiDeviceGeneration;

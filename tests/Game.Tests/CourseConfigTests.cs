@@ -1,0 +1,114 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The course progression asset as the game reads it (holes by level number, their course,
+    /// club-house unlock conditions, leaderboards) and the config bases' loading of the assets
+    /// that ship under Resources.
+    /// </summary>
+    [Collection("Engine")]
+    public class CourseConfigTests
+    {
+        private static GameProgressionMapSettings Map
+        {
+            get { return ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance; }
+        }
+
+        [Fact]
+        public void MapSettingsFindAHoleByLevelNumberAndItsCourse()
+        {
+            LevelInfo hole = Map.GetLevelInfoByLevelNumber(20);
+
+            Assert.Equal(20, hole.LevelNumber);
+            Assert.Equal(3, hole.Par);
+            Assert.Equal(LevelInfo.WindSpeed.Strong, hole.LevelWindSpeed);
+            Assert.Equal(LevelInfo.Size.Small, hole.CupSize);
+            Assert.Equal(1, Map.GetCourseIndexByLevelNumber(20));
+            Assert.Equal(2, Map.GetCourseNumber(20));
+            CourseInfo course = Map.GetCourseInfoByLevelNumber(20);
+            Assert.Same(Map.GetCourseInfoByCourseIndex(1), course);
+            Assert.Equal("Hawaii", course.CourseThemeName);
+            Assert.Equal(12, course.GetCoursePar());
+        }
+
+        [Fact]
+        public void ALevelNumberOfNoCourseFindsNothing()
+        {
+            // Level 4 would be hole 4 of the first course, which has three holes.
+            Assert.Null(Map.GetLevelInfoByLevelNumber(4));
+            Assert.Equal(-1, Map.GetCourseIndexByLevelNumber(4));
+            Assert.Null(Map.GetCourseInfoByLevelNumber(4));
+            Assert.Equal(0, Map.GetCourseNumber(4));
+        }
+
+        [Fact]
+        public void ACourseIsFoundByTheSceneOfOneOfItsHoles()
+        {
+            CourseInfo course;
+            LevelInfo hole;
+            Map.GetCourseAndLevelInfoByLevelName("Hole38", out course, out hole);
+
+            Assert.Equal(3, course.CourseNumber);
+            Assert.Equal(38, hole.LevelNumber);
+
+            Map.GetCourseAndLevelInfoByLevelName("NoSuchScene", out course, out hole);
+            Assert.Null(course);
+            Assert.Null(hole);
+        }
+
+        [Fact]
+        public void CourseUnlockConditionsGiveTheCourseToCompleteTheStarsAndTheFee()
+        {
+            // Read by position, as CourseSelectItem and PlayerScore do: [0] course to complete,
+            // [1] stars, [2] membership fee. (Both of those classes don't build yet, so the
+            // conditions are checked through the manager they call.)
+            List<ClubHouseConditions.Condition> conditions = ClubHouseConditionsManager.Instance.RetrieveCourseConditions(1);
+
+            Assert.Equal(1, conditions[0].CourseIndexToComplete);
+            Assert.Equal(6, conditions[1].StarsNeeded);
+            Assert.False(string.IsNullOrEmpty(conditions[1].Description));
+            Assert.Equal(5000, conditions[2].MembershipFee);
+
+            List<ClubHouseConditions.Condition> first = ClubHouseConditionsManager.Instance.RetrieveCourseConditions(0);
+            Assert.Equal(0, first[1].StarsNeeded);
+            Assert.True(string.IsNullOrEmpty(first[1].Description));
+        }
+
+        [Fact]
+        public void CourseLeaderboardsAreFoundByNameNotByPosition()
+        {
+            // LeaderboardName holds the courses out of order (Course2 comes after H36).
+            Assert.Equal(LeaderboardName.Course1, CourseInfoExtension.RetrieveCourseLeaderboardName(0));
+            Assert.Equal(LeaderboardName.Course2, CourseInfoExtension.RetrieveCourseLeaderboardName(1));
+            Assert.Equal(LeaderboardName.Course7, CourseInfoExtension.RetrieveCourseLeaderboardName(6));
+        }
+
+        [Fact]
+        public void ACopiedHoleChangesItsTeeWithoutTouchingTheAsset()
+        {
+            LevelInfo asset = Map.GetLevelInfoByLevelNumber(1);
+            LevelInfo play = new LevelInfo(asset);
+
+            play.SetTeePosition(LevelInfo.StartPosition.LongTee);
+
+            Assert.Equal(LevelInfo.StartPosition.LongTee, play.GetTeePosition());
+            Assert.Equal(385f, play.GetDistanceFromTeePosition(play.GetTeePosition()));
+            Assert.Equal(LevelInfo.StartPosition.ShortTee, asset.GetTeePosition());
+            Assert.Equal(330f, asset.GetDistanceFromTeePosition(asset.GetTeePosition()));
+        }
+
+        [Fact]
+        public void ADownloadableConfigFallsBackToItsLocalData()
+        {
+            // No bundle has been downloaded, so the copy under Resources is loaded.
+            IAPDataConfig iap = ConfigPattern<IAPDataConfig, IAPData>.Instance;
+
+            Assert.True(iap.IsLoaded());
+            Assert.Equal(PurchaseProductType.SoftCurrency, iap.GetProductType("com.golf.sc.small"));
+            Assert.Equal("com.golf.membership_vip", iap.GetVipItem().Id);
+            Assert.Equal(PurchaseProductType.None, iap.GetProductType("com.golf.unknown"));
+        }
+    }
+}
