@@ -193,21 +193,13 @@ public class LevelInfo
 	}
 	#endregion
 
-	#region Scenes and display
+	#region Scenes
 	/// <summary>
 	/// A new list of the scenes the hole needs; callers may add to it.
 	/// </summary>
 	public List<string> GetRequiredScenes()
 	{
 		return new List<string> { LevelScene };
-	}
-
-	/// <summary>
-	/// Localized text of the wind strength.
-	/// </summary>
-	public string GetWindSpeedStr()
-	{
-		return Localization.instance.Get("id_wind_" + LevelWindSpeed.ToString().ToLowerInvariant());
 	}
 	#endregion
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Hole helpers: display numbering within a course, objectives, wind reset and leaderboards.
+/// Hole helpers: display numbering within a course, wind text, objectives, wind reset and leaderboards.
 /// </summary>
 public static class LevelInfoExtension
 {
@@ -18,6 +18,14 @@ public static class LevelInfoExtension
 	public static int GetDisplayIndexForCurrentHole(this LevelInfo levelInfo)
 	{
 		return (levelInfo.LevelNumber - 1) % kHolesPerCourse + 1;
+	}
+
+	/// <summary>
+	/// Localized text of the hole's wind strength.
+	/// </summary>
+	public static string GetWindSpeedStr(this LevelInfo levelInfo)
+	{
+		return Localization.instance.Get("id_wind_" + levelInfo.LevelWindSpeed.ToString().ToLowerInvariant());
 	}
 
 	/// <summary>

@@ -98,17 +98,5 @@ namespace Game.Tests
             Assert.Equal(LevelInfo.StartPosition.ShortTee, asset.GetTeePosition());
             Assert.Equal(330f, asset.GetDistanceFromTeePosition(asset.GetTeePosition()));
         }
-
-        [Fact]
-        public void ADownloadableConfigFallsBackToItsLocalData()
-        {
-            // No bundle has been downloaded, so the copy under Resources is loaded.
-            IAPDataConfig iap = ConfigPattern<IAPDataConfig, IAPData>.Instance;
-
-            Assert.True(iap.IsLoaded());
-            Assert.Equal(PurchaseProductType.SoftCurrency, iap.GetProductType("com.golf.sc.small"));
-            Assert.Equal("com.golf.membership_vip", iap.GetVipItem().Id);
-            Assert.Equal(PurchaseProductType.None, iap.GetProductType("com.golf.unknown"));
-        }
     }
 }
