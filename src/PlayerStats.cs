@@ -777,7 +777,7 @@ public class PlayerStats : BaseProfileData
 					rewardReceived /= 2;
 				}
 
-				UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(Wallet.WalletName.SoftCurrency, rewardReceived, "Versus Betting - Reward");
+				UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, rewardReceived, "Versus Betting - Reward");
 				CurrentWeeklyVersusReward += rewardReceived;
 
 				// A loss changes HasReceivedReward and the weekly count but does not call
