@@ -17,7 +17,6 @@ public class FileHandler<T> where T : class, new()
 {
 	private const string kDefaultPersistentVersion = "1.0.0";
 
-	private readonly string _subFolder;
 	private string _persistentVersion = kDefaultPersistentVersion;
 	private bool _encryptPersistentData = true;
 
@@ -27,20 +26,7 @@ public class FileHandler<T> where T : class, new()
 	public T Data
 	{
 		get;
-		internal set;
-	}
-
-	public FileHandler()
-		: this(string.Empty)
-	{
-	}
-
-	/// <summary>
-	/// A handler whose file lies in a sub folder of the persistent data path.
-	/// </summary>
-	internal FileHandler(string subFolder)
-	{
-		_subFolder = subFolder;
+		private set;
 	}
 
 	/// <summary>
@@ -65,7 +51,7 @@ public class FileHandler<T> where T : class, new()
 	/// </summary>
 	public void Load()
 	{
-		Data = (T)PersistentFile.Read(PersistentFile.GetPath(_subFolder, typeof(T)), typeof(T), _persistentVersion, _encryptPersistentData) ?? new T();
+		Data = (T)PersistentFile.Read(PersistentFile.GetPath(string.Empty, typeof(T)), typeof(T), _persistentVersion, _encryptPersistentData) ?? new T();
 	}
 
 	/// <summary>
@@ -73,7 +59,7 @@ public class FileHandler<T> where T : class, new()
 	/// </summary>
 	public void Save()
 	{
-		PersistentFile.Write(PersistentFile.GetPath(_subFolder, typeof(T)), Data, typeof(T), _persistentVersion, _encryptPersistentData);
+		PersistentFile.Write(PersistentFile.GetPath(string.Empty, typeof(T)), Data, typeof(T), _persistentVersion, _encryptPersistentData);
 	}
 }
 
