@@ -18,6 +18,7 @@ namespace Game.Tests
         private const string kPlayerFolder = "LocalUser";
 
         private readonly string _dataPath;
+        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
 
         public ProfileTests()
         {
@@ -28,6 +29,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
             Directory.Delete(_dataPath, true);
         }
 
