@@ -1,14 +1,22 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
-/// The online side of the profile: the copy kept on the game server, sent there by the online
-/// save and weighed against the local one when the player logs in.
+/// The online side of the profile: the copy kept on the game server (one JSON part per
+/// ProfileName), sent there by the online save and weighed against the local one when the player
+/// logs in.
 /// </summary>
 public partial class ProfileHandler
 {
+	/// <summary>
+	/// WWWJson.DeserializeObject, to read each part as its own type: the server's JSON, the one
+	/// WWWPlayer.Friend.PlayerState reads too.
+	/// </summary>
+	private static readonly MethodInfo _deserializeProfile = typeof(WWWJson).GetMethod("DeserializeObject");
+
 	private bool _onlineSaving;
 
 	/// <summary>
@@ -163,11 +171,11 @@ public partial class ProfileHandler
 			}
 			try
 			{
-				profiles[profileType.Key] = (BaseProfileData)JsonSerializer.Deserialize(json, profileType.Value, PersistentFile.Options);
+				profiles[profileType.Key] = (BaseProfileData)_deserializeProfile.MakeGenericMethod(profileType.Value).Invoke(null, new object[] { json });
 			}
-			catch (JsonException e)
+			catch (TargetInvocationException e) when (e.InnerException is JsonException)
 			{
-				Debug.LogWarning("Online profile " + profileType.Key + " can't be read: " + e.Message);
+				Debug.LogWarning("Online profile " + profileType.Key + " can't be read: " + e.InnerException.Message);
 			}
 		}
 		return profiles;
@@ -189,7 +197,7 @@ public partial class ProfileHandler
 			BaseProfileData data;
 			if (_profiles.TryGetValue(name, out data))
 			{
-				stored[name.ToString()] = JsonSerializer.Serialize(data, data.GetType(), PersistentFile.Options);
+				stored[name.ToString()] = WWWJson.SerializeObject(data);
 			}
 		}
 
