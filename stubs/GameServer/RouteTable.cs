@@ -1,0 +1,102 @@
+// Stand-in for the game's server: the table of the paths it answers, one line per path.
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    /// <summary>
+    /// Maps a method and a path pattern ("/players/{id}/friends") to its handler.
+    /// </summary>
+    public class RouteTable
+    {
+        private class Route
+        {
+            public string Method;
+            public string[] Segments;
+            public Func<ServerRequest, ServerReply> Handler;
+        }
+
+        private readonly List<Route> _routes = new List<Route>();
+
+        /// <summary>
+        /// The paths of every area; a new area adds its handlers' line here.
+        /// </summary>
+        public static RouteTable Create(ServerState state)
+        {
+            RouteTable table = new RouteTable();
+            StatusHandlers status = new StatusHandlers(state);
+            PlayerHandlers players = new PlayerHandlers(state);
+            LeaderboardHandlers leaderboards = new LeaderboardHandlers(state);
+            DailyHandlers dailies = new DailyHandlers(state);
+            PurchaseHandlers purchases = new PurchaseHandlers();
+            PushHandlers push = new PushHandlers(state);
+
+            table.Add("GET", "/revision", status.GetRevision);
+            table.Add("GET", "/ping", status.Ping);
+            table.Add("POST", "/players", players.UpdatePlayer);
+            table.Add("GET", "/players/{id}", players.GetPlayer);
+            table.Add("GET", "/players/{id}/friends", players.GetFriends);
+            table.Add("PUT", "/players/{id}/friends/{friendId}", players.AddFriend);
+            table.Add("POST", "/leaderboards/{id}/scores", leaderboards.PostScore);
+            table.Add("GET", "/leaderboards/{id}", leaderboards.GetLeaderboard);
+            table.Add("GET", "/dailies", dailies.GetDailies);
+            table.Add("POST", "/purchases/verify", purchases.Verify);
+            table.Add("POST", "/push/subscribers", push.Subscribe);
+            table.Add("PUT", "/push/subscribers/{id}", push.UpdateSubscriber);
+            table.Add("POST", "/push/subscribers/{id}/subscriptions/{event}", push.SubscribeToEvent);
+            table.Add("POST", "/push/event/{event}", push.TriggerEvent);
+            return table;
+        }
+
+        public void Add(string method, string pattern, Func<ServerRequest, ServerReply> handler)
+        {
+            _routes.Add(new Route { Method = method, Segments = Split(pattern), Handler = handler });
+        }
+
+        /// <summary>
+        /// Finds the handler of a method and path and fills the request's path values; null when no
+        /// route matches.
+        /// </summary>
+        public Func<ServerRequest, ServerReply> Find(string method, string path, Dictionary<string, string> pathValues)
+        {
+            string[] segments = Split(path);
+            foreach (Route route in _routes)
+            {
+                if (route.Method != method || route.Segments.Length != segments.Length)
+                {
+                    continue;
+                }
+
+                Dictionary<string, string> values = new Dictionary<string, string>();
+                bool match = true;
+                for (int i = 0; i < segments.Length && match; i++)
+                {
+                    string pattern = route.Segments[i];
+                    if (pattern.StartsWith("{") && pattern.EndsWith("}"))
+                    {
+                        values[pattern.Substring(1, pattern.Length - 2)] = Uri.UnescapeDataString(segments[i]);
+                    }
+                    else
+                    {
+                        match = pattern == segments[i];
+                    }
+                }
+
+                if (match)
+                {
+                    foreach (KeyValuePair<string, string> pair in values)
+                    {
+                        pathValues[pair.Key] = pair.Value;
+                    }
+                    return route.Handler;
+                }
+            }
+            return null;
+        }
+
+        private static string[] Split(string path)
+        {
+            return path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+    }
+}
