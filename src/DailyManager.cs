@@ -541,7 +541,7 @@ public class DailyManager : UnityService<DailyManager>
         // The flag is released before anything else, so success and failure both allow the next
         // fetch.
         _currentlyFetchingDailies = false;
-        if (result == RequestResult.Success)
+        if (result == RequestResult.Succeeded)
         {
             int currentIndex = 0;
 
@@ -660,7 +660,7 @@ public class DailyManager : UnityService<DailyManager>
 
     private void OnCheckNewDailiesCompleted(RequestResult result, GetDailiesRequest request)
     {
-        if (result == RequestResult.Success)
+        if (result == RequestResult.Succeeded)
         {
             WWWPlayer.Daily lastDailyOfWeek = null;
             foreach (var daily in request.RequestDailies.Result)
@@ -1159,7 +1159,7 @@ public class DailyManager : UnityService<DailyManager>
     private void OnPostScoreToLeaderboardRequestComplete(RequestResult result,
         PostScoreRequest request)
     {
-        if (result == RequestResult.Success)
+        if (result == RequestResult.Succeeded)
         {
         }
         else

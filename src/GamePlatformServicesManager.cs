@@ -283,7 +283,7 @@ public class GamePlatformServicesManager : MonoBehaviour
 	{
 		_revisionCheckCompleted = true;
 		
-		if (result == RequestResult.Result_Succes)
+		if (result == RequestResult.Succeeded)
 		{
             _revisionStatus = request.ResponseBody.GetString("revisionStatus", string.Empty);
 		}

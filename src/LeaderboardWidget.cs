@@ -97,7 +97,7 @@ public class LeaderboardWidget : LeaderboardWidgetBase<ShortLeaderboardDisplayIt
 		
 		base.OnFetchLeaderboardCompleted(result, request);
 		
-		if(result == RequestResult.Success)
+		if(result == RequestResult.Succeeded)
 		{
 			if(request != null && request.ResponseLeaderboard != null)
 			{

@@ -84,7 +84,7 @@ public class LeaderboardWidgetDaily : LeaderboardWidgetBase<ShortLeaderboardDisp
 			return;
 		}
 		base.OnFetchLeaderboardCompleted(result, request);
-		if (result == RequestResult.Succeed)
+		if (result == RequestResult.Succeeded)
 		{
 			if (request != null && request.ResponseLeaderboard != null)
 			{

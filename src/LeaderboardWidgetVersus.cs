@@ -69,7 +69,7 @@ public class LeaderboardWidgetVersus : LeaderboardWidgetBase<ShortLeaderboardDis
 			return;
 		}
 		base.OnFetchLeaderboardCompleted(result, request);
-		if (result == RequestResult.Succeed)
+		if (result == RequestResult.Succeeded)
 		{
 			// Reached on success only, which comes from a real request, so request is not null
 			// here.

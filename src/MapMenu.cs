@@ -386,7 +386,7 @@ public class MapMenu : TopMenu
 
     private void OnGetFriendsRequestComplete(RequestResult result, GetFriendsRequest request)
 	{     
-        if (result == RequestResult.Success)
+        if (result == RequestResult.Succeeded)
         {
             foreach (WWWPlayer.Friend currentFriend in request.RequestFriendsList.Result)
             {
@@ -468,7 +468,7 @@ public class MapMenu : TopMenu
 
     private void OnFetchPlayerInfoComplete(RequestResult result, FetchPlayerInfoRequest request)
     {
-        if (result == RequestResult.Success)
+        if (result == RequestResult.Succeeded)
         {
             int lastUnlockedCourse = UnityService<TransientDataManager>.Instance.CurrentCourseIndex;
             int displayLevelNumber = 0;

@@ -326,7 +326,7 @@ public class PNPayloadParserV100 : MenuBadgeManager.PayloadParser
 
     /// <summary>
     /// The deferred action runs whatever the request result is, unlike RetrievePlayerInfo, which
-    /// runs it only on Ok.
+    /// runs it only on Succeeded.
     /// </summary>
     protected void RetrieveFriendList(DeferredAction.Action daction)
     {
@@ -345,7 +345,7 @@ public class PNPayloadParserV100 : MenuBadgeManager.PayloadParser
         request.SetupRequest(opponentId);
         request.OnCompleted += (result, request2) =>
         {
-            if(result == RequestResult.Ok)
+            if(result == RequestResult.Succeeded)
                 daction.Execute(new object[] { request2 });
         };
         UnityService<WWWManager>.Instance.Commit(request);

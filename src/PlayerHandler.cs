@@ -155,7 +155,7 @@ public class PlayerHandler : BasePersistentHandler
 
     private void OnUpdatePlayerInfoCompleted(RequestResult result, UpdatePlayerInfoRequest request)
     {
-        if (result == RequestResult.Success)
+        if (result == RequestResult.Succeeded)
         {
             // Writes the server id onto the same player object that was sent, which may no longer
             // be the active player.

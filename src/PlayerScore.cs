@@ -1347,7 +1347,7 @@ public class PlayerScore : BaseProfileData
 
 	private void OnPostPendingDailyLeaderboardScoreComplete(RequestResult result, PostScoreRequest request)
 	{
-		if (result == RequestResult.Success)
+		if (result == RequestResult.Succeeded)
 		{
 			RemoveFromPendingDailyLeaderboardScore(request.ScoreToPost);
 		}
@@ -1374,7 +1374,7 @@ public class PlayerScore : BaseProfileData
 	
 	private void OnPostPendingVerusLeaderboardScoreComplete(RequestResult result, PostScoreRequest request)
 	{
-		if (result == RequestResult.Success)
+		if (result == RequestResult.Succeeded)
 		{
 			RemoveFromPendingVersusLeaderboardScore(request.ScoreToPost);
 		}
@@ -1390,7 +1390,7 @@ public class PlayerScore : BaseProfileData
 	/// </summary>
 	private void OnFetchPlayerInfoComplete(RequestResult result, PostScoreRequest request)
 	{
-		if (result == RequestResult.Success)
+		if (result == RequestResult.Succeeded)
 		{
 			if (request.IsLevelScore())
 			{

@@ -53,7 +53,7 @@ public class ServerDataContainer
 
     private void OnGetMatchDataCompleted(RequestResult result, OVOGetMatchDataRequest request)
     {
-        if (result == RequestResult.SUCCESS)
+        if (result == RequestResult.Succeeded)
         {
             // This is -1 when the manager holds no match with this id.
             int match = GetSlotNumFromMatchId(request.RequestedMatchId);

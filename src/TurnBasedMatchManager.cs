@@ -208,7 +208,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	public void OnChallengeCompleted( RequestResult result, OVOChallengeRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			UpdateMatch( request.RequestTurnBasedMatch );
 			int slotNum = GetSlotNumFromMatchId( request.RequestTurnBasedMatch.Id );
@@ -230,7 +230,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 	public void OnCreateRankedCompleted( RequestResult result, OVOCreateRankedRequest request )
 	{
 		UnityService<PersistentManager>.Instance.ProfilePendingNetworkRequests.SentRequestCompleted();
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			UpdateMatch( request.RequestTurnBasedMatch );
 			UnityService<PersistentManager>.Instance.ProfilePlayerStats.CreateMatchTurnInfo( request.RequestTurnBasedMatch.Id );
@@ -255,7 +255,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	public void OnFindAvailableRankedCompleted( RequestResult result, OVOFindAvailableRankedRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			if ( request.RequestTurnBasedMatches.Content.Count > 0 )
 			{
@@ -285,7 +285,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void GetActiveMatchesCompleted( RequestResult result, OVOGetMatchesRequest request )
 	{
-		if ( result == RequestResult.Success && request.RequestTurnBasedMatches.Content != null )
+		if ( result == RequestResult.Succeeded && request.RequestTurnBasedMatches.Content != null )
 		{
 			_allMatchesQueryResultList.Content.AddRange( request.RequestTurnBasedMatches.Content );
 			_refreshCompletedStep = MatchRefreshCompleted.ActiveListed;
@@ -302,7 +302,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void GetOpenMatchesCompleted( RequestResult result, OVOGetMatchesRequest request )
 	{
-		if ( result == RequestResult.Success && request.RequestTurnBasedMatches.Content != null )
+		if ( result == RequestResult.Succeeded && request.RequestTurnBasedMatches.Content != null )
 		{
 			_allMatchesQueryResultList.Content.AddRange(request.RequestTurnBasedMatches.Content );
 			_refreshCompletedStep = MatchRefreshCompleted.OpenListed;
@@ -319,7 +319,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void GetWaitingInviteesMatchesCompleted( RequestResult result, OVOGetMatchesRequest request )
 	{
-		if ( result == RequestResult.Success && request.RequestTurnBasedMatches.Content != null )
+		if ( result == RequestResult.Succeeded && request.RequestTurnBasedMatches.Content != null )
 		{
 			_allMatchesQueryResultList.Content.AddRange( request.RequestTurnBasedMatches.Content );
 			_refreshCompletedStep = MatchRefreshCompleted.AllListed;
@@ -350,7 +350,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void GetActiveLegacyMatchesCompleted( RequestResult result, OVOGetLegacyMatchesRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			_isActiveLegacyMatchesFetched = true;
 			CancelLegacyMatches( request.RequestTurnBasedMatches.Result );
@@ -359,7 +359,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void GetAutoMatchingLegacyMatchesCompleted( RequestResult result, OVOGetLegacyMatchesRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			_isAutoMatchingLegacyMatchesFetched = true;
 			CancelLegacyMatches( request.RequestTurnBasedMatches.Result );
@@ -394,7 +394,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 	private void GetActiveGhostMatchesCompleted( RequestResult result, OVOGetMatchesRequest request )
 	{
 		_processingGhostMatches = true;
-		if ( result == RequestResult.Success && request.RequestTurnBasedMatches.Content != null )
+		if ( result == RequestResult.Succeeded && request.RequestTurnBasedMatches.Content != null )
 		{
 			SetMatchList( request.RequestTurnBasedMatches );
 			MatchDataReceived += OnGhostMatchDataRetrieved;
@@ -572,7 +572,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 	private void SyncMatchesCompleted( RequestResult result, OVOSyncRequest request )
 	{
 		_syncRequestOut = false;
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			UpdateMatchList( request.RequestTurnBasedMatches );
 		}
@@ -638,7 +638,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void OnGetMatchDataCompleted( RequestResult result, OVOGetMatchDataRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			int slot = GetSlotNumFromMatchId( request.RequestedMatchId );
 			//Does the MatchData already exist? If so, no need to also do an individual match refresh
@@ -684,7 +684,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void OnDeclineCompleted( RequestResult result, OVODeclineRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			RemoveMatchFromList( request.RequestTurnBasedMatch.Id );
 		}
@@ -701,7 +701,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void OnCancelCompleted( RequestResult result, OVOCancelRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			RemoveMatchFromList( request.RequestTurnBasedMatch.Id );
 			if ( request.RequestTurnBasedMatch.IsFriendlyBettingGame || 
@@ -714,7 +714,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void OnCancelLegacyMatchCompleted( RequestResult result, OVOCancelRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			_legacyMatchesRemovedCount++;
 			if ( _legacyMatchesCount == _legacyMatchesRemovedCount && _isActiveLegacyMatchesFetched && _isAutoMatchingLegacyMatchesFetched )
@@ -750,7 +750,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void OnLeaveCompleted( RequestResult result, OVOLeaveRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			RemoveMatchFromList( request.RequestTurnBasedMatch.Id );
 		}
@@ -758,7 +758,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void OnLeaveTurnCompleted( RequestResult result, OVOLeaveTurnRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			RemoveMatchFromList( request.RequestTurnBasedMatch.Id );
 		}
@@ -782,7 +782,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 	private void OnFinishCompleted( RequestResult result, OVOFinishRequest request )
 	{
 		UnityService<PersistentManager>.Instance.ProfilePendingNetworkRequests.SentRequestCompleted();
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			WWWPlayer.TurnBasedMatch turnBasedMatch = _turnBasedMatches.Find( item => { return item.Id == request.RequestTurnBasedMatch.Id; } );
 			if ( turnBasedMatch != null )
@@ -842,7 +842,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void OnJoinCompleted( RequestResult result, OVOJoinRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			if ( GetSlotNumFromMatchId( request.RequestTurnBasedMatch.Id ) == -1 )
 			{
@@ -862,7 +862,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 
 	private void OnParticipantSet( RequestResult result, OVOSetPendingParticipantRequest request )
 	{
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			UpdateMatchInList( request.RequestTurnBasedMatch );
 		}
@@ -980,7 +980,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 	private void OnSendTurnCompleted( RequestResult result, OVOTurnResultRequest request )
 	{
 		UnityService<PersistentManager>.Instance.ProfilePendingNetworkRequests.SentRequestCompleted();
-		if ( result == RequestResult.Success )
+		if ( result == RequestResult.Succeeded )
 		{
 			int slotNum = GetSlotNumFromMatchId( request.RequestTurnBasedMatchDataContainer.IdMatch );
 			if ( slotNum != -1 )

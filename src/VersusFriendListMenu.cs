@@ -136,7 +136,7 @@ public class VersusFriendListMenu : MonoBehaviour
 
     void OnGetFriendsRequestComplete(RequestResult result, GetFriendsRequest request)
     {
-        if (result == RequestResult.Success)
+        if (result == RequestResult.Succeeded)
         {
             // Empty-list check reads the request's result, while FillFriendsList reads the
             // manager's FriendsList.

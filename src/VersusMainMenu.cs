@@ -498,7 +498,7 @@ public class VersusMainMenu : BaseMenu
 	
 	void OnGetFriendsRequestComplete(RequestResult result, GetFriendsRequest request)
 	{
-		if (result == RequestResult.Success)
+		if (result == RequestResult.Succeeded)
 		{
 			if (request.RequestFriendsList != null)
 			{
@@ -529,7 +529,7 @@ public class VersusMainMenu : BaseMenu
 	/// </summary>
 	private void OnConnectionCheckComplete(RequestResult result, PingRequest request)
 	{
-		if (result == RequestResult.Success)
+		if (result == RequestResult.Succeeded)
 		{
 			NotConnectedObject.SetActive(false);
 			if (LoginCache.ActiveAccountProvider == AccountProvider.GameCenter || LoginCache.ActiveAccountProvider == AccountProvider.GooglePlay)

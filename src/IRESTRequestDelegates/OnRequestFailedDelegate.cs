@@ -1,0 +1,7 @@
+namespace IRESTRequestDelegates
+{
+	/// <summary>
+	/// Receives the request that failed.
+	/// </summary>
+	public delegate void OnRequestFailedDelegate(IRESTRequest request);
+}
