@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// <para>IRESTRequestSender represents an webserver based HTTP request sender.</para> 
 /// </summary>
-public interface IRESTRequestSender {
+internal interface IRESTRequestSender {
     #region Events
     /// <summary>
     /// Raised with the raw HttpWebResponse, before the request's own progress changes to Completed.

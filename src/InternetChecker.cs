@@ -1,21 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Tells whether the device has a network, from the engine's reachability, unless the debug
-/// menu fakes it.
+/// Tells whether the device has a network, from the engine's reachability.
 /// </summary>
 public class InternetChecker : UnityService<InternetChecker>
 {
     public bool IsInternetReachable
     {
-        get
-        {
-            if (Cheats.UseFakeOfflineConnection)
-            {
-                return !Cheats.FakeOfflineConnection;
-            }
-            return Application.internetReachability != NetworkReachability.NotReachable;
-        }
+        get { return Application.internetReachability != NetworkReachability.NotReachable; }
     }
 
     public bool IsInternetNotReachable

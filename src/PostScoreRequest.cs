@@ -4,7 +4,7 @@ using System;
 /// Posts the logged-in player's score to a leaderboard; the server keeps the player's best value.
 /// The Save* calls remember what the score was for, so the callback can settle it.
 /// </summary>
-public class PostScoreRequest : WWWRequest<PostScoreRequest>
+public partial class PostScoreRequest : WWWRequest<PostScoreRequest>
 {
     /// <summary>
     /// The 1-based level the score is for; 0 when it is not a level's score.
@@ -16,8 +16,6 @@ public class PostScoreRequest : WWWRequest<PostScoreRequest>
     /// </summary>
     public int CourseNumber { get; private set; }
 
-    public PlayerScore.LeaderboardScoreToPost ScoreToPost { get; private set; }
-
     /// <summary>
     /// Posts to the named leaderboard, or, for LeaderboardName.COUNT, to the one of leaderboardId.
     /// </summary>
@@ -25,11 +23,6 @@ public class PostScoreRequest : WWWRequest<PostScoreRequest>
     {
         string id = leaderboard != LeaderboardName.COUNT ? leaderboard.ToString() : leaderboardId;
         Setup(RequestMode.POST, "/leaderboards/" + Uri.EscapeDataString(id) + "/scores", new { PlayerId = WWWCache.Instance.LoginUserId, Value = score });
-    }
-
-    public void SaveScoreInfo(PlayerScore.LeaderboardScoreToPost scoreToPost)
-    {
-        ScoreToPost = scoreToPost;
     }
 
     public void SaveLevelScoreInfo(int levelNumber)

@@ -65,17 +65,16 @@ public class WWWCache
     /// </summary>
     public bool IsServerTimeValid
     {
-        get { return _isServerTimeValid || Cheats.ServerTimeOverride.HasValue; }
+        get { return _isServerTimeValid; }
     }
 
     /// <summary>
-    /// Picks the environment (the debug override, else Live) and its URL. Every environment is
-    /// reached at the URL of the GAME_SERVER_URL setting.
+    /// Picks the environment (Live) and its URL. Every environment is reached at the URL of the
+    /// GAME_SERVER_URL setting.
     /// </summary>
     public void InitServerURL()
     {
-        ServerName env = Cheats.ConnectedServerOverride != ServerName.COUNT ? Cheats.ConnectedServerOverride : ServerName.Live;
-        ServerEnv = env.ToString();
+        ServerEnv = ServerName.Live.ToString();
         StashboardEnv = ServerEnv;
 
         string url = Environment.GetEnvironmentVariable(kServerUrlSetting);
@@ -101,15 +100,11 @@ public class WWWCache
     }
 
     /// <summary>
-    /// The server's time now (UTC), from the last time a reply gave it; the debug override when
-    /// set; the device's UTC time before any reply.
+    /// The server's time now (UTC), from the last time a reply gave it; the device's UTC time
+    /// before any reply.
     /// </summary>
     public DateTime GetServerTime()
     {
-        if (Cheats.ServerTimeOverride.HasValue)
-        {
-            return Cheats.ServerTimeOverride.Value;
-        }
         if (!_isServerTimeValid)
         {
             return DateTime.UtcNow;

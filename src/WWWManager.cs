@@ -114,11 +114,7 @@ public partial class WWWManager : UnityService<WWWManager>
             return;
         }
 
-        if (Cheats.UseFakeServerDownConnection && Cheats.FakeServerDownConnection)
-        {
-            WWWStashboard.SetServerStatus(ServerStatus.ServerNotAvailable);
-        }
-        else if (result == RequestResult.Succeeded)
+        if (result == RequestResult.Succeeded)
         {
             WWWStashboard.SetServerStatus(ServerStatus.Connected);
         }

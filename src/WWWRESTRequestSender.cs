@@ -10,7 +10,7 @@ using UnityEngine;
 /// with the method named in the X-HTTP-Method-Override header. Answers are delivered by
 /// <see cref="Update"/>.
 /// </summary>
-public class WWWRESTRequestSender : IRESTRequestSender
+internal class WWWRESTRequestSender : IRESTRequestSender
 {
     /// <summary>
     /// In milliseconds, like <see cref="RESTRequestSender"/>.
