@@ -18,7 +18,7 @@ internal class RESTRequestSender : IRESTRequestSender {
         public HttpRequestCreator() { }
 
         public WebRequest Create(Uri uri) {
-            return new HttpWebRequest(uri);
+            return WebRequest.CreateHttp(uri);
         }
     }
     #endregion

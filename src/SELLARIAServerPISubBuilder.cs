@@ -113,8 +113,8 @@ internal class SELLARIAServerPISubBuilder : RESTProviderInfoFactory.Builder
 		// Added second so it fills {1} in the subscriptions path.
 		instruction.PathTemplate.Add("event", string.Empty);
 		
-		instruction.BindTable.Set( new RESTBindTableEntry("id", "id") );
-		instruction.BindTable.Set( new RESTBindTableEntry("event", "event") );
+		instruction.BindTable.Set( new RESTBindTableEntry("id", "id", null) );
+		instruction.BindTable.Set( new RESTBindTableEntry("event", "event", null) );
 		
 		pi.Instructions.Add("SubscribeToEvent", instruction);
 		// "Channel" is an alias of SubscribeToEvent and shares the same instruction.
@@ -138,7 +138,7 @@ internal class SELLARIAServerPISubBuilder : RESTProviderInfoFactory.Builder
 		dataTemplate.Add("sound", string.Empty );
 		instruction.SetDataTemplate(dataTemplate);
 		
-		instruction.BindTable.Set( new RESTBindTableEntry("event", "event") );
+		instruction.BindTable.Set( new RESTBindTableEntry("event", "event", null) );
 		
 		pi.Instructions.Add("TriggerEvent", instruction);
 	}
