@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests reach the internal REST service and senders.
+[assembly: InternalsVisibleTo("Game.Tests")]

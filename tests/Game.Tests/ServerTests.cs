@@ -1,0 +1,180 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game's server requests and push client against the game server's stand-in, started
+    /// in-process on a free loopback port; the engine's frames drive WWWManager and RESTService.
+    /// </summary>
+    [Collection("Engine")]
+    public class ServerTests : IDisposable
+    {
+        private const string kPlayerId = "player-1";
+
+        private readonly GameServerHost _server;
+
+        public ServerTests()
+        {
+            Engine.Reset();
+            _server = new GameServerHost(FreePort());
+            _server.Start();
+            UseServer(_server.Url);
+            WWWCache.Instance.LoginUserId = kPlayerId;
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
+            WWWCache.Instance.Reset();
+            Engine.Reset();
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static void UseServer(string url)
+        {
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, url);
+            WWWCache.Instance.InitServerURL();
+        }
+
+        /// <summary>
+        /// Runs frames until done, for at most 20 seconds of real time (the answers come over HTTP).
+        /// </summary>
+        private static void RunUntil(Func<bool> done)
+        {
+            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "timed out");
+                Engine.Run(1, 0.02f);
+                Thread.Sleep(2);
+            }
+        }
+
+        [Fact]
+        public void PostedScoreComesBackInTheLeaderboardFetch()
+        {
+            RequestResult posted = RequestResult.Unknown;
+            PostScoreRequest post = new PostScoreRequest();
+            post.SetupRequest(LeaderboardName.H1, 2000450, string.Empty);
+            post.OnCompleted += (result, request) => posted = result;
+            UnityService<WWWManager>.Instance.Commit(post);
+
+            // Committed at once: the queue sends it after the post.
+            RequestResult fetched = RequestResult.Unknown;
+            FetchLeaderboardRequest fetch = new FetchLeaderboardRequest();
+            fetch.SetupRequest(LeaderboardName.H1, LeaderboardCollection.PUBLIC, string.Empty);
+            fetch.OnCompleted += (result, request) => fetched = result;
+            UnityService<WWWManager>.Instance.Commit(fetch);
+
+            RunUntil(() => fetched != RequestResult.Unknown);
+
+            Assert.Equal(RequestResult.Succeeded, posted);
+            Assert.Equal(RequestResult.Succeeded, fetched);
+            Assert.Equal(kPlayerId, fetch.ResponseLeaderboard.PlayerScore.Player.Id);
+            Assert.Equal(2000450, fetch.ResponseLeaderboard.PlayerScore.Value);
+            Assert.Equal(1, fetch.ResponseLeaderboard.PlayerScore.Rank);
+            Assert.Single(fetch.ResponseLeaderboard.Items);
+        }
+
+        [Fact]
+        public void ServerThatDoesNotAnswerEndsInFailureAndNotReachable()
+        {
+            UseServer("http://127.0.0.1:" + FreePort());
+            WWWStashboard.SetServerStatus(ServerStatus.Unknown);
+
+            RequestResult pinged = RequestResult.Unknown;
+            PingRequest ping = new PingRequest();
+            ping.SetupRequest();
+            ping.OnCompleted += (result, request) => pinged = result;
+            UnityService<WWWManager>.Instance.Commit(ping);
+            WWWStashboard.DetectServerStatus();
+
+            RunUntil(() => pinged != RequestResult.Unknown && !WWWStashboard.IsCheckingServerStatus);
+
+            Assert.Equal(RequestResult.Failed, pinged);
+            Assert.Equal(ServerStatus.NotReachable, WWWStashboard.ServerCurrentStatus);
+        }
+
+        [Fact]
+        public void ErrorStatusFailsWithTheServersReason()
+        {
+            FetchPlayerInfoRequest fetch = new FetchPlayerInfoRequest();
+            fetch.SetupRequest("nobody");
+            RequestResult fetched = RequestResult.Unknown;
+            fetch.OnCompleted += (result, request) => fetched = result;
+            UnityService<WWWManager>.Instance.Commit(fetch);
+
+            RunUntil(() => fetched != RequestResult.Unknown);
+
+            Assert.Equal(RequestResult.Failed, fetched);
+            Assert.Equal(RequestErrorCode.NotFound, fetch.ErrorCode);
+            Assert.Null(fetch.ResponsePlayer);
+        }
+
+        [Fact]
+        public void PurchaseTheServerCannotVerifyIsRefused()
+        {
+            PurchaseVerifyRequest verify = new PurchaseVerifyRequest();
+            verify.SetupRequest("{\"orderId\":\"1\"}", PurchaseProductType.SoftCurrency, "pack_1", string.Empty, "signature");
+            RequestResult verified = RequestResult.Unknown;
+            verify.OnCompleted += (result, request) => verified = result;
+            UnityService<WWWManager>.Instance.Commit(verify);
+
+            RunUntil(() => verified != RequestResult.Unknown);
+
+            Assert.Equal(RequestResult.Succeeded, verified);
+            Assert.False(verify.ReceiptValidationValid);
+            Assert.Equal(RequestErrorCode.InvalidReceipt, verify.ResponseBody.GetErrorCode(RequestErrorCode.None));
+        }
+
+        [Fact]
+        public void PushSubscriptionThenTriggeredEventReachesTheSubscriber()
+        {
+            WWWRESTRequestSender sender = new WWWRESTRequestSender();
+            UnityService<RESTService>.Instance.AddSender(sender);
+            RESTProviderInfoFactory factory = new RESTProviderInfoFactory();
+            factory.DeviceToken = "device-token";
+            factory.AddBuilder(new SELLARIAServerPISubBuilder { PreferedSender = sender.Name });
+            RESTProviderInfo provider = factory.Build(SELLARIAServerPISubBuilder.kProviderInfoName);
+
+            IRESTRequest subscribe = Send(new RESTRequest(provider, "Subscribe", null, new Dictionary<string, object> { { "token", "device-token" } }));
+            string subscriberId = (string)((IDictionary)subscribe.ResponseBody)["subscriberId"];
+
+            Send(new RESTRequest(provider, "SubscribeToEvent", new Dictionary<string, object> { { "id", subscriberId }, { "event", "dailyReady" } }, new Dictionary<string, object>()));
+            IRESTRequest trigger = Send(new RESTRequest(provider, "TriggerEvent", new Dictionary<string, object> { { "event", "dailyReady" } }, new Dictionary<string, object> { { "msg", "A new daily" } }));
+
+            Assert.Equal(1L, ((IDictionary)trigger.ResponseBody)["delivered"]);
+            Assert.Equal("A new daily", _server.State.Subscribers[subscriberId].Messages[0]["msg"].ToString());
+        }
+
+        /// <summary>
+        /// Commits the request to the RESTService and runs frames until it completed.
+        /// </summary>
+        private static IRESTRequest Send(RESTRequest request)
+        {
+            bool completed = false;
+            request.OnCompleted += r => completed = true;
+            request.OnFailed += r => Assert.Fail("request failed: " + r.Url);
+            UnityService<RESTService>.Instance.Commit(request);
+            RunUntil(() => completed);
+            return request;
+        }
+    }
+}
