@@ -115,7 +115,7 @@ public class WWWCache
     /// <summary>
     /// Records the server time a reply gave.
     /// </summary>
-    public void SetServerTime(DateTime serverTime)
+    internal void SetServerTime(DateTime serverTime)
     {
         _serverTime = serverTime.ToUniversalTime();
         _serverTimeReceivedAt = DateTime.UtcNow;

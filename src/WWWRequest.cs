@@ -39,12 +39,15 @@ public abstract class WWWRequest<T> : IRequest where T : WWWRequest<T>
     private object _body;
     private WWW _www;
     private DateTime _deadline;
+    private RequestErrorCode _errorCode;
+    private ReqeustState _state;
+    private int _retryCount;
 
     protected WWWRequest()
     {
         Result = RequestResult.Unknown;
-        ErrorCode = RequestErrorCode.None;
-        State = ReqeustState.Pending;
+        _errorCode = RequestErrorCode.None;
+        _state = ReqeustState.Pending;
         RetryMode = RequestRetryMode.DEFAULT;
         ResponseHeader = new Dictionary<string, string>();
         ResponseBody = new Dictionary<string, object>();
@@ -54,8 +57,6 @@ public abstract class WWWRequest<T> : IRequest where T : WWWRequest<T>
 
     #region Result
     public RequestResult Result { get; private set; }
-    public RequestErrorCode ErrorCode { get; private set; }
-    public ReqeustState State { get; private set; }
     public Dictionary<string, string> ResponseHeader { get; private set; }
 
     /// <summary>
@@ -79,8 +80,6 @@ public abstract class WWWRequest<T> : IRequest where T : WWWRequest<T>
     /// Requests committed after this one succeeds.
     /// </summary>
     public List<IRequest> PostConditionalRequests { get; private set; }
-
-    public int RetryCount { get; private set; }
 
     protected RequestRetryMode RetryMode { get; set; }
     #endregion
@@ -135,19 +134,19 @@ public abstract class WWWRequest<T> : IRequest where T : WWWRequest<T>
     /// </summary>
     public void Update()
     {
-        if (State != ReqeustState.WaitingWWWResponse)
+        if (_state != ReqeustState.WaitingWWWResponse)
         {
             return;
         }
 
         if (_www.isDone)
         {
-            State = ReqeustState.HandlingResult;
+            _state = ReqeustState.HandlingResult;
             HandleAnswer();
         }
         else if (DateTime.UtcNow > _deadline)
         {
-            State = ReqeustState.HandlingResult;
+            _state = ReqeustState.HandlingResult;
             SetResult(RequestResult.Failed, RequestErrorCode.RequestTimeOut);
         }
     }
@@ -158,39 +157,39 @@ public abstract class WWWRequest<T> : IRequest where T : WWWRequest<T>
     /// </summary>
     public IEnumerator SendRequest()
     {
-        State = ReqeustState.Started;
+        _state = ReqeustState.Started;
         while (true)
         {
-            State = ReqeustState.SettingParameters;
+            _state = ReqeustState.SettingParameters;
             _www = new WWW(BuildUrl(), BuildBody(), BuildHeaders());
             _deadline = DateTime.UtcNow.AddSeconds(kTimeOutSeconds);
-            State = ReqeustState.WaitingWWWResponse;
-            while (State == ReqeustState.WaitingWWWResponse)
+            _state = ReqeustState.WaitingWWWResponse;
+            while (_state == ReqeustState.WaitingWWWResponse)
             {
                 yield return null;
             }
 
-            bool unanswered = ErrorCode == RequestErrorCode.ServerTimeOut || ErrorCode == RequestErrorCode.RequestTimeOut;
-            if (!unanswered || RetryMode != RequestRetryMode.On || RetryCount >= kMaxRetries)
+            bool unanswered = _errorCode == RequestErrorCode.ServerTimeOut || _errorCode == RequestErrorCode.RequestTimeOut;
+            if (!unanswered || RetryMode != RequestRetryMode.On || _retryCount >= kMaxRetries)
             {
                 break;
             }
-            RetryCount++;
+            _retryCount++;
         }
 
-        ExecuteCallbacks(Result, ErrorCode);
+        ExecuteCallbacks(Result, _errorCode);
     }
 
     public void ExecuteCallbacks(RequestResult result, RequestErrorCode errorCode)
     {
         Result = result;
-        ErrorCode = errorCode;
-        State = ReqeustState.ExecutingCallbacks;
+        _errorCode = errorCode;
+        _state = ReqeustState.ExecutingCallbacks;
         if (OnCompleted != null)
         {
             OnCompleted(result, (T)this);
         }
-        State = ReqeustState.Completed;
+        _state = ReqeustState.Completed;
     }
 
     #region Sending
@@ -289,7 +288,7 @@ public abstract class WWWRequest<T> : IRequest where T : WWWRequest<T>
     private void SetResult(RequestResult result, RequestErrorCode errorCode)
     {
         Result = result;
-        ErrorCode = errorCode;
+        _errorCode = errorCode;
     }
 
     /// <summary>

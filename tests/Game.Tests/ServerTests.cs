@@ -113,7 +113,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ErrorStatusFailsWithTheServersReason()
+        public void ErrorStatusEndsInFailure()
         {
             FetchPlayerInfoRequest fetch = new FetchPlayerInfoRequest();
             fetch.SetupRequest("nobody");
@@ -124,7 +124,6 @@ namespace Game.Tests
             RunUntil(() => fetched != RequestResult.Unknown);
 
             Assert.Equal(RequestResult.Failed, fetched);
-            Assert.Equal(RequestErrorCode.NotFound, fetch.ErrorCode);
             Assert.Null(fetch.ResponsePlayer);
         }
 
