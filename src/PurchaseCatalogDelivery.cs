@@ -1,0 +1,60 @@
+/// <summary>
+/// Delivery of the bought packs to the player's profile: soft currency (with the bonus of the
+/// pack's active discount) to the wallet, power-ups to the inventory, the VIP membership to the
+/// player's stats.
+/// </summary>
+public partial class PurchaseCatalog
+{
+    #region Delivery
+    private MessageListener _deliveryListener;
+
+    partial void RegisterDeliveries()
+    {
+        if (_deliveryListener != null)
+        {
+            return;
+        }
+        _deliveryListener = new MessageListener();
+        _deliveryListener.RegisterMessage(kSoftCurrencyCallback, OnSoftCurrencyPackPurchased);
+        _deliveryListener.RegisterMessage(kPowerUpCallback, OnPowerUpPackPurchased);
+        _deliveryListener.RegisterMessage(kUnlockableCallback, OnUnlockablePackPurchased);
+    }
+
+    private void OnSoftCurrencyPackPurchased(IMessage message)
+    {
+        PackData pack = ((PurchaseCatalogProduct)message).Argument;
+        int amount = pack.SoftCurrencyToGive;
+        PackData.DiscountDetail discount = ConfigPattern<IAPDataConfig, IAPData>.Instance.GetDiscountDetail(pack);
+        if (discount != null)
+        {
+            amount += discount.BonusSoftCurrency;
+        }
+        UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, amount, "IAP " + pack.Id);
+        UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.Wallet);
+    }
+
+    private void OnPowerUpPackPurchased(IMessage message)
+    {
+        PackData pack = ((PurchaseCatalogProduct)message).Argument;
+        if (pack.PowerUpsToGive == null)
+        {
+            return;
+        }
+        foreach (PackData.PowerUpDetail powerUp in pack.PowerUpsToGive)
+        {
+            UnityService<PersistentManager>.Instance.ProfilePowerUpInventory.Add(powerUp.Type, powerUp.Quantity);
+        }
+        UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PowerUpInventory);
+    }
+
+    private void OnUnlockablePackPurchased(IMessage message)
+    {
+        PackData pack = ((PurchaseCatalogProduct)message).Argument;
+        if (ConfigPattern<IAPDataConfig, IAPData>.Instance.IsVipItem(pack.Id))
+        {
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasVipMembership();
+            RaiseVipPurchased();
+        }
+    }
+    #endregion
+}
