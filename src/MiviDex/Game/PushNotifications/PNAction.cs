@@ -3,8 +3,8 @@ namespace MiviDex.Game.PushNotifications {
     /// The push server's request actions (the same names as PNServer's kAction constants).
     /// </summary>
     public static class PNAction {
-        public const string SubscribeToEvent = PNServer.kActionSubscribeToEvent;
-        public const string UpdateSubscription = PNServer.kActionUpdateSubscription;
-        public const string ResetBadges = PNServer.kActionResetBadges;
+        public const string SubscribeToEvent = "SubscribeToEvent";
+        public const string UpdateSubscription = "UpdateSubscription";
+        public const string ResetBadges = "ResetBadges";
     }
 }
