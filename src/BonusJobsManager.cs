@@ -632,12 +632,12 @@ public class BonusJobsManager : UnityService<BonusJobsManager>
                             PlayerStats playerStats = PersistentManager.Instance.ProfilePlayerStats;
                             // Club and ball restrictions compare the enum name with the equipped
                             // item's name. None means the equipment does not matter.
-                            if (jobInfo.ClubTypeRestriction != JobClubType.None &&
+                            if (jobInfo.ClubTypeRestriction != ClubType.None &&
                                 playerStats.EquippedClubName != jobInfo.ClubTypeRestriction.ToString())
                             {
                                 countingGame = false;
                             }
-                            if (jobInfo.BallTypeRestriction != JobBallType.None &&
+                            if (jobInfo.BallTypeRestriction != BallType.None &&
                                 playerStats.EquippedBallName != jobInfo.BallTypeRestriction.ToString())
                             {
                                 countingGame = false;
@@ -680,12 +680,12 @@ public class BonusJobsManager : UnityService<BonusJobsManager>
                     {
                         bool countingGame = true;
                         PlayerStats playerStats = PersistentManager.Instance.ProfilePlayerStats;
-                        if (jobInfo.ClubTypeRestriction != JobClubType.None &&
+                        if (jobInfo.ClubTypeRestriction != ClubType.None &&
                             playerStats.EquippedClubName != jobInfo.ClubTypeRestriction.ToString())
                         {
                             countingGame = false;
                         }
-                        if (jobInfo.BallTypeRestriction != JobBallType.None &&
+                        if (jobInfo.BallTypeRestriction != BallType.None &&
                             playerStats.EquippedBallName != jobInfo.BallTypeRestriction.ToString())
                         {
                             countingGame = false;

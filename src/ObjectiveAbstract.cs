@@ -124,5 +124,13 @@ public abstract class ObjectiveAbstract
 
         return converted;
     }
+
+    /// <summary>
+    /// Debug trace of the objective checks, shown in blue in the console.
+    /// </summary>
+    protected void ShowLog_BlueColor(string text)
+    {
+        Debug.Log("<color=blue>" + text + "</color>");
+    }
     #endregion
 }

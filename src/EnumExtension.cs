@@ -1,0 +1,71 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+
+/// <summary>
+/// Names of enum values for display, and the validity of the equipment and power-up types.
+/// </summary>
+public static class EnumExtension
+{
+    /// <summary>
+    /// The [Description] of the value, or its name when it has none.
+    /// </summary>
+    public static string ToDescription(this Enum value)
+    {
+        string name = value.ToString();
+        FieldInfo field = value.GetType().GetField(name);
+        if (field != null)
+        {
+            DescriptionAttribute description = Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
+            if (description != null)
+            {
+                return description.Description;
+            }
+        }
+        return name;
+    }
+
+    /// <summary>
+    /// A real club: neither None nor COUNT.
+    /// </summary>
+    public static bool IsValid(this ClubType clubType)
+    {
+        return clubType > ClubType.None && clubType < ClubType.COUNT;
+    }
+
+    /// <summary>
+    /// A real ball: neither None nor COUNT.
+    /// </summary>
+    public static bool IsValid(this BallType ballType)
+    {
+        return ballType > BallType.None && ballType < BallType.COUNT;
+    }
+
+    /// <summary>
+    /// A real power-up: from 0 to COUNT - 1 (None is -1).
+    /// </summary>
+    public static bool IsValid(this PowerUpType powerUpType)
+    {
+        return powerUpType >= PowerUpType.PowerShot && powerUpType < PowerUpType.COUNT;
+    }
+
+    /// <summary>
+    /// The localized name of the club of this type in the club config, or the type's name when
+    /// the config has no such club.
+    /// </summary>
+    public static string ToLocalizedString(this ClubType clubType)
+    {
+        ClubStats club = ConfigPattern<ClubConfig, UnityClubConfig>.Instance.Config.ClubStatList.Find(x => x.Type == clubType);
+        return club != null ? club.LocalizeName : clubType.ToString();
+    }
+
+    /// <summary>
+    /// The localized name of the ball of this type in the ball config, or the type's name when
+    /// the config has no such ball.
+    /// </summary>
+    public static string ToLocalizedString(this BallType ballType)
+    {
+        BallStats ball = ConfigPattern<BallConfig, UnityBallConfig>.Instance.Config.BallStatList.Find(x => x.Type == ballType);
+        return ball != null ? ball.LocalizeName : ballType.ToString();
+    }
+}
