@@ -283,7 +283,7 @@ public class GamePlatformServicesManager : MonoBehaviour
 	{
 		_revisionCheckCompleted = true;
 		
-		if (result == RequestResult.Result_Succes)
+		if (result == RequestResult.Succeeded)
 		{
             _revisionStatus = request.ResponseBody.GetString("revisionStatus", string.Empty);
 		}
@@ -532,7 +532,7 @@ public class GamePlatformServicesManager : MonoBehaviour
 
         // Disconnecting first makes connect() pick up the newly chosen account instead of keeping
         // the old connection.
-        if (GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED)
+        if ((GPConnectionState)GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED)
         {
             SA_Singleton<GooglePlayConnection>.instance.disconnect(); // Remove the previous choice to connect to Google Play
         }

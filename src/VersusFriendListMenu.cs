@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.ootii.Messages;
 
 /// <summary>
 /// Lists the player's friends with a challenge button each, plus an invite button for friends who
@@ -136,7 +135,7 @@ public class VersusFriendListMenu : MonoBehaviour
 
     void OnGetFriendsRequestComplete(RequestResult result, GetFriendsRequest request)
     {
-        if (result == RequestResult.Success)
+        if (result == RequestResult.Succeeded)
         {
             // Empty-list check reads the request's result, while FillFriendsList reads the
             // manager's FriendsList.
