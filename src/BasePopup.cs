@@ -29,18 +29,22 @@ public class BasePopup : MonoBehaviour
     /// </summary>
     protected virtual float DistanceToNearPlane
     {
-        get { return 1f; }
+        get { return 0.1f; }
     }
 
     /// <summary>
-    /// Puts the popup under the parent, at its origin, with its scale set for that parent.
+    /// Puts the popup under the parent, at its origin (keeping its depth), with its scale set for
+    /// that parent from the scale it had.
     /// </summary>
     protected void SetParent(Transform parent)
     {
+        Vector3 position = CachedTransform.localPosition;
+        float scale = CachedTransform.localScale.x;
+
         CachedTransform.parent = parent;
-        CachedTransform.localPosition = Vector3.zero;
+        CachedTransform.localPosition = new Vector3(0f, 0f, position.z);
         CachedTransform.localRotation = Quaternion.identity;
-        SetScale(1f);
+        SetScale(scale);
     }
 
     /// <summary>
@@ -48,38 +52,49 @@ public class BasePopup : MonoBehaviour
     /// </summary>
     protected virtual void SetScale(float scaleFactor)
     {
-        CachedTransform.localScale = Vector3.one * scaleFactor;
+        CachedTransform.localScale = new Vector3(scaleFactor, scaleFactor, scaleFactor);
     }
 
     /// <summary>
-    /// Moves the popup under the UI camera that is active now (there is one per camera set), in
-    /// front of its near plane. Does nothing when no UI camera is active.
+    /// Moves the popup under the game UI camera of greatest depth that is active now, centred on
+    /// the screen just in front of its near plane, with all its children in front of it. Does
+    /// nothing when there is no camera.
     /// </summary>
     protected void AttachToActiveUICam()
     {
-        UICamera activeUICamera = null;
-        foreach (UICamera uiCamera in FindObjectsOfType<UICamera>())
+        Camera uiCamera = null;
+        foreach (Camera camera in Camera.allCameras)
         {
-            if (uiCamera.isActiveAndEnabled)
+            if (uiCamera == null)
             {
-                activeUICamera = uiCamera;
-                break;
+                uiCamera = camera;
+            }
+            else if (camera.gameObject.activeInHierarchy && camera.gameObject.layer == GameConst.kGameUILayerMask && camera.depth > uiCamera.depth)
+            {
+                uiCamera = camera;
             }
         }
-        if (activeUICamera == null)
+        if (uiCamera == null)
         {
             return;
         }
 
-        Transform cameraTransform = activeUICamera.transform;
-        if (CachedTransform.parent != cameraTransform)
+        // The child nearest to the camera decides how far the popup steps back.
+        float maxZPos = 0f;
+        for (int i = 0; i < CachedTransform.childCount; i++)
         {
-            SetParent(cameraTransform);
+            float z = CachedTransform.GetChild(i).localPosition.z;
+            if (z < maxZPos)
+            {
+                maxZPos = z;
+            }
         }
 
-        Camera camera = activeUICamera.GetComponent<Camera>();
-        float nearPlane = camera != null ? camera.nearClipPlane : 0f;
-        Vector3 position = CachedTransform.localPosition;
-        CachedTransform.localPosition = new Vector3(position.x, position.y, nearPlane + DistanceToNearPlane);
+        SetParent(uiCamera.transform);
+
+        CachedTransform.position = uiCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, uiCamera.nearClipPlane + DistanceToNearPlane));
+        Vector3 localPosition = CachedTransform.localPosition;
+        localPosition.z -= maxZPos - 1f;
+        CachedTransform.localPosition = localPosition;
     }
 }
