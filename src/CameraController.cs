@@ -204,16 +204,19 @@ public class CameraController : ManagerSingleton<CameraController>
     }
 
     /// <summary>
-    /// Leaves the current view and resets every view for the next shot.
+    /// Resets every view for the next shot and makes the aiming view current. The view that was
+    /// current is dropped without its exit, which would take the camera off the rig the aiming
+    /// camera has just been placed on.
     /// </summary>
     public void Reset()
     {
-        ChangeState(CameraState.None);
         foreach (BaseCameraState state in _states.Values)
         {
             state.Reset();
         }
         _flyThroughPlayed = false;
+        _curCamera = null;
+        AimingView();
     }
     #endregion Views
 

@@ -67,7 +67,8 @@ public class SimulationManager : ManagerSingleton<SimulationManager>
     }
 
     /// <summary>
-    /// A launched ball that has come to rest on the ground (or in the cup) ends the shot.
+    /// A launched ball that has come to rest on the ground (or in the cup) ends the shot, which
+    /// counts a stroke of the yards it went.
     /// </summary>
     private void FixedUpdate()
     {
@@ -76,6 +77,7 @@ public class SimulationManager : ManagerSingleton<SimulationManager>
             _shotInProgress = false;
             Ball.Instance.Stop();
             ManagerSingleton<SimulationStats>.Instance.UpdateShotsEndStats();
+            UnityService<ScoreManager>.Instance.AddShot(ManagerSingleton<SimulationStats>.Instance.TotalYardsThisShot);
             SetShotMachineDone();
             if (OnShotEnded != null)
             {
@@ -173,9 +175,14 @@ public class SimulationManager : ManagerSingleton<SimulationManager>
         }
     }
 
+    /// <summary>
+    /// Between shots: no shot is under way and a forced putt is over, so the next shot follows the
+    /// ground again.
+    /// </summary>
     public void ResetForNextShot()
     {
-        ManagerSingleton<SimulationStats>.Instance.ResetBeforeNextShot();
+        _shotInProgress = false;
+        _forcePutting = false;
     }
 
     /// <summary>
@@ -187,12 +194,17 @@ public class SimulationManager : ManagerSingleton<SimulationManager>
     }
 
     /// <summary>
-    /// Mulligan: the shot is taken back, the ball returns to where it was hit from.
+    /// Mulligan: the last shot is taken back. Its stroke is uncounted and, behind a fade, the ball
+    /// goes back to where it was hit from, as at the end of a shot.
     /// </summary>
     public void ApplyMulligan()
     {
         ManagerSingleton<SimulationStats>.Instance.MulliganApplied = true;
-        Ball.Instance.Stop();
+        UnityService<ScoreManager>.Instance.ShotsForLevel = UnityService<ScoreManager>.Instance.LastShotsForLevel;
+        ManagerSingleton<SimulationStats>.Instance.ResetEndPositionThisShot();
+        SimulationShotEnded shotEnded = ManagerSingleton<SimulationCallbacks>.Instance.GetComponent<SimulationShotEnded>();
+        ManagerSingleton<HUDController>.Instance.CameraFade.FadeOutEndedCallBack += shotEnded.OnFadeDone;
+        ManagerSingleton<HUDController>.Instance.CameraFade.StartFadeOutTransition(0f);
     }
 
     public void Pause()
@@ -267,8 +279,12 @@ public class SimulationManager : ManagerSingleton<SimulationManager>
         DeactivatePuttingGuides();
     }
 
+    /// <summary>
+    /// A shot taken ends a restart or a mulligan.
+    /// </summary>
     private void ShotStarted()
     {
+        ManagerSingleton<SimulationStats>.Instance.ResetBeforeNextShot();
         _shotInProgress = true;
         if (OnShotStarted != null)
         {
