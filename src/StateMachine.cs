@@ -38,7 +38,8 @@ public class StateMachine : MonoBehaviour
 /// <summary>
 /// A state machine component that drives the object of type T1 on the same GameObject. Its states
 /// are the components named after the values of the flags enum T2 (one bit each); the lowest value
-/// is the start state.
+/// is the start state. Once a state is entered, by StartStateMachine or ChangeState, it gets the
+/// frame updates.
 /// </summary>
 public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 : struct, Enum
 {
@@ -94,7 +95,7 @@ public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 :
 
     protected virtual void Update()
     {
-        if (_step == ProcessionStep.Running)
+        if (_currentState != null)
         {
             _currentState.Execute();
         }
@@ -102,7 +103,7 @@ public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 :
 
     protected virtual void FixedUpdate()
     {
-        if (_step == ProcessionStep.Running)
+        if (_currentState != null)
         {
             _currentState.FixedExecute();
         }
@@ -110,7 +111,7 @@ public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 :
 
     protected virtual void LateUpdate()
     {
-        if (_step == ProcessionStep.Running)
+        if (_currentState != null)
         {
             _currentState.LateExecute();
         }
