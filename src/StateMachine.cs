@@ -201,7 +201,7 @@ public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 :
         {
             string name = id.ToString();
             Type stateType = stateTypes.Find(t => t.Name == name);
-            if (stateType == null)
+            if (stateType == null && name.StartsWith("State"))
             {
                 string part = name.Substring("State".Length);
                 stateType = stateTypes.Find(t => t.Name.StartsWith("State") && t.Name.EndsWith(part));
