@@ -578,7 +578,7 @@ public class HUDController : AbstractMenu<HUDController>
 	{
 		if (!MessagePopup.Instance.IsShowing())
 		{
-			if (UnityService<TransientDataManager>.Instance.IsVersusGame() && UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.CustomData.LimitOnPowerups == TurnBasedMatchCustomData.LimitPowerups.NoPowerups)
+			if (UnityService<TransientDataManager>.Instance.IsVersusGame() && UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.CustomData.LimitOnPowerups == TurnBasedMatchManager.PowerUpLimit.none)
 			{
 				MessagePopup.Instance.ShowTutorial("id_powerUp_notAllowedVersus");
 			}
@@ -684,7 +684,7 @@ public class HUDController : AbstractMenu<HUDController>
 			// button shown.
 			if (UnityService<TransientDataManager>.Instance.CurrentGameMode != TransientDataManager.GameMode.Replay && UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasCompletedFtue)
 			{
-				if (UnityService<TransientDataManager>.Instance.IsVersusGame() && UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.CustomData.LimitOnPowerups == TurnBasedMatchCustomData.LimitPowerups.NoPowerups)
+				if (UnityService<TransientDataManager>.Instance.IsVersusGame() && UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.CustomData.LimitOnPowerups == TurnBasedMatchManager.PowerUpLimit.none)
 				{
 					this.DisablePowerUpButton();
 				}
@@ -1431,7 +1431,7 @@ public class HUDController : AbstractMenu<HUDController>
 		this.PrepareForNextShot();
 		this.ActivateHudPanel(true);
 		// The button is re-enabled unless this is a versus match that bans power-ups.
-		if (!UnityService<TransientDataManager>.Instance.IsVersusGame() || UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.CustomData.LimitOnPowerups != TurnBasedMatchCustomData.LimitPowerups.NoPowerups)
+		if (!UnityService<TransientDataManager>.Instance.IsVersusGame() || UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.CustomData.LimitOnPowerups != TurnBasedMatchManager.PowerUpLimit.none)
 		{
 			this.EnablePowerUpButton();
 		}

@@ -299,7 +299,7 @@ public class PauseMenu : SlidingMenu<PauseMenu>
 
         // Quitting a ranked match, or a friend match already in progress, counts as forfeiting, so
         // a stronger warning is shown.
-        if (TransientDataManager.Instance.CurrentGameMode == TransientDataManager.GameMode.Versus && ((TransientDataManager.Instance.CurrentVersusMode == TransientDataManager.VersusMode.Friend && PersistentManager.Instance.ProfilePlayerStats.GetVersusMatchInProgressId().Length > 0) || TransientDataManager.Instance.CurrentVersusMode == TransientDataManager.VersusMode.Ranked))
+        if (TransientDataManager.Instance.CurrentGameMode == TransientDataManager.GameMode.Versus && ((TransientDataManager.Instance.CurrentVersusMode == TransientDataManager.VersusMode.Friendly && PersistentManager.Instance.ProfilePlayerStats.GetVersusMatchInProgressId().Length > 0) || TransientDataManager.Instance.CurrentVersusMode == TransientDataManager.VersusMode.Ranked))
         {
             MessagePopup.Instance.Show(Localization.instance.Get("id_pauseMenu_quit_forfeit_warning"), Localization.instance.Get("id_common_yes"), Localization.instance.Get("id_common_no"), OnQuitGame, string.Empty);
         }
@@ -343,7 +343,7 @@ public class PauseMenu : SlidingMenu<PauseMenu>
             {
                 TransientDataManager.Instance.OnQuitSinglePlayerHole = true;
             }
-            if (TransientDataManager.Instance.CurrentGameMode == TransientDataManager.GameMode.Versus && TransientDataManager.Instance.CurrentVersusMode == TransientDataManager.VersusMode.Friend && PersistentManager.Instance.ProfilePlayerStats.GetVersusMatchInProgressId().Length > 0)
+            if (TransientDataManager.Instance.CurrentGameMode == TransientDataManager.GameMode.Versus && TransientDataManager.Instance.CurrentVersusMode == TransientDataManager.VersusMode.Friendly && PersistentManager.Instance.ProfilePlayerStats.GetVersusMatchInProgressId().Length > 0)
             {
                 // Assumes CurrentTurnBasedMatch is set whenever a friend match ID is stored.
                 TurnBasedMatchManager.Instance.LeaveMatch(TurnBasedMatchManager.Instance.CurrentTurnBasedMatch.Id);

@@ -64,13 +64,13 @@ public class ServerDataContainer
             if (_turnBasedMatches.Count > 0)
             {
                 // A match id carried in the container takes precedence. Failing that, friendly
-                // matches and rematches are keyed by the requested id.
+                // matches are keyed by the requested id.
                 if (match != -1 && !string.IsNullOrEmpty(request.RequestTurnBasedMatchDataContainer.IdMatch))
                 {
                     OnMatchDataReceived(request.RequestTurnBasedMatchDataContainer, turnBasedMatchGameDataContainer.IdMatch);
                 }
                 else
-                if (match != -1 && _turnBasedMatches.Count > match && (_turnBasedMatches[match].IsFriendlyMatch() || _turnBasedMatches[match].IsRematch()))
+                if (match != -1 && _turnBasedMatches.Count > match && _turnBasedMatches[match].IsFriendlyMatch())
                     OnMatchDataReceived(turnBasedMatchGameDataContainer, request.RequestedMatchId);
                 else
                     OnMatchDataReceived(request.RequestTurnBasedMatchDataContainer, turnBasedMatchGameDataContainer.IdMatch);

@@ -413,11 +413,10 @@ public class TickerController
             foreach (var match in UnityService<TurnBasedMatchManager>.Instance.TurnBasedMatches)
             {
                 var index = UnityService<TurnBasedMatchManager>.Instance.GetSlotNumFromMatchId(match.Id);
-                // _matchStates may be shorter than the slot index, so it is checked before
-                // indexing.
-                if (UnityService<TurnBasedMatchManager>.Instance._matchStates.Count > index)
+                // The slot index is checked against the match list before its state is read.
+                if (UnityService<TurnBasedMatchManager>.Instance.TurnBasedMatches.Count > index)
                 {
-                    UpdateOneOnOneTicker((counter++) + ". MatchStatus : " + match.MatchStatus + " & MatchState : " + UnityService<TurnBasedMatchManager>.Instance._matchStates[index], string.Empty);
+                    UpdateOneOnOneTicker((counter++) + ". MatchStatus : " + match.MatchStatus + " & MatchState : " + UnityService<TurnBasedMatchManager>.Instance.GetMatchState(index), string.Empty);
                 }
                 else
                 {

@@ -30,6 +30,7 @@ namespace GameServer
             DailyHandlers dailies = new DailyHandlers(state);
             PurchaseHandlers purchases = new PurchaseHandlers();
             PushHandlers push = new PushHandlers(state);
+            MatchHandlers matches = new MatchHandlers(state);
 
             table.Add("GET", "/revision", status.GetRevision);
             table.Add("GET", "/ping", status.Ping);
@@ -45,6 +46,20 @@ namespace GameServer
             table.Add("PUT", "/push/subscribers/{id}", push.UpdateSubscriber);
             table.Add("POST", "/push/subscribers/{id}/subscriptions/{event}", push.SubscribeToEvent);
             table.Add("POST", "/push/event/{event}", push.TriggerEvent);
+            table.Add("POST", "/players/{id}/matches", matches.Challenge);
+            table.Add("GET", "/players/{id}/matches", matches.List);
+            table.Add("POST", "/players/{id}/matches/ranked/{rankLevel}", matches.CreateRanked);
+            table.Add("GET", "/players/{id}/matches/ranked/{rankLevel}", matches.FindRanked);
+            table.Add("POST", "/players/{id}/matches/{matchId}/join", matches.Join);
+            table.Add("POST", "/players/{id}/matches/{matchId}/decline", matches.Decline);
+            table.Add("POST", "/players/{id}/matches/{matchId}/leave", matches.Leave);
+            table.Add("POST", "/players/{id}/matches/{matchId}/finish", matches.Finish);
+            table.Add("POST", "/players/{id}/matches/{matchId}/cancel", matches.Cancel);
+            table.Add("PUT", "/players/{id}/matches/{matchId}/data", matches.PutData);
+            table.Add("GET", "/matches/{matchId}/data", matches.GetData);
+            table.Add("GET", "/players/{id}/legacy-matches", matches.ListLegacy);
+            table.Add("POST", "/notifications/direct", matches.CreateDirectNotification);
+            table.Add("DELETE", "/notifications/direct/{replaceToken}", matches.DeleteDirectNotification);
             return table;
         }
 

@@ -45,6 +45,12 @@ namespace GameServer
         public Dictionary<string, ServerSubscriber> Subscribers = new Dictionary<string, ServerSubscriber>();
 
         /// <summary>
+        /// Turn-based matches by id, in creation order; direct notifications by replace token.
+        /// </summary>
+        public Dictionary<string, ServerMatch> Matches = new Dictionary<string, ServerMatch>();
+        public Dictionary<string, JsonObject> DirectNotifications = new Dictionary<string, JsonObject>();
+
+        /// <summary>
         /// The week's dailies, made once per week number.
         /// </summary>
         public int DailiesWeek = -1;
