@@ -1,0 +1,234 @@
+// Kept out of the build until TurnBasedMatchManager and its profile, score and replay types build
+// (see the versus report): define VERSUS_BUILDS, or drop this guard, once they are in the build.
+#if VERSUS_BUILDS
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Two players' 1-vs-1 matches through TurnBasedMatchManager against the game server's
+    /// stand-in, started in-process on a free loopback port; one process plays both players by
+    /// switching the logged-in user.
+    /// </summary>
+    [Collection("Engine")]
+    public class VersusTests : IDisposable
+    {
+        private const string kPlayerA = "player-a";
+        private const string kPlayerB = "player-b";
+
+        /// <summary>
+        /// The game type of src/Resources/VersusGameDataSettings.json with an entry fee of 100.
+        /// </summary>
+        private const int kGameTypeId = 0;
+
+        private readonly GameServerHost _server;
+
+        public VersusTests()
+        {
+            Engine.Reset();
+            _server = new GameServerHost(FreePort());
+            _server.Start();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
+            WWWCache.Instance.InitServerURL();
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
+            WWWCache.Instance.Reset();
+            Engine.Reset();
+        }
+
+        private static TurnBasedMatchManager Manager
+        {
+            get { return UnityService<TurnBasedMatchManager>.Instance; }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static void RunUntil(Func<bool> done)
+        {
+            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "timed out");
+                Engine.Run(1, 0.02f);
+                Thread.Sleep(2);
+            }
+        }
+
+        /// <summary>
+        /// Logs the player in and lists the player's matches, waiting for the data of each, as the
+        /// versus menu does on opening.
+        /// </summary>
+        private static void ListMatchesAs(string playerId)
+        {
+            WWWCache.Instance.LoginUserId = playerId;
+            bool listed = false;
+            TurnBasedMatchManager.MatchInfoRequestFinishedHandler onListed = () => listed = true;
+            Manager.MatchInfoRequestFinished += onListed;
+            Manager.GetAllMatches();
+            RunUntil(() => listed && Manager.TurnBasedMatches.TrueForAll(m => Manager.HasMatchData(m.Id)));
+            Manager.MatchInfoRequestFinished -= onListed;
+        }
+
+        private static WWWPlayer.TurnBasedMatchCreationData FriendlyBet()
+        {
+            WWWPlayer.TurnBasedMatchCreationData data = new WWWPlayer.TurnBasedMatchCreationData();
+            data.GameTypeId = kGameTypeId;
+            data.IsRandomOpponent = false;
+            data.IsBetting = true;
+            data.LevelsToPlay.Add(1);
+            return data;
+        }
+
+        private static string ChallengeBAsA()
+        {
+            WWWCache.Instance.LoginUserId = kPlayerA;
+            Manager.IssueChallenge(kPlayerB, FriendlyBet());
+            RunUntil(() => Manager.TurnBasedMatches.Count == 1);
+            return Manager.TurnBasedMatches[0].Id;
+        }
+
+        private static void PlayTurn(string matchId, int strokes)
+        {
+            Manager.AddAndSendTurnData(matchId, 1, strokes, 100, null, true, new LevelReplay());
+            RunUntil(() => UnityService<PersistentManager>.Instance.ProfilePendingNetworkRequests.GetPendingNetworkRequest(matchId) == null);
+        }
+
+        [Fact]
+        public void ChallengedPlayerJoinsBothPlayAndTheMatchFinishesWithItsWinner()
+        {
+            string matchId = ChallengeBAsA();
+
+            ListMatchesAs(kPlayerB);
+            Assert.Equal(TurnBasedMatchManager.MatchState.IAmInvited, Manager.GetMatchState(matchId));
+            Manager.JoinMatch(matchId);
+            RunUntil(() => Manager.GetMatchState(matchId) == TurnBasedMatchManager.MatchState.MyTurn);
+            PlayTurn(matchId, 3);
+            Assert.Equal(TurnBasedMatchManager.MatchState.NotMyTurn, Manager.GetMatchState(matchId));
+
+            ListMatchesAs(kPlayerA);
+            Assert.Equal(TurnBasedMatchManager.MatchState.MyTurn, Manager.GetMatchState(matchId));
+            PlayTurn(matchId, 5);
+            Assert.Equal(TurnBasedMatchManager.MatchState.GameComplete, Manager.GetMatchState(matchId));
+            Assert.Equal(TurnBasedMatchManager.TurnBasedMatchWinning.Losing, Manager.GetWinningOrLosing(matchId));
+            Manager.FinishMatch(matchId);
+            RunUntil(() => Manager.GetMatch(matchId) == null);
+
+            ListMatchesAs(kPlayerB);
+            Assert.Equal(TurnBasedMatchManager.TurnBasedMatchWinning.Winning, Manager.GetWinningOrLosing(matchId));
+            Manager.FinishMatch(matchId);
+            RunUntil(() => Manager.GetMatch(matchId) == null);
+
+            ServerMatch onServer = _server.State.Matches[matchId];
+            Assert.All(onServer.Participants, p => Assert.Equal("Done", p.Status));
+        }
+
+        [Fact]
+        public void DeclinedChallengeIsCancelledWithTheEntryFeeRefunded()
+        {
+            string matchId = ChallengeBAsA();
+            ListMatchesAs(kPlayerB);
+            Manager.DeclineMatch(matchId);
+            RunUntil(() => Manager.GetMatch(matchId) == null);
+
+            ListMatchesAs(kPlayerA);
+            Assert.Equal(TurnBasedMatchManager.MatchState.OpponentDeclined, Manager.GetMatchState(matchId));
+            Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
+            int before = wallet.GetValue(WalletName.SoftCurrency);
+            Manager.CancelMatch(matchId);
+            RunUntil(() => Manager.GetMatch(matchId) == null);
+
+            Assert.Equal(before + 100, wallet.GetValue(WalletName.SoftCurrency));
+            Assert.Equal("Canceled", _server.State.Matches[matchId].Status);
+        }
+
+        [Fact]
+        public void RankedMatchNobodyJoinedInTimeIsCancelledWithTheEntryFeeRefunded()
+        {
+            WWWCache.Instance.LoginUserId = kPlayerA;
+            WWWPlayer.TurnBasedMatchCreationData data = new WWWPlayer.TurnBasedMatchCreationData();
+            data.GameTypeId = kGameTypeId;
+            data.LevelsToPlay.Add(1);
+            WWWPlayer.TurnBasedMatchFullGameData firstTurn = new WWWPlayer.TurnBasedMatchFullGameData();
+            firstTurn.AddTurnResult(kPlayerA, 1, 4, 100);
+            PendingNetworkRequests pending = UnityService<PersistentManager>.Instance.ProfilePendingNetworkRequests;
+            pending.AddPendingCreateRankedRequest(kPlayerA, data, firstTurn);
+            pending.SendCreateRankedRequest();
+            RunUntil(() => pending.Requests.Count == 0);
+            string matchId = Manager.TurnBasedMatches[0].Id;
+
+            // A day and more without an opponent.
+            ServerMatch onServer = _server.State.Matches[matchId];
+            onServer.Timestamp = onServer.Timestamp.AddHours(-25);
+            onServer.DataTimestamp = onServer.DataTimestamp.AddHours(-25);
+            ListMatchesAs(kPlayerA);
+            Assert.Equal(TurnBasedMatchManager.MatchState.WaitingForJoinExpired, Manager.GetMatchState(matchId));
+
+            Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
+            int before = wallet.GetValue(WalletName.SoftCurrency);
+            ListMatchesAs(kPlayerA);
+            RunUntil(() => Manager.GetMatch(matchId) == null && wallet.GetValue(WalletName.SoftCurrency) != before);
+
+            Assert.Equal(before + 100, wallet.GetValue(WalletName.SoftCurrency));
+            Assert.Equal("Canceled", onServer.Status);
+        }
+
+        [Fact]
+        public void ReplaySurvivesTheDeflateAndBase64RoundTrip()
+        {
+            LevelReplay replay = new LevelReplay();
+            replay.LevelNum = 7;
+            replay.WindForce = 2.5f;
+            replay.WindDirection = new WWWSerializable.Vector3(new Vector3(1f, 0f, -1f));
+            ShotReplay shot = new ShotReplay();
+            for (int i = 0; i < 3; i++)
+            {
+                shot.BallTrajectory.Add(new ShotReplay.BallFrameData { FrameNum = i, Position = new WWWSerializable.Vector3(new Vector3(i, 2f * i, 0.5f)) });
+            }
+            replay.ShotReplays.Add(shot);
+
+            string packed = ReplayDataUtils.GetDeflatedBase64(replay);
+            LevelReplay unpacked = ReplayDataUtils.GetReplayFromDeflatedBase64(packed);
+
+            Assert.Equal(7, unpacked.LevelNum);
+            Assert.Equal(2.5f, unpacked.WindForce);
+            Assert.Equal(new Vector3(1f, 0f, -1f), unpacked.WindDirection.ToUEVector3());
+            Assert.Equal(3, unpacked.ShotReplays[0].BallTrajectory.Count);
+            Assert.Equal(new Vector3(2f, 4f, 0.5f), unpacked.ShotReplays[0].BallTrajectory[2].Position.ToUEVector3());
+        }
+
+        [Fact]
+        public void CrunchKeepsEveryFourthFrameAndTheLast()
+        {
+            LevelReplay replay = new LevelReplay();
+            ShotReplay shot = new ShotReplay();
+            for (int i = 0; i < 10; i++)
+            {
+                shot.BallTrajectory.Add(new ShotReplay.BallFrameData { FrameNum = i, Position = new WWWSerializable.Vector3(new Vector3(i, 0f, 0f)) });
+            }
+            replay.ShotReplays.Add(shot);
+
+            LevelReplay crunched = ReplayDataUtils.CrunchData(replay, ReplayDataUtils.CrunchAlgorithm.ThreeQuarters);
+
+            Assert.Equal(new[] { 0, 4, 8, 9 }, crunched.ShotReplays[0].BallTrajectory.ConvertAll(f => f.FrameNum).ToArray());
+            Assert.Equal(10, replay.ShotReplays[0].BallTrajectory.Count);
+        }
+    }
+}
+#endif
