@@ -142,10 +142,10 @@ public class BaseWeeklyLeaderboardMenu<T, M> : MonoBehaviour
 
     public virtual void EnableCurrentLeaderboard()
     {
-        // Walks every collection up to TOTAL, so exactly one board is active and highlighted and
+        // Walks every collection up to Count, so exactly one board is active and highlighted and
         // the rest are off.
         for (LeaderboardCollection collection = LeaderboardCollection.PUBLIC;
-             collection < LeaderboardCollection.TOTAL;
+             collection < LeaderboardCollection.Count;
              collection++)
         {
             if (collection == _currentCollection)

@@ -571,7 +571,7 @@ public class BonusJobsManager : UnityService<BonusJobsManager>
                 }
             }
         }
-        else if (jobInfo.GameMode == JobGameMode.Classic)
+        else if (jobInfo.GameMode == JobGameMode.SinglePlayer)
         {
 
         }
@@ -751,8 +751,8 @@ public class BonusJobsManager : UnityService<BonusJobsManager>
 
     private bool CheckPlayingMode(BonusJobInfo jobInfo)
     {
-        if (jobInfo.GameMode == JobGameMode.Classic &&
-            TransientDataManager.Instance.CurrentGameMode == TransientDataManager.GameMode.Classic)
+        if (jobInfo.GameMode == JobGameMode.SinglePlayer &&
+            TransientDataManager.Instance.CurrentGameMode == TransientDataManager.GameMode.SinglePlayer)
         {
             // valide classic game mode job
             return true;

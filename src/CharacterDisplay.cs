@@ -273,7 +273,7 @@ public class CharacterDisplay
 		{
 			_golfer.EnableClubContainer(false);
 
-			if(UnityService<PersistentManager>.Instance.ProfileCustomization.Gender == GolferGender.MALE)
+			if(UnityService<PersistentManager>.Instance.ProfileCustomization.Gender == GolferGender.Male)
 			{
 				_golfer.GolferAnimator.SetFloat("Gender", 0f);
 			}
@@ -460,7 +460,7 @@ public class CharacterDisplay
 			string path = string.Empty;
 			bool isMale = false;
 		
-			if(UnityService<PersistentManager>.Instance.ProfileCustomization.Gender == GolferGender.MALE)
+			if(UnityService<PersistentManager>.Instance.ProfileCustomization.Gender == GolferGender.Male)
 			{
 				isMale = true;
 				path = "Customization/Asset/Male/Prefabs/Body/";
@@ -608,7 +608,7 @@ public class CharacterDisplay
 
                             // Gender is read from the data captured at request time, not from the
                             // current profile, so it matches the mesh that was requested.
-                            if (data.InGender == GolferGender.MALE)
+                            if (data.InGender == GolferGender.Male)
                             {
                                 _golfer.GolferAnimator.SetFloat("Gender", 0f);
                             }
@@ -744,7 +744,7 @@ public class CharacterDisplay
 
             Vector3 finalPosition = Vector3.zero;
             // The hat close-up uses a separate anchor for each gender.
-            if (UnityService<PersistentManager>.Instance.ProfileCustomization.Gender == GolferGender.MALE)
+            if (UnityService<PersistentManager>.Instance.ProfileCustomization.Gender == GolferGender.Male)
 			    finalPosition = _hatMaleCameraTransfo.position;
             else
                 finalPosition = _hatFemaleCameraTransfo.position;

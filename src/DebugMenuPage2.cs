@@ -104,9 +104,9 @@ public class DebugMenuPage2 : DebugMenuPageBase
 
 	public void OnGolferGenderPrevClick()
 	{
-		// The enum is cast to int for the index helper, with COUNT as the bound and MALE as the
+		// The enum is cast to int for the index helper, with COUNT as the bound and Male as the
 		// first value, and the result is cast back.
-		int newIdx = GetPrevIndex((int)UnityService<PersistentManager>.Instance.ProfileCustomization.Gender, (int)GolferGender.COUNT, (int)GolferGender.MALE);
+		int newIdx = GetPrevIndex((int)UnityService<PersistentManager>.Instance.ProfileCustomization.Gender, (int)GolferGender.COUNT, (int)GolferGender.Male);
 		UnityService<PersistentManager>.Instance.ProfileCustomization.Gender = (GolferGender)newIdx;
 		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.Customization);
 		GolferGenderValue.SetValue(UnityService<PersistentManager>.Instance.ProfileCustomization.Gender.ToString());
@@ -114,7 +114,7 @@ public class DebugMenuPage2 : DebugMenuPageBase
 
 	public void OnGolferGenderNextClick()
 	{
-		int newIdx = GetNextIndex((int)UnityService<PersistentManager>.Instance.ProfileCustomization.Gender, (int)GolferGender.COUNT, (int)GolferGender.MALE);
+		int newIdx = GetNextIndex((int)UnityService<PersistentManager>.Instance.ProfileCustomization.Gender, (int)GolferGender.COUNT, (int)GolferGender.Male);
 		UnityService<PersistentManager>.Instance.ProfileCustomization.Gender = (GolferGender)newIdx;
 		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.Customization);
 		GolferGenderValue.SetValue(UnityService<PersistentManager>.Instance.ProfileCustomization.Gender.ToString());

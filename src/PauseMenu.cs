@@ -339,7 +339,7 @@ public class PauseMenu : SlidingMenu<PauseMenu>
     {
         if (buttonIndex == 0)
         {
-            if (TransientDataManager.Instance.CurrentGameMode == TransientDataManager.GameMode.Regular)
+            if (TransientDataManager.Instance.CurrentGameMode == TransientDataManager.GameMode.SinglePlayer)
             {
                 TransientDataManager.Instance.OnQuitSinglePlayerHole = true;
             }
