@@ -170,7 +170,7 @@ public class ChartboostManager : UnityService<ChartboostManager>
     {
         if (MapMenu.Instance != null)
         {
-            MapMenu.Instance.BlockMapMenu();
+            MapMenu.Instance.SetInputEnabled(false);
         }
     }
 
@@ -178,7 +178,7 @@ public class ChartboostManager : UnityService<ChartboostManager>
     {
         if (MapMenu.Instance != null)
         {
-            MapMenu.Instance.UnBlockMapMenu();
+            MapMenu.Instance.SetInputEnabled(true);
         }
     }
     #endregion

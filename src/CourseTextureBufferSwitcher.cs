@@ -82,8 +82,8 @@ public class CourseTextureBufferSwitcher : MonoBehaviour
                 continue;
             }
 
-            // Initial courses load from streaming assets; the others come from downloaded content.
-            var texInfo = new TextureInfo(_courseTexturePrefix + courseInfo.CourseThemeName, courseInfo.InitialCourse ? TextureInfo.AssetLocation.STREAMING : TextureInfo.AssetLocation.DOWNLOADED);
+            // Initial courses load from the game's resources; the others come from downloaded bundles.
+            var texInfo = new TextureInfo(_courseTexturePrefix + courseInfo.CourseThemeName, courseInfo.InitialCourse ? TextureInfo.AssetLocation.Resource : TextureInfo.AssetLocation.Bundle);
 
             _courseTextureBuffer.AddBuffer(texInfo);
         }
