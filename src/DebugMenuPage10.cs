@@ -183,7 +183,7 @@ public class DebugMenuPage10 : DebugMenuPageBase
   private void OnPrevLeague()
   {
     int curVal = Cheats.CurrentLeagueOverride;
-    int newVal = GetPrevIndex(curVal, (int)LeagueType.COUNT, 1);
+    int newVal = GetPrevIndex(curVal, System.Enum.GetNames(typeof(LeagueType)).Length, 1);
     Cheats.CurrentLeagueOverride = newVal;
     UpdateCurrentLeague();
   }
@@ -191,7 +191,7 @@ public class DebugMenuPage10 : DebugMenuPageBase
   private void OnNextLeague()
   {
     int curVal = Cheats.CurrentLeagueOverride;
-    int newVal = GetNextIndex(curVal, (int)LeagueType.COUNT, 1);
+    int newVal = GetNextIndex(curVal, System.Enum.GetNames(typeof(LeagueType)).Length, 1);
     Cheats.CurrentLeagueOverride = newVal;
     UpdateCurrentLeague();
   }
@@ -211,14 +211,14 @@ public class DebugMenuPage10 : DebugMenuPageBase
 
   private void OnPrevDailyDay()
   {
-    int index = GetPrevIndex((int)Cheats.DailyDayOverride, (int)DailyWeekTable.Day.COUNT, 0);
+    int index = GetPrevIndex((int)Cheats.DailyDayOverride, System.Enum.GetNames(typeof(DailyWeekTable.Day)).Length, 0);
     Cheats.DailyDayOverride = (DailyWeekTable.Day)(index);
     UpdateDailyDay();
   }
 
   private void OnNextDailyDay()
   {
-    int index = GetNextIndex((int)Cheats.DailyDayOverride, (int)DailyWeekTable.Day.COUNT, 0);
+    int index = GetNextIndex((int)Cheats.DailyDayOverride, System.Enum.GetNames(typeof(DailyWeekTable.Day)).Length, 0);
     Cheats.DailyDayOverride = (DailyWeekTable.Day)(index);
     UpdateDailyDay();
   }

@@ -44,7 +44,7 @@ namespace WWWPlayer
         public int NbAttempt = 0;
         public List<HoleToPlayInfo> HoleToPlay = new List<HoleToPlayInfo>();
 
-        public DailyWeekTable.Day CurrentDay = DailyWeekTable.Day.Undefined;
+        public DailyWeekTable.Day CurrentDay = (DailyWeekTable.Day)(-1); // no day until the week table gives one
 
         public List<int> RewardsAcquiredtIndex = new List<int>();
         public List<int> NewRewardsIndex = new List<int>();
