@@ -57,7 +57,7 @@ public class DownloadCourseMenu : BaseMenu
 	/// </summary>
 	private void DownloadCompleted(DownloadResult result)
 	{
-		if(result == DownloadResult.DownloadCompleted)
+		if(result == DownloadResult.Succeeded)
 		{
 			if(MapMenu.Instance != null)
 			{

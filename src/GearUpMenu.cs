@@ -1278,7 +1278,7 @@ public class GearUpMenu : BaseMenu
 
     void OnDownloadCompleted(DownloadResult result)
     {
-        if (result == DownloadResult.Success)
+        if (result == DownloadResult.Succeeded)
         {
             StartLevel();
         }

@@ -421,7 +421,7 @@ public class TallyMenu : BaseMenu
     
     private void OnDownloadCompleted(DownloadResult result)
     {
-        if (result == DownloadResult.Success)
+        if (result == DownloadResult.Succeeded)
         {
             LoadNextDailyLevel();
         }

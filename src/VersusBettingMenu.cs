@@ -1026,7 +1026,7 @@ public class VersusBettingMenu : BaseMenu
 	private void OnDownloadCompleted(DownloadResult result)
 	{
 		UnityService<LevelDownloader>.Instance.OnDownloadCompleted -= this.OnDownloadCompleted;
-		if (result == DownloadResult.Success)
+		if (result == DownloadResult.Succeeded)
 		{
 			this.StartGame(this._currentMatchId);
 		}

@@ -725,7 +725,7 @@ public class VersusMainMenu : BaseMenu
     
     private void OnDownloadCompleted(DownloadResult result)
     {
-       if ( result == DownloadResult.Success )
+       if ( result == DownloadResult.Succeeded )
        {
 		    StartGame( _selectedSlot );
        }
