@@ -908,7 +908,7 @@ public class EndOfHoleResultMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Posts the same weekly versus reward to two leaderboard ids, the default one and the one
+	/// Posts the same weekly versus reward to two leaderboard ids, the one generated with false (no league) and the one
 	/// generated with true. If the server has already failed to connect, both are stored as pending
 	/// and the profile is flagged for save instead.
 	/// </summary>
@@ -916,7 +916,7 @@ public class EndOfHoleResultMenu : MonoBehaviour
 	{
 		PlayerScore.LeaderboardScoreToPost leaderboardScoreToPost = new PlayerScore.LeaderboardScoreToPost();
 		leaderboardScoreToPost.Value1 = UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentWeeklyVersusReward;
-		leaderboardScoreToPost.LeaderboardId = LeaderboardConvertor.GenerateCurrentVersusLeaderboardId();
+		leaderboardScoreToPost.LeaderboardId = LeaderboardConvertor.GenerateCurrentVersusLeaderboardId(false);
 		PlayerScore.LeaderboardScoreToPost leaderboardScoreToPost2 = new PlayerScore.LeaderboardScoreToPost();
 		leaderboardScoreToPost2.Value1 = UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentWeeklyVersusReward;
 		leaderboardScoreToPost2.LeaderboardId = LeaderboardConvertor.GenerateCurrentVersusLeaderboardId(true);
