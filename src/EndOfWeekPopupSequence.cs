@@ -38,7 +38,7 @@ public class EndOfWeekPopupSequence {
         UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 
         // First weekly quest need to be added for the player
-        UnityService<DailyManager>.Instance.GetAllDailies(forceGet: true);
+        UnityService<DailyManager>.Instance.GetAllDailies(true);
     }
 
     private void HandleNewWeek(System.DateTime today) {
@@ -146,7 +146,7 @@ public class EndOfWeekPopupSequence {
 
             // Reset the dailies and query again
             UnityService<DailyManager>.Instance.ResetDailies();
-            UnityService<DailyManager>.Instance.GetAllDailies(forceGet: true);
+            UnityService<DailyManager>.Instance.GetAllDailies(true);
 
             // The next-week popup only shows once both versus and daily are allowed; otherwise the
             // chain ends silently.
