@@ -228,7 +228,7 @@ public class LevelDownloader : BaseDownloader<LevelDownloader>
         _levelCourseBundleMap.Clear();
         foreach (KeyValuePair<string, BundleLibrary.BundleDictionary> kvp in UnityService<BundleLibrary>.Instance.BundleInfos)
         {
-            BundleInfo bundleInfo = UnityService<BundleLibrary>.Instance.GetBundleInfo(kvp.Key);
+            BundleInfo bundleInfo = UnityService<BundleLibrary>.Instance.GetBundleInfo(kvp.Key, false);
 
             // Ignore bundle which are not a Scene and not level scene placeholders.
             if (bundleInfo == null || bundleInfo.BundleType != BundleInfo.BundleTypes.Scene)
@@ -589,7 +589,7 @@ public class LevelDownloader : BaseDownloader<LevelDownloader>
     {
         for (int i = 0; i < levelScenes.Count; ++i)
         {
-            BundleInfo bundleInfo = UnityService<BundleLibrary>.Instance.GetBundleInfo(levelScenes[i]);
+            BundleInfo bundleInfo = UnityService<BundleLibrary>.Instance.GetBundleInfo(levelScenes[i], false);
             if (bundleInfo == null)
             {
                 // Stops at the first bundle missing from the dictionary; bundles already added to
@@ -878,7 +878,7 @@ public class LevelDownloader : BaseDownloader<LevelDownloader>
 
             if (addBundleName)
             {
-                _downloadedBundleInfo[i].UnloadBundle();
+                _downloadedBundleInfo[i].UnloadBundle(true);
             }
 
             _downloadedBundleInfo[i] = null;
