@@ -182,7 +182,7 @@ public class MenuBadgeManager : UnityService<MenuBadgeManager>
 			{
 				var customEvent = new Dictionary<string, object>();
 				customEvent.Add("event", subscribeEvent);
-				UnityService<PNService>.Instance.DefaultServer.SubscribeToEvent(EntryPointEventName, customEvent);
+				UnityService<PNService>.Instance.DefaultServer.SubscribeToEvent(EntryPointEventName, customEvent, null);
 			}
 			else{
 				// Already subscribed to the event, no need to do anything
