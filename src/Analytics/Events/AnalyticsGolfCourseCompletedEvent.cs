@@ -1,4 +1,3 @@
-using VelsaTiaGolf.Messages;
 
 namespace Analytics.Events
 {
