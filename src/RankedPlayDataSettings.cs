@@ -49,7 +49,7 @@ public class RankedPlayDataSettings : DownloadableConfig<RankedPlayDataSettings,
 					UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetRankBallsCollected(oldBallCount+1);
 				}
 			}
-			else if( oldRankType != RankedPlayerType.Child ) {
+			else if( oldRankType != RankedPlayerType.Entry ) {
 				
 				// A defeat with no balls moves back one level and starts with a full collection of
 				// the level being left, oldRankLevel+1.
