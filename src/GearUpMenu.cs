@@ -1300,7 +1300,7 @@ public class GearUpMenu : BaseMenu
                 if (string.IsNullOrEmpty(UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.Id))
                 {
                     //Return entry fee in case download was cancelled/failed
-                    VersusGameDataSettings gData = ConfigPattern<VersusGameDataSettings, VersusGameSettings>.Instance.GetVersusGameData(UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.GameTypeId);
+                    VersusGameData gData = ConfigPattern<VersusGameDataSettings, VersusGameSettings>.Instance.GetVersusGameData(UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.GameTypeId);
                     UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, gData.EntryFee, "Versus Betting - Download failed");
                 }
             }
