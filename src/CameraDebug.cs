@@ -67,7 +67,7 @@ public class CameraDebug
 		}
 		
 		// The message argument is not used; this only clears the first details slot.
-		ManagerSingleton<DebugHud>.Instance.Info.Reset((int)DebugHud.DetailsType.DETAILS_0);
+		ManagerSingleton<DebugHud>.Instance.Info.Reset(0);
 	}
 
 	[Conditional("UNITY_EDITOR"), Conditional("DEBUG_CAMERA_ON")]
@@ -79,6 +79,6 @@ public class CameraDebug
 		}
 
 		// Throws if message is null, because ToString is called on it.
-		ManagerSingleton<DebugHud>.Instance.Info.Append((int)DebugHud.DetailsType.DETAILS_0, message.ToString());
+		ManagerSingleton<DebugHud>.Instance.Info.Append(0, message.ToString());
 	}
 }

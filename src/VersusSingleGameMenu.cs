@@ -71,7 +71,7 @@ public class VersusSingleGameMenu : MonoBehaviour
         // Re-enabled before the fee check, so the store popup opened by HasAmount is shown with
         // the buttons live again.
         EnableButtonColider(true);
-        if (buttonIndex == (int)MessagePopup.ButtonIndex.Button2)
+        if (buttonIndex == 1)
         {
             this.Owner.IsBetting = true;
             if (this.HasAmount())
@@ -108,7 +108,7 @@ public class VersusSingleGameMenu : MonoBehaviour
 
     private void StorePopupCallback(int buttonIndex, string buttonText)
     {
-        if (buttonIndex == (int)MessagePopup.ButtonIndex.Button2)
+        if (buttonIndex == 1)
         {
             this.Owner.OnCurrencySelected();
         }
