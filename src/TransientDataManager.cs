@@ -397,6 +397,29 @@ public class TransientDataManager : UnityService<TransientDataManager>
     }
     #endregion
 
+    #region EMOTES
+    /// <summary>
+    /// The emote text picked at each shot of the hole, by shot count.
+    /// </summary>
+    private System.Collections.Generic.Dictionary<int, string> _emoteDescriptionsByShot = new System.Collections.Generic.Dictionary<int, string>();
+
+    /// <summary>
+    /// Forgets the emotes picked so far.
+    /// </summary>
+    public void ResetEmoteDescription()
+    {
+        _emoteDescriptionsByShot.Clear();
+    }
+
+    /// <summary>
+    /// Keeps the emote text picked at this shot; a second pick at the same shot replaces it.
+    /// </summary>
+    public void SetEmoteDescriptionOnShotIndex(int shotIndex, string emoteDescription)
+    {
+        _emoteDescriptionsByShot[shotIndex] = emoteDescription;
+    }
+    #endregion
+
 
 
 }
