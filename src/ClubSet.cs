@@ -292,7 +292,7 @@ public class ClubSet : MonoBehaviour
         {
             ChangeClub(Club.ClubIds.PW);
         }
-        else if (Clubs[recommendedClubIndex].ClubType == Club.ClubTypes.Wood 
+        else if (Clubs[recommendedClubIndex].ClubType == Club.ClubTypes.Driver 
             && !TerrainManager.Instance.IsCurrentGround(TerrainManager.GroundType.Tee))
         {
             ChangeClub(Club.ClubTypes.Iron);
