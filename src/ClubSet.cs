@@ -292,7 +292,7 @@ public class ClubSet : MonoBehaviour
         {
             ChangeClub(Club.ClubIds.PW);
         }
-        else if (Clubs[recommendedClubIndex].ClubType == Club.ClubTypes.Driver 
+        else if (Clubs[recommendedClubIndex].ClubId == Club.ClubIds.Driver 
             && !TerrainManager.Instance.IsCurrentGround(TerrainManager.GroundType.Tee))
         {
             ChangeClub(Club.ClubTypes.Iron);
