@@ -221,7 +221,7 @@ public class LeaderboardWidget : LeaderboardWidgetBase<ShortLeaderboardDisplayIt
 	//	return => we modify the ProfileScore, not the LB
 	private void GOLF1676Fix(int? score, int levelNumber)
 	{
-		if(UnityService<TransientDataManager>.Instance.CurrentGameMode == GameMode.SINGLE_PLAY
+		if(UnityService<TransientDataManager>.Instance.CurrentGameMode == TransientDataManager.GameMode.SinglePlayer
 		   && UnityService<PersistentManager>.Instance.ProfilePlayerScore.LevelShots[levelNumber-1] == 0)
 		{
 			// Only a level with zero recorded shots in single play is overwritten, so an existing

@@ -73,7 +73,7 @@ public class LevelInfoController : ManagerSingleton<LevelInfoController>
 
         CourseName.text = Localization.instance.Get(levelInfo.CourseName);
         Par.text = Localization.instance.Get("id_common_par") + " " + levelInfo.Par;
-        Yards.text = (levelInfo.GetDistanceFromTeePosition(levelInfo.GetTeePosition())).ToBigUnitDistanceShortString();
+        Yards.text = UnitConvertor.ToBigUnitDistanceShortString(levelInfo.GetDistanceFromTeePosition(levelInfo.GetTeePosition()), "F0");
         Time.text = levelInfo.LevelTimeOfDay.ToDescription();
         WindSpeed.text = levelInfo.GetWindSpeedStr();
         HoleSize.text = levelInfo.CupSize.ToDescription();

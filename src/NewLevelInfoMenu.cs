@@ -24,7 +24,7 @@ public class NewLevelInfoMenu : SlidingMenu<NewLevelInfoMenu>
         // For example, a par of 4 shows "PAR 4" and a time of day shows as its enum name followed
         // by "H".
         Par.text = string.Format(kParFormat, levelInfo.Par);
-        Yards.text = (levelInfo.GetDistanceFromTeePosition(levelInfo.GetTeePosition())).ToBigUnitDistanceShortString();
+        Yards.text = UnitConvertor.ToBigUnitDistanceShortString(levelInfo.GetDistanceFromTeePosition(levelInfo.GetTeePosition()), "F0");
         Time.text = string.Format(kTimeFormat, levelInfo.LevelTimeOfDay);
         WindSpeed.text = levelInfo.GetWindSpeedStr();
         HoleSize.text = levelInfo.CupSize.ToString().ToUpper();
