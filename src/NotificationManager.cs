@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using MiviDex.Game.PushNotifications;
 
 
 public class NotificationManager : UnityService<NotificationManager>

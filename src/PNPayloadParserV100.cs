@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using MiviDex.Game.PushNotifications;
 
 /// <summary>
 /// Turns a push-notification payload into a menu badge and an in-game message, picking the message
