@@ -65,7 +65,7 @@ public partial class ProfileHandler
 		request.OnCompleted += (result, completedRequest) =>
 		{
 			Dictionary<ProfileName, BaseProfileData> online = null;
-			if (result == RequestResult.Success)
+			if (result == RequestResult.Succeeded)
 			{
 				online = ReadOnlineProfiles(completedRequest.ResponseProfiles);
 			}
@@ -210,7 +210,7 @@ public partial class ProfileHandler
 		request.OnCompleted += (result, completedRequest) =>
 		{
 			_onlineSaving = false;
-			if (result != RequestResult.Success)
+			if (result != RequestResult.Succeeded)
 			{
 				flagged.UnionWith(names);
 				_saveOnlineEnabled = false;
