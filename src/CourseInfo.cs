@@ -7,7 +7,7 @@ using UnityEngine;
 /// images and club-house unlock conditions.
 /// </summary>
 [Serializable]
-public class CourseInfo
+public partial class CourseInfo
 {
 	#region Data
 	/// <summary> Number of the course, from 1. </summary>

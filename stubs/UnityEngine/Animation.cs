@@ -24,6 +24,12 @@ namespace UnityEngine
 		public void Stop()
 		{
 		}
+
+		/// <summary>Nothing plays; false.</summary>
+		public bool isPlaying
+		{
+			get { return false; }
+		}
 	}
 
 	/// <summary>State of an Animator layer.</summary>

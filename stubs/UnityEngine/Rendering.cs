@@ -158,6 +158,11 @@ namespace UnityEngine
 			_colors[propertyName] = color;
 		}
 
+		/// <summary>Sets a vector property (nothing is drawn, so nothing reads it back).</summary>
+		public void SetVector(string propertyName, Vector4 vector)
+		{
+		}
+
 		/// <summary>Sets a texture property; "_MainTex" is the main texture.</summary>
 		public void SetTexture(string propertyName, Texture texture)
 		{

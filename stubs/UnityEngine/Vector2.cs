@@ -143,6 +143,23 @@ namespace UnityEngine
 			this.w = w;
 		}
 
+		/// <summary>Component by index: 0 x, 1 y, 2 z, 3 w.</summary>
+		public float this[int index]
+		{
+			get { return index == 0 ? x : index == 1 ? y : index == 2 ? z : index == 3 ? w : throw new IndexOutOfRangeException(); }
+			set
+			{
+				switch (index)
+				{
+					case 0: x = value; break;
+					case 1: y = value; break;
+					case 2: z = value; break;
+					case 3: w = value; break;
+					default: throw new IndexOutOfRangeException();
+				}
+			}
+		}
+
 		/// <summary>(0, 0, 0, 0).</summary>
 		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
 
