@@ -12,6 +12,13 @@ public class LeaderboardPlayerSlot
     public string avatarURI;
     public bool appended;
 
+    /// <summary>
+    /// An empty slot: no rank, no player.
+    /// </summary>
+    public LeaderboardPlayerSlot()
+    {
+    }
+
     public LeaderboardPlayerSlot(int? rank, string id, string name, int? value1, int? value2, string avatarURI, bool appended)
     {
         this.rank = rank;
