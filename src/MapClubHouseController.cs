@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// The club house at the end of a course on the map: it stands there once the course's last
+/// hole has been played.
+/// </summary>
+public class MapClubHouseController : MonoBehaviour
+{
+    /// <summary>
+    /// Shows or hides the club house.
+    /// </summary>
+    public void EnableClubhouse(bool enable)
+    {
+        gameObject.SetActive(enable);
+    }
+
+    /// <summary>
+    /// Shows the club house when the last hole (hole 18) of the current course has a best score,
+    /// hides it otherwise.
+    /// </summary>
+    public void ClubHouseRefresh()
+    {
+        int lastLevelNumber = 18 * UnityService<TransientDataManager>.Instance.CurrentCourseIndex + 18;
+        EnableClubhouse(UnityService<PersistentManager>.Instance.ProfilePlayerScore.GetBestLevelShots(lastLevelNumber) > 0);
+    }
+}
