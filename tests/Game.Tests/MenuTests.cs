@@ -103,5 +103,42 @@ namespace Game.Tests
 			Engine.Run(1, 0.1f);
 			Assert.True(NewMapMenu.Instance == null);
 		}
+
+		[Fact]
+		public void SmartTipForFewStarsIsABeginnerTipWhoseIllustrationIsReadyAndShownOnceLoaded()
+		{
+			SmartTipDisplay display = new GameObject("SmartTip").AddComponent<SmartTipDisplay>();
+			display.TipLabel = new GameObject("TipLabel").AddComponent<UILabel>();
+			display.TipTexture = new GameObject("TipTexture").AddComponent<UITexture>();
+			Assert.False(display.IsCurrentSmartTipReady());
+
+			display.SetSmartTipFromLevel(1, true, false, false);
+			Engine.Run(1, 0.1f);
+
+			Assert.Equal(Localization.instance.Get("id_smarttip_aim"), display.TipLabel.text);
+			Assert.True(display.IsCurrentSmartTipReady());
+			Assert.NotNull(display.TipTexture.mainTexture);
+			Assert.Equal(new Vector3(256f, 256f, 1f), display.TipTexture.transform.localScale);
+		}
+
+		[Fact]
+		public void TextureScrollerWaitsItsDelayThenSlidesTheOffsetToTheTarget()
+		{
+			GameObject go = new GameObject("Scroller");
+			Renderer renderer = go.AddComponent<MeshRenderer>();
+			TextureScroller scroller = go.AddComponent<TextureScroller>();
+			scroller.SetTextureUV(0.1f, 0f);
+
+			scroller.SlideTextureCoroutine(new Vector2(0.5f, 0f), 0.4f, 0.3f);
+			Engine.Run(2, 0.1f);
+			Assert.Equal(new Vector2(0.1f, 0f), renderer.material.mainTextureOffset);
+
+			Engine.Run(3, 0.1f);
+			float midway = renderer.material.mainTextureOffset.x;
+			Assert.InRange(midway, 0.15f, 0.45f);
+
+			Engine.Run(5, 0.1f);
+			Assert.Equal(new Vector2(0.5f, 0f), renderer.material.mainTextureOffset);
+		}
 	}
 }
