@@ -1376,8 +1376,7 @@ public class LevelManager : ManagerSingleton<LevelManager>
 	{
         UnityService<ArtQualityControl>.Instance.OnGameStart();
 		// Instantiate Localization Singleton
-		Localization localeObject = Resources.Load("Localization/Localization", typeof(Localization)) as Localization;
-		Instantiate(localeObject, Vector3.zero, Quaternion.identity);
+		Localization localeObject = Localization.instance;
 		
 		// Instantiate service Singletons
 		UnityService<MarketingServices>.Instantiate();
