@@ -8,12 +8,6 @@ namespace UnityEngine
 	/// <summary>Legacy animation player (nothing plays).</summary>
 	public class Animation : Behaviour
 	{
-		/// <summary>Always false: nothing plays.</summary>
-		public bool isPlaying
-		{
-			get { return false; }
-		}
-
 		/// <summary>Plays nothing; false.</summary>
 		public bool Play()
 		{
