@@ -81,6 +81,8 @@ public class GamePlatformServicesManager : MonoBehaviour
     
 	private bool _sendAchievementsOnNextLogin = false;
 	private bool _sendScoresOnNextLogin = false;
+	public bool SendAchievementsOnNextLogin { get { return _sendAchievementsOnNextLogin; } set { _sendAchievementsOnNextLogin = value; } }
+	public bool SendScoresOnNextLogin { get { return _sendScoresOnNextLogin; } set { _sendScoresOnNextLogin = value; } }
 	
 	private AuthenticateInfo _authenticate = new AuthenticateInfo();
 
@@ -880,7 +882,7 @@ public class GamePlatformServicesManager : MonoBehaviour
         Debug.Log("GamePlatformServicesManager - OnLeaderboardsFailedCallback:" + message);
     }
 
-    private void UpdateScores()
+    public void UpdateScores()
     {
         if (Time.time > _askScoresTime)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK (FB, FBResult, Facebook.HttpMethod): nobody is signed in, so every login and Graph API call answers with an error.
+// Stand-in for the Facebook SDK (FB, FBResult, Facebook.HttpMethod): nobody is signed in, so every login, Graph API call and request dialog answers with an error.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -56,6 +56,31 @@ public static class FB
     public static bool IsLoggedIn
     {
         get { return false; }
+    }
+
+    /// <summary>
+    /// The logged-in user's id: empty, nobody is logged in.
+    /// </summary>
+    public static string UserId
+    {
+        get { return string.Empty; }
+    }
+
+    /// <summary>
+    /// Logs the user out; nobody is logged in, so nothing changes.
+    /// </summary>
+    public static void Logout()
+    {
+    }
+
+    /// <summary>
+    /// Opens the app request dialog (a friend selector when no recipients are given); without a
+    /// logged-in user it answers with the OAuth error.
+    /// </summary>
+    public static void AppRequest(string message, string[] to, List<object> filters, string[] excludeIds, int? maxRecipients,
+        string data, string title, FacebookDelegate callback)
+    {
+        AnswerNoToken(callback);
     }
 
     /// <summary>
