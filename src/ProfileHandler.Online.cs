@@ -48,6 +48,11 @@ public partial class ProfileHandler
 		private set;
 	}
 
+	/// <summary>
+	/// The online profile read by the last resolution; null when there was none.
+	/// </summary>
+	public Dictionary<ProfileName, BaseProfileData> OnlineProfiles { get; private set; }
+
 	#region Resolve
 	/// <summary>
 	/// Fetches the online profile and decides between it and the local one: Automatic keeps the
@@ -76,6 +81,7 @@ public partial class ProfileHandler
 
 	private void ResolveProfiles(ProfileResolveMode mode, Dictionary<ProfileName, BaseProfileData> online)
 	{
+		OnlineProfiles = online;
 		if (online == null || online.Count == 0)
 		{
 			ChooseProfile(true, online);

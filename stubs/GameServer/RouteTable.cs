@@ -30,6 +30,7 @@ namespace GameServer
             DailyHandlers dailies = new DailyHandlers(state);
             PurchaseHandlers purchases = new PurchaseHandlers();
             PushHandlers push = new PushHandlers(state);
+            LoginHandlers login = new LoginHandlers(state);
 
             table.Add("GET", "/revision", status.GetRevision);
             table.Add("GET", "/ping", status.Ping);
@@ -45,6 +46,8 @@ namespace GameServer
             table.Add("PUT", "/push/subscribers/{id}", push.UpdateSubscriber);
             table.Add("POST", "/push/subscribers/{id}/subscriptions/{event}", push.SubscribeToEvent);
             table.Add("POST", "/push/event/{event}", push.TriggerEvent);
+            table.Add("POST", "/login", login.Login);
+            table.Add("POST", "/logout", login.Logout);
             return table;
         }
 

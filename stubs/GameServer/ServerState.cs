@@ -42,6 +42,16 @@ namespace GameServer
         /// </summary>
         public Dictionary<string, List<KeyValuePair<string, int>>> Leaderboards = new Dictionary<string, List<KeyValuePair<string, int>>>();
 
+        /// <summary>
+        /// Login accounts ("Guest:supportId", "Facebook:userId") to their player id.
+        /// </summary>
+        public Dictionary<string, string> Accounts = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Session cookies to their player id.
+        /// </summary>
+        public Dictionary<string, string> Sessions = new Dictionary<string, string>();
+
         public Dictionary<string, ServerSubscriber> Subscribers = new Dictionary<string, ServerSubscriber>();
 
         /// <summary>
