@@ -56,14 +56,6 @@ public static class LoginCache
     }
 
     /// <summary>
-    /// The provider's token of the active account (empty for a guest).
-    /// </summary>
-    public static string ActiveProviderToken
-    {
-        get { return PlayerPrefs.GetString(kActivePrefix + kProviderToken, string.Empty); }
-    }
-
-    /// <summary>
     /// The session cookie the game server gave the active account.
     /// </summary>
     public static string ActiveCookie
