@@ -14,10 +14,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// POST /login {provider, supportId, providerUserId, id}: finds the player of the account
-        /// (a guest by its support id, another provider by its user id there; a known player id
-        /// signs in again as that player), or creates one and links the account to it. Answers
-        /// {id, name, cookie} with a new session cookie.
+        /// POST /login {provider, supportId, providerUserId, id}: finds the player linked to the
+        /// account (a guest by its support id, another provider by its user id there); an account
+        /// not linked yet is linked to the player of the given id (made when unknown), or to a new
+        /// player. Answers {id, name, cookie} with a new session cookie.
         /// </summary>
         public ServerReply Login(ServerRequest request)
         {
@@ -29,10 +29,14 @@ namespace GameServer
             }
 
             string account = provider + ":" + accountKey;
-            string id = request.BodyString("id");
-            if (string.IsNullOrEmpty(id) && !_state.Accounts.TryGetValue(account, out id))
+            string id;
+            if (!_state.Accounts.TryGetValue(account, out id))
             {
-                id = _state.NewId("player");
+                id = request.BodyString("id");
+                if (string.IsNullOrEmpty(id))
+                {
+                    id = _state.NewId("player");
+                }
             }
 
             ServerPlayer player = _state.GetOrCreatePlayer(id);
