@@ -31,6 +31,7 @@ namespace GameServer
             PurchaseHandlers purchases = new PurchaseHandlers();
             PushHandlers push = new PushHandlers(state);
             MatchHandlers matches = new MatchHandlers(state);
+            LoginHandlers login = new LoginHandlers(state);
 
             table.Add("GET", "/revision", status.GetRevision);
             table.Add("GET", "/ping", status.Ping);
@@ -60,6 +61,8 @@ namespace GameServer
             table.Add("GET", "/players/{id}/legacy-matches", matches.ListLegacy);
             table.Add("POST", "/notifications/direct", matches.CreateDirectNotification);
             table.Add("DELETE", "/notifications/direct/{replaceToken}", matches.DeleteDirectNotification);
+            table.Add("POST", "/login", login.Login);
+            table.Add("POST", "/logout", login.Logout);
             return table;
         }
 
