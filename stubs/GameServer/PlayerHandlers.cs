@@ -1,4 +1,5 @@
 // Stand-in for the game's server: players, their info and their friends.
+using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -47,6 +48,38 @@ namespace GameServer
                 player.AvatarImageUrl = request.BodyString("avatarImageUrl");
             }
             return ServerReply.Ok(player.ToJson());
+        }
+
+        /// <summary>
+        /// GET /players/{id}/profile: {"profiles": {name: the part's JSON as a string}}; empty for a
+        /// player with no online profile.
+        /// </summary>
+        public ServerReply GetProfile(ServerRequest request)
+        {
+            ServerPlayer player = _state.GetOrCreatePlayer(request.Path("id"));
+            JsonObject profiles = new JsonObject();
+            foreach (KeyValuePair<string, JsonNode> part in player.Profiles)
+            {
+                profiles[part.Key] = part.Value.ToJsonString();
+            }
+            return ServerReply.Ok(new JsonObject { ["profiles"] = profiles });
+        }
+
+        /// <summary>
+        /// PUT /players/{id}/profile {"profiles": {name: JSON string}}: stores each part given.
+        /// </summary>
+        public ServerReply SaveProfile(ServerRequest request)
+        {
+            ServerPlayer player = _state.GetOrCreatePlayer(request.Path("id"));
+            JsonObject profiles = request.Body["profiles"] as JsonObject;
+            if (profiles != null)
+            {
+                foreach (KeyValuePair<string, JsonNode> part in profiles)
+                {
+                    player.Profiles[part.Key] = JsonNode.Parse(part.Value.GetValue<string>());
+                }
+            }
+            return ServerReply.Ok(new JsonObject());
         }
 
         /// <summary>
