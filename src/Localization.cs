@@ -32,11 +32,17 @@ public class Localization
     }
 
     /// <summary>
-    /// Name of the profile's language (a SystemLanguage name, e.g. "French").
+    /// Name of the profile's language (a SystemLanguage name, e.g. "French"); the device's until the
+    /// profile is loaded.
     /// </summary>
     public string currentLanguage
     {
-        get { return UnityService<PersistentManager>.Instance.ProfileSetting.Language.ToString(); }
+        get
+        {
+            // Before the profile loads, the device's language, which a new profile starts with.
+            Setting setting = UnityService<PersistentManager>.Instance.ProfileSetting;
+            return (setting != null ? setting.Language : Application.systemLanguage).ToString();
+        }
     }
 
     /// <summary>
