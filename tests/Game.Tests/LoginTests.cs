@@ -1,18 +1,25 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// The login's account cache, with the saved data in a folder of its own.
+    /// The start-up login as the logo screen runs it (LogInManager.Init, Reset, LogInUser, then
+    /// frames until IsDone), against the game server's stand-in started in-process, with the saved
+    /// data in a folder of its own; and the Facebook login through the Facebook stand-in.
     /// </summary>
     [Collection("Engine")]
     public class LoginTests : IDisposable
     {
         private readonly string _dataPath;
         private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        private readonly GameServerHost _server;
 
         public LoginTests()
         {
@@ -20,13 +27,152 @@ namespace Game.Tests
             Directory.CreateDirectory(_dataPath);
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
             Engine.Reset();
+
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _server = new GameServerHost(port);
+            _server.Start();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
+            WWWCache.Instance.Reset();
+            WWWCache.Instance.InitServerURL();
         }
 
         public void Dispose()
         {
+            _server.Stop();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
+            WWWCache.Instance.Reset();
             Engine.Reset();
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
             Directory.Delete(_dataPath, true);
+        }
+
+        /// <summary>
+        /// A start of the game as far as the login: the engine starts from nothing but the saved
+        /// data. A popup the login raises is answered with its one button (or the given slot); the
+        /// number of popups answered is returned.
+        /// </summary>
+        private int StartGame(int slotChoice = 0)
+        {
+            Engine.Reset();
+            WWWCache.Instance.Reset();
+            WWWCache.Instance.InitServerURL();
+
+            // The boot object's Init, then what the logo screen does before its login step.
+            LogInManager.Instance.Init();
+            UnityService<AssetDownloader>.Instance.Reset();
+            LogInManager.Instance.Reset();
+            Assert.True(LogInManager.Instance.IsReadyToLogIn);
+            LogInManager.Instance.LogInUser();
+
+            int answers = 0;
+            bool wasUp = false;
+            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!LogInManager.Instance.IsDone)
+            {
+                Assert.True(DateTime.UtcNow < deadline, "the login did not end");
+                Engine.Run(1, 0.1f);
+                bool popupUp = MessagePopup.IsActivated;
+                if (popupUp)
+                {
+                    answers += wasUp ? 0 : 1;
+                    if (MessagePopup.Instance.IsShowing(MessagePopupType.SaveGameData))
+                    {
+                        if (slotChoice == 0)
+                        {
+                            MessagePopup.Instance.OnFirstSlotSelected();
+                        }
+                        else
+                        {
+                            MessagePopup.Instance.OnSecondSlotSelected();
+                        }
+                    }
+                    else
+                    {
+                        MessagePopup.Instance.OnMiddleButtonClick();
+                    }
+                }
+                wasUp = popupUp;
+                Thread.Sleep(2);
+            }
+            return answers;
+        }
+
+        [Fact]
+        public void FirstStartLogsInAsGuestAndLoadsTheProfile()
+        {
+            int answers = StartGame();
+
+            Assert.Equal(1, answers); // the guest warning of a first start
+            Assert.True(UnityService<PersistentManager>.Instance.IsLoaded());
+            Assert.Equal(AccountProvider.Guest, LoginCache.ActiveAccountProvider);
+            Assert.True(WWWCache.Instance.IsCookieValid);
+            Assert.True(_server.State.Players.ContainsKey(WWWCache.Instance.LoginUserId));
+        }
+
+        [Fact]
+        public void SecondStartWithABetterOnlineProfileTakesTheOnlineOneAutomatically()
+        {
+            StartGame();
+            string playerId = WWWCache.Instance.LoginUserId;
+            UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, 1234, "Test");
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.IAPStat.UpdatePurchasedCount(PurchaseProductType.SoftCurrency, "coins", 1, PurchaseLocation.Menu);
+            UnityService<PersistentManager>.Instance.Profile.FlagForSave();
+            RunUntil(() => _server.State.Players[playerId].Profiles.ContainsKey("PlayerStats"));
+
+            // The device's copy is lost; the account (PlayerPrefs) stays.
+            Directory.Delete(Path.Combine(_dataPath, "LocalUser"), true);
+            int answers = StartGame();
+
+            Assert.Equal(0, answers);
+            Assert.Equal(playerId, WWWCache.Instance.LoginUserId);
+            Assert.Equal(LoginStatistics.LoginEndPoint.AutoResolveOnline, LogInManager.Instance.LoginStats.EndPoint);
+            Assert.Equal(1234, UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        [Fact]
+        public void SecondStartWithEvenProfilesAsksThePlayerAndKeepsTheChoice()
+        {
+            StartGame();
+            UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, 50, "Test");
+            UnityService<PersistentManager>.Instance.Profile.FlagForSave();
+            RunUntil(() => _server.State.Players[WWWCache.Instance.LoginUserId].Profiles.ContainsKey("Wallet"));
+
+            int answers = StartGame(1);
+
+            Assert.Equal(1, answers);
+            Assert.Equal(LoginStatistics.LoginEndPoint.ManualResolveOnline, LogInManager.Instance.LoginStats.EndPoint);
+            Assert.Equal(50, UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        [Fact]
+        public void WithoutTheServerTheLoginEndsOfflineWithTheLocalProfile()
+        {
+            _server.Stop();
+
+            StartGame();
+
+            Assert.False(WWWCache.Instance.IsCookieValid);
+            Assert.True(UnityService<PersistentManager>.Instance.IsLoaded());
+            Assert.Equal(LoginStatistics.LoginEndPoint.None, LogInManager.Instance.LoginStats.EndPoint);
+        }
+
+        [Fact]
+        public void FacebookLoginAttemptEndsInTheLoginFailedFeedback()
+        {
+            bool? succeeded = null;
+            UserLogin.ErrorCode errorCode = UserLogin.ErrorCode.None;
+            UserLogin.Instance.OnLoginCompleted += (bool ok, UserLogin.ErrorCode code) => { succeeded = ok; errorCode = code; };
+
+            UserLogin.Instance.LoginToFacebook(false);
+            Engine.Run(5, 0.1f);
+
+            Assert.False(succeeded);
+            Assert.Equal(UserLogin.ErrorCode.FacebookLoginFailed, errorCode);
+            Assert.True(MessagePopup.IsActivated);
+            Assert.False(FacebookManager.Instance.IsLoggedIn());
         }
 
         [Fact]
@@ -48,6 +194,17 @@ namespace Game.Tests
             LoginCache.ResetActiveAccountInfo();
             Assert.False(LoginCache.HasGuestAccount());
             Assert.Equal(AccountProvider.None, LoginCache.ActiveAccountProvider);
+        }
+
+        private static void RunUntil(Func<bool> done)
+        {
+            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "timed out");
+                Engine.Run(1, 0.1f);
+                Thread.Sleep(2);
+            }
         }
     }
 }
