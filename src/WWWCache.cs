@@ -7,7 +7,7 @@ using System;
 public class WWWCache
 {
     /// <summary>
-    /// The setting that holds the server URL, for every environment.
+    /// The setting that holds the server URL, for every environment without a setting of its own.
     /// </summary>
     public const string kServerUrlSetting = "GAME_SERVER_URL";
     public const string kDefaultServerUrl = "http://127.0.0.1:5080";
@@ -69,15 +69,20 @@ public class WWWCache
     }
 
     /// <summary>
-    /// Picks the environment (Live) and its URL. Every environment is reached at the URL of the
-    /// GAME_SERVER_URL setting.
+    /// Picks the environment (Live, or the server chosen in the debug menu, Cheats) and its URL:
+    /// the setting GAME_SERVER_URL_&lt;ENV&gt; (e.g. GAME_SERVER_URL_STAGE) when set, else the URL of
+    /// the GAME_SERVER_URL setting.
     /// </summary>
     public void InitServerURL()
     {
-        ServerEnv = ServerName.Live.ToString();
+        ServerEnv = (Cheats.IsConnectedServerOverrideEnabled() ? Cheats.ConnectedServerOverride : ServerName.Live).ToString();
         StashboardEnv = ServerEnv;
 
-        string url = Environment.GetEnvironmentVariable(kServerUrlSetting);
+        string url = Environment.GetEnvironmentVariable(kServerUrlSetting + "_" + ServerEnv.ToUpperInvariant());
+        if (string.IsNullOrEmpty(url))
+        {
+            url = Environment.GetEnvironmentVariable(kServerUrlSetting);
+        }
         ServerURL = (string.IsNullOrEmpty(url) ? kDefaultServerUrl : url).TrimEnd('/');
     }
 
