@@ -30,19 +30,11 @@ public class UserLogin : UnityService<UserLogin>
 
     /// <summary>
     /// Signs in with the provider's account: for a guest, the account of this device's support id.
-    /// Facebook goes through LoginToFacebook.
     /// </summary>
     public void Login(AccountProvider provider, LoginFeedbackMode feedbackMode)
     {
         _feedback.FeedbackMode = feedbackMode;
         _feedback.ShowProgress();
-
-        if (provider == AccountProvider.Facebook)
-        {
-            LoginToFacebook(feedbackMode == LoginFeedbackMode.Slient);
-            return;
-        }
-
         SendLogin(provider, string.Empty, string.Empty);
     }
 
