@@ -152,8 +152,9 @@ namespace Game.Tests
         {
             _server.Stop();
 
-            StartGame();
+            int answers = StartGame();
 
+            Assert.Equal(1, answers); // the guest warning only: the start's login fails silently
             Assert.False(WWWCache.Instance.IsCookieValid);
             Assert.True(UnityService<PersistentManager>.Instance.IsLoaded());
             Assert.Equal(LoginStatistics.LoginEndPoint.None, LogInManager.Instance.LoginStats.EndPoint);
