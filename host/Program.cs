@@ -1,5 +1,6 @@
 // The start: plays the Unity engine's part and no more. It creates the object that the bootstrap scene
 // holds (ContextSystemObject) and runs the engine stand-in's frames, printing each context the game enters.
+// A popup waits for the player's tap: the host answers it with its middle button, as a player taps OK.
 using System;
 using System.Threading;
 using UnityEngine;
@@ -26,6 +27,12 @@ public static class Program
             Engine.Run(1, frameTime);
             // The server's answers come over real HTTP, so a frame takes some real time too.
             Thread.Sleep(5);
+
+            if (MessagePopup.IsActivated)
+            {
+                Console.WriteLine("[Host] frame " + frame + ": popup answered with its middle button");
+                MessagePopup.Instance.OnMiddleButtonClick();
+            }
 
             uint context = UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID);
             if (context != shownContext)
