@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -99,7 +102,7 @@ namespace Game.Tests
 			NewMapMenu menu = new GameObject("menu").AddComponent<NewMapMenu>();
 			Assert.Same(menu, NewMapMenu.Instance);
 
-			Object.Destroy(menu.gameObject);
+			UnityEngine.Object.Destroy(menu.gameObject);
 			Engine.Run(1, 0.1f);
 			Assert.True(NewMapMenu.Instance == null);
 		}
@@ -134,11 +137,119 @@ namespace Game.Tests
 			Assert.Equal(new Vector2(0.1f, 0f), renderer.material.mainTextureOffset);
 
 			Engine.Run(3, 0.1f);
-			float midway = renderer.material.mainTextureOffset.x;
-			Assert.InRange(midway, 0.15f, 0.45f);
+			Assert.InRange(renderer.material.mainTextureOffset.x, 0.15f, 0.45f);
 
 			Engine.Run(5, 0.1f);
 			Assert.Equal(new Vector2(0.5f, 0f), renderer.material.mainTextureOffset);
+		}
+	}
+
+	/// <summary>
+	/// The main menu's hub buttons and the game's texts, on a profile of their own.
+	/// </summary>
+	[Collection("Engine")]
+	public class MainMenuTests : IDisposable
+	{
+		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+		private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "MainMenuTests-" + Guid.NewGuid().ToString("N"));
+		private readonly List<GameFlowContextGroup.ContextID> _requested = new List<GameFlowContextGroup.ContextID>();
+
+		public MainMenuTests()
+		{
+			Engine.Reset();
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+			if (Directory.Exists(_dataPath))
+			{
+				Directory.Delete(_dataPath, true);
+			}
+		}
+
+		/// <summary>
+		/// The main menu with the widgets that its scene gives it, reporting the contexts it asks for.
+		/// </summary>
+		private MainMenu NewMainMenu()
+		{
+			GameObject go = new GameObject("MainMenu");
+			go.SetActive(false);
+			MainMenu menu = go.AddComponent<MainMenu>();
+			menu.StarsRoot = new GameObject("Stars").transform;
+			menu.RankRoot = new GameObject("Rank").transform;
+			menu.VIPMembershipRoot = new GameObject("VIPMembership").transform;
+			menu.BuyVIPRoot = new GameObject("BuyVIP").transform;
+			menu.TotalStarsLabel = new GameObject("TotalStars").AddComponent<UILabel>();
+			menu.CourseSelectPopup = new GameObject("CourseSelectPopup").AddComponent<CourseSelectPopup>();
+			go.SetActive(true);
+			menu.CheckWeekCompleted = false;
+			menu.InputAvailable = true;
+			menu.InputSelected = (sender, args) =>
+			{
+				_requested.Add((GameFlowContextGroup.ContextID)args.ContextID);
+				return true;
+			};
+			return menu;
+		}
+
+		[Theory]
+		[InlineData("OnCourseSelected", GameFlowContextGroup.ContextID.Map)]
+		[InlineData("OnMyGolferSelected", GameFlowContextGroup.ContextID.MyGolfer)]
+		[InlineData("OnVersusSelected", GameFlowContextGroup.ContextID.VersusBettingMain)]
+		[InlineData("OnDailySelected", GameFlowContextGroup.ContextID.DailyMain)]
+		public void HubButtonAsksForItsContextOnceTheFadeHasEnded(string button, GameFlowContextGroup.ContextID expected)
+		{
+			UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
+			MainMenu menu = NewMainMenu();
+
+			menu.SendMessage(button);
+			menu.SendMessage(button);
+			Assert.Empty(_requested);
+
+			Engine.Run(5, 0.1f);
+			Assert.Equal(new[] { expected }, _requested);
+		}
+
+		[Fact]
+		public void HubButtonLockedByTheTutorialAsksForNothingUntilTheTutorialUnlocksIt()
+		{
+			MainMenu menu = NewMainMenu();
+			Assert.True(NFtueManager.Instance.InFtue);
+
+			menu.SendMessage("OnVersusSelected");
+			Engine.Run(5, 0.1f);
+			Assert.Empty(_requested);
+
+			UnityService<PersistentManager>.Instance.ProfileFtue.AllowMainMenuButtons[1] = true;
+			menu.SendMessage("OnVersusSelected");
+			Engine.Run(5, 0.1f);
+			Assert.Equal(new[] { GameFlowContextGroup.ContextID.VersusBettingMain }, _requested);
+		}
+
+		[Fact]
+		public void TextOfAKeyIsInTheProfilesLanguage()
+		{
+			Setting setting = UnityService<PersistentManager>.Instance.ProfileSetting;
+
+			setting.SetLanguageSetting(SystemLanguage.French);
+			Assert.Equal("Oui", Localization.Get("id_common_yes"));
+			Assert.Equal("Oui", Localization.instance.Get("id_common_yes"));
+
+			setting.SetLanguageSetting(SystemLanguage.English);
+			Assert.Equal("Yes", Localization.instance.Get("id_common_yes"));
+		}
+
+		[Fact]
+		public void LanguageWithoutTextsReadsEnglishAndAKeyWithoutTextReadsAsItself()
+		{
+			UnityService<PersistentManager>.Instance.ProfileSetting.SetLanguageSetting(SystemLanguage.Japanese);
+
+			Assert.Equal("Yes", Localization.Get("id_common_yes"));
+			Assert.Equal("id_no_such_text", Localization.Get("id_no_such_text"));
 		}
 	}
 }
