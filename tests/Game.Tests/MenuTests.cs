@@ -108,6 +108,49 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MessagePopupFromItsPrefabShowsAMessageAndAnswersItsButtonThenCloses()
+		{
+			int clickedIndex = -1;
+			string clickedText = null;
+			MessagePopup.Instance.Show("Hello", "OK", (index, text) =>
+			{
+				clickedIndex = index;
+				clickedText = text;
+			}, "Title");
+			Engine.Run(5, 0.1f);
+			Assert.True(MessagePopup.IsActivated);
+			Transform generic = MessagePopup.Instance.transform.Find("GenericPopup");
+			Assert.Equal("Hello", generic.Find("MessageLabel").GetComponent<UILabel>().text);
+			Assert.Equal("TITLE", generic.Find("TitleLabel").GetComponent<UILabel>().text);
+
+			generic.Find("Button Middle").gameObject.SendMessage("OnClick");
+			Engine.Run(5, 0.1f);
+			Assert.Equal(0, clickedIndex);
+			Assert.Equal("OK", clickedText);
+			Assert.False(MessagePopup.Instance.IsShowing());
+		}
+
+		[Fact]
+		public void FeedbackPopupFromItsPrefabShowsAnObjectivesRewardAndHidesWhenPressed()
+		{
+			FeedbackPopup.Instance.Init();
+			Engine.Run(1, 0.1f);
+
+			FeedbackPopup.Instance.Show(new FeedbackMessage { Type = FeedbackType.ObjectiveObtained, MessageText = "Objective!", RewardAmount = 12500 });
+			Engine.Run(5, 0.1f);
+			Assert.True(FeedbackPopup.Instance.IsShowing(FeedbackType.ObjectiveObtained));
+			Transform banner = FeedbackPopup.Instance.transform.Find("LargeFeedback");
+			Assert.Equal("Objective!", banner.Find("MessageLabel").GetComponent<UILabel>().text);
+			Assert.Equal("12,500", banner.Find("RewardLabel").GetComponent<UILabel>().text);
+			Assert.True(banner.Find("CashIcon").gameObject.activeSelf);
+			Assert.False(banner.Find("DailyIcon").gameObject.activeSelf);
+
+			banner.gameObject.SendMessage("OnClick");
+			Engine.Run(5, 0.1f);
+			Assert.False(FeedbackPopup.Instance.IsShowing());
+		}
+
+		[Fact]
 		public void SmartTipForFewStarsIsABeginnerTipWhoseIllustrationIsReadyAndShownOnceLoaded()
 		{
 			SmartTipDisplay display = new GameObject("SmartTip").AddComponent<SmartTipDisplay>();
