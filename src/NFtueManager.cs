@@ -99,7 +99,7 @@ public class NFtueManager : UnityService<NFtueManager>
         {
             if(_instance == null)
             {
-                _instance = new NFtueManager();
+                _instance = UnityService<NFtueManager>.Instance;
             }
             return _instance;
         }
