@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +54,46 @@ namespace Game.Tests
 			UnityService<PersistentManager>.Instance.LoadPlayers();
 		}
 
+
+		/// <summary>
+		/// A screen's object as its scene holds it: the component, with each widget field that the
+		/// scene fills (objects, components, and the game's own components' widgets in turn) on an
+		/// object of its own, before the component wakes.
+		/// </summary>
+		private static T SceneObject<T>(string name) where T : MonoBehaviour
+		{
+			return (T)SceneObject(typeof(T), name, 2);
+		}
+
+		private static Component SceneObject(Type type, string name, int depth)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			Component component = go.AddComponent(type);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(component) != null && !(field.GetValue(component) is UnityEngine.Object))
+				{
+					continue;
+				}
+				if (field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(component, new GameObject(field.Name));
+				}
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					bool ownType = field.FieldType.Assembly == typeof(PersistentManager).Assembly;
+					if (ownType && depth == 0)
+					{
+						continue;
+					}
+					field.SetValue(component, ownType ? SceneObject(field.FieldType, field.Name, depth - 1) : new GameObject(field.Name).AddComponent(field.FieldType));
+				}
+			}
+			go.SetActive(true);
+			return component;
+		}
+
 		[Fact]
 		public void NewPlayersTutorialStartsAtItsFirstStageAndAStageCompletedByItsMenuIsPassedOver()
 		{
@@ -86,6 +127,32 @@ namespace Game.Tests
 			Assert.Equal(FtueProgress.FtueStage.SelectGender.ToString(), NFtueManager.Instance.GetTagId);
 			Assert.Equal("GolferGender", NFtueManager.Instance.GetTaId);
 			Assert.Equal(FtueProgress.FtueStageState.Started, StateOf(FtueProgress.FtueStage.SelectGender));
+		}
+
+		[Fact]
+		public void ACourseUnlocksForItsFeeOnceItsStarsAreEarnedAndStaysLockedWithoutThem()
+		{
+			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
+			Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
+			wallet.Deposit(WalletName.SoftCurrency, 6000, "Test");
+			CourseInfo hawaii = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses[1];
+			CourseSelectItem item = SceneObject<CourseSelectItem>("CourseSelectItem");
+
+			// The course select popup shows the course: 6 stars needed, none earned.
+			item.InitInfo(hawaii);
+			Assert.False(item.UnlockButtonCollider.enabled);
+			Assert.False(score.IsCourseUnlocked(1));
+
+			// Two holes with their three objectives each.
+			score.SetObjectivesEarnedPerLevel(1, new System.Collections.Generic.List<bool> { true, true, true });
+			score.SetObjectivesEarnedPerLevel(2, new System.Collections.Generic.List<bool> { true, true, true });
+			item.InitInfo(hawaii);
+			Assert.True(item.UnlockButtonCollider.enabled);
+			item.gameObject.SendMessage("OnUnlockCourseSelected");
+
+			Assert.True(score.IsCourseUnlocked(1));
+			Assert.Equal(1000, wallet.GetValue(WalletName.SoftCurrency));
+			Assert.Equal(1, UnityService<TransientDataManager>.Instance.CurrentCourseIndex);
 		}
 	}
 }
