@@ -130,6 +130,43 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void GenderPickedOnTheGenderScreenIsTheProfilesAndAnOwnedItemEquippedDressesThatGolfer()
+		{
+			UnityService<GameFlowService>.Instantiate();
+			Engine.Run(1, 0.05f);
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			NFtueManager.Instance.Setup();
+			GenderSelectionMenu menu = SceneObject<GenderSelectionMenu>("GenderSelectionMenu");
+			// The context component's part: it takes the menu's input once the menu has slid in.
+			uint requested = 0;
+			menu.AssociatedContextComponent = new GenderSelectionContextComponent("GenderSelectionMenu");
+			menu.InputSelected = (sender, arg) => { requested = arg.ContextID; return true; };
+			menu.SetInputEnabled(true);
+			Assert.True(menu.maleItem.IconSelected.enabled);
+
+			menu.gameObject.SendMessage("OnSelectFemale", menu.femaleItem.gameObject);
+			menu.gameObject.SendMessage("OnOkClicked");
+
+			Assert.Equal((uint)GameFlowContextGroup.ContextID.Loading, requested);
+			Restart();
+			Assert.Equal(GolferGender.Female, UnityService<PersistentManager>.Instance.ProfileCustomization.Gender);
+			Assert.True(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasSeenGenderSelectionMenu);
+
+			// My Golfer: the top bought earlier is owned, and the screen's select button wears it.
+			CustomizeManager customize = UnityService<CustomizeManager>.Instance;
+			customize.UpdateAllSaveItemsData();
+			customize.UpdateOwnedSaveItem(1507, true, true);
+			Assert.True(customize.IsItemOwned(1507));
+			customize.SetNewItemInProfileCustomization(customize.GetItemInfo(1507));
+			customize.SaveCustomization(false);
+
+			Restart();
+			Customization golfer = UnityService<PersistentManager>.Instance.ProfileCustomization;
+			Assert.Equal(1507, golfer.GetGolferParts().TopId);
+			Assert.Equal(golfer.GetDefaultParts(GolferGender.Male).TopId, golfer.MaleParts.TopId);
+		}
+
+		[Fact]
 		public void ACourseUnlocksForItsFeeOnceItsStarsAreEarnedAndStaysLockedWithoutThem()
 		{
 			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
