@@ -1,0 +1,195 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The tutorial, gender and golfer customization, the main hub's map and course unlock, and
+	/// gear-up, through the game's own managers and menus on a new player's profile saved in a
+	/// folder of its own.
+	/// </summary>
+	[Collection("Engine")]
+	public class JobsHubTests : IDisposable
+	{
+		private readonly string _dataPath;
+		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+
+		public JobsHubTests()
+		{
+			_dataPath = Path.Combine(Path.GetTempPath(), "JobsHubTests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(_dataPath);
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+			Engine.Reset();
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+			Directory.Delete(_dataPath, true);
+		}
+
+		private static FtueProgress Ftue
+		{
+			get { return UnityService<PersistentManager>.Instance.ProfileFtue; }
+		}
+
+		private static FtueProgress.FtueStageState StateOf(FtueProgress.FtueStage stage)
+		{
+			return Ftue.FtueStages.GetStageStateValue(stage.ToString());
+		}
+
+		/// <summary>
+		/// Saves what is flagged and reads the profile back from its files, as a restart does.
+		/// </summary>
+		private static void Restart()
+		{
+			UnityService<PersistentManager>.Instance.Update();
+			UnityService<PersistentManager>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+		}
+
+
+		/// <summary>
+		/// A screen's object as its scene holds it: the component, with each widget field that the
+		/// scene fills (objects, components, and the game's own components' widgets in turn) on an
+		/// object of its own, before the component wakes.
+		/// </summary>
+		private static T SceneObject<T>(string name) where T : MonoBehaviour
+		{
+			return (T)SceneObject(typeof(T), name, 2);
+		}
+
+		private static Component SceneObject(Type type, string name, int depth)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			Component component = go.AddComponent(type);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(component) != null && !(field.GetValue(component) is UnityEngine.Object))
+				{
+					continue;
+				}
+				if (field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(component, new GameObject(field.Name));
+				}
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					bool ownType = field.FieldType.Assembly == typeof(PersistentManager).Assembly;
+					if (ownType && depth == 0)
+					{
+						continue;
+					}
+					field.SetValue(component, ownType ? SceneObject(field.FieldType, field.Name, depth - 1) : new GameObject(field.Name).AddComponent(field.FieldType));
+				}
+			}
+			go.SetActive(true);
+			return component;
+		}
+
+		[Fact]
+		public void NewPlayersTutorialStartsAtItsFirstStageAndAStageCompletedByItsMenuIsPassedOver()
+		{
+			UnityService<GameFlowService>.Instantiate();
+			Engine.Run(1, 0.05f);
+			// The boot starts over with the saved players; its login loads them again.
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			GameObject caddyObject = new GameObject("CaddyPopup");
+			caddyObject.SetActive(false);
+			CaddyPopup caddy = caddyObject.AddComponent<CaddyPopup>();
+			caddy.Visual = new GameObject("Visual");
+			caddy.MessageLabel = caddy.Visual.AddComponent<UILabel>();
+			caddyObject.SetActive(true);
+
+			// As the logo screen ends the boot.
+			Ftue.CheckFtueData();
+			NFtueManager.Instance.Setup();
+			Assert.True(NFtueManager.Instance.InFtue);
+			NFtueManager.Instance.ExecuteTutorial("LogLoading");
+
+			Assert.Equal(FtueProgress.FtueStageState.Started, StateOf(FtueProgress.FtueStage.SelectGender));
+			Assert.Equal(FtueProgress.FtueStageState.NotStarted, StateOf(FtueProgress.FtueStage.CompleteTutorialHole));
+
+			// As the daily menu completes its visit stage once the dailies arrive.
+			NFtueManager.Instance.ForceCompletingTutorialActionGroup(FtueProgress.FtueStage.VisitDaily.ToString());
+			Engine.Run(2, 0.05f);
+			Assert.Equal(FtueProgress.FtueStageState.Completed, StateOf(FtueProgress.FtueStage.VisitDaily));
+
+			// The stage that the player is in is still the earliest one left: the next step waits for its screen.
+			NFtueManager.Instance.ExecuteTutorial();
+			Assert.Equal(FtueProgress.FtueStage.SelectGender.ToString(), NFtueManager.Instance.GetTagId);
+			Assert.Equal("GolferGender", NFtueManager.Instance.GetTaId);
+			Assert.Equal(FtueProgress.FtueStageState.Started, StateOf(FtueProgress.FtueStage.SelectGender));
+		}
+
+		[Fact]
+		public void GenderPickedOnTheGenderScreenIsTheProfilesAndAnOwnedItemEquippedDressesThatGolfer()
+		{
+			UnityService<GameFlowService>.Instantiate();
+			Engine.Run(1, 0.05f);
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			NFtueManager.Instance.Setup();
+			GenderSelectionMenu menu = SceneObject<GenderSelectionMenu>("GenderSelectionMenu");
+			// The context component's part: it takes the menu's input once the menu has slid in.
+			uint requested = 0;
+			menu.AssociatedContextComponent = new GenderSelectionContextComponent("GenderSelectionMenu");
+			menu.InputSelected = (sender, arg) => { requested = arg.ContextID; return true; };
+			menu.SetInputEnabled(true);
+			Assert.True(menu.maleItem.IconSelected.enabled);
+
+			menu.gameObject.SendMessage("OnSelectFemale", menu.femaleItem.gameObject);
+			menu.gameObject.SendMessage("OnOkClicked");
+
+			Assert.Equal((uint)GameFlowContextGroup.ContextID.Loading, requested);
+			Restart();
+			Assert.Equal(GolferGender.Female, UnityService<PersistentManager>.Instance.ProfileCustomization.Gender);
+			Assert.True(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasSeenGenderSelectionMenu);
+
+			// My Golfer: the top bought earlier is owned, and the screen's select button wears it.
+			CustomizeManager customize = UnityService<CustomizeManager>.Instance;
+			customize.UpdateAllSaveItemsData();
+			customize.UpdateOwnedSaveItem(1507, true, true);
+			Assert.True(customize.IsItemOwned(1507));
+			customize.SetNewItemInProfileCustomization(customize.GetItemInfo(1507));
+			customize.SaveCustomization(false);
+
+			Restart();
+			Customization golfer = UnityService<PersistentManager>.Instance.ProfileCustomization;
+			Assert.Equal(1507, golfer.GetGolferParts().TopId);
+			Assert.Equal(golfer.GetDefaultParts(GolferGender.Male).TopId, golfer.MaleParts.TopId);
+		}
+
+		[Fact]
+		public void ACourseUnlocksForItsFeeOnceItsStarsAreEarnedAndStaysLockedWithoutThem()
+		{
+			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
+			Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
+			wallet.Deposit(WalletName.SoftCurrency, 6000, "Test");
+			CourseInfo hawaii = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses[1];
+			CourseSelectItem item = SceneObject<CourseSelectItem>("CourseSelectItem");
+
+			// The course select popup shows the course: 6 stars needed, none earned.
+			item.InitInfo(hawaii);
+			Assert.False(item.UnlockButtonCollider.enabled);
+			Assert.False(score.IsCourseUnlocked(1));
+
+			// Two holes with their three objectives each.
+			score.SetObjectivesEarnedPerLevel(1, new System.Collections.Generic.List<bool> { true, true, true });
+			score.SetObjectivesEarnedPerLevel(2, new System.Collections.Generic.List<bool> { true, true, true });
+			item.InitInfo(hawaii);
+			Assert.True(item.UnlockButtonCollider.enabled);
+			item.gameObject.SendMessage("OnUnlockCourseSelected");
+
+			Assert.True(score.IsCourseUnlocked(1));
+			Assert.Equal(1000, wallet.GetValue(WalletName.SoftCurrency));
+			Assert.Equal(1, UnityService<TransientDataManager>.Instance.CurrentCourseIndex);
+		}
+	}
+}
