@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The social jobs through the game's own managers, against the game server's stand-in
+    /// started in-process on a free loopback port, with a new player's profile in a temp folder:
+    /// the daily challenge, weekly leaderboards and leagues, bonus jobs, achievements.
+    /// </summary>
+    [Collection("Engine")]
+    public class JobsSocialTests : IDisposable
+    {
+        private const string kPlayerId = "player-1";
+
+        private readonly GameServerHost _server;
+        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "JobsSocialTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+
+        public JobsSocialTests()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _server = new GameServerHost(port);
+            _server.Start();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
+            WWWCache.Instance.InitServerURL();
+            WWWCache.Instance.LoginUserId = kPlayerId;
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
+            WWWCache.Instance.Reset();
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+            if (Directory.Exists(_dataPath))
+            {
+                Directory.Delete(_dataPath, true);
+            }
+        }
+
+        private static Wallet Wallet
+        {
+            get { return UnityService<PersistentManager>.Instance.ProfileWallet; }
+        }
+
+        /// <summary>
+        /// Runs frames until done, for at most 20 seconds of real time (the answers come over HTTP).
+        /// </summary>
+        private static void RunUntil(Func<bool> done)
+        {
+            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "timed out");
+                Engine.Run(1, 0.02f);
+                Thread.Sleep(2);
+            }
+        }
+
+        /// <summary>
+        /// Fetches the week's dailies as the daily menu does and names their days as the week
+        /// table does.
+        /// </summary>
+        private static DailyManager FetchDailies()
+        {
+            DailyManager manager = UnityService<DailyManager>.Instance;
+            bool changed = false;
+            manager.DailyDataChanged += (sender, args) => changed = true;
+            manager.GetAllDailies(true);
+            RunUntil(() => changed);
+            for (int i = 0; i < manager.Dailies.Count; i++)
+            {
+                manager.Dailies[i].CurrentDay = (DailyWeekTable.Day)i;
+            }
+            return manager;
+        }
+
+        [Fact]
+        public void TodaysDailyFromTheServerIsPlayedAndCompletingItPaysItsRewardOnce()
+        {
+            DailyManager manager = FetchDailies();
+            Assert.Equal(7, manager.Dailies.Count);
+            WWWPlayer.Daily today = manager.TodayDaily;
+            Assert.NotNull(today);
+
+            manager.CurrentDaily = today;
+            Assert.Equal(today.Data.HoleToPlayIndex[0], manager.GetNextLevelToPlay());
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            while (!manager.IsLastLevelPlayed())
+            {
+                // As the tally does after each hole: one under par.
+                today.SetCurrentHoleInfoHasCompleted(-1, 100, 3);
+            }
+            today.ProcessDailyRewards();
+            today.ProcessDailyRewards();
+
+            Assert.True(manager.IsCurrentDailyCompleted());
+            Assert.Equal(before + (int)today.GetSumOfAllRewards(), Wallet.GetValue(WalletName.SoftCurrency));
+        }
+    }
+}
