@@ -38,6 +38,11 @@ namespace Game.Tests
             WWWCache.Instance.LoginUserId = kPlayerId;
             UnityService<AssetDownloader>.Instance.Reset();
             UnityService<PersistentManager>.Instance.LoadPlayers();
+
+            // As the startup sequence does.
+            WWWStashboard.SetServerStatus(ServerStatus.Unknown);
+            WWWStashboard.DetectServerStatus();
+            RunUntil(() => WWWStashboard.IsConnectedToServer);
         }
 
         public void Dispose()
@@ -112,5 +117,49 @@ namespace Game.Tests
             Assert.True(manager.IsCurrentDailyCompleted());
             Assert.Equal(before + (int)today.GetSumOfAllRewards(), Wallet.GetValue(WalletName.SoftCurrency));
         }
+
+        [Fact]
+        public void WeeklyScoreAppearsInTheLeagueBoardAndTheEndOfWeekRewardPaysItsRank()
+        {
+            // First launch: the week and the player's league are set and the dailies fetched.
+            new EndOfWeekPopupSequence().VerifyWeeklyPopup();
+            PlayerStats stats = UnityService<PersistentManager>.Instance.ProfilePlayerStats;
+            Assert.Equal((int)LeagueType.Wood, stats.CurrentLeague);
+            DailyManager manager = FetchDailies();
+            WWWPlayer.Daily today = manager.TodayDaily;
+            manager.CurrentDaily = today;
+            while (!manager.IsLastLevelPlayed())
+            {
+                today.SetCurrentHoleInfoHasCompleted(0, 50, 4);
+            }
+
+            // As the tally does at the end of the daily.
+            manager.PostToLeaderboard(today.BestPlayerScore, today.BestPlayerPoint, today.Leaderboard.Id);
+            LeaderboardWidgetDaily board = new GameObject("board").AddComponent<LeaderboardWidgetDaily>();
+            board.DontDisplayItems = true;
+            board.SetupDailyLeaderboard(board.gameObject, LeaderboardCollection.PUBLIC, today.CurrentDay, LeaderboardConvertor.GenerateCurrentDailyLeaderboardId(today.CurrentDay, true), true, true);
+            RequestResult fetched = RequestResult.Unknown;
+            board.LeaderboardFetchCompleted += result => fetched = result;
+            board.RetrieveLeaderboardFromServer();
+            RunUntil(() => fetched != RequestResult.Unknown);
+
+            Assert.Equal(RequestResult.Succeeded, fetched);
+            Assert.Equal(kPlayerId, board.MySlot.id);
+            Assert.Equal(1, board.MySlot.rank);
+            Assert.Equal(today.BestPlayerScore, board.MySlot.value1);
+            Assert.Equal(today.BestPlayerPoint, board.MySlot.value2);
+
+            // The week's reward left for the next visit (as when the end of week could not fetch
+            // its board) is paid by the rank in the league board.
+            WeeklyLeagueReward reward = new WeeklyLeagueReward { LastWeekDate = stats.LastWeekDate, WeekNumber = stats.WeekNumber, CurrentLeague = stats.CurrentLeague, HasDailyReward = true, LastDailyDay = today.CurrentDay };
+            UnityService<PersistentManager>.Instance.ProfilePlayerScore.AddToPendingWeeklyReward(reward);
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            new EndOfWeekPopupSequence().VerifyWeeklyPopup();
+            RunUntil(() => !reward.HasDailyReward);
+
+            int leagueReward = ConfigPattern<LeagueDataConfig, LeagueConfig>.Instance.GetCurrentLeagueWithType(LeagueType.Wood).DailyFirstPositionReward;
+            Assert.Equal(before + leagueReward, Wallet.GetValue(WalletName.SoftCurrency));
+        }
     }
 }
+
