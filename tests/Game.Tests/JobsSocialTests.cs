@@ -160,6 +160,60 @@ namespace Game.Tests
             int leagueReward = ConfigPattern<LeagueDataConfig, LeagueConfig>.Instance.GetCurrentLeagueWithType(LeagueType.Wood).DailyFirstPositionReward;
             Assert.Equal(before + leagueReward, Wallet.GetValue(WalletName.SoftCurrency));
         }
+
+        [Fact]
+        public void BonusJobFromTheConfigIsCompletedByPlayAndPaysItsRewardOnce()
+        {
+            // The tutorial's jobs are done: the day's job comes from the config's daily jobs.
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
+            BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
+            Engine.Run(1, 0.02f);
+            Assert.True(jobs.CheckForNewJob());
+            Assert.False(jobs.CheckForNewJob());
+            BonusJobInfo job = Assert.Single(jobs.GetSaveBonusJobInfo());
+            Assert.Equal(0, job.FTUEOrder);
+
+            UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.SinglePlayer;
+            LevelInfo level = new LevelInfo();
+            level.Par = 4;
+            UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            int holes = 0;
+            while (jobs.GetBonusJobSaveData(job.Id) != null)
+            {
+                Assert.True(++holes <= 3, "the job did not complete");
+                PlayBirdieToTheTally(jobs);
+            }
+
+            Assert.Equal(before + job.Reward, Wallet.GetValue(WalletName.SoftCurrency));
+            PlayBirdieToTheTally(jobs);
+            Assert.Equal(before + job.Reward, Wallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        /// <summary>
+        /// A hole played in three on a par four, then the tally's bonus-job check and its popups,
+        /// each closed with its continue button.
+        /// </summary>
+        private static void PlayBirdieToTheTally(BonusJobsManager jobs)
+        {
+            ScoreManager score = UnityService<ScoreManager>.Instance;
+            score.NewCourse(new int[] { 4 });
+            score.ShotsForLevel = 3;
+            jobs.CheckEndOfGameResult();
+            bool done = false;
+            Action onDone = () => done = true;
+            jobs.OnPopupSequenceCompleted += onDone;
+            jobs.CheckForBonusJobsPopupGameResult();
+            RunUntil(() =>
+            {
+                if (MessagePopup.IsActivated)
+                {
+                    MessagePopup.Instance.OnBonusJobContinueButtonClick();
+                }
+                return done;
+            });
+            jobs.OnPopupSequenceCompleted -= onDone;
+        }
     }
 }
 
