@@ -214,6 +214,38 @@ namespace Game.Tests
             });
             jobs.OnPopupSequenceCompleted -= onDone;
         }
+
+        [Fact]
+        public void CompletedDailyUnlocksItsAchievementPaysItOnceAndKeepsItForGooglePlayUntilLogin()
+        {
+            GamePlatformServicesManager.Instance.SendAchievementsOnNextLogin = false;
+            // As ContextSystemObject.Awake does.
+            UnityService<AchievementEventManager>.Instantiate();
+            AchievementHandler achievements = UnityService<AchievementHandler>.Instance;
+            string daily1 = AchievementIdentifier.Daily1.ToString();
+            RunUntil(() => achievements.GetAchievementByIdentifier(daily1) != null);
+            AchievementHandler.LocalAchievementRecord record = achievements.GetAchievementByIdentifier(daily1);
+
+            DailyManager manager = FetchDailies();
+            WWWPlayer.Daily today = manager.TodayDaily;
+            manager.CurrentDaily = today;
+            while (!manager.IsLastLevelPlayed())
+            {
+                today.SetCurrentHoleInfoHasCompleted(-1, 100, 3);
+            }
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            today.ProcessDailyRewards();
+            today.ProcessDailyRewards();
+
+            Assert.True(achievements.IsAchievementComplete(daily1));
+            Assert.Equal(before + (int)today.GetSumOfAllRewards() + record.RewardAmount, Wallet.GetValue(WalletName.SoftCurrency));
+            Assert.Equal(1, UnityService<PersistentManager>.Instance.ProfilePlayerStats.GetAchievementEarned());
+
+            // Sent after a second without changes: nobody is signed in, so it waits for the login.
+            Engine.Run(60, 0.02f);
+            Assert.False(GamePlatformServicesManager.Instance.IsLogged);
+            Assert.True(GamePlatformServicesManager.Instance.SendAchievementsOnNextLogin);
+        }
     }
 }
 
