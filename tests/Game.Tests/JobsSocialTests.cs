@@ -246,6 +246,74 @@ namespace Game.Tests
             Assert.False(GamePlatformServicesManager.Instance.IsLogged);
             Assert.True(GamePlatformServicesManager.Instance.SendAchievementsOnNextLogin);
         }
+
+        [Fact]
+        public void CachedDailiesAreKeptAndReportedOfflineWhenTheServerDoesNotAnswer()
+        {
+            DailyManager manager = FetchDailies();
+            _server.Stop();
+
+            bool offline = false;
+            manager.DailyDataChanged += (sender, args) => offline = args.Offline;
+            manager.GetAllDailies(true);
+            RunUntil(() => offline);
+
+            Assert.Equal(7, manager.Dailies.Count);
+            Assert.False(WWWStashboard.LastPingSuccessFlag);
+        }
+
+        [Fact]
+        public void LowerScoreRanksAboveMorePointsAndBothComeBackFromTheBoardValue()
+        {
+            int twoUnder = LeaderboardConvertor.ConvertFromScoreNPoints(-2, 10);
+            Assert.True(twoUnder > LeaderboardConvertor.ConvertFromScoreNPoints(-1, 999999));
+            Assert.True(twoUnder < LeaderboardConvertor.ConvertFromScoreNPoints(-2, 11));
+
+            int? score;
+            int? points;
+            LeaderboardConvertor.ConvertToScoreNPoints(twoUnder, out score, out points);
+            Assert.Equal(-2, score);
+            Assert.Equal(10, points);
+        }
+
+        [Fact]
+        public void NoBonusJobIsGivenWhileTheServerIsNotReachable()
+        {
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
+            BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
+            Engine.Run(1, 0.02f);
+            WWWStashboard.SetServerStatus(ServerStatus.NotReachable);
+
+            Assert.False(jobs.CheckForNewJob());
+            Assert.Empty(jobs.GetSaveBonusJobInfo());
+        }
+
+        [Fact]
+        public void AchievementProgressIsKeptForTheNextSessionWhereItsCompletionPaysOnce()
+        {
+            string drive = AchievementIdentifier.Drive10000.ToString();
+            UnityService<AchievementEventManager>.Instantiate();
+            RunUntil(() => UnityService<AchievementHandler>.Instance.GetAchievementByIdentifier(drive) != null);
+            UnityService<AchievementHandler>.Instance.IncrementAchievement(drive, 4000);
+
+            // The next session.
+            Engine.Reset();
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+            UnityService<AchievementEventManager>.Instantiate();
+            AchievementHandler achievements = UnityService<AchievementHandler>.Instance;
+            RunUntil(() => achievements.GetAchievementByIdentifier(drive) != null);
+            AchievementHandler.LocalAchievementRecord record = achievements.GetAchievementByIdentifier(drive);
+            Assert.Equal(4000, record.CurrentSteps);
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            achievements.IncrementAchievement(drive, 5999);
+            Assert.Equal(before, Wallet.GetValue(WalletName.SoftCurrency));
+            achievements.IncrementAchievement(drive, 1);
+            achievements.IncrementAchievement(drive, 1);
+
+            Assert.True(achievements.IsAchievementComplete(drive));
+            Assert.Equal(before + record.RewardAmount, Wallet.GetValue(WalletName.SoftCurrency));
+        }
     }
 }
 
