@@ -7,7 +7,15 @@ public class InternetChecker : UnityService<InternetChecker>
 {
     public bool IsInternetReachable
     {
-        get { return Application.internetReachability != NetworkReachability.NotReachable; }
+        get
+        {
+            // The debug menu's page 7 can fake the device being offline.
+            if (Cheats.UseFakeOfflineConnection)
+            {
+                return !Cheats.FakeOfflineConnection;
+            }
+            return Application.internetReachability != NetworkReachability.NotReachable;
+        }
     }
 
     public bool IsInternetNotReachable

@@ -110,6 +110,11 @@ public class WWWCache
     /// </summary>
     public DateTime GetServerTime()
     {
+        // The debug menu's page 7 moves the server time by whole days.
+        if (Cheats.ServerTimeOverride.HasValue)
+        {
+            return Cheats.ServerTimeOverride.Value;
+        }
         if (!_isServerTimeValid)
         {
             return DateTime.UtcNow;

@@ -114,7 +114,12 @@ public partial class WWWManager : UnityService<WWWManager>
             return;
         }
 
-        if (result == RequestResult.Succeeded)
+        if (Cheats.UseFakeServerDownConnection && Cheats.FakeServerDownConnection)
+        {
+            // The debug menu's page 7 fakes the server being down.
+            WWWStashboard.SetServerStatus(ServerStatus.ServerNotAvailable);
+        }
+        else if (result == RequestResult.Succeeded)
         {
             WWWStashboard.SetServerStatus(ServerStatus.Connected);
         }
