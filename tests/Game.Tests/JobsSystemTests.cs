@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Jobs of the game's systems: settings and language, notifications and badges, rewarded ads,
+	/// course and bundle download, through the game's own menus and services.
+	/// </summary>
+	[Collection("Engine")]
+	public class JobsSystemTests : IDisposable
+	{
+		private readonly string _dataPath;
+		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+
+		public JobsSystemTests()
+		{
+			_dataPath = Path.Combine(Path.GetTempPath(), "JobsSystemTests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(_dataPath);
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+			Engine.Reset();
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+			Directory.Delete(_dataPath, true);
+		}
+
+		/// <summary>
+		/// The menu on an object of its own, its widget fields filled as its scene fills them, then
+		/// made active so that it wakes.
+		/// </summary>
+		private static T NewMenu<T>() where T : MonoBehaviour
+		{
+			GameObject menuObject = new GameObject(typeof(T).Name);
+			menuObject.SetActive(false);
+			T menu = menuObject.AddComponent<T>();
+			foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(menu, new GameObject(field.Name));
+				}
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.DeclaringType == typeof(T))
+				{
+					field.SetValue(menu, new GameObject(field.Name).AddComponent(field.FieldType));
+				}
+			}
+			menuObject.SetActive(true);
+			return menu;
+		}
+
+		/// <summary>
+		/// The achievements' local storage that the bootstrap scene registers (its class is not
+		/// among the sources); here it holds nothing.
+		/// </summary>
+		private class EmptyAchievementStorage : IAchievementStorage
+		{
+			public event IAchievementStorageLoadProgressCallback AchievementProgressLoaded = delegate { };
+			public void IASUpdate() { }
+			public void LoadProgress() { AchievementProgressLoaded(this, true); }
+			public bool IsLoadCompleted() { return true; }
+			public bool DidLoadSucceed() { return true; }
+			public void SetProgress(string identifier, int steps, DateTime reportDate) { }
+			public bool MergeFromListToStorage(System.Collections.Generic.List<AchievementHandler.LocalAchievementRecord> handlerList) { return false; }
+			public System.Collections.Generic.List<string> MergeFromStorageToList(System.Collections.Generic.List<AchievementHandler.LocalAchievementRecord> handlerList) { return new System.Collections.Generic.List<string>(); }
+			public void Clear() { }
+		}
+
+		[Fact]
+		public void SettingsMenuChangesVolumesUnitAndLanguageAndTheTextsFollowTheLanguage()
+		{
+			Setting setting = UnityService<PersistentManager>.Instance.ProfileSetting;
+			setting.SetLanguageSetting(SystemLanguage.English);
+			setting.SetDistanceUnitSetting(Setting.DistanceUnitValues.US);
+			UnityService<AchievementHandler>.Instance.AddLocalAchievementStorageUnit(new EmptyAchievementStorage());
+			SettingsMenu menu = NewMenu<SettingsMenu>();
+			uint requested = 0;
+			menu.InputSelected += (sender, args) => { requested = args.ContextID; return true; };
+			Assert.Equal("Yes", Localization.instance.Get("id_common_yes"));
+
+			menu.OnSoundSliderChange(0.2f);
+			menu.OnMusicSliderChange(0.6f);
+			menu.OnDistanceSliderChange(1f);
+			Assert.Equal(Setting.DistanceUnitValues.Metric, setting.DistanceUnit);
+			menu.OnLanguageArrowRight();
+			Assert.Equal("French", menu.LanguageLabel.text);
+			menu.SendMessage("OnBackSelected");
+			Engine.Run(20, 0.05f);
+
+			Assert.Equal(0.2f, setting.SoundVolume);
+			Assert.Equal(0.6f, setting.MusicVolume);
+			Assert.Equal(SystemLanguage.French, setting.Language);
+			Assert.Equal((uint)GameFlowContextGroup.ContextID.Boot, requested);
+			Assert.Equal("Oui", Localization.instance.Get("id_common_yes"));
+		}
+	}
+}
