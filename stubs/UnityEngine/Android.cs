@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Android Java calls, which do nothing and return default values.
+// Stand-in for the Unity engine: Android Java calls, which do nothing and return default values (an empty Java object where one is asked for).
 namespace UnityEngine
 {
 	/// <summary>A Java object (there is no Java here: calls do nothing).</summary>
@@ -9,10 +9,10 @@ namespace UnityEngine
 		{
 		}
 
-		/// <summary>Default of T.</summary>
+		/// <summary>Default of T; an empty Java object when T is one.</summary>
 		public T Call<T>(string methodName, params object[] args)
 		{
-			return default(T);
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T);
 		}
 
 		/// <summary>Does nothing.</summary>
@@ -26,10 +26,10 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		/// <summary>Default of T.</summary>
+		/// <summary>Default of T; an empty Java object when T is one.</summary>
 		public T GetStatic<T>(string fieldName)
 		{
-			return default(T);
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T);
 		}
 	}
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using MiviDex.Game.PushNotifications;
 using Xunit;
 
 namespace Game.Tests
@@ -100,6 +101,47 @@ namespace Game.Tests
 			Assert.Equal(SystemLanguage.French, setting.Language);
 			Assert.Equal((uint)GameFlowContextGroup.ContextID.Boot, requested);
 			Assert.Equal("Oui", Localization.instance.Get("id_common_yes"));
+		}
+
+		[Fact]
+		public void DailyNotificationsAreScheduledThroughTheFacadeWhenTheGamePauses()
+		{
+			NotificationServicesFacade.AndroidLocalNotifications.Clear();
+			UnityService<NotificationManager>.Instance.Init();
+			// Once ready, the scheduled notifications make DailyManager push the next daily and
+			// its weekly reminder (no daily known, no server).
+			Engine.Run(3, 0.1f);
+			Assert.True(UnityService<ScheduledNotification>.Instance.IsReady);
+
+			UnityService<ScheduledNotification>.Instance.gameObject.SendMessage("OnApplicationPause", true);
+
+			Assert.Equal(2, NotificationServicesFacade.AndroidLocalNotifications.Count);
+		}
+
+		[Fact]
+		public void VersusTurnAndNewJobsRaiseTheBadgesAndClearingThemResetsTheCount()
+		{
+			UnityService<NotificationManager>.Instance.Init();
+			Engine.Run(3, 0.1f);
+			WWWPlayer.TurnBasedMatch match = new WWWPlayer.TurnBasedMatch();
+			match.Id = "match1";
+			match.CustomData.IsRandomOpponent = false;
+			TurnNotifier turns = new TurnNotifier();
+			turns.ProcessMatchInfo(match, TurnBasedMatchManager.MatchState.NotMyTurn);
+
+			turns.ProcessMatchInfo(match, TurnBasedMatchManager.MatchState.MyTurn);
+			UnityService<BonusJobsManager>.Instance.PushNewJobsNotification();
+			Engine.Run(1, 0.1f);
+
+			Assert.Equal(1, UnityService<MenuBadgeManager>.Instance.BadgeCounts.GetBadgeCount(BadgeCategory.OneVSOne));
+			Assert.Equal(2, UnityService<NotificationManager>.Instance.CurrentBadgeTotal);
+
+			// As the versus menu and the bonus jobs popup clear them.
+			UnityService<MenuBadgeManager>.Instance.BadgeCounts.ResetBadgeCount(BadgeCategory.OneVSOne);
+			UnityService<ScheduledNotification>.Instance.MarkAsRead(ScheduledNotification.kNewJobsIds);
+
+			Assert.Equal(0, UnityService<MenuBadgeManager>.Instance.BadgeCounts.GetBadgeCount(BadgeCategory.OneVSOne));
+			Assert.Equal(0, UnityService<NotificationManager>.Instance.CurrentBadgeTotal);
 		}
 	}
 }
