@@ -34,6 +34,22 @@ namespace Game.Tests
 			Directory.Delete(_dataPath, true);
 		}
 
+		private static string CaptureConsole(Action action)
+		{
+			TextWriter original = Console.Out;
+			StringWriter capture = new StringWriter();
+			Console.SetOut(capture);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetOut(original);
+			}
+			return capture.ToString();
+		}
+
 		/// <summary>
 		/// The menu on an object of its own, its widget fields filled as its scene fills them, then
 		/// made active so that it wakes.
@@ -43,8 +59,12 @@ namespace Game.Tests
 			GameObject menuObject = new GameObject(typeof(T).Name);
 			menuObject.SetActive(false);
 			T menu = menuObject.AddComponent<T>();
-			foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+			foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
 			{
+				if (!field.IsPublic && !field.IsDefined(typeof(SerializeField)))
+				{
+					continue;
+				}
 				if (field.FieldType == typeof(GameObject))
 				{
 					field.SetValue(menu, new GameObject(field.Name));
@@ -142,6 +162,26 @@ namespace Game.Tests
 
 			Assert.Equal(0, UnityService<MenuBadgeManager>.Instance.BadgeCounts.GetBadgeCount(BadgeCategory.OneVSOne));
 			Assert.Equal(0, UnityService<NotificationManager>.Instance.CurrentBadgeTotal);
+		}
+
+		[Fact]
+		public void RewardedAdButtonWithNoAdReadyStaysHiddenAndATapEndsInFailureWithoutReward()
+		{
+			RewardedAdButtonController controller = NewMenu<RewardedAdButtonController>();
+			GameObject adButton = (GameObject)typeof(RewardedAdButtonController).GetField("adButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller);
+			Engine.Run(2, 0.1f);
+			Assert.False(adButton.activeSelf);
+
+			string output = CaptureConsole(() =>
+			{
+				controller.SendMessage("OnRewardedAdSelected");
+				Engine.Run(2, 0.1f);
+			});
+
+			Assert.Contains("\"adWatchedStatus\":\"Failed\"", output);
+			Assert.Equal(0, UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency));
+			Assert.Equal(0, PlayerPrefs.GetInt("AdShownCount", 0));
+			Assert.False(adButton.activeSelf);
 		}
 	}
 }
