@@ -183,5 +183,17 @@ namespace Game.Tests
 			Assert.Equal(0, PlayerPrefs.GetInt("AdShownCount", 0));
 			Assert.False(adButton.activeSelf);
 		}
+
+		[Fact]
+		public void LevelsOfTheCourseShippedWithTheGameStartWithoutDownloadAndOthersAskForIt()
+		{
+			GameProgressionMapSettings progression = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance;
+			LevelDownloader downloader = UnityService<LevelDownloader>.Instance;
+
+			// As the gear-up, tally and versus menus decide between starting and downloading.
+			Assert.True(downloader.IsBuiltInLevel(progression.GetLevelInfoByLevelNumber(2)));
+			Assert.False(downloader.IsBuiltInLevel(progression.GetLevelInfoByLevelNumber(20)));
+			Assert.Equal(0, downloader.GetAllLevelsDownloadCount());
+		}
 	}
 }
