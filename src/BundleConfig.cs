@@ -22,6 +22,13 @@ public class BundleConfig
 	/// </summary>
 	public const string kDefaultRuntimeInitialBundlesPath = "Bundles";
 
+	/// <summary>
+	/// Setting (environment variable) that names the bundle server when the configuration names
+	/// none; the game server of this machine by default.
+	/// </summary>
+	public const string kBundleUrlSetting = "GAME_BUNDLE_URL";
+	public const string kDefaultBundleUrl = "http://127.0.0.1:5080/bundles/";
+
 	private UnityBundleConfig _config;
 	/// <summary>
 	/// Derived from _config once in LoadConfiguration, and never refreshed afterwards.
@@ -534,8 +541,8 @@ public class BundleConfig
 	public string GetBundleRemoteBasePath()
 	{
 		// The entry at index 3 is used whenever the list holds at least four base paths. With one
-		// to three entries the first is used, and with none the built-in placeholder URL is
-		// returned.
+		// to three entries the first is used, and with none the URL of the GAME_BUNDLE_URL
+		// setting.
 		int platformIndex = 3;
 
 		if (_config.BundleRemoteBasePaths.Count > platformIndex)
@@ -546,8 +553,9 @@ public class BundleConfig
 		{
 			return _config.BundleRemoteBasePaths[0];
 		}
-        // Not found, return default
-        return "http://BundlerServerUrl/ProjectName/";
+        // Not found, return the setting's
+        string url = System.Environment.GetEnvironmentVariable(kBundleUrlSetting);
+        return string.IsNullOrEmpty(url) ? kDefaultBundleUrl : url;
     }
 	#endregion
 

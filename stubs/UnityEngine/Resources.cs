@@ -65,7 +65,10 @@ namespace UnityEngine
 				bool isPrefab = json.ValueKind == JsonValueKind.Object && (json.TryGetProperty("components", out _) || json.TryGetProperty("children", out _));
 				if (type == typeof(Object))
 				{
-					type = isPrefab ? typeof(GameObject) : Serialization.FindType(Path.GetFileName(path));
+					// An asset whose file name is not its type names the type in "$type".
+					JsonElement typeName;
+					string assetType = json.ValueKind == JsonValueKind.Object && json.TryGetProperty("$type", out typeName) ? typeName.GetString() : Path.GetFileName(path);
+					type = isPrefab ? typeof(GameObject) : Serialization.FindType(assetType);
 					if (type == null)
 					{
 						Debug.LogError("Resources.Load: no type for " + path);

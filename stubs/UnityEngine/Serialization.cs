@@ -153,6 +153,10 @@ namespace UnityEngine
 			foreach (JsonProperty property in json.EnumerateObject())
 			{
 				FieldInfo field = fields.FirstOrDefault(f => f.Name == property.Name);
+				if (property.Name == "$type")
+				{
+					continue;
+				}
 				if (field != null)
 				{
 					field.SetValue(target, FromJson(property.Value, field.FieldType, prefab));

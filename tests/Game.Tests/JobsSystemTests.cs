@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using MiviDex.Game.PushNotifications;
@@ -194,6 +196,42 @@ namespace Game.Tests
 			Assert.True(downloader.IsBuiltInLevel(progression.GetLevelInfoByLevelNumber(2)));
 			Assert.False(downloader.IsBuiltInLevel(progression.GetLevelInfoByLevelNumber(20)));
 			Assert.Equal(0, downloader.GetAllLevelsDownloadCount());
+		}
+
+		[Fact]
+		public void CourseDownloadFromABundleServerThatDoesNotAnswerEndsInFailure()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, "http://127.0.0.1:" + port + "/");
+			try
+			{
+				LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(20);
+				DownloadResult result = DownloadResult.Unknown;
+				UnityService<LevelDownloader>.Instance.OnDownloadCompleted += r => result = r;
+
+				UnityService<LevelDownloader>.Instance.DownloadLevel(level);
+				DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+				while (result == DownloadResult.Unknown)
+				{
+					Assert.True(DateTime.UtcNow < deadline, "the download did not end");
+					Engine.Run(1, 0.1f);
+					if (MessagePopup.IsActivated)
+					{
+						// The player closes the error.
+						MessagePopup.Instance.OnMiddleButtonClick();
+					}
+					System.Threading.Thread.Sleep(2);
+				}
+
+				Assert.Equal(DownloadResult.Failed, result);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, null);
+			}
 		}
 	}
 }
