@@ -80,30 +80,15 @@ namespace Game.Tests
 			return menu;
 		}
 
-		/// <summary>
-		/// The achievements' local storage that the bootstrap scene registers (its class is not
-		/// among the sources); here it holds nothing.
-		/// </summary>
-		private class EmptyAchievementStorage : IAchievementStorage
-		{
-			public event IAchievementStorageLoadProgressCallback AchievementProgressLoaded = delegate { };
-			public void IASUpdate() { }
-			public void LoadProgress() { AchievementProgressLoaded(this, true); }
-			public bool IsLoadCompleted() { return true; }
-			public bool DidLoadSucceed() { return true; }
-			public void SetProgress(string identifier, int steps, DateTime reportDate) { }
-			public bool MergeFromListToStorage(System.Collections.Generic.List<AchievementHandler.LocalAchievementRecord> handlerList) { return false; }
-			public System.Collections.Generic.List<string> MergeFromStorageToList(System.Collections.Generic.List<AchievementHandler.LocalAchievementRecord> handlerList) { return new System.Collections.Generic.List<string>(); }
-			public void Clear() { }
-		}
-
 		[Fact]
 		public void SettingsMenuChangesVolumesUnitAndLanguageAndTheTextsFollowTheLanguage()
 		{
 			Setting setting = UnityService<PersistentManager>.Instance.ProfileSetting;
 			setting.SetLanguageSetting(SystemLanguage.English);
 			setting.SetDistanceUnitSetting(Setting.DistanceUnitValues.US);
-			UnityService<AchievementHandler>.Instance.AddLocalAchievementStorageUnit(new EmptyAchievementStorage());
+			// The boot's achievement service gives the achievements their local storage on its start.
+			UnityService<AchievementEventManager>.Instantiate();
+			Engine.Run(1, 0.1f);
 			SettingsMenu menu = NewMenu<SettingsMenu>();
 			uint requested = 0;
 			menu.InputSelected += (sender, args) => { requested = args.ContextID; return true; };
