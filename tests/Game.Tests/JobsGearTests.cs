@@ -165,15 +165,29 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Taps the button, then the confirmation popup's button (Left "no", Right "yes") once it is up.
+		/// Taps the button and waits for the popup it brings up.
 		/// </summary>
-		private static void TapAndAnswer(UIImageButton button, string answer)
+		private static void Tap(UIImageButton button)
 		{
 			button.gameObject.SendMessage("OnClick");
 			Engine.Run(10, 0.1f);
 			Assert.True(MessagePopup.IsActivated);
-			MessagePopup.Instance.transform.Find("GenericPopup/Button " + answer).gameObject.SendMessage("OnClick");
+		}
+
+		/// <summary>
+		/// Taps the popup's button: "Left" (no) or "Right" (yes).
+		/// </summary>
+		private static void Answer(string button)
+		{
+			MessagePopup.Instance.transform.Find("GenericPopup/Button " + button).gameObject.SendMessage("OnClick");
 			Engine.Run(10, 0.1f);
+			Assert.False(MessagePopup.Instance.IsShowing());
+		}
+
+		private static void TapAndAnswer(UIImageButton button, string answer)
+		{
+			Tap(button);
+			Answer(answer);
 		}
 
 		private static void EarnStars(params int[] levels)
@@ -210,6 +224,44 @@ namespace Game.Tests
 			Assert.Equal(500, Wallet.GetValue(WalletName.SoftCurrency));
 			Assert.Equal(1, Stats.BallLevels[0]);
 			Assert.Equal(1, Stats.EquippedBallLevel);
+		}
+
+		[Fact]
+		public void AClubThePlayerCantAffordIsRefusedWithTheStoreOfferAndNothingChanges()
+		{
+			Wallet.Deposit(WalletName.HardCurrency, 19, "Test");
+			EarnStars(1, 2);
+			Stats.SetEquippedClubName("club_02");
+			GearUpMenu menu = OpenGearUp();
+			Assert.True(menu.BuyClubsButton.isEnabled);
+
+			Tap(menu.BuyClubsButton);
+			Assert.Equal(Localization.instance.Get("id_not_enough_money_popupMsg"), MessagePopup.Instance.transform.Find("GenericPopup/MessageLabel").GetComponent<UILabel>().text);
+			Answer("Left");
+
+			Assert.Equal(19, Wallet.GetValue(WalletName.HardCurrency));
+			Assert.Equal(-1, Stats.ClubLevels[1]);
+			Assert.Equal(-1, Stats.EquippedClubLevel);
+			// The screen takes the next tap again.
+			Tap(menu.BuyClubsButton);
+		}
+
+		[Fact]
+		public void ABallUpgradedToItsLastLevelIsOfferedNoFurtherUpgrade()
+		{
+			Wallet.Deposit(WalletName.SoftCurrency, 5000, "Test");
+			EarnStars(1, 2);
+			GearUpMenu menu = OpenGearUp();
+
+			TapAndAnswer(menu.BuyBallsButton, "Right");
+			TapAndAnswer(menu.BuyBallsButton, "Right");
+
+			Assert.Equal(2, Stats.BallLevels[0]);
+			Assert.Equal(1000, Wallet.GetValue(WalletName.SoftCurrency));
+			Assert.False(menu.BuyBallsButton.isEnabled);
+			Assert.False(menu.BallCostObject.activeSelf);
+			Assert.Equal(Localization.instance.Get("id_gearUpMenu_fullyUpgraded"), menu.BuyBallsButtonLabel.text);
+			Assert.True(menu.BuyClubsButton.isEnabled);
 		}
 	}
 }
