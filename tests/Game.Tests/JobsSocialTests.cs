@@ -1,0 +1,319 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The social jobs through the game's own managers, against the game server's stand-in
+    /// started in-process on a free loopback port, with a new player's profile in a temp folder:
+    /// the daily challenge, weekly leaderboards and leagues, bonus jobs, achievements.
+    /// </summary>
+    [Collection("Engine")]
+    public class JobsSocialTests : IDisposable
+    {
+        private const string kPlayerId = "player-1";
+
+        private readonly GameServerHost _server;
+        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "JobsSocialTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+
+        public JobsSocialTests()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _server = new GameServerHost(port);
+            _server.Start();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
+            WWWCache.Instance.InitServerURL();
+            WWWCache.Instance.LoginUserId = kPlayerId;
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+
+            // As the startup sequence does.
+            WWWStashboard.SetServerStatus(ServerStatus.Unknown);
+            WWWStashboard.DetectServerStatus();
+            RunUntil(() => WWWStashboard.IsConnectedToServer);
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
+            WWWCache.Instance.Reset();
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+            if (Directory.Exists(_dataPath))
+            {
+                Directory.Delete(_dataPath, true);
+            }
+        }
+
+        private static Wallet Wallet
+        {
+            get { return UnityService<PersistentManager>.Instance.ProfileWallet; }
+        }
+
+        /// <summary>
+        /// Runs frames until done, for at most 20 seconds of real time (the answers come over HTTP).
+        /// </summary>
+        private static void RunUntil(Func<bool> done)
+        {
+            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "timed out");
+                Engine.Run(1, 0.02f);
+                Thread.Sleep(2);
+            }
+        }
+
+        /// <summary>
+        /// Fetches the week's dailies as the daily menu does and names their days as the week
+        /// table does.
+        /// </summary>
+        private static DailyManager FetchDailies()
+        {
+            DailyManager manager = UnityService<DailyManager>.Instance;
+            bool changed = false;
+            manager.DailyDataChanged += (sender, args) => changed = true;
+            manager.GetAllDailies(true);
+            RunUntil(() => changed);
+            for (int i = 0; i < manager.Dailies.Count; i++)
+            {
+                manager.Dailies[i].CurrentDay = (DailyWeekTable.Day)i;
+            }
+            return manager;
+        }
+
+        [Fact]
+        public void TodaysDailyFromTheServerIsPlayedAndCompletingItPaysItsRewardOnce()
+        {
+            DailyManager manager = FetchDailies();
+            Assert.Equal(7, manager.Dailies.Count);
+            WWWPlayer.Daily today = manager.TodayDaily;
+            Assert.NotNull(today);
+
+            manager.CurrentDaily = today;
+            Assert.Equal(today.Data.HoleToPlayIndex[0], manager.GetNextLevelToPlay());
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            while (!manager.IsLastLevelPlayed())
+            {
+                // As the tally does after each hole: one under par.
+                today.SetCurrentHoleInfoHasCompleted(-1, 100, 3);
+            }
+            today.ProcessDailyRewards();
+            today.ProcessDailyRewards();
+
+            Assert.True(manager.IsCurrentDailyCompleted());
+            Assert.Equal(before + (int)today.GetSumOfAllRewards(), Wallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        [Fact]
+        public void WeeklyScoreAppearsInTheLeagueBoardAndTheEndOfWeekRewardPaysItsRank()
+        {
+            // First launch: the week and the player's league are set and the dailies fetched.
+            new EndOfWeekPopupSequence().VerifyWeeklyPopup();
+            PlayerStats stats = UnityService<PersistentManager>.Instance.ProfilePlayerStats;
+            Assert.Equal((int)LeagueType.Wood, stats.CurrentLeague);
+            DailyManager manager = FetchDailies();
+            WWWPlayer.Daily today = manager.TodayDaily;
+            manager.CurrentDaily = today;
+            while (!manager.IsLastLevelPlayed())
+            {
+                today.SetCurrentHoleInfoHasCompleted(0, 50, 4);
+            }
+
+            // As the tally does at the end of the daily.
+            manager.PostToLeaderboard(today.BestPlayerScore, today.BestPlayerPoint, today.Leaderboard.Id);
+            LeaderboardWidgetDaily board = new GameObject("board").AddComponent<LeaderboardWidgetDaily>();
+            board.DontDisplayItems = true;
+            board.SetupDailyLeaderboard(board.gameObject, LeaderboardCollection.PUBLIC, today.CurrentDay, LeaderboardConvertor.GenerateCurrentDailyLeaderboardId(today.CurrentDay, true), true, true);
+            RequestResult fetched = RequestResult.Unknown;
+            board.LeaderboardFetchCompleted += result => fetched = result;
+            board.RetrieveLeaderboardFromServer();
+            RunUntil(() => fetched != RequestResult.Unknown);
+
+            Assert.Equal(RequestResult.Succeeded, fetched);
+            Assert.Equal(kPlayerId, board.MySlot.id);
+            Assert.Equal(1, board.MySlot.rank);
+            Assert.Equal(today.BestPlayerScore, board.MySlot.value1);
+            Assert.Equal(today.BestPlayerPoint, board.MySlot.value2);
+
+            // The week's reward left for the next visit (as when the end of week could not fetch
+            // its board) is paid by the rank in the league board.
+            WeeklyLeagueReward reward = new WeeklyLeagueReward { LastWeekDate = stats.LastWeekDate, WeekNumber = stats.WeekNumber, CurrentLeague = stats.CurrentLeague, HasDailyReward = true, LastDailyDay = today.CurrentDay };
+            UnityService<PersistentManager>.Instance.ProfilePlayerScore.AddToPendingWeeklyReward(reward);
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            new EndOfWeekPopupSequence().VerifyWeeklyPopup();
+            RunUntil(() => !reward.HasDailyReward);
+
+            int leagueReward = ConfigPattern<LeagueDataConfig, LeagueConfig>.Instance.GetCurrentLeagueWithType(LeagueType.Wood).DailyFirstPositionReward;
+            Assert.Equal(before + leagueReward, Wallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        [Fact]
+        public void BonusJobFromTheConfigIsCompletedByPlayAndPaysItsRewardOnce()
+        {
+            // The tutorial's jobs are done: the day's job comes from the config's daily jobs.
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
+            BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
+            Engine.Run(1, 0.02f);
+            Assert.True(jobs.CheckForNewJob());
+            Assert.False(jobs.CheckForNewJob());
+            BonusJobInfo job = Assert.Single(jobs.GetSaveBonusJobInfo());
+            Assert.Equal(0, job.FTUEOrder);
+
+            UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.SinglePlayer;
+            LevelInfo level = new LevelInfo();
+            level.Par = 4;
+            UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            int holes = 0;
+            while (jobs.GetBonusJobSaveData(job.Id) != null)
+            {
+                Assert.True(++holes <= 3, "the job did not complete");
+                PlayBirdieToTheTally(jobs);
+            }
+
+            Assert.Equal(before + job.Reward, Wallet.GetValue(WalletName.SoftCurrency));
+            PlayBirdieToTheTally(jobs);
+            Assert.Equal(before + job.Reward, Wallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        /// <summary>
+        /// A hole played in three on a par four, then the tally's bonus-job check and its popups,
+        /// each closed with its continue button.
+        /// </summary>
+        private static void PlayBirdieToTheTally(BonusJobsManager jobs)
+        {
+            ScoreManager score = UnityService<ScoreManager>.Instance;
+            score.NewCourse(new int[] { 4 });
+            score.ShotsForLevel = 3;
+            jobs.CheckEndOfGameResult();
+            bool done = false;
+            Action onDone = () => done = true;
+            jobs.OnPopupSequenceCompleted += onDone;
+            jobs.CheckForBonusJobsPopupGameResult();
+            RunUntil(() =>
+            {
+                if (MessagePopup.IsActivated)
+                {
+                    MessagePopup.Instance.OnBonusJobContinueButtonClick();
+                }
+                return done;
+            });
+            jobs.OnPopupSequenceCompleted -= onDone;
+        }
+
+        [Fact]
+        public void CompletedDailyUnlocksItsAchievementPaysItOnceAndKeepsItForGooglePlayUntilLogin()
+        {
+            GamePlatformServicesManager.Instance.SendAchievementsOnNextLogin = false;
+            // As ContextSystemObject.Awake does.
+            UnityService<AchievementEventManager>.Instantiate();
+            AchievementHandler achievements = UnityService<AchievementHandler>.Instance;
+            string daily1 = AchievementIdentifier.Daily1.ToString();
+            RunUntil(() => achievements.GetAchievementByIdentifier(daily1) != null);
+            AchievementHandler.LocalAchievementRecord record = achievements.GetAchievementByIdentifier(daily1);
+
+            DailyManager manager = FetchDailies();
+            WWWPlayer.Daily today = manager.TodayDaily;
+            manager.CurrentDaily = today;
+            while (!manager.IsLastLevelPlayed())
+            {
+                today.SetCurrentHoleInfoHasCompleted(-1, 100, 3);
+            }
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            today.ProcessDailyRewards();
+            today.ProcessDailyRewards();
+
+            Assert.True(achievements.IsAchievementComplete(daily1));
+            Assert.Equal(before + (int)today.GetSumOfAllRewards() + record.RewardAmount, Wallet.GetValue(WalletName.SoftCurrency));
+            Assert.Equal(1, UnityService<PersistentManager>.Instance.ProfilePlayerStats.GetAchievementEarned());
+
+            // Sent after a second without changes: nobody is signed in, so it waits for the login.
+            Engine.Run(60, 0.02f);
+            Assert.False(GamePlatformServicesManager.Instance.IsLogged);
+            Assert.True(GamePlatformServicesManager.Instance.SendAchievementsOnNextLogin);
+        }
+
+        [Fact]
+        public void CachedDailiesAreKeptAndReportedOfflineWhenTheServerDoesNotAnswer()
+        {
+            DailyManager manager = FetchDailies();
+            _server.Stop();
+
+            bool offline = false;
+            manager.DailyDataChanged += (sender, args) => offline = args.Offline;
+            manager.GetAllDailies(true);
+            RunUntil(() => offline);
+
+            Assert.Equal(7, manager.Dailies.Count);
+            Assert.False(WWWStashboard.LastPingSuccessFlag);
+        }
+
+        [Fact]
+        public void LowerScoreRanksAboveMorePointsAndBothComeBackFromTheBoardValue()
+        {
+            int twoUnder = LeaderboardConvertor.ConvertFromScoreNPoints(-2, 10);
+            Assert.True(twoUnder > LeaderboardConvertor.ConvertFromScoreNPoints(-1, 999999));
+            Assert.True(twoUnder < LeaderboardConvertor.ConvertFromScoreNPoints(-2, 11));
+
+            int? score;
+            int? points;
+            LeaderboardConvertor.ConvertToScoreNPoints(twoUnder, out score, out points);
+            Assert.Equal(-2, score);
+            Assert.Equal(10, points);
+        }
+
+        [Fact]
+        public void NoBonusJobIsGivenWhileTheServerIsNotReachable()
+        {
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
+            BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
+            Engine.Run(1, 0.02f);
+            WWWStashboard.SetServerStatus(ServerStatus.NotReachable);
+
+            Assert.False(jobs.CheckForNewJob());
+            Assert.Empty(jobs.GetSaveBonusJobInfo());
+        }
+
+        [Fact]
+        public void AchievementProgressIsKeptForTheNextSessionWhereItsCompletionPaysOnce()
+        {
+            string drive = AchievementIdentifier.Drive10000.ToString();
+            UnityService<AchievementEventManager>.Instantiate();
+            RunUntil(() => UnityService<AchievementHandler>.Instance.GetAchievementByIdentifier(drive) != null);
+            UnityService<AchievementHandler>.Instance.IncrementAchievement(drive, 4000);
+
+            // The next session.
+            Engine.Reset();
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+            UnityService<AchievementEventManager>.Instantiate();
+            AchievementHandler achievements = UnityService<AchievementHandler>.Instance;
+            RunUntil(() => achievements.GetAchievementByIdentifier(drive) != null);
+            AchievementHandler.LocalAchievementRecord record = achievements.GetAchievementByIdentifier(drive);
+            Assert.Equal(4000, record.CurrentSteps);
+            int before = Wallet.GetValue(WalletName.SoftCurrency);
+            achievements.IncrementAchievement(drive, 5999);
+            Assert.Equal(before, Wallet.GetValue(WalletName.SoftCurrency));
+            achievements.IncrementAchievement(drive, 1);
+            achievements.IncrementAchievement(drive, 1);
+
+            Assert.True(achievements.IsAchievementComplete(drive));
+            Assert.Equal(before + record.RewardAmount, Wallet.GetValue(WalletName.SoftCurrency));
+        }
+    }
+}
+
