@@ -648,9 +648,9 @@ public class LevelDownloader : BaseDownloader<LevelDownloader>
         // Prevent screen sleep for long download with no user interaction (watching ad, changing context)
         UnityService<ScreenSleepManager>.Instance.DisableScreenSleep();
 
-        // Request going to loading context first because all interactions and renderings are stopped and unmounted while context switching.
+        // Request going to download course context first because all interactions and renderings are stopped and unmounted while context switching.
         // This will reduce memory consumption as well and avoid ugly viewport exceed catching in game when download size is huge.
-		UnityService<GameFlowService>.Instance.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.Loading, 0, true);
+		UnityService<GameFlowService>.Instance.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.DownloadCourse, 0, true);
 
         // Until context change is done, no download will be initiated.  
         ChangeDownloadState(DownloadState.WaitForContextChange);

@@ -32,6 +32,7 @@ namespace GameServer
             PushHandlers push = new PushHandlers(state);
             MatchHandlers matches = new MatchHandlers(state);
             LoginHandlers login = new LoginHandlers(state);
+            BundleHandlers bundles = new BundleHandlers();
 
             table.Add("GET", "/revision", status.GetRevision);
             table.Add("GET", "/ping", status.Ping);
@@ -65,6 +66,7 @@ namespace GameServer
             table.Add("DELETE", "/notifications/direct/{replaceToken}", matches.DeleteDirectNotification);
             table.Add("POST", "/login", login.Login);
             table.Add("POST", "/logout", login.Logout);
+            table.Add("GET", "/bundles/{path...}", bundles.GetBundle);
             return table;
         }
 
@@ -82,7 +84,9 @@ namespace GameServer
             string[] segments = Split(path);
             foreach (Route route in _routes)
             {
-                if (route.Method != method || route.Segments.Length != segments.Length)
+                // A last "{name...}" segment takes the rest of the path.
+                bool rest = route.Segments.Length > 0 && route.Segments[route.Segments.Length - 1].EndsWith("...}");
+                if (route.Method != method || (rest ? segments.Length < route.Segments.Length : route.Segments.Length != segments.Length))
                 {
                     continue;
                 }
@@ -92,7 +96,12 @@ namespace GameServer
                 for (int i = 0; i < segments.Length && match; i++)
                 {
                     string pattern = route.Segments[i];
-                    if (pattern.StartsWith("{") && pattern.EndsWith("}"))
+                    if (pattern.EndsWith("...}"))
+                    {
+                        values[pattern.Substring(1, pattern.Length - 5)] = Uri.UnescapeDataString(string.Join("/", segments, i, segments.Length - i));
+                        break;
+                    }
+                    else if (pattern.StartsWith("{") && pattern.EndsWith("}"))
                     {
                         values[pattern.Substring(1, pattern.Length - 2)] = Uri.UnescapeDataString(segments[i]);
                     }

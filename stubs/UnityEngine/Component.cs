@@ -50,7 +50,7 @@ namespace UnityEngine
 
 		internal override bool IsDestroyed
 		{
-			get { return _destroyed || (_gameObject != null && _gameObject._destroyed); }
+			get { return _destroyed || (!ReferenceEquals(_gameObject, null) && _gameObject._destroyed); }
 		}
 
 		/// <summary>The first component of the type on the same GameObject.</summary>

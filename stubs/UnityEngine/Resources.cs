@@ -61,30 +61,39 @@ namespace UnityEngine
 			}
 			using (JsonDocument document = JsonDocument.Parse(text))
 			{
-				JsonElement json = document.RootElement;
-				bool isPrefab = json.ValueKind == JsonValueKind.Object && (json.TryGetProperty("components", out _) || json.TryGetProperty("children", out _));
-				if (type == typeof(Object))
-				{
-					// An asset whose file name is not its type names the type in "$type".
-					JsonElement typeName;
-					string assetType = json.ValueKind == JsonValueKind.Object && json.TryGetProperty("$type", out typeName) ? typeName.GetString() : Path.GetFileName(path);
-					type = isPrefab ? typeof(GameObject) : Serialization.FindType(assetType);
-					if (type == null)
-					{
-						Debug.LogError("Resources.Load: no type for " + path);
-						return null;
-					}
-				}
-				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-				{
-					GameObject go = Prefab.Build(json);
-					return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
-				}
-				return (Object)Serialization.FromJson(json, type, null);
+				return FromJson(document.RootElement, type, Path.GetFileName(path));
 			}
 		}
 
-		private static Object Placeholder(string path, Type type)
+		/// <summary>
+		/// The asset that the JSON describes, as the type: a prefab view builds a GameObject, any other
+		/// asset is read by its fields, its type named in "$type" or else by the name (a file's name).
+		/// </summary>
+		internal static Object FromJson(JsonElement json, Type type, string name)
+		{
+			bool isPrefab = json.ValueKind == JsonValueKind.Object && (json.TryGetProperty("components", out _) || json.TryGetProperty("children", out _));
+			if (type == typeof(Object))
+			{
+				// An asset whose file name is not its type names the type in "$type".
+				JsonElement typeName;
+				string assetType = json.ValueKind == JsonValueKind.Object && json.TryGetProperty("$type", out typeName) ? typeName.GetString() : name;
+				type = isPrefab ? typeof(GameObject) : Serialization.FindType(assetType);
+				if (type == null)
+				{
+					Debug.LogError("Resources.Load: no type for " + name);
+					return null;
+				}
+			}
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject go = Prefab.Build(json);
+				return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+			}
+			return (Object)Serialization.FromJson(json, type, null);
+		}
+
+		/// <summary>A blank object of the art type (or a bare GameObject/component); null for other types.</summary>
+		internal static Object Placeholder(string path, Type type)
 		{
 			string name = Path.GetFileName(path);
 			if (type == typeof(GameObject))

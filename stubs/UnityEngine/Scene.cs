@@ -528,6 +528,11 @@ namespace UnityEngine
 			{
 				DestroyNow(go);
 			}
+			// Objects that an OnDestroy made during the teardown (a service asked for again) go too.
+			foreach (GameObject go in _objects)
+			{
+				go._destroyed = true;
+			}
 			_objects.Clear();
 			_destroyQueue.Clear();
 			_timedDestroys.Clear();

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: WWW and WWWForm, real HTTP through one shared HttpClient.
+// Stand-in for the Unity engine: WWW and WWWForm, real HTTP through one shared HttpClient (file:// URLs read the file).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -65,6 +66,20 @@ namespace UnityEngine
 
 		private void Send(HttpRequestMessage request)
 		{
+			// A file:// URL reads the file, as the engine does.
+			if (request.RequestUri.IsFile)
+			{
+				try
+				{
+					_bytes = File.ReadAllBytes(request.RequestUri.LocalPath);
+				}
+				catch (IOException e)
+				{
+					_error = e.Message;
+				}
+				_isDone = true;
+				return;
+			}
 			Task.Run(async () =>
 			{
 				try
@@ -140,10 +155,10 @@ namespace UnityEngine
 			get { return _isDone ? _responseHeaders : new Dictionary<string, string>(); }
 		}
 
-		/// <summary>A blank bundle (bundles are not read here).</summary>
+		/// <summary>The bundle of the body.</summary>
 		public AssetBundle assetBundle
 		{
-			get { return new AssetBundle(); }
+			get { return new AssetBundle(bytes); }
 		}
 
 		/// <summary>Nothing to free.</summary>

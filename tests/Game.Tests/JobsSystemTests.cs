@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using MiviDex.Game.PushNotifications;
+using GameServer;
 using Xunit;
 
 namespace Game.Tests
@@ -215,6 +216,70 @@ namespace Game.Tests
 			}
 			finally
 			{
+				Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, null);
+			}
+		}
+
+		[Fact]
+		public void CourseDownloadFetchesTheCourseBundlesFromTheBundleServerAndTheHoleThenLoadsFromThem()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			GameServerHost server = new GameServerHost(port);
+			server.Start();
+			Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, server.Url + "/bundles/");
+			try
+			{
+				UnityService<GameFlowService>.Instantiate();
+				Engine.Run(1, 0.1f);
+				LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(20);
+				DownloadResult result = DownloadResult.Unknown;
+				UnityService<LevelDownloader>.Instance.OnDownloadCompleted += r => result = r;
+				DownloadCourseMenu menu = null;
+				uint requested = 0;
+
+				// As the gear-up menu's Ready does for a hole that is not built in.
+				UnityService<LevelDownloader>.Instance.DownloadLevel(level);
+				DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+				while (result == DownloadResult.Unknown)
+				{
+					Assert.True(DateTime.UtcNow < deadline, "the download did not end");
+					Engine.Run(1, 0.1f);
+					if (menu == null && UnityService<GameFlowService>.Instance.GetNextContextUid(GameFlowContextGroup.kContextGroupID) == (uint)GameFlowContextGroup.ContextID.DownloadCourse)
+					{
+						// The download screen asked for: its scene's menu, slid in by its context.
+						menu = NewMenu<DownloadCourseMenu>();
+						menu.InputSelected += (sender, args) => { requested = args.ContextID; return true; };
+						menu.SetInputEnabled(true);
+						menu.SendMessage("OnAnimTweenInFinished");
+					}
+					System.Threading.Thread.Sleep(2);
+				}
+				Engine.Run(20, 0.05f);
+
+				Assert.Equal(DownloadResult.Succeeded, result);
+				Assert.Equal((uint)GameFlowContextGroup.ContextID.Loading, requested);
+
+				// The hole now loads from the downloaded bundles, with the bundle server gone.
+				server.Stop();
+				UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
+				LevelLauncher launcher = new GameObject("LevelLauncher").AddComponent<LevelLauncher>();
+				for (int frame = 0; frame < 200 && !launcher.IsReady(); frame++)
+				{
+					Engine.Run(1, 0.1f);
+					System.Threading.Thread.Sleep(2);
+				}
+				Assert.True(launcher.IsReady());
+				Assert.True(UnityService<BundleLibrary>.Instance.GetBundleInfo("Hole20", false).IsLoaded);
+				Assert.All(launcher.LightMapArray, lightmap => Assert.NotNull(lightmap.lightmapFar));
+				Assert.NotNull(launcher.RenderSettingsObj.GetComponent<CourseRenderSettings>());
+				Assert.NotNull(launcher.SkyBoxMaterial);
+			}
+			finally
+			{
+				server.Stop();
 				Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, null);
 			}
 		}
