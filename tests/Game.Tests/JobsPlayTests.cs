@@ -1,0 +1,230 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Jobs of a hole in play: the drive, power-ups, the end of the hole, the tally and the
+	/// replay, through the managers and menus the game calls for them.
+	/// </summary>
+	[Collection("Engine")]
+	public class JobsPlayTests : IDisposable
+	{
+		private readonly string _previousDataPath;
+		private readonly string _dataPath;
+
+		public JobsPlayTests()
+		{
+			Engine.Reset();
+			_previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+			_dataPath = Path.Combine(Path.GetTempPath(), "JobsPlayTests-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+			if (Directory.Exists(_dataPath))
+			{
+				Directory.Delete(_dataPath, true);
+			}
+		}
+
+		[Fact]
+		public void PowerUpChosenInTheMenuIsTakenFromTheInventoryAndLengthensTheShot()
+		{
+			PowerUpInventory inventory = UnityService<PersistentManager>.Instance.ProfilePowerUpInventory;
+			inventory.Add(PowerUpType.PowerShot, 2);
+			Level(TerrainManager.GroundType.Fairway);
+			ClubSet clubs = ClubSet.Instance;
+			float range = clubs.GetLongestClubRange();
+			new GameObject("shot started").AddComponent<SimulationShotStarted>();
+			PowerUpMenu menu = PowerUpMenu();
+
+			menu.Open();
+			menu.SetFocusItem(PowerUpType.PowerShot);
+			menu.OnPowerUpSelected();
+			// The shot starts: the power-ups in use are taken from the inventory.
+			ManagerSingleton<SimulationManager>.Instance.Launch(new Vector3(0f, 0f, 100f), 0f, 0f, 1f);
+
+			Assert.Equal(1, inventory.GetQuantity(PowerUpType.PowerShot));
+			Assert.Equal(range * 1.25f, clubs.GetLongestClubRange(), 3);
+		}
+
+		#region Scene
+		/// <summary>
+		/// The objects of a level scene that the jobs touch, each with the widgets its scene fills.
+		/// </summary>
+		private static void Level(TerrainManager.GroundType ground)
+		{
+			Build<CameraController>(c =>
+			{
+				Child<Camera>(c.gameObject).transform.position = new Vector3(0f, 2f, -6f);
+				Add<DriveCameraState>(c.gameObject).State = CameraState.Drive;
+				Add<PuttingCameraState>(c.gameObject).State = CameraState.Putting;
+			});
+			Build<HUDController>(h =>
+			{
+				h.ChipPuttButton.AddComponent<UIButtonMessage>();
+				Child<UILabel>(h.ChipPuttButton);
+				h.PowerUpButton.AddComponent<UIButtonMessage>();
+				Add<HUDPowerUpButton>(h.PowerUpButton);
+				h.FadeOutTexture.material = new Material();
+				foreach (GameObject feedback in new GameObject[] { h.AimFeedbackEarly, h.AimFeedbackLate, h.AimFeedbackMissed, h.AimFeedbackGood, h.AimFeedbackPerfect })
+				{
+					Child<UILabel>(feedback).name = "Label";
+				}
+			});
+			Build<SimulationManager>();
+			Build<Golfer>(g => g.gameObject.AddComponent<Animator>());
+			Build<SimulationStats>();
+			Build<AmbianceManager>();
+			Build<PowerUpManager>();
+			Build<ReplayManager>();
+			Build<GolfTarget>();
+			Build<Hole>();
+			Build<Ball>(b =>
+			{
+				b.BallMesh.gameObject.AddComponent<MeshRenderer>();
+				b.BallMesh.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
+			});
+			// A flat course of one ground, its collider given to the terrain as the level gives it.
+			GameObject floor = new GameObject("Floor");
+			floor.layer = GameConst.kFloorLayerMask;
+			floor.AddComponent<MeshRenderer>();
+			floor.AddComponent<TerrainPlayground>().GroundType = ground;
+			Mesh mesh = new Mesh();
+			mesh.vertices = new Vector3[] { new Vector3(-500f, 0f, -500f), new Vector3(-500f, 0f, 500f), new Vector3(500f, 0f, 500f), new Vector3(500f, 0f, -500f) };
+			mesh.triangles = new int[] { 0, 1, 2, 0, 2, 3 };
+			MeshCollider collider = floor.AddComponent<MeshCollider>();
+			collider.sharedMesh = mesh;
+			TerrainManager terrain = Build<TerrainManager>(t =>
+			{
+				foreach (FieldInfo field in typeof(TerrainManager).GetFields())
+				{
+					if (field.FieldType == typeof(GroundProperty))
+					{
+						GroundProperty property = new GroundProperty();
+						property.Setting.Friction = 0.5f;
+						field.SetValue(t, property);
+					}
+				}
+			});
+			terrain.TerrainCollider = collider;
+			terrain.StartTerrainManager();
+			Ball.Instance.Spawn(terrain.GetAboveGroundPos(Vector3.zero, Ball.Instance.Radius));
+			terrain.ForceUpdateCurrentGround(Ball.Instance, Ball.Instance.RawPosition);
+			terrain.SetActiveCurrentGround(Ball.Instance);
+			SimulationStats.Instance.Reset();
+			ClubSet clubs = Build<ClubSet>(c =>
+			{
+				Club driver = new GameObject("Driver").AddComponent<Club>();
+				driver.ClubId = Club.ClubIds.Driver;
+				driver.ClubType = Club.ClubTypes.Wood;
+				driver.Length = 200f;
+				driver.LoftAngle = 10.5f;
+				driver.HeadMass = 0.2f;
+				c.Clubs = new Club[] { driver };
+				// The club's curves as the game's curve tool saves them in the club set: launch
+				// speed and apex height a tenth of the distance, for every spin.
+				foreach (FieldInfo field in typeof(Club.Coefficient).GetFields())
+				{
+					object value = Activator.CreateInstance(field.FieldType);
+					if (value is Club.CurveData curve)
+					{
+						curve.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(3f, 0.3f));
+					}
+					field.SetValue(driver.PrecalculatedCurve, value);
+				}
+				driver.PrecalculatedCurve.NoSpinSpeedVsHeight.Add(new Club.DistanceCurveData());
+			});
+		}
+
+		/// <summary>
+		/// The power-up menu with one shop item and stock label for each power-up of the config.
+		/// </summary>
+		private static PowerUpMenu PowerUpMenu()
+		{
+			return Build<PowerUpMenu>(m =>
+			{
+				m.BuyButton.AddComponent<UIImageButton>();
+				Child<UISprite>(m.BuyButton);
+				Child<UILabel>(m.BuyButton);
+				m.PowerUpItems = new PowerUpShopItem[(int)PowerUpType.COUNT];
+				m.PowerUpQuantities = new UILabel[(int)PowerUpType.COUNT];
+				for (int i = 0; i < m.PowerUpItems.Length; i++)
+				{
+					m.PowerUpItems[i] = Child<PowerUpShopItem>(m.gameObject);
+					Child<UISprite>(m.PowerUpItems[i].gameObject);
+					m.PowerUpQuantities[i] = Child<UILabel>(m.gameObject);
+				}
+			});
+		}
+
+		/// <summary>
+		/// A component as its scene holds it: its object and widget fields (public or serialized)
+		/// get objects of their own under it before it wakes, as the scene's saved values would (the
+		/// game's own scripts among them are left to the test's fill).
+		/// </summary>
+		private static T Build<T>(Action<T> fill = null) where T : Component
+		{
+			GameObject owner = new GameObject(typeof(T).Name);
+			owner.SetActive(false);
+			T component = Add<T>(owner);
+			if (fill != null)
+			{
+				fill(component);
+			}
+			owner.SetActive(true);
+			return component;
+		}
+
+		/// <summary>
+		/// Adds the component to an object that is not awake yet, with its widget fields filled.
+		/// </summary>
+		private static T Add<T>(GameObject owner) where T : Component
+		{
+			T component = owner.AddComponent<T>();
+			for (Type type = typeof(T); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+					if (!serialized || field.GetValue(component) as UnityEngine.Object != null)
+					{
+						continue;
+					}
+					if (field.FieldType == typeof(GameObject))
+					{
+						field.SetValue(component, Child<Transform>(owner).gameObject);
+					}
+					else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.FieldType.Assembly != typeof(HUDController).Assembly)
+					{
+						field.SetValue(component, Child(owner, field.FieldType));
+					}
+				}
+			}
+			return component;
+		}
+
+		private static T Child<T>(GameObject parent) where T : Component
+		{
+			return (T)Child(parent, typeof(T));
+		}
+
+		private static Component Child(GameObject parent, Type type)
+		{
+			GameObject child = new GameObject(type.Name);
+			child.transform.parent = parent.transform;
+			return type == typeof(Transform) ? child.transform : child.GetComponent(type) ?? child.AddComponent(type);
+		}
+		#endregion Scene
+	}
+}
