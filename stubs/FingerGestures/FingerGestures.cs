@@ -1,4 +1,4 @@
-// Stand-in for FingerGestures (FingerGestures, Gesture, GestureRecognitionState): no touch input here; gestures come only from a test's own call to FingerGestures.FireEvent.
+// Stand-in for FingerGestures (FingerGestures, Gesture, GestureRecognitionState): no touch input here; gestures come only from a test's own call to FingerGestures.FireEvent, whose finger Input then reports.
 using System;
 using UnityEngine;
 
@@ -43,10 +43,12 @@ public class FingerGestures : MonoBehaviour
     public static event Action<Gesture> OnGestureEvent;
 
     /// <summary>
-    /// For tests: reports a gesture to every OnGestureEvent listener.
+    /// For tests: reports a gesture to every OnGestureEvent listener; its finger stays on the screen (Input's
+    /// first touch) until the gesture ends.
     /// </summary>
     public static void FireEvent(Gesture gesture)
     {
+        Input.Fingers = gesture.State == GestureRecognitionState.Ended ? new Touch[0] : new[] { new Touch { position = gesture.Position } };
         if (OnGestureEvent != null)
         {
             OnGestureEvent(gesture);

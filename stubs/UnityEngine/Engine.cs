@@ -82,6 +82,7 @@ namespace UnityEngine
 			Application._loadedLevelName = string.Empty;
 			Time.Reset();
 			_fixedTime = 0f;
+			Input.Fingers = new Touch[0];
 		}
 	}
 }

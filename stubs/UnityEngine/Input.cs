@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input, with no touches, no keys pressed and the mouse at zero.
+// Stand-in for the Unity engine: Input, with no keys pressed and the mouse at zero; the only touch is the finger of a gesture that the gesture stand-in reports.
 namespace UnityEngine
 {
 	/// <summary>Keys of the keyboard.</summary>
@@ -92,17 +92,20 @@ namespace UnityEngine
 			get { return Vector3.zero; }
 		}
 
-		/// <summary>0.</summary>
+		/// <summary>How many fingers are down.</summary>
 		public static int touchCount
 		{
-			get { return 0; }
+			get { return Fingers.Length; }
 		}
 
-		/// <summary>No touches.</summary>
+		/// <summary>The fingers on the screen.</summary>
 		public static Touch[] touches
 		{
-			get { return new Touch[0]; }
+			get { return (Touch[])Fingers.Clone(); }
 		}
+
+		/// <summary>The fingers down now: set by the gesture stand-in as a gesture goes on or ends.</summary>
+		internal static Touch[] Fingers { get; set; } = new Touch[0];
 
 		/// <summary>There are no touches: always throws, as Unity does for an index out of range.</summary>
 		public static Touch GetTouch(int index)

@@ -13,6 +13,8 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class JobsPlayTests : IDisposable
 	{
+		private const float kStep = 0.02f;
+
 		private readonly string _previousDataPath;
 		private readonly string _dataPath;
 
@@ -38,6 +40,42 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DriveGoesFromWaitThroughInputPullAndShootingToDone()
+		{
+			Level(TerrainManager.GroundType.Tee);
+			DriveStateMachine drive = ManagerSingleton<SimulationManager>.Instance.GetComponentInChildren<DriveStateMachine>();
+			Engine.Run(1, kStep);
+			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
+			Assert.IsType<StateWait>(drive.CurrentState);
+			Engine.Run(1, kStep);
+			Assert.IsType<StateWaitForInput>(drive.CurrentState);
+
+			// A finger goes down on the ball once the camera has settled, and moves down.
+			Engine.Run(60, kStep);
+			Vector2 ball = ManagerSingleton<CameraController>.Instance.CachedCamera.WorldToScreenPoint(Ball.Instance.CachedTransform.position);
+			Finger(ball, GestureRecognitionState.InProgress);
+			Engine.Run(1, kStep);
+			Finger(ball + new Vector2(0f, -10f), GestureRecognitionState.InProgress);
+			Engine.Run(2, kStep);
+			Assert.IsType<StatePull>(drive.CurrentState);
+
+			// The pull back, held a second, then released: the aim circle comes up and is tapped.
+			Finger(ball + new Vector2(0f, -150f), GestureRecognitionState.InProgress);
+			Engine.Run(50, kStep);
+			Finger(ball + new Vector2(0f, -150f), GestureRecognitionState.Ended);
+			Engine.Run(120, kStep);
+			Assert.IsType<StateAim>(drive.CurrentState);
+			Engine.Run(20, kStep);
+			ManagerSingleton<BallAimCtrl>.Instance.OnPress(true);
+			Engine.Run(60, kStep);
+			Assert.IsType<StateShooting>(drive.CurrentState);
+
+			Engine.Run(1500, kStep);
+			Assert.IsType<StateDone>(drive.CurrentState);
+			Assert.True(Ball.Instance.CachedTransform.position.z > 50f);
+		}
+
+		[Fact]
 		public void PowerUpChosenInTheMenuIsTakenFromTheInventoryAndLengthensTheShot()
 		{
 			PowerUpInventory inventory = UnityService<PersistentManager>.Instance.ProfilePowerUpInventory;
@@ -56,6 +94,17 @@ namespace Game.Tests
 
 			Assert.Equal(1, inventory.GetQuantity(PowerUpType.PowerShot));
 			Assert.Equal(range * 1.25f, clubs.GetLongestClubRange(), 3);
+		}
+
+		/// <summary>
+		/// A finger on the screen, as the gesture plug-in reports it.
+		/// </summary>
+		private static void Finger(Vector2 position, GestureRecognitionState state)
+		{
+			Gesture gesture = new Gesture();
+			gesture.Position = position;
+			gesture.State = state;
+			FingerGestures.FireEvent(gesture);
 		}
 
 		#region Scene
@@ -82,8 +131,41 @@ namespace Game.Tests
 					Child<UILabel>(feedback).name = "Label";
 				}
 			});
-			Build<SimulationManager>();
-			Build<Golfer>(g => g.gameObject.AddComponent<Animator>());
+			Build<SimulationManager>(m =>
+			{
+				GameObject shots = Child<Transform>(m.gameObject).gameObject;
+				Add<DriveManager>(shots);
+				Add<DriveStateMachine>(shots);
+				Add<PuttingManager>(shots);
+				Add<PuttingStateMachine>(shots);
+			});
+			Build<FlagFeedback>();
+			Build<AimDistance>();
+			Build<BallAimCtrl>(a =>
+			{
+				a.BallIndicator = Child<UIBall3DIndicator>(a.gameObject);
+				a.BallIndicator.gameObject.AddComponent<MeshRenderer>();
+			});
+			Build<PuttingTarget>();
+			Build<Golfer>(g =>
+			{
+				g.gameObject.AddComponent<Animator>();
+				foreach (string joint in new string[] { "joint_Pelvis_01", "joint_ToeLT_01", "joint_ToeRT_01" })
+				{
+					Child<Transform>(g.gameObject).name = joint;
+				}
+				// The golfer's animation prefab: a state script for each drive animation.
+				GameObject anim = new GameObject("GolferAnim");
+				anim.AddComponent<GolferAnimSetting>();
+				AnimState<DriveSetupAnimState>(anim, Golfer.AnimState.DriveSetup);
+				AnimState<DriveStandAnimState>(anim, Golfer.AnimState.DriveStand);
+				AnimState<DriveStandInAnimState>(anim, Golfer.AnimState.DriveStandIn);
+				AnimState<SmallChipAnimState>(anim, Golfer.AnimState.SmallChip).MaxDistance = 10f;
+				AnimState<MediumChipAnimState>(anim, Golfer.AnimState.MediumChip).MaxDistance = 20f;
+				AnimState<StrongChipAnimState>(anim, Golfer.AnimState.StrongChip).MaxDistance = 40f;
+				AnimState<SwingAnimState>(anim, Golfer.AnimState.Swing).HitBallTime = 0.5f;
+				g.GolferAnimPrefab = anim.transform;
+			});
 			Build<SimulationStats>();
 			Build<AmbianceManager>();
 			Build<PowerUpManager>();
@@ -212,6 +294,14 @@ namespace Game.Tests
 				}
 			}
 			return component;
+		}
+
+		private static T AnimState<T>(GameObject prefab, Golfer.AnimState state) where T : BaseAnimState
+		{
+			T animState = Child<T>(prefab);
+			animState.AnimState = state;
+			animState.AnimName = state.ToString();
+			return animState;
 		}
 
 		private static T Child<T>(GameObject parent) where T : Component
