@@ -115,7 +115,8 @@ namespace Game.Tests
 		{
 			Build<CameraController>(c =>
 			{
-				Child<Camera>(c.gameObject).transform.position = new Vector3(0f, 2f, -6f);
+				c.gameObject.AddComponent<Camera>();
+				c.transform.position = new Vector3(0f, 2f, -6f);
 				Add<DriveCameraState>(c.gameObject).State = CameraState.Drive;
 				Add<PuttingCameraState>(c.gameObject).State = CameraState.Putting;
 			});
@@ -169,13 +170,17 @@ namespace Game.Tests
 			Build<SimulationStats>();
 			Build<AmbianceManager>();
 			Build<PowerUpManager>();
-			Build<ReplayManager>();
+			Build<ReplayManager>(r => Add<ReplayStateMachine>(r.gameObject));
 			Build<GolfTarget>();
 			Build<Hole>();
 			Build<Ball>(b =>
 			{
 				b.BallMesh.gameObject.AddComponent<MeshRenderer>();
 				b.BallMesh.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
+				b.Curve = Child<Transform>(b.gameObject).gameObject.AddComponent<BallCurve>();
+				LineRenderer line = new GameObject("Line").AddComponent<LineRenderer>();
+				line.material.mainTexture = new Texture2D();
+				b.Curve._lineRendererObjectPrefab = line.gameObject;
 			});
 			// A flat course of one ground, its collider given to the terrain as the level gives it.
 			GameObject floor = new GameObject("Floor");
@@ -253,7 +258,7 @@ namespace Game.Tests
 		/// <summary>
 		/// A component as its scene holds it: its object and widget fields (public or serialized)
 		/// get objects of their own under it before it wakes, as the scene's saved values would (the
-		/// game's own scripts among them are left to the test's fill).
+		/// game's own scripts among them are left to the test's fill), and its curves are flat.
 		/// </summary>
 		private static T Build<T>(Action<T> fill = null) where T : Component
 		{
@@ -283,7 +288,11 @@ namespace Game.Tests
 					{
 						continue;
 					}
-					if (field.FieldType == typeof(GameObject))
+					if (field.FieldType == typeof(AnimationCurve) && field.GetValue(component) == null)
+					{
+						field.SetValue(component, new AnimationCurve());
+					}
+					else if (field.FieldType == typeof(GameObject))
 					{
 						field.SetValue(component, Child<Transform>(owner).gameObject);
 					}
