@@ -117,12 +117,14 @@ public class SimulationManager : ManagerSingleton<SimulationManager>
 
     /// <summary>
     /// Hands the input to the drive or putting machine, which starts from its first state; the
-    /// other one stops. The shot it takes is recorded for its replay.
+    /// other one stops. The hole's distance is taken for the shot, which is recorded for its replay.
     /// </summary>
     public void ChangeStateMachine(StateMachineId id)
     {
         _currentStateMachineId = id;
         EnableDriveAndPuttStateMachines(true);
+        // The aim and the putt read how far the hole is from where the ball now lies.
+        ManagerSingleton<SimulationStats>.Instance.UpdateToHoleInfoThisShot();
         // The shot about to be taken is recorded for its replay, from the resting ball on.
         ManagerSingleton<ReplayManager>.Instance.PrepareForRecording(Time.fixedDeltaTime, id == StateMachineId.Putting ? ShotReplay.Type.Putt : ShotReplay.Type.Drive);
         if (id == StateMachineId.Drive)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: animation, particles and audio (nothing plays), and AnimationCurve with real evaluation.
+// Stand-in for the Unity engine: animation, particles and audio (nothing plays, but an Animator state that a test plays), and AnimationCurve with real evaluation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,11 +42,13 @@ namespace UnityEngine
 		public int nameHash { get; set; }
 	}
 
-	/// <summary>Animator: keeps its parameters; no state machine runs.</summary>
+	/// <summary>Animator: keeps its parameters; no state machine runs, a state plays only when a test plays it.</summary>
 	public class Animator : Behaviour
 	{
 		private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 		private readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
+		private int _stateHash;
+		private float _stateStartTime;
 
 		/// <summary>Play speed.</summary>
 		public float speed { get; set; } = 1f;
@@ -69,10 +71,20 @@ namespace UnityEngine
 			_ints[name] = value;
 		}
 
-		/// <summary>An empty state.</summary>
+		/// <summary>The state last played, at its play position (a one-second clip), or an empty state before any.</summary>
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo();
+			return _stateHash == 0 ? new AnimatorStateInfo() : new AnimatorStateInfo { nameHash = _stateHash, normalizedTime = Time.time - _stateStartTime };
+		}
+
+		/// <summary>
+		/// For tests, in place of the controller that no scene holds here: plays the state from normalizedTime, on
+		/// as the engine's time goes.
+		/// </summary>
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			_stateHash = StringToHash(stateName);
+			_stateStartTime = Time.time - normalizedTime;
 		}
 
 		/// <summary>A hash of the name (stable across runs).</summary>

@@ -232,6 +232,7 @@ namespace UnityEngine
 	/// <summary>Base of renderers: materials, enabled, visible.</summary>
 	public class Renderer : Component
 	{
+		[SerializeField]
 		private Material[] _materials = { new Material() };
 
 		/// <summary>Whether it draws.</summary>

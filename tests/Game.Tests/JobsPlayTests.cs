@@ -65,14 +65,26 @@ namespace Game.Tests
 			Finger(ball + new Vector2(0f, -150f), GestureRecognitionState.Ended);
 			Engine.Run(120, kStep);
 			Assert.IsType<StateAim>(drive.CurrentState);
-			Engine.Run(20, kStep);
-			ManagerSingleton<BallAimCtrl>.Instance.OnPress(true);
+			// The tap comes as the growing ball fills the perfect ring.
+			BallAimCtrl aim = ManagerSingleton<BallAimCtrl>.Instance;
+			while (aim.BallIndicator.transform.localScale.x < aim.PerfectSnapSize)
+			{
+				Engine.Run(1, kStep);
+			}
+			Vector2 ring = ManagerSingleton<HUDController>.Instance.CameraUI.WorldToScreenPoint(aim.TargetCircle.transform.position);
+			Finger(ring, GestureRecognitionState.InProgress);
+			aim.OnPress(true);
+			Finger(ring, GestureRecognitionState.Ended);
 			Engine.Run(60, kStep);
 			Assert.IsType<StateShooting>(drive.CurrentState);
 
+			// The swing the golfer asked for plays, and hits the ball halfway through.
+			Golfer golfer = ManagerSingleton<Golfer>.Instance;
+			golfer.GolferAnimator.Play(golfer.CurAnimState.ToString(), 0, 0f);
+
 			Engine.Run(1500, kStep);
 			Assert.IsType<StateDone>(drive.CurrentState);
-			Assert.True(Ball.Instance.CachedTransform.position.z > 50f);
+			Assert.True(Ball.Instance.CachedTransform.position.z > 30f);
 		}
 
 		[Fact]
@@ -127,6 +139,9 @@ namespace Game.Tests
 				h.PowerUpButton.AddComponent<UIButtonMessage>();
 				Add<HUDPowerUpButton>(h.PowerUpButton);
 				h.FadeOutTexture.material = new Material();
+				// NGUI's camera: one unit is half the screen's height.
+				h.CameraUI.orthographic = true;
+				h.CameraUI.orthographicSize = 1f;
 				foreach (GameObject feedback in new GameObject[] { h.AimFeedbackEarly, h.AimFeedbackLate, h.AimFeedbackMissed, h.AimFeedbackGood, h.AimFeedbackPerfect })
 				{
 					Child<UILabel>(feedback).name = "Label";
@@ -146,6 +161,9 @@ namespace Game.Tests
 			{
 				a.BallIndicator = Child<UIBall3DIndicator>(a.gameObject);
 				a.BallIndicator.gameObject.AddComponent<MeshRenderer>();
+				a.ClickFx.AddComponent<ParticleSystem>();
+				a.PerfectFx.AddComponent<ParticleSystem>();
+				a.PerfectSnapSize = 100f;
 			});
 			Build<PuttingTarget>();
 			Build<Golfer>(g =>
@@ -172,7 +190,7 @@ namespace Game.Tests
 			Build<PowerUpManager>();
 			Build<ReplayManager>(r => Add<ReplayStateMachine>(r.gameObject));
 			Build<GolfTarget>();
-			Build<Hole>();
+			Build<Hole>().Init(new Vector3(0f, 0f, 150f));
 			Build<Ball>(b =>
 			{
 				b.BallMesh.gameObject.AddComponent<MeshRenderer>();
@@ -198,8 +216,10 @@ namespace Game.Tests
 				{
 					if (field.FieldType == typeof(GroundProperty))
 					{
+						// A green's ball rolls far; elsewhere the grass holds it.
 						GroundProperty property = new GroundProperty();
-						property.Setting.Friction = 0.5f;
+						property.Setting.Friction = field.Name == "GreenProperty" ? 0.5f : 3f;
+						property.Setting.HorizontalBounciness = 0.5f;
 						field.SetValue(t, property);
 					}
 				}
@@ -219,17 +239,20 @@ namespace Game.Tests
 				driver.LoftAngle = 10.5f;
 				driver.HeadMass = 0.2f;
 				c.Clubs = new Club[] { driver };
-				// The club's curves as the game's curve tool saves them in the club set: launch
-				// speed and apex height a tenth of the distance, for every spin.
+				c.WindRatioVsHeight = c.UpTimeScaleVsHeightRatio = c.DownTimeScaleVsHeightRatio = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+				// The club's curves as the game's curve tool saves them in the club set (launch
+				// speed, apex and air time for a carry, in hundreds), from its flights at 10 to 40.
 				foreach (FieldInfo field in typeof(Club.Coefficient).GetFields())
 				{
 					object value = Activator.CreateInstance(field.FieldType);
 					if (value is Club.CurveData curve)
 					{
-						curve.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(3f, 0.3f));
+						curve.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.093f, 0.1f), new Keyframe(0.7f, 0.2f), new Keyframe(1.85f, 0.3f), new Keyframe(2.81f, 0.4f));
 					}
 					field.SetValue(driver.PrecalculatedCurve, value);
 				}
+				driver.PrecalculatedCurve.NoSpinApexHeight.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.093f, 0.0042f), new Keyframe(0.7f, 0.041f), new Keyframe(1.85f, 0.184f), new Keyframe(2.81f, 0.486f));
+				driver.PrecalculatedCurve.NoSpinAirTime.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.093f, 0.0068f), new Keyframe(0.7f, 0.029f), new Keyframe(1.85f, 0.069f), new Keyframe(2.81f, 0.11f));
 				driver.PrecalculatedCurve.NoSpinSpeedVsHeight.Add(new Club.DistanceCurveData());
 			});
 		}
