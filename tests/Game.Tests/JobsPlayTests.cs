@@ -88,6 +88,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ReplayPlaysBackTheRecordedBallPositions()
+		{
+			Level(TerrainManager.GroundType.Tee);
+			UnityService<TransientDataManager>.Instance.CurrentLevelInfo = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
+			new GameObject("game started").AddComponent<SimulationGameStarted>();
+			new GameObject("ready").AddComponent<SimulationReady>();
+			ReplayManager replay = ManagerSingleton<ReplayManager>.Instance;
+			Engine.Run(1, kStep);
+			// A shot is played and recorded, frame by frame, until the ball rests.
+			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
+			replay.SetShotParameters(0.5f, new Vector3(0f, 0f, 100f), new Vector3(0f, 0f, 100f));
+			ManagerSingleton<SimulationManager>.Instance.Launch(new Vector3(0f, 0f, 100f), 0f, 0f, 1f);
+			Engine.Run(600, kStep);
+			Vector3 rest = Ball.Instance.CachedTransform.position;
+			replay.StopRecording();
+			Assert.Equal(1, replay.CurrentLevelReplay.ShotReplays.Count);
+			Ball.Instance.Spawn(Vector3.zero);
+
+			replay.InitializeReplay();
+			Engine.Run(2, kStep);
+			ManagerSingleton<SimulationManager>.Instance.GameStarted();
+			Engine.Run(30, kStep);
+			Golfer golfer = ManagerSingleton<Golfer>.Instance;
+			golfer.GolferAnimator.Play(golfer.CurAnimState.ToString(), 0, 0f);
+			Engine.Run(60, kStep);
+			Assert.True(Ball.Instance.CachedTransform.position.z > 5f);
+			Assert.NotEqual(rest, Ball.Instance.CachedTransform.position);
+
+			Engine.Run(600, kStep);
+			Assert.Equal(rest, Ball.Instance.CachedTransform.position);
+		}
+
+		[Fact]
 		public void PowerUpChosenInTheMenuIsTakenFromTheInventoryAndLengthensTheShot()
 		{
 			PowerUpInventory inventory = UnityService<PersistentManager>.Instance.ProfilePowerUpInventory;
@@ -191,6 +224,15 @@ namespace Game.Tests
 			Build<ReplayManager>(r => Add<ReplayStateMachine>(r.gameObject));
 			Build<GolfTarget>();
 			Build<Hole>().Init(new Vector3(0f, 0f, 150f));
+			GameObject holes = new GameObject("HolePositions");
+			Child<Transform>(holes).name = "Easy1";
+			holes.transform.GetChild(0).position = new Vector3(0f, 0f, 150f);
+			Build<HolePositionManager>(h =>
+			{
+				h.EasyHolePositions = new System.Collections.Generic.List<Transform>();
+				h.MediumHolePositions = new System.Collections.Generic.List<Transform>();
+				h.HardHolePositions = new System.Collections.Generic.List<Transform>();
+			});
 			Build<Ball>(b =>
 			{
 				b.BallMesh.gameObject.AddComponent<MeshRenderer>();
