@@ -252,6 +252,7 @@ public class PendingNetworkRequests : BaseProfileData
 		{
 			case TurnBasedPendingNetworkRequest.NetworkRequestType.PendingTurnResult:
 				_requestInProgress = true;
+				request.GameData.Summary = request.Summary;
 				matchManager.SendPendingTurnRequest(request);
 				return true;
 

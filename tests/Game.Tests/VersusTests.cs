@@ -1,7 +1,5 @@
-// Kept out of the build until TurnBasedMatchManager and its profile, score and replay types build
-// (see the versus report): define VERSUS_BUILDS, or drop this guard, once they are in the build.
-#if VERSUS_BUILDS
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -28,6 +26,8 @@ namespace Game.Tests
         private const int kGameTypeId = 0;
 
         private readonly GameServerHost _server;
+        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "VersusTests-" + Guid.NewGuid().ToString("N"));
 
         public VersusTests()
         {
@@ -36,14 +36,23 @@ namespace Game.Tests
             _server.Start();
             Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
             WWWCache.Instance.InitServerURL();
+            // The one profile of this device, whoever is logged in.
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
         }
 
         public void Dispose()
         {
             _server.Stop();
             Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
             WWWCache.Instance.Reset();
             Engine.Reset();
+            if (Directory.Exists(_dataPath))
+            {
+                Directory.Delete(_dataPath, true);
+            }
         }
 
         private static TurnBasedMatchManager Manager
@@ -127,6 +136,9 @@ namespace Game.Tests
             PlayTurn(matchId, 5);
             Assert.Equal(TurnBasedMatchManager.MatchState.GameComplete, Manager.GetMatchState(matchId));
             Assert.Equal(TurnBasedMatchManager.TurnBasedMatchWinning.Losing, Manager.GetWinningOrLosing(matchId));
+            // The summary the server keeps with the turn names the winner.
+            Assert.Equal(kPlayerB, Manager.GetMatch(matchId).Summary.WinningPlayerId);
+            Assert.Equal(kPlayerA, Manager.GetMatch(matchId).Summary.LosingPlayerId);
             Manager.FinishMatch(matchId);
             RunUntil(() => Manager.GetMatch(matchId) == null);
 
@@ -231,4 +243,3 @@ namespace Game.Tests
         }
     }
 }
-#endif
