@@ -201,6 +201,56 @@ namespace Game.Tests
             Assert.Equal("Canceled", onServer.Status);
         }
 
+        /// <summary>
+        /// The versus menu as its scene holds it: the camera's sub-menu positions and the sub-menus,
+        /// hidden until the menu shows one.
+        /// </summary>
+        private static VersusBettingMenu NewBettingMenu()
+        {
+            GameObject go = new GameObject("VersusBettingMenu");
+            go.SetActive(false);
+            VersusBettingMenu menu = go.AddComponent<VersusBettingMenu>();
+            menu.CameraTransition = go.AddComponent<CameraTransition>();
+            menu.CameraTransition.CameraTransform = new GameObject("Camera").transform;
+            menu.CameraTransition.CameraPositions = new Transform[7];
+            for (int i = 0; i < 7; i++)
+            {
+                menu.CameraTransition.CameraPositions[i] = new GameObject("Position" + i).transform;
+            }
+            menu.LoadingMenu = new GameObject("Loading");
+            menu.VersusNewGameMenu = SubMenu<VersusNewGameMenu>();
+            menu.VersusSingleGameMenu = SubMenu<VersusSingleGameMenu>();
+            menu.VersusGameListMenu = SubMenu<VersusGameListMenu>();
+            menu.VersusFriendListMenu = SubMenu<VersusFriendListMenu>();
+            menu.VersusGameDetailsMenu = SubMenu<VersusGameDetailsMenu>();
+            menu.VersusWeeklyLeaderboardMenu = SubMenu<VersusWeeklyLeaderboardMenu>();
+            go.SetActive(true);
+            return menu;
+        }
+
+        private static T SubMenu<T>() where T : Component
+        {
+            GameObject go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            return go.AddComponent<T>();
+        }
+
+        [Fact]
+        public void BettingChallengeFromTheVersusMenuWithdrawsTheEntryFee()
+        {
+            WWWCache.Instance.LoginUserId = kPlayerA;
+            Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
+            wallet.Deposit(WalletName.SoftCurrency, 500, "Test");
+            VersusBettingMenu menu = NewBettingMenu();
+
+            menu.IsBetting = true;
+            menu.RequestFriendlyMatch(kPlayerB);
+            RunUntil(() => Manager.TurnBasedMatches.Count == 1);
+
+            Assert.Equal(400, wallet.GetValue(WalletName.SoftCurrency));
+            Assert.True(Manager.TurnBasedMatches[0].IsFriendlyBettingGame);
+        }
+
         [Fact]
         public void ReplaySurvivesTheDeflateAndBase64RoundTrip()
         {
