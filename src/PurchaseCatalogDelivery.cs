@@ -10,14 +10,19 @@ public partial class PurchaseCatalog
 
     partial void RegisterDeliveries()
     {
-        if (_deliveryListener != null)
+        if (_deliveryListener == null)
         {
+            _deliveryListener = new MessageListener();
+            _deliveryListener.RegisterMessage(kSoftCurrencyCallback, OnSoftCurrencyPackPurchased);
+            _deliveryListener.RegisterMessage(kPowerUpCallback, OnPowerUpPackPurchased);
+            _deliveryListener.RegisterMessage(kUnlockableCallback, OnUnlockablePackPurchased);
             return;
         }
-        _deliveryListener = new MessageListener();
-        _deliveryListener.RegisterMessage(kSoftCurrencyCallback, OnSoftCurrencyPackPurchased);
-        _deliveryListener.RegisterMessage(kPowerUpCallback, OnPowerUpPackPurchased);
-        _deliveryListener.RegisterMessage(kUnlockableCallback, OnUnlockablePackPurchased);
+        // A catalog built again listens to the message service there is now (which keeps each
+        // listener once), without adding its callbacks twice.
+        UnityService<MessageManager>.Instance.AddListener(_deliveryListener, kSoftCurrencyCallback);
+        UnityService<MessageManager>.Instance.AddListener(_deliveryListener, kPowerUpCallback);
+        UnityService<MessageManager>.Instance.AddListener(_deliveryListener, kUnlockableCallback);
     }
 
     private void OnSoftCurrencyPackPurchased(IMessage message)

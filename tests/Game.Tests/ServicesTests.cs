@@ -6,11 +6,60 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The game's services: marketing analytics reaching the analytics stand-ins.
+    /// The game's services: marketing analytics reaching the analytics stand-ins; the IAP shop's
+    /// purchases through the billing stand-in and their delivery; customization items bought.
     /// </summary>
     [Collection("Engine")]
-    public class ServicesTests
+    public class ServicesTests : IDisposable
     {
+        private const string kSoftCurrencyPack = "com.golf.sc.small";
+        private const string kVipPack = "com.golf.membership_vip";
+        private const int kTopItem = 510;
+        private const int kVipTopItem = 511;
+
+        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "ServicesTests-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            GoogleIAB.TestOnlyApprovePurchases(false);
+            WWWStashboard.SetServerStatus(ServerStatus.Unknown);
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+            if (Directory.Exists(_dataPath))
+            {
+                Directory.Delete(_dataPath, true);
+            }
+        }
+
+        /// <summary>
+        /// A new player's profile, and the store set up as the logo screen does it.
+        /// </summary>
+        private Wallet StartWithNewProfile()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+            PurchaseCatalog.Instance.InitProductCatalog();
+            ProductList.Instance.RetrieveAllProductsFromStore();
+            return UnityService<PersistentManager>.Instance.ProfileWallet;
+        }
+
+        /// <summary>
+        /// The shop's purchase of a pack, as its slot's button makes it, with the game's server
+        /// out of reach (its receipt check is then skipped); true when the purchase was confirmed.
+        /// </summary>
+        private static bool BuyFromTheShop(string productId)
+        {
+            WWWStashboard.SetServerStatus(ServerStatus.NotReachable);
+            bool confirmed = false;
+            PurchaseProduct.OnPurchaseConfirmedHandler onConfirmed = () => confirmed = true;
+            PurchaseProduct.Instance.OnConfirmed += onConfirmed;
+            PurchaseProduct.Instance.Purchase(productId, 1, PurchaseLocation.Menu);
+            Engine.Run(3, 0.1f);
+            PurchaseProduct.Instance.OnConfirmed -= onConfirmed;
+            return confirmed;
+        }
         private static string CaptureConsole(Action action)
         {
             TextWriter original = Console.Out;
@@ -54,6 +103,63 @@ namespace Game.Tests
             Assert.True(first);
             Assert.False(second);
             Assert.Equal(2, output.Split("[Swrve] event " + Analytics.EventId.FTUEGearUp).Length);
+        }
+        [Fact]
+        public void UnpaidShopPurchaseDeliversNothing()
+        {
+            Wallet wallet = StartWithNewProfile();
+
+            Assert.False(BuyFromTheShop(kSoftCurrencyPack));
+
+            Assert.Equal(0, wallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        [Fact]
+        public void PaidShopPurchaseDeliversThePackToTheWallet()
+        {
+            Wallet wallet = StartWithNewProfile();
+            GoogleIAB.TestOnlyApprovePurchases(true);
+
+            Assert.True(BuyFromTheShop(kSoftCurrencyPack));
+
+            Assert.Equal(5000, wallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        [Fact]
+        public void PaidVipPackGivesTheMembershipAndUnlocksTheVipItems()
+        {
+            StartWithNewProfile();
+            Assert.True(UnityService<CustomizeManager>.Instance.IsItemVIPLocked(kVipTopItem));
+            int vipRaised = 0;
+            Action onVip = () => vipRaised++;
+            PurchaseCatalog.Instance.OnVipPurchased += onVip;
+            GoogleIAB.TestOnlyApprovePurchases(true);
+
+            BuyFromTheShop(kVipPack);
+            PurchaseCatalog.Instance.OnVipPurchased -= onVip;
+
+            Assert.Equal(1, vipRaised);
+            Assert.True(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasVipMembership);
+            Assert.False(UnityService<CustomizeManager>.Instance.IsItemVIPLocked(kVipTopItem));
+        }
+
+        [Fact]
+        public void BuyingACustomizationItemWithdrawsItsDiscountedPriceAndOwnsIt()
+        {
+            Wallet wallet = StartWithNewProfile();
+            wallet.Deposit(WalletName.SoftCurrency, 1000, "Test");
+            CustomizeManager manager = UnityService<CustomizeManager>.Instance;
+            manager.UpdateAllSaveItemsData();
+            Assert.False(manager.IsItemOwned(kTopItem));
+
+            // As the customization screen's buy button does.
+            ItemInfo item = manager.GetItemInfo(kTopItem);
+            Assert.False(manager.IsItemVIPLocked(item.Id));
+            Assert.True(wallet.Withdraw(WalletName.SoftCurrency, item.SoftCurrencyPrice - item.ItemDiscount, "Customization Item"));
+            manager.UpdateOwnedSaveItem(item.Id, true, true);
+
+            Assert.Equal(600, wallet.GetValue(WalletName.SoftCurrency));
+            Assert.True(manager.IsItemOwned(kTopItem));
         }
     }
 }
