@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -9,8 +13,62 @@ namespace Game.Tests
     /// that ship under Resources.
     /// </summary>
     [Collection("Engine")]
-    public class CourseConfigTests
+    public class CourseConfigTests : IDisposable
     {
+        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "CourseConfigTests-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+            if (Directory.Exists(_dataPath))
+            {
+                Directory.Delete(_dataPath, true);
+            }
+        }
+
+        private void StartWithNewProfile()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+        }
+
+        /// <summary>
+        /// A behaviour with its widgets, as its scene fills them: each public GameObject or
+        /// component field gets an object of its own (the game's own widget classes get theirs in
+        /// turn); the owner is left out.
+        /// </summary>
+        private static T WithWidgets<T>() where T : Component
+        {
+            GameObject go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            T behaviour = go.AddComponent<T>();
+            FillWidgets(behaviour, true);
+            go.SetActive(true);
+            return behaviour;
+        }
+
+        private static void FillWidgets(Component behaviour, bool fillOwnWidgets)
+        {
+            foreach (FieldInfo field in behaviour.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+            {
+                if (field.FieldType == typeof(GameObject))
+                {
+                    field.SetValue(behaviour, new GameObject(field.Name));
+                }
+                else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.Name != "Owner")
+                {
+                    Component widget = new GameObject(field.Name).AddComponent(field.FieldType);
+                    if (fillOwnWidgets && field.FieldType.Assembly == typeof(CourseSelectItem).Assembly)
+                    {
+                        FillWidgets(widget, false);
+                    }
+                    field.SetValue(behaviour, widget);
+                }
+            }
+        }
         private static GameProgressionMapSettings Map
         {
             get { return ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance; }
@@ -62,8 +120,7 @@ namespace Game.Tests
         public void CourseUnlockConditionsGiveTheCourseToCompleteTheStarsAndTheFee()
         {
             // Read by position, as CourseSelectItem and PlayerScore do: [0] course to complete,
-            // [1] stars, [2] membership fee. (Both of those classes don't build yet, so the
-            // conditions are checked through the manager they call.)
+            // [1] stars, [2] membership fee.
             List<ClubHouseConditions.Condition> conditions = ClubHouseConditionsManager.Instance.RetrieveCourseConditions(1);
 
             Assert.Equal(1, conditions[0].CourseIndexToComplete);
@@ -97,6 +154,41 @@ namespace Game.Tests
             Assert.Equal(385f, play.GetDistanceFromTeePosition(play.GetTeePosition()));
             Assert.Equal(LevelInfo.StartPosition.ShortTee, asset.GetTeePosition());
             Assert.Equal(330f, asset.GetDistanceFromTeePosition(asset.GetTeePosition()));
+        }
+
+        [Fact]
+        public void ADownloadableConfigWithNoDownloadedBundleLoadsItsLocalCopy()
+        {
+            IAPDataConfig iap = ConfigPattern<IAPDataConfig, IAPData>.Instance;
+            iap.UnloadConfig();
+            Assert.False(iap.IsLoaded());
+
+            iap.LoadConfig();
+
+            Assert.True(iap.IsLoaded());
+            Assert.Equal(PurchaseProductType.SoftCurrency, iap.GetProductType("com.golf.sc.small"));
+            Assert.Equal(PurchaseProductType.None, iap.GetProductType("com.golf.no.such.pack"));
+        }
+
+        [Fact]
+        public void ALockedCourseAsksForItsStarsAndFeeAndAVipMemberMayBuyItWithoutTheStars()
+        {
+            StartWithNewProfile();
+            CourseInfo second = Map.GetCourseInfoByCourseIndex(1);
+            CourseSelectItem item = WithWidgets<CourseSelectItem>();
+
+            item.InitInfo(second);
+
+            Assert.Equal(5000.AddCommaBetweenThousand(), item.SoftCurrencyLabel.text);
+            Assert.Equal("0/6", item.CourseRestriction.StarRemaining.text);
+            Assert.False(item.UnlockButtonCollider.enabled);
+            Assert.True(item.UpgradeVipState.activeSelf);
+
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasVipMembership();
+            item.InitInfo(second);
+
+            Assert.True(item.UnlockButtonCollider.enabled);
+            Assert.False(item.UpgradeVipState.activeSelf);
         }
     }
 }
