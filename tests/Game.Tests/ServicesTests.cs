@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -160,6 +164,44 @@ namespace Game.Tests
 
             Assert.Equal(600, wallet.GetValue(WalletName.SoftCurrency));
             Assert.True(manager.IsItemOwned(kTopItem));
+        }
+        [Fact]
+        public void PaidPurchaseWhoseReceiptTheServerRefusesGivesNothing()
+        {
+            StartWithNewProfile();
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            GameServerHost server = new GameServerHost(port);
+            server.Start();
+            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, server.Url);
+            WWWCache.Instance.InitServerURL();
+            try
+            {
+                bool failed = false;
+                PurchaseProduct.OnPurchaseFailureHandler onFail = () => failed = true;
+                PurchaseProduct.Instance.OnFail += onFail;
+                GoogleIAB.TestOnlyApprovePurchases(true);
+
+                PurchaseProduct.Instance.Purchase(kVipPack, 1, PurchaseLocation.Menu);
+                DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+                while (!failed && DateTime.UtcNow < deadline)
+                {
+                    Engine.Run(1, 0.02f);
+                    Thread.Sleep(2);
+                }
+                PurchaseProduct.Instance.OnFail -= onFail;
+
+                Assert.True(failed);
+                Assert.False(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasVipMembership);
+            }
+            finally
+            {
+                server.Stop();
+                Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
+                WWWCache.Instance.Reset();
+            }
         }
     }
 }
