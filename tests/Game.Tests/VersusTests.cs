@@ -249,6 +249,10 @@ namespace Game.Tests
 
             Assert.Equal(400, wallet.GetValue(WalletName.SoftCurrency));
             Assert.True(Manager.TurnBasedMatches[0].IsFriendlyBettingGame);
+
+            // The player leaves the menu, which takes down its popup.
+            UnityEngine.Object.Destroy(menu.gameObject);
+            Engine.Run(1, 0.02f);
         }
 
         [Fact]
