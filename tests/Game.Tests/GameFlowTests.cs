@@ -1,24 +1,23 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using GameFlowSystem;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// The game flow run by engine frames. GameFlowContextSystem and BootContext do not build yet (the
-	/// logo and boot components need the login, profile and popup types of other tasks), so the boot
-	/// flow here is the smallest that builds: a service like GameFlowService drives a context system
-	/// whose Boot context chains one logo component per splash scene of the "GameFlow" asset, then the
-	/// boot component, as BootContext does.
+	/// The game flow run by engine frames: GameFlowService's GameFlowContextSystem from its entry
+	/// point Boot, and the task queue and context rules it rests on.
 	/// </summary>
 	[Collection("Engine")]
 	public class GameFlowTests
 	{
-		private const uint kBoot = 1;
-		private const uint kMain = 2;
-		private const uint kMap = 3;
-
 		private static readonly List<string> Log = new List<string>();
 
 		public GameFlowTests()
@@ -28,30 +27,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BootEntersLogosInChainOrderThenBootComponentAndBackReturnsToStackedContext()
+		public void BootEntersItsLogosInChainOrderThenTheBootComponentAndBackReturnsToTheStackedContext()
 		{
-			FlowHost.Instantiate();
+			EnterLog enterLog = new EnterLog();
+			ContextComponent.ClassEventHandler = enterLog;
+			try
+			{
+				using (BootedGame game = new BootedGame())
+				{
+					Assert.Equal(GameFlowContextGroup.ContextID.Loading, game.Boot());
+					Assert.Equal(new[] { "enter LogoScreenContextComponent", "done LogoScreenContextComponent", "enter BootContextComponent", "done BootContextComponent" }, Log);
 
-			// Each logo holds its enter for one second of game time.
-			Engine.Run(5, 0.1f);
-			Assert.Equal(new[] { "enter LogoScreen" }, Log);
-			Assert.Equal(kBoot, FlowHost.Instance.Group.CurrentContextUid);
+					// Loading reads its scene's menu from its first frame; a returning player's boot ends in
+					// Main, whose component looks for its menu until the scene is there.
+					UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+					UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasSeenGenderSelectionMenu();
+					Engine.Run(5, 1f / 30f);
+					Assert.Equal(GameFlowContextGroup.ContextID.Main, game.Boot());
 
-			// The boot component enters after the last logo and asks for Main.
-			Engine.Run(10, 0.1f);
-			Assert.Equal(new[] { "enter LogoScreen", "enter boot", "enter 2" }, Log);
-			Assert.Equal(kMain, FlowHost.Instance.Group.CurrentContextUid);
+					GameFlowService flow = UnityService<GameFlowService>.Instance;
+					flow.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.Settings);
+					Engine.Run(10, 1f / 30f);
+					Assert.Equal(GameFlowContextGroup.ContextID.Settings, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
 
-			FlowHost.Instance.Group.RequestTransition(kMap);
-			Engine.Run(2, 0.1f);
-			Assert.Equal(kMap, FlowHost.Instance.Group.CurrentContextUid);
-
-			FlowHost.Instance.Group.RequestBackTransition();
-			Engine.Run(2, 0.1f);
-			Assert.Equal(new[] { "enter LogoScreen", "enter boot", "enter 2", "enter 3", "enter 2" }, Log);
-			Assert.Equal(kMain, FlowHost.Instance.Group.CurrentContextUid);
-			Assert.Equal(kMap, FlowHost.Instance.Group.PreviousContextUid);
-			Assert.Equal(EnterStatus.eNotEntered, FlowHost.Instance.Group.GetContext(kMap).EnterStatus);
+					flow.RequestBackTransition(GameFlowContextGroup.kContextGroupID);
+					Engine.Run(10, 1f / 30f);
+					Assert.Equal(GameFlowContextGroup.ContextID.Main, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+					Assert.Equal((uint)GameFlowContextGroup.ContextID.Settings, flow.GetPreviousContextUid(GameFlowContextGroup.kContextGroupID));
+				}
+			}
+			finally
+			{
+				ContextComponent.ClassEventHandler = null;
+			}
 		}
 
 		[Fact]
@@ -86,7 +94,7 @@ namespace Game.Tests
 			Domain domain = new Domain();
 			Context context = new Context(domain);
 			LogComponent failing = new LogComponent("failing", false);
-			LogComponent dependent = new LogComponent("dependent");
+			LogComponent dependent = new LogComponent("dependent", true);
 			context.Add(failing);
 			context.Add(dependent);
 			context.CreateDependency(ContextAction.eEnter, failing, dependent);
@@ -103,107 +111,124 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Logs its enter and may ask for the next context; it holds the enter for a time, or fails it.
+		/// Logs the enter of the boot context's components, as they start and end.
+		/// </summary>
+		private class EnterLog : ContextComponent.IClassEventHandler
+		{
+			public void OnActionStart(ContextComponent aContextComponent, ContextAction aAction)
+			{
+				if (aAction == ContextAction.eEnter && aContextComponent.Context is BootContext)
+				{
+					Log.Add("enter " + aContextComponent.GetType().Name);
+				}
+			}
+
+			public void OnActionDone(ContextComponent aContextComponent, ContextAction aAction)
+			{
+				if (aAction == ContextAction.eEnter && aContextComponent.Context is BootContext)
+				{
+					Log.Add("done " + aContextComponent.GetType().Name);
+				}
+			}
+
+			public void OnActionTask(ContextComponent aContextComponent, ContextAction aAction, uint aActionTaskUid)
+			{
+			}
+
+			public void OnStartRunning(ContextComponent aContextComponent)
+			{
+			}
+
+			public void OnStopRunning(ContextComponent aContextComponent)
+			{
+			}
+		}
+
+		/// <summary>
+		/// Logs its enter, which succeeds at once or fails.
 		/// </summary>
 		private class LogComponent : ContextComponent
 		{
 			private readonly string _name;
 			private readonly bool _succeeds;
-			private readonly float _holdTime;
-			private readonly uint _nextContextUid;
 
-			public LogComponent(string name, bool succeeds = true, float holdTime = 0f, uint nextContextUid = 0)
+			public LogComponent(string name, bool succeeds)
 			{
 				_name = name;
 				_succeeds = succeeds;
-				_holdTime = holdTime;
-				_nextContextUid = nextContextUid;
 				SetActionTaskCount(ContextAction.eEnter, 1);
 			}
 
 			protected override TaskHandle Enter(uint aActionTaskUid)
 			{
 				Log.Add("enter " + _name);
-				if (_nextContextUid != 0)
-				{
-					ContextGroup.RequestTransition(_nextContextUid);
-				}
-				if (!_succeeds)
-				{
-					return Domain.FailedTaskHandle;
-				}
-				return new TimerTask(_holdTime, Domain).Execute();
+				return _succeeds ? Domain.DoneTaskHandle : Domain.FailedTaskHandle;
 			}
+		}
+	}
+
+	/// <summary>
+	/// The game as host/ starts it, with its saved data in a folder of its own and the game
+	/// server's stand-in on a free loopback port.
+	/// </summary>
+	internal sealed class BootedGame : IDisposable
+	{
+		private readonly string _dataPath;
+		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+		private readonly GameServerHost _server;
+
+		public BootedGame()
+		{
+			_dataPath = Path.Combine(Path.GetTempPath(), "BootedGame-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(_dataPath);
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			_server = new GameServerHost(port);
+			_server.Start();
+			Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
+		}
+
+		public void Dispose()
+		{
+			_server.Stop();
+			Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
+			WWWCache.Instance.Reset();
+			Engine.Reset();
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
+			Directory.Delete(_dataPath, true);
 		}
 
 		/// <summary>
-		/// Built like BootContext: a logo per splash scene, each entering after the one before, the
-		/// last before the boot component.
+		/// Starts the game from nothing but the saved data, answering each popup with its middle
+		/// button as the host does, until the login is done and the flow has left Boot.
 		/// </summary>
-		private class TestBootContext : Context
+		public GameFlowContextGroup.ContextID Boot()
 		{
-			public TestBootContext(Domain domain) : base(domain)
-			{
-				SceneLoaderConfig config = AssetCreator.GetAsset<SceneLoaderConfig>("GameFlow");
-				LogComponent bootComponent = new LogComponent("boot", true, 0f, kMain);
-				Add(bootComponent);
+			Engine.Reset();
+			WWWCache.Instance.Reset();
+			WWWCache.Instance.InitServerURL();
+			GameObject bootstrap = new GameObject("ContextSystemObject");
+			bootstrap.AddComponent<ContextSystemObject>();
 
-				List<LogComponent> logos = new List<LogComponent>();
-				foreach (string sceneName in config.SplashScreenNames)
+			DateTime deadline = DateTime.UtcNow.AddSeconds(30);
+			while (true)
+			{
+				Assert.True(DateTime.UtcNow < deadline, "the boot did not leave Boot");
+				Engine.Run(1, 1f / 30f);
+				Thread.Sleep(2);
+				if (MessagePopup.IsActivated)
 				{
-					LogComponent logo = new LogComponent(sceneName, true, 1.0f);
-					logos.Add(logo);
-					Add(logo);
+					MessagePopup.Instance.OnMiddleButtonClick();
 				}
-
-				for (int i = 0; i < logos.Count; ++i)
+				GameFlowContextGroup.ContextID context = UnityService<GameFlowService>.Instance.GetCurrentContext(GameFlowContextGroup.kContextGroupID);
+				if (LogInManager.Instance.IsDone && context != GameFlowContextGroup.ContextID.Boot)
 				{
-					CreateDependency(ContextAction.eEnter, logos[i], i == logos.Count - 1 ? bootComponent : logos[i + 1]);
+					return context;
 				}
-			}
-		}
-
-		private class TestGroup : ContextGroup
-		{
-			public TestGroup(Domain domain) : base(domain)
-			{
-				RegisterContextUid(kBoot);
-				RegisterContextUid(kMain);
-				RegisterContextUid(kMap);
-			}
-
-			protected override Context CreateContext(uint aContextUid)
-			{
-				if (aContextUid == kBoot)
-				{
-					return new TestBootContext(Domain);
-				}
-				Context context = new Context(Domain);
-				context.Add(new LogComponent(aContextUid.ToString()));
-				return context;
-			}
-		}
-
-		/// <summary>
-		/// Hosts the flow as GameFlowService does: built on Start, updated every frame.
-		/// </summary>
-		private class FlowHost : UnityService<FlowHost>
-		{
-			public TestGroup Group;
-			private ContextSystem _contextSystem;
-
-			public override void Start()
-			{
-				_contextSystem = new ContextSystem();
-				Group = new TestGroup(_contextSystem.Domain);
-				_contextSystem.Add(0, Group);
-				_contextSystem.SetEntryPoint(0, kBoot);
-				_contextSystem.Start();
-			}
-
-			public override void Update()
-			{
-				_contextSystem.Update(Time.deltaTime);
 			}
 		}
 	}
