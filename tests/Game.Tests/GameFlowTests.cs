@@ -204,9 +204,10 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Starts the game from nothing but the saved data, answering each popup with its middle
-		/// button as the host does, until the login is done and the flow has left Boot.
+		/// button as the host does, until the login is done and the flow has left Boot. Before
+		/// each frame, the scene's part, if any, is done.
 		/// </summary>
-		public GameFlowContextGroup.ContextID Boot()
+		public GameFlowContextGroup.ContextID Boot(Action scene = null)
 		{
 			Engine.Reset();
 			WWWCache.Instance.Reset();
@@ -218,6 +219,7 @@ namespace Game.Tests
 			while (true)
 			{
 				Assert.True(DateTime.UtcNow < deadline, "the boot did not leave Boot");
+				scene?.Invoke();
 				Engine.Run(1, 1f / 30f);
 				Thread.Sleep(2);
 				if (MessagePopup.IsActivated)

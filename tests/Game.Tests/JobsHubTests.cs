@@ -191,5 +191,57 @@ namespace Game.Tests
 			Assert.Equal(1000, wallet.GetValue(WalletName.SoftCurrency));
 			Assert.Equal(1, UnityService<TransientDataManager>.Instance.CurrentCourseIndex);
 		}
+
+		[Fact]
+		public void TheTutorialsGenderAndHoleStagesPlayedOnTheirScreensAreSavedAndGoOnAtTheCareerLockAfterARestart()
+		{
+			using (BootedGame game = new BootedGame())
+			{
+				Assert.Equal(GameFlowContextGroup.ContextID.Loading, game.Boot(KeepSceneRoots));
+				GameFlowService flow = UnityService<GameFlowService>.Instance;
+
+				// The tutorial hole's loading shows the gender screen first, as it does once the hole is loaded.
+				flow.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.GenderSelection);
+				Engine.Run(3, 0.05f);
+				GenderSelectionMenu gender = SceneObject<GenderSelectionMenu>("GenderSelectionMenu");
+				uint requested = 0;
+				gender.AssociatedContextComponent = new GenderSelectionContextComponent("GenderSelectionMenu");
+				gender.InputSelected = (sender, arg) => { requested = arg.ContextID; return true; };
+				gender.SetInputEnabled(true);
+				gender.gameObject.SendMessage("OnOkClicked");
+				flow.RequestTransition(GameFlowContextGroup.kContextGroupID, requested);
+				Engine.Run(3, 0.05f);
+
+				// The hole: its loading greets the player, its last shot completes it.
+				Assert.Equal(GameFlowContextGroup.ContextID.Loading, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+				NFtueManager.Instance.ExecuteTutorial("Viv-Hello");
+				NFtueManager.Instance.ExecuteTutorial("CompletedHoleTutorial", "CompletedHole1", "CompletedHole9");
+				Engine.Run(3, 0.05f);
+
+				// The player stats' FTUE flag comes only with the career lock in the main menu: the
+				// boot starts the tutorial hole again, and the tutorial goes on at the career lock.
+				Assert.Equal(GameFlowContextGroup.ContextID.Loading, game.Boot(KeepSceneRoots));
+				Assert.Equal(FtueProgress.FtueStageState.Completed, StateOf(FtueProgress.FtueStage.SelectGender));
+				Assert.Equal(FtueProgress.FtueStageState.Completed, StateOf(FtueProgress.FtueStage.CompleteTutorialHole));
+				Assert.True(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasSeenGenderSelectionMenu);
+				NFtueManager.Instance.ExecuteTutorial();
+				Assert.Equal(FtueProgress.FtueStage.BreakCareerLock.ToString(), NFtueManager.Instance.GetTagId);
+			}
+		}
+
+		/// <summary>
+		/// What the scenes hold that the flow reads: a menu root, and the caddy.
+		/// </summary>
+		private static void KeepSceneRoots()
+		{
+			if (GameObject.FindGameObjectWithTag(GameConst.kTagMenu) == null)
+			{
+				GameObject root = new GameObject("SceneRoot");
+				root.tag = GameConst.kTagMenu;
+				UnityEngine.Object.DontDestroyOnLoad(root);
+				CaddyPopup caddy = SceneObject<CaddyPopup>("CaddyPopup");
+				caddy.transform.parent = root.transform;
+			}
+		}
 	}
 }
