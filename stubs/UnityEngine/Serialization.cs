@@ -172,6 +172,27 @@ namespace UnityEngine
 					Debug.LogWarning("Resources: " + type.FullName + " has no field " + property.Name);
 				}
 			}
+			FillEmptyCollections(target);
+		}
+
+		/// <summary>As Unity's loading does, a saved list or array field that the data leaves out is empty, not null.</summary>
+		public static void FillEmptyCollections(object target)
+		{
+			foreach (FieldInfo field in Fields(target.GetType()))
+			{
+				if (field.GetValue(target) != null)
+				{
+					continue;
+				}
+				if (field.FieldType.IsArray)
+				{
+					field.SetValue(target, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+				}
+				else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					field.SetValue(target, Activator.CreateInstance(field.FieldType));
+				}
+			}
 		}
 
 		/// <summary>The JSON value as the type: numbers, strings, enums (name or number), engine objects (a path in the prefab or a resource path), arrays, lists and classes.</summary>
@@ -277,6 +298,10 @@ namespace UnityEngine
 			foreach (KeyValuePair<Component, JsonElement> pair in fields)
 			{
 				Serialization.Populate(pair.Key, pair.Value, prefab);
+			}
+			foreach (Component component in root.GetComponentsInChildren<Component>(true))
+			{
+				Serialization.FillEmptyCollections(component);
 			}
 			return root;
 		}
