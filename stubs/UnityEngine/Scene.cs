@@ -524,9 +524,13 @@ namespace UnityEngine
 		/// <summary>Destroys every object and forgets every pending destroy and load.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in Objects().Where(o => ReferenceEquals(o.transform.parent, null)))
+			// An OnDestroy may make a new object (a singleton asked for again): those go too.
+			for (int round = 0; round < 10 && Objects().Any(); round++)
 			{
-				DestroyNow(go);
+				foreach (GameObject go in Objects().Where(o => ReferenceEquals(o.transform.parent, null)).ToList())
+				{
+					DestroyNow(go);
+				}
 			}
 			_objects.Clear();
 			_destroyQueue.Clear();
