@@ -15,12 +15,13 @@ public class MapClubHouseController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the club house when the last hole (hole 18) of the current course has a best score,
-    /// hides it otherwise.
+    /// Shows the club house when the last hole of the current course has a best score, hides it
+    /// otherwise.
     /// </summary>
     public void ClubHouseRefresh()
     {
-        int lastLevelNumber = 18 * UnityService<TransientDataManager>.Instance.CurrentCourseIndex + 18;
+        CourseInfo course = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetCourseInfoByCourseIndex(UnityService<TransientDataManager>.Instance.CurrentCourseIndex);
+        int lastLevelNumber = course.Levels[course.Levels.Count - 1].LevelNumber;
         EnableClubhouse(UnityService<PersistentManager>.Instance.ProfilePlayerScore.GetBestLevelShots(lastLevelNumber) > 0);
     }
 }
