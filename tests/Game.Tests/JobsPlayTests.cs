@@ -121,6 +121,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SinkingThePuttRecordsTheBestScoreAndTheParStar()
+		{
+			LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
+			UnityService<TransientDataManager>.Instance.SetupLevel(level, TransientDataManager.GameMode.SinglePlayer);
+			UnityService<ScoreManager>.Instance.NewCourse(new int[] { level.Par });
+			Level(TerrainManager.GroundType.Green);
+			ManagerSingleton<Hole>.Instance.Init(new Vector3(0f, 0f, 2f));
+			new GameObject("ready").AddComponent<SimulationReady>();
+			new GameObject("shot ended").AddComponent<SimulationShotEnded>();
+			new GameObject("game over").AddComponent<SimulationGameOver>();
+			// The cup's trigger, which the engine reports the ball entering.
+			GameObject cup = new GameObject("HoleInterior");
+			cup.layer = GameConst.kHoleInteriorLayerMask;
+			SphereCollider cupTrigger = cup.AddComponent<SphereCollider>();
+			cupTrigger.isTrigger = true;
+			Engine.Run(1, kStep);
+
+			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
+			ManagerSingleton<SimulationManager>.Instance.Putt(Vector3.forward, 2f);
+			for (int frame = 0; frame < 500 && Ball.Instance.CachedTransform.position.z < 1.9f; frame++)
+			{
+				Engine.Run(1, kStep);
+			}
+			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
+			Ball.Instance.SendMessage("OnTriggerEnter", cupTrigger);
+			Engine.Run(2, kStep);
+
+			Assert.Equal(ScoreManager.Score.HoleInOne, UnityService<ScoreManager>.Instance.FinalScoreForLevel);
+			Assert.Equal(1, score.GetBestLevelShots(1));
+			Assert.True(score.GetObjectivesEarnedPerLevel(1)[0]);
+		}
+
+		[Fact]
 		public void PowerUpChosenInTheMenuIsTakenFromTheInventoryAndLengthensTheShot()
 		{
 			PowerUpInventory inventory = UnityService<PersistentManager>.Instance.ProfilePowerUpInventory;
@@ -180,6 +213,16 @@ namespace Game.Tests
 					Child<UILabel>(feedback).name = "Label";
 				}
 			});
+			// The ball comes before the simulation, as the level creates them, so it moves first in a physics step.
+			Build<Ball>(b =>
+			{
+				b.BallMesh.gameObject.AddComponent<MeshRenderer>();
+				b.BallMesh.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
+				b.Curve = Child<Transform>(b.gameObject).gameObject.AddComponent<BallCurve>();
+				LineRenderer line = new GameObject("Line").AddComponent<LineRenderer>();
+				line.material.mainTexture = new Texture2D();
+				b.Curve._lineRendererObjectPrefab = line.gameObject;
+			});
 			Build<SimulationManager>(m =>
 			{
 				GameObject shots = Child<Transform>(m.gameObject).gameObject;
@@ -206,7 +249,7 @@ namespace Game.Tests
 				{
 					Child<Transform>(g.gameObject).name = joint;
 				}
-				// The golfer's animation prefab: a state script for each drive animation.
+				// The golfer's animation prefab: a state script for each animation of a hole.
 				GameObject anim = new GameObject("GolferAnim");
 				anim.AddComponent<GolferAnimSetting>();
 				AnimState<DriveSetupAnimState>(anim, Golfer.AnimState.DriveSetup);
@@ -216,6 +259,10 @@ namespace Game.Tests
 				AnimState<MediumChipAnimState>(anim, Golfer.AnimState.MediumChip).MaxDistance = 20f;
 				AnimState<StrongChipAnimState>(anim, Golfer.AnimState.StrongChip).MaxDistance = 40f;
 				AnimState<SwingAnimState>(anim, Golfer.AnimState.Swing).HitBallTime = 0.5f;
+				AnimState<PuttSetupAnimState>(anim, Golfer.AnimState.PuttSetup);
+				AnimState<PuttStandAnimState>(anim, Golfer.AnimState.PuttStand);
+				AnimState<PuttInAnimState>(anim, Golfer.AnimState.PuttIn);
+				AnimState<EmotionAnimState>(anim, Golfer.AnimState.Emotion);
 				g.GolferAnimPrefab = anim.transform;
 			});
 			Build<SimulationStats>();
@@ -232,15 +279,6 @@ namespace Game.Tests
 				h.EasyHolePositions = new System.Collections.Generic.List<Transform>();
 				h.MediumHolePositions = new System.Collections.Generic.List<Transform>();
 				h.HardHolePositions = new System.Collections.Generic.List<Transform>();
-			});
-			Build<Ball>(b =>
-			{
-				b.BallMesh.gameObject.AddComponent<MeshRenderer>();
-				b.BallMesh.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
-				b.Curve = Child<Transform>(b.gameObject).gameObject.AddComponent<BallCurve>();
-				LineRenderer line = new GameObject("Line").AddComponent<LineRenderer>();
-				line.material.mainTexture = new Texture2D();
-				b.Curve._lineRendererObjectPrefab = line.gameObject;
 			});
 			// A flat course of one ground, its collider given to the terrain as the level gives it.
 			GameObject floor = new GameObject("Floor");
@@ -280,7 +318,11 @@ namespace Game.Tests
 				driver.Length = 200f;
 				driver.LoftAngle = 10.5f;
 				driver.HeadMass = 0.2f;
-				c.Clubs = new Club[] { driver };
+				Club putter = new GameObject("Putter").AddComponent<Club>();
+				putter.ClubId = Club.ClubIds.Putter;
+				putter.ClubType = Club.ClubTypes.Putter;
+				putter.Length = 20f;
+				c.Clubs = new Club[] { driver, putter };
 				c.WindRatioVsHeight = c.UpTimeScaleVsHeightRatio = c.DownTimeScaleVsHeightRatio = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
 				// The club's curves as the game's curve tool saves them in the club set (launch
 				// speed, apex and air time for a carry, in hundreds), from its flights at 10 to 40.
