@@ -168,7 +168,11 @@ namespace UnityEngine
 		/// <summary>Every live, active object of the type.</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return Scene.FindObjects(type).ToArray();
+			Object[] found = Scene.FindObjects(type).ToArray();
+			// An array of the asked type, as Unity gives, so callers may cast it to that type's array.
+			Object[] typed = (Object[])Array.CreateInstance(type, found.Length);
+			Array.Copy(found, typed, found.Length);
+			return typed;
 		}
 
 		/// <summary>Every live, active object of the type.</summary>

@@ -154,6 +154,53 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TallyAndScoreCardShowTheStrokesAgainstParAndShareIsNotOfferedWithNobodySignedIn()
+		{
+			LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
+			UnityService<TransientDataManager>.Instance.SetupLevel(level, TransientDataManager.GameMode.SinglePlayer);
+			Level(TerrainManager.GroundType.Green);
+			// The hole is played in one stroke under par.
+			ScoreManager score = UnityService<ScoreManager>.Instance;
+			score.NewCourse(new int[] { level.Par });
+			for (int shot = 0; shot < level.Par - 1; shot++)
+			{
+				score.AddShot(10f);
+			}
+			score.SetFinalScore();
+
+			TallyMenu tally = Build<TallyMenu>(t =>
+			{
+				t.FullStars = Children<UISprite>(t.gameObject, 3);
+				t.Checkmarks = Children<UISprite>(t.gameObject, 3);
+				t.CoinIcons = Children<UISprite>(t.gameObject, 3);
+				t.CoinLabels = Children<UILabel>(t.gameObject, 3);
+				t.ObjectiveLabels = Children<UILabel>(t.gameObject, 3);
+				t.FbSharedButtons = Children<FacebookShareButton>(t.gameObject, 2);
+				t.DailyRewards = Child<DailyRewardsTable>(t.gameObject);
+				t.EndOfHoleResult = Child<EndOfHoleResultMenu>(t.gameObject);
+				t.CourseTexture = Child<CourseTextureSwitcher>(t.gameObject);
+			});
+			ScoreCardManager card = Build<ScoreCardManager>(c =>
+			{
+				c.MapInfo = Add<MapLevelController>(c.gameObject);
+				foreach (string column in new string[] { "idForHole", "parForHole", "scoreForHole" })
+				{
+					for (int hole = 1; hole <= 18; hole++)
+					{
+						Child<UILabel>(c.gameObject).name = column + hole.ToString("00");
+					}
+				}
+			});
+			Engine.Run(1, kStep);
+
+			Assert.Equal(score.GetFinalScoreDescription(), tally.Score.text);
+			Assert.Equal("1", tally.HoleNumber.text);
+			Assert.False(tally.FbSharedButtons[0].gameObject.activeSelf);
+			Assert.Equal("-1", GameObject.Find("scoreForHole01").GetComponent<UILabel>().text);
+			Assert.Equal(level.Par.ToString(), GameObject.Find("parForHole01").GetComponent<UILabel>().text);
+		}
+
+		[Fact]
 		public void PowerUpChosenInTheMenuIsTakenFromTheInventoryAndLengthensTheShot()
 		{
 			PowerUpInventory inventory = UnityService<PersistentManager>.Instance.ProfilePowerUpInventory;
@@ -418,6 +465,16 @@ namespace Game.Tests
 			animState.AnimState = state;
 			animState.AnimName = state.ToString();
 			return animState;
+		}
+
+		private static T[] Children<T>(GameObject parent, int count) where T : Component
+		{
+			T[] children = new T[count];
+			for (int i = 0; i < count; i++)
+			{
+				children[i] = Child<T>(parent);
+			}
+			return children;
 		}
 
 		private static T Child<T>(GameObject parent) where T : Component
