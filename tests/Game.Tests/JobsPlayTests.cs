@@ -50,13 +50,7 @@ namespace Game.Tests
 			Engine.Run(1, kStep);
 			Assert.IsType<StateWaitForInput>(drive.CurrentState);
 
-			// A finger goes down on the ball once the camera has settled, and moves down.
-			Engine.Run(60, kStep);
-			Vector2 ball = ManagerSingleton<CameraController>.Instance.CachedCamera.WorldToScreenPoint(Ball.Instance.CachedTransform.position);
-			Finger(ball, GestureRecognitionState.InProgress);
-			Engine.Run(1, kStep);
-			Finger(ball + new Vector2(0f, -10f), GestureRecognitionState.InProgress);
-			Engine.Run(2, kStep);
+			Vector2 ball = PressOnTheBall();
 			Assert.IsType<StatePull>(drive.CurrentState);
 
 			// The pull back, held a second, then released: the aim circle comes up and is tapped.
@@ -201,6 +195,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AQuickPullReleasedIsCancelledWithoutAShot()
+		{
+			Level(TerrainManager.GroundType.Tee);
+			DriveStateMachine drive = ManagerSingleton<SimulationManager>.Instance.GetComponentInChildren<DriveStateMachine>();
+			Engine.Run(1, kStep);
+			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
+			Engine.Run(1, kStep);
+			Vector2 ball = PressOnTheBall();
+
+			Finger(ball + new Vector2(0f, -150f), GestureRecognitionState.InProgress);
+			Finger(ball + new Vector2(0f, -150f), GestureRecognitionState.Ended);
+			Engine.Run(3, kStep);
+
+			Assert.IsType<StateWaitForInput>(drive.CurrentState);
+			Assert.False(Ball.Instance.Launched);
+		}
+
+		[Fact]
 		public void PowerUpChosenInTheMenuIsTakenFromTheInventoryAndLengthensTheShot()
 		{
 			PowerUpInventory inventory = UnityService<PersistentManager>.Instance.ProfilePowerUpInventory;
@@ -222,6 +234,21 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Once the drive camera has settled, a finger goes down on the ball and moves down, which
+		/// starts a pull; gives the ball's screen position.
+		/// </summary>
+		private static Vector2 PressOnTheBall()
+		{
+			Engine.Run(60, kStep);
+			Vector2 ball = ManagerSingleton<CameraController>.Instance.CachedCamera.WorldToScreenPoint(Ball.Instance.CachedTransform.position);
+			Finger(ball, GestureRecognitionState.InProgress);
+			Engine.Run(1, kStep);
+			Finger(ball + new Vector2(0f, -10f), GestureRecognitionState.InProgress);
+			Engine.Run(2, kStep);
+			return ball;
+		}
+
+		/// <summary>
 		/// A finger on the screen, as the gesture plug-in reports it.
 		/// </summary>
 		private static void Finger(Vector2 position, GestureRecognitionState state)
@@ -230,6 +257,24 @@ namespace Game.Tests
 			gesture.Position = position;
 			gesture.State = state;
 			FingerGestures.FireEvent(gesture);
+		}
+
+		[Fact]
+		public void OnTheGreenNoPowerUpCanBeChosenBeforeTheFirstShot()
+		{
+			PowerUpInventory inventory = UnityService<PersistentManager>.Instance.ProfilePowerUpInventory;
+			inventory.Add(PowerUpType.PowerShot, 1);
+			inventory.Add(PowerUpType.Mulligan, 1);
+			Level(TerrainManager.GroundType.Green);
+			PowerUpMenu menu = PowerUpMenu();
+
+			menu.Open();
+			menu.SetFocusItem(PowerUpType.PowerShot);
+			menu.OnPowerUpSelected();
+
+			Assert.False(ManagerSingleton<PowerUpManager>.Instance.HasPowerUpActivated());
+			Assert.Equal(1, inventory.GetQuantity(PowerUpType.PowerShot));
+			Assert.Equal(1, inventory.GetQuantity(PowerUpType.Mulligan));
 		}
 
 		#region Scene
