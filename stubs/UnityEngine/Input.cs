@@ -107,7 +107,7 @@ namespace UnityEngine
 		/// <summary>The fingers down now: set by the gesture stand-in as a gesture goes on or ends.</summary>
 		internal static Touch[] Fingers { get; set; } = new Touch[0];
 
-		/// <summary>There are no touches: always throws, as Unity does for an index out of range.</summary>
+		/// <summary>The finger at index; throws past the fingers down, as Unity does for an index out of range.</summary>
 		public static Touch GetTouch(int index)
 		{
 			return touches[index];
