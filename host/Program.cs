@@ -22,17 +22,20 @@ public static class Program
         bootstrap.AddComponent<ContextSystemObject>();
 
         uint shownContext = uint.MaxValue;
+        bool popupAnswered = false;
         for (int frame = 0; frame < frames; frame++)
         {
             Engine.Run(1, frameTime);
             // The server's answers come over real HTTP, so a frame takes some real time too.
             Thread.Sleep(5);
 
-            if (MessagePopup.IsActivated)
+            // Answered once; the popup stays up while it closes.
+            if (MessagePopup.IsActivated && !popupAnswered)
             {
                 Console.WriteLine("[Host] frame " + frame + ": popup answered with its middle button");
                 MessagePopup.Instance.OnMiddleButtonClick();
             }
+            popupAnswered = MessagePopup.IsActivated;
 
             uint context = UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID);
             if (context != shownContext)
