@@ -29,10 +29,13 @@ public static class Program
             // The server's answers come over real HTTP, so a frame takes some real time too.
             Thread.Sleep(5);
 
-            // Answered once; the popup stays up while it closes.
-            if (MessagePopup.IsActivated && !popupAnswered)
+            // The popup ignores a tap while it is still moving in, so the tap is repeated until it closes.
+            if (MessagePopup.IsActivated)
             {
-                Console.WriteLine("[Host] frame " + frame + ": popup answered with its middle button");
+                if (!popupAnswered)
+                {
+                    Console.WriteLine("[Host] frame " + frame + ": popup answered with its middle button");
+                }
                 MessagePopup.Instance.OnMiddleButtonClick();
             }
             popupAnswered = MessagePopup.IsActivated;
