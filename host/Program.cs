@@ -22,17 +22,23 @@ public static class Program
         bootstrap.AddComponent<ContextSystemObject>();
 
         uint shownContext = uint.MaxValue;
+        bool popupAnswered = false;
         for (int frame = 0; frame < frames; frame++)
         {
             Engine.Run(1, frameTime);
             // The server's answers come over real HTTP, so a frame takes some real time too.
             Thread.Sleep(5);
 
+            // The popup ignores a tap while it is still moving in, so the tap is repeated until it closes.
             if (MessagePopup.IsActivated)
             {
-                Console.WriteLine("[Host] frame " + frame + ": popup answered with its middle button");
+                if (!popupAnswered)
+                {
+                    Console.WriteLine("[Host] frame " + frame + ": popup answered with its middle button");
+                }
                 MessagePopup.Instance.OnMiddleButtonClick();
             }
+            popupAnswered = MessagePopup.IsActivated;
 
             uint context = UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID);
             if (context != shownContext)
