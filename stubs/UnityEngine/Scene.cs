@@ -532,7 +532,7 @@ namespace UnityEngine
 					DestroyNow(go);
 				}
 			}
-			// Objects that an OnDestroy made during the teardown (a service asked for again) go too.
+			// Whatever the last round's OnDestroy made is only marked destroyed.
 			foreach (GameObject go in _objects)
 			{
 				go._destroyed = true;
