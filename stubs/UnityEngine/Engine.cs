@@ -5,7 +5,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Runs frames in Unity's order: Start for new behaviours, FixedUpdate, Update, Invokes, coroutines, LateUpdate,
+	/// Runs frames in Unity's order: Start for new behaviours, FixedUpdate and the trigger events, Update, Invokes, coroutines, LateUpdate,
 	/// end-of-frame coroutines, level loads and the destroy queue.
 	/// </summary>
 	public static class Engine
@@ -40,6 +40,7 @@ namespace UnityEngine
 			{
 				_fixedTime -= Time.fixedDeltaTime;
 				Send("FixedUpdate");
+				Physics.RunTriggers();
 			}
 
 			Send("Update");
@@ -72,10 +73,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Destroys every object, stops every coroutine and Invoke, forgets loaded assets and unsaved prefs, and resets Time.</summary>
+		/// <summary>Destroys every object, forgets overlapping triggers, stops every coroutine and Invoke, forgets loaded assets and unsaved prefs, and resets Time.</summary>
 		public static void Reset()
 		{
 			Scene.Reset();
+			Physics.Reset();
 			Scheduler.Reset();
 			Resources.Reset();
 			PlayerPrefs.Reset();

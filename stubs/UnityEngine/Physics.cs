@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: physics (colliders, rigidbodies, raycasts); no physics runs, raycasts hit the triangles of mesh colliders only.
+// Stand-in for the Unity engine: physics (colliders, rigidbodies, raycasts, trigger events); no bodies move or collide, raycasts hit the triangles of mesh colliders only.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -53,6 +54,17 @@ namespace UnityEngine
 	{
 		/// <summary>Radius.</summary>
 		public float radius { get; set; } = 0.5f;
+
+		/// <summary>The box around the sphere in world space, its radius scaled by the largest axis of the scale.</summary>
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 scale = transform.lossyScale;
+				float worldRadius = radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
+				return new Bounds(transform.position, Vector3.one * (worldRadius * 2f));
+			}
+		}
 	}
 
 	/// <summary>A collider shaped by a mesh.</summary>
@@ -63,6 +75,24 @@ namespace UnityEngine
 
 		/// <summary>Smooth sphere collisions flag.</summary>
 		public bool smoothSphereCollisions { get; set; }
+
+		/// <summary>The box around the mesh's vertices in world space.</summary>
+		public override Bounds bounds
+		{
+			get
+			{
+				if (sharedMesh == null || sharedMesh.vertices.Length == 0)
+				{
+					return base.bounds;
+				}
+				Bounds box = new Bounds(transform.TransformPoint(sharedMesh.vertices[0]), Vector3.zero);
+				foreach (Vector3 vertex in sharedMesh.vertices)
+				{
+					box.Encapsulate(transform.TransformPoint(vertex));
+				}
+				return box;
+			}
+		}
 
 		/// <summary>The nearest triangle of the mesh (in world space) that the ray crosses within maxDistance, either face.</summary>
 		internal override bool RaycastShape(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -156,9 +186,11 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Scene queries: rays against the enabled, non-trigger colliders of active objects.</summary>
+	/// <summary>Scene queries: rays against the enabled, non-trigger colliders of active objects; and the trigger events.</summary>
 	public static class Physics
 	{
+		private static List<KeyValuePair<Collider, Collider>> _touching = new List<KeyValuePair<Collider, Collider>>();
+
 		/// <summary>The nearest hit on any layer but Ignore Raycast.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
@@ -180,6 +212,102 @@ namespace UnityEngine
 				}
 			}
 			return found;
+		}
+	
+		/// <summary>
+		/// The trigger events after a physics step: each pair of enabled colliders of active objects, one a trigger and
+		/// one under a Rigidbody, sends OnTriggerEnter when their shapes start to overlap and OnTriggerExit when they
+		/// part, to both objects (and the Rigidbody's object). A pair whose collider is gone or disabled is dropped
+		/// without a message.
+		/// </summary>
+		internal static void RunTriggers()
+		{
+			List<Collider> colliders = Scene.FindObjects(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).ToList();
+			List<KeyValuePair<Collider, Collider>> touching = new List<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i];
+					Collider b = colliders[j];
+					if ((a.isTrigger || b.isTrigger) && (Body(a) != null || Body(b) != null) && Overlap(a, b))
+					{
+						touching.Add(new KeyValuePair<Collider, Collider>(a, b));
+					}
+				}
+			}
+			List<KeyValuePair<Collider, Collider>> before = _touching;
+			_touching = touching;
+			foreach (KeyValuePair<Collider, Collider> pair in touching.Where(p => !Contains(before, p)))
+			{
+				SendTrigger("OnTriggerEnter", pair);
+			}
+			foreach (KeyValuePair<Collider, Collider> pair in before.Where(p => !Contains(touching, p) && colliders.Contains(p.Key) && colliders.Contains(p.Value)))
+			{
+				SendTrigger("OnTriggerExit", pair);
+			}
+		}
+
+		/// <summary>Forgets the overlapping pairs.</summary>
+		internal static void Reset()
+		{
+			_touching = new List<KeyValuePair<Collider, Collider>>();
+		}
+
+		/// <summary>The Rigidbody of the collider's object or of a parent, or null.</summary>
+		private static Rigidbody Body(Collider collider)
+		{
+			for (Transform t = collider.transform; !ReferenceEquals(t, null); t = t.parent)
+			{
+				Rigidbody body = t.GetComponent<Rigidbody>();
+				if (body != null)
+				{
+					return body;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Whether the world shapes overlap: a sphere by its radius, other shapes by their bounds.</summary>
+		private static bool Overlap(Collider a, Collider b)
+		{
+			SphereCollider sphere = a as SphereCollider ?? b as SphereCollider;
+			if (sphere == null)
+			{
+				Bounds first = a.bounds;
+				Bounds second = b.bounds;
+				return first.min.x <= second.max.x && second.min.x <= first.max.x && first.min.y <= second.max.y && second.min.y <= first.max.y && first.min.z <= second.max.z && second.min.z <= first.max.z;
+			}
+			Collider other = ReferenceEquals(sphere, a) ? b : a;
+			Bounds box = other.bounds;
+			Bounds round = sphere.bounds;
+			float radius = round.extents.x;
+			if (other is SphereCollider)
+			{
+				return (box.center - round.center).magnitude <= radius + box.extents.x;
+			}
+			Vector3 nearest = Vector3.Min(Vector3.Max(round.center, box.min), box.max);
+			return (nearest - round.center).magnitude <= radius;
+		}
+
+		private static bool Contains(List<KeyValuePair<Collider, Collider>> pairs, KeyValuePair<Collider, Collider> pair)
+		{
+			return pairs.Any(p => ReferenceEquals(p.Key, pair.Key) && ReferenceEquals(p.Value, pair.Value));
+		}
+
+		/// <summary>Sends the message, with the other collider, to each collider's object and its Rigidbody's object.</summary>
+		private static void SendTrigger(string message, KeyValuePair<Collider, Collider> pair)
+		{
+			foreach (Collider[] self in new[] { new[] { pair.Key, pair.Value }, new[] { pair.Value, pair.Key } })
+			{
+				List<GameObject> receivers = new List<GameObject> { self[0].gameObject };
+				Rigidbody body = Body(self[0]);
+				if (body != null && !ReferenceEquals(body.gameObject, self[0].gameObject))
+				{
+					receivers.Add(body.gameObject);
+				}
+				Scene.SendMessage(receivers, message, self[1], SendMessageOptions.DontRequireReceiver);
+			}
 		}
 	}
 }

@@ -117,6 +117,32 @@ namespace Game.Tests
 		[Fact]
 		public void SinkingThePuttRecordsTheBestScoreAndTheParStar()
 		{
+			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
+			PuttTowardTheCup(2f);
+
+			Assert.True(Ball.Instance.IsInsideHole);
+			Assert.Equal(ScoreManager.Score.HoleInOne, UnityService<ScoreManager>.Instance.FinalScoreForLevel);
+			Assert.Equal(1, score.GetBestLevelShots(1));
+			Assert.True(score.GetObjectivesEarnedPerLevel(1)[0]);
+		}
+
+		[Fact]
+		public void APuttTooWeakStopsShortAndTheHoleIsNotFinished()
+		{
+			PuttTowardTheCup(0.4f);
+
+			Assert.False(Ball.Instance.IsInsideHole);
+			Assert.True(Ball.Instance.CachedTransform.position.z < 1.7f);
+			Assert.Equal(ScoreManager.Score.none, UnityService<ScoreManager>.Instance.FinalScoreForLevel);
+			Assert.Equal(0, UnityService<PersistentManager>.Instance.ProfilePlayerScore.GetBestLevelShots(1));
+		}
+
+		/// <summary>
+		/// On a flat green of level 1, the ball putted straight at the cup 2 m ahead with the force;
+		/// the frames run until it stops, and two more for the end of the shot.
+		/// </summary>
+		private static void PuttTowardTheCup(float force)
+		{
 			LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
 			UnityService<TransientDataManager>.Instance.SetupLevel(level, TransientDataManager.GameMode.SinglePlayer);
 			UnityService<ScoreManager>.Instance.NewCourse(new int[] { level.Par });
@@ -128,23 +154,19 @@ namespace Game.Tests
 			// The cup's trigger, which the engine reports the ball entering.
 			GameObject cup = new GameObject("HoleInterior");
 			cup.layer = GameConst.kHoleInteriorLayerMask;
+			cup.transform.position = ManagerSingleton<Hole>.Instance.CachedTransform.position;
 			SphereCollider cupTrigger = cup.AddComponent<SphereCollider>();
+			cupTrigger.radius = 0.1f;
 			cupTrigger.isTrigger = true;
 			Engine.Run(1, kStep);
 
 			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
-			ManagerSingleton<SimulationManager>.Instance.Putt(Vector3.forward, 2f);
-			for (int frame = 0; frame < 500 && Ball.Instance.CachedTransform.position.z < 1.9f; frame++)
+			ManagerSingleton<SimulationManager>.Instance.Putt(Vector3.forward, force);
+			for (int frame = 0; frame < 500 && Ball.Instance.Velocity != Vector3.zero; frame++)
 			{
 				Engine.Run(1, kStep);
 			}
-			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
-			Ball.Instance.SendMessage("OnTriggerEnter", cupTrigger);
 			Engine.Run(2, kStep);
-
-			Assert.Equal(ScoreManager.Score.HoleInOne, UnityService<ScoreManager>.Instance.FinalScoreForLevel);
-			Assert.Equal(1, score.GetBestLevelShots(1));
-			Assert.True(score.GetObjectivesEarnedPerLevel(1)[0]);
 		}
 
 		[Fact]
@@ -310,6 +332,8 @@ namespace Game.Tests
 			{
 				b.BallMesh.gameObject.AddComponent<MeshRenderer>();
 				b.BallMesh.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
+				// The ball's body, for which the engine reports the triggers its mesh's collider enters.
+				b.gameObject.AddComponent<Rigidbody>();
 				b.Curve = Child<Transform>(b.gameObject).gameObject.AddComponent<BallCurve>();
 				LineRenderer line = new GameObject("Line").AddComponent<LineRenderer>();
 				line.material.mainTexture = new Texture2D();
