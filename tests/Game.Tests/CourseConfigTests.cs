@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -15,22 +14,17 @@ namespace Game.Tests
     [Collection("Engine")]
     public class CourseConfigTests : IDisposable
     {
-        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "CourseConfigTests-" + Guid.NewGuid().ToString("N"));
+        private TestDataFolder _data;
 
         public void Dispose()
         {
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-            if (Directory.Exists(_dataPath))
-            {
-                Directory.Delete(_dataPath, true);
-            }
+            _data?.Dispose();
         }
 
         private void StartWithNewProfile()
         {
             Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+            _data = new TestDataFolder();
             UnityService<AssetDownloader>.Instance.Reset();
             UnityService<PersistentManager>.Instance.LoadPlayers();
         }

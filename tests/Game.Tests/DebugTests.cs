@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,14 +11,10 @@ namespace Game.Tests
     [Collection("Engine")]
     public class DebugTests : IDisposable
     {
-        private readonly string _dataPath;
-        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        private readonly TestDataFolder _data = new TestDataFolder();
 
         public DebugTests()
         {
-            _dataPath = Path.Combine(Path.GetTempPath(), "DebugTests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dataPath);
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
             Engine.Reset();
         }
 
@@ -29,8 +24,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_SERVER_URL_STAGE", null);
             WWWCache.Instance.InitServerURL();
             Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-            Directory.Delete(_dataPath, true);
+            _data.Dispose();
         }
 
         [Fact]

@@ -1,11 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using GameFlowSystem;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -163,74 +157,6 @@ namespace Game.Tests
 			{
 				Log.Add("enter " + _name);
 				return _succeeds ? Domain.DoneTaskHandle : Domain.FailedTaskHandle;
-			}
-		}
-	}
-
-	/// <summary>
-	/// The game as host/ starts it, with its saved data in a folder of its own and the game
-	/// server's stand-in on a free loopback port.
-	/// </summary>
-	internal sealed class BootedGame : IDisposable
-	{
-		private readonly string _dataPath;
-		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-		private readonly GameServerHost _server;
-
-		public BootedGame()
-		{
-			_dataPath = Path.Combine(Path.GetTempPath(), "BootedGame-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(_dataPath);
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
-
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			_server = new GameServerHost(port);
-			_server.Start();
-			Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
-		}
-
-		public void Dispose()
-		{
-			_server.Stop();
-			Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
-			WWWCache.Instance.Reset();
-			Engine.Reset();
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-			Directory.Delete(_dataPath, true);
-		}
-
-		/// <summary>
-		/// Starts the game from nothing but the saved data, answering each popup with its middle
-		/// button as the host does, until the login is done and the flow has left Boot. Before
-		/// each frame, the scene's part, if any, is done.
-		/// </summary>
-		public GameFlowContextGroup.ContextID Boot(Action scene = null)
-		{
-			Engine.Reset();
-			WWWCache.Instance.Reset();
-			WWWCache.Instance.InitServerURL();
-			GameObject bootstrap = new GameObject("ContextSystemObject");
-			bootstrap.AddComponent<ContextSystemObject>();
-
-			DateTime deadline = DateTime.UtcNow.AddSeconds(30);
-			while (true)
-			{
-				Assert.True(DateTime.UtcNow < deadline, "the boot did not leave Boot");
-				scene?.Invoke();
-				Engine.Run(1, 1f / 30f);
-				Thread.Sleep(2);
-				if (MessagePopup.IsActivated)
-				{
-					MessagePopup.Instance.OnMiddleButtonClick();
-				}
-				GameFlowContextGroup.ContextID context = UnityService<GameFlowService>.Instance.GetCurrentContext(GameFlowContextGroup.kContextGroupID);
-				if (LogInManager.Instance.IsDone && context != GameFlowContextGroup.ContextID.Boot)
-				{
-					return context;
-				}
 			}
 		}
 	}

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -51,10 +49,7 @@ namespace Game.Tests
 		[InlineData(5, ScoreManager.Score.Bogey)]
 		public void ScoreNamesTheStrokesAgainstPar(int strokes, ScoreManager.Score expected)
 		{
-			string previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-			string dataPath = Path.Combine(Path.GetTempPath(), "GameplayTests-" + Guid.NewGuid().ToString("N"));
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-			try
+			using (new TestDataFolder())
 			{
 				UnityService<AssetDownloader>.Instance.Reset();
 				UnityService<PersistentManager>.Instance.LoadPlayers();
@@ -75,14 +70,6 @@ namespace Game.Tests
 				score.SetFinalScore();
 
 				Assert.Equal(expected, score.FinalScoreForLevel);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAME_DATA_PATH", previousDataPath);
-				if (Directory.Exists(dataPath))
-				{
-					Directory.Delete(dataPath, true);
-				}
 			}
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -14,14 +13,10 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class JobsGearTests : IDisposable
 	{
-		private readonly string _dataPath;
-		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+		private readonly TestDataFolder _data = new TestDataFolder();
 
 		public JobsGearTests()
 		{
-			_dataPath = Path.Combine(Path.GetTempPath(), "JobsGearTests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(_dataPath);
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
 			Engine.Reset();
 			UnityService<AssetDownloader>.Instance.Reset();
 			// The game's flow starts (its first screen's level loads), its login loads the
@@ -35,8 +30,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Engine.Reset();
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-			Directory.Delete(_dataPath, true);
+			_data.Dispose();
 		}
 
 		private static PlayerStats Stats

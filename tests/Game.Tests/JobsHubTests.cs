@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -14,14 +13,10 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class JobsHubTests : IDisposable
 	{
-		private readonly string _dataPath;
-		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+		private readonly TestDataFolder _data = new TestDataFolder();
 
 		public JobsHubTests()
 		{
-			_dataPath = Path.Combine(Path.GetTempPath(), "JobsHubTests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(_dataPath);
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
 			Engine.Reset();
 			UnityService<AssetDownloader>.Instance.Reset();
 			UnityService<PersistentManager>.Instance.LoadPlayers();
@@ -30,8 +25,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Engine.Reset();
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-			Directory.Delete(_dataPath, true);
+			_data.Dispose();
 		}
 
 		private static FtueProgress Ftue

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -15,15 +14,12 @@ namespace Game.Tests
 	{
 		private const float kStep = 0.02f;
 
-		private readonly string _previousDataPath;
-		private readonly string _dataPath;
+		private readonly TestDataFolder _data;
 
 		public JobsPlayTests()
 		{
 			Engine.Reset();
-			_previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-			_dataPath = Path.Combine(Path.GetTempPath(), "JobsPlayTests-" + Guid.NewGuid().ToString("N"));
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+			_data = new TestDataFolder();
 			UnityService<AssetDownloader>.Instance.Reset();
 			UnityService<PersistentManager>.Instance.LoadPlayers();
 			UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
@@ -32,11 +28,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Engine.Reset();
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-			if (Directory.Exists(_dataPath))
-			{
-				Directory.Delete(_dataPath, true);
-			}
+			_data.Dispose();
 		}
 
 		[Fact]

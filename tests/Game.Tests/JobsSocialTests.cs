@@ -1,14 +1,11 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+    using static TestServer;
+
     /// <summary>
     /// The social jobs through the game's own managers, against the game server's stand-in
     /// started in-process on a free loopback port, with a new player's profile in a temp folder:
@@ -19,21 +16,14 @@ namespace Game.Tests
     {
         private const string kPlayerId = "player-1";
 
-        private readonly GameServerHost _server;
-        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "JobsSocialTests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        private readonly TestServer _server;
+        private readonly TestDataFolder _data;
 
         public JobsSocialTests()
         {
             Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            _server = new GameServerHost(port);
-            _server.Start();
-            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
+            _data = new TestDataFolder();
+            _server = new TestServer();
             WWWCache.Instance.InitServerURL();
             WWWCache.Instance.LoginUserId = kPlayerId;
             UnityService<AssetDownloader>.Instance.Reset();
@@ -47,34 +37,14 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            _server.Stop();
-            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
-            WWWCache.Instance.Reset();
+            _server.Dispose();
             Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-            if (Directory.Exists(_dataPath))
-            {
-                Directory.Delete(_dataPath, true);
-            }
+            _data.Dispose();
         }
 
         private static Wallet Wallet
         {
             get { return UnityService<PersistentManager>.Instance.ProfileWallet; }
-        }
-
-        /// <summary>
-        /// Runs frames until done, for at most 20 seconds of real time (the answers come over HTTP).
-        /// </summary>
-        private static void RunUntil(Func<bool> done)
-        {
-            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < deadline, "timed out");
-                Engine.Run(1, 0.02f);
-                Thread.Sleep(2);
-            }
         }
 
         /// <summary>

@@ -1,7 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using MiviDex.Game.PushNotifications;
@@ -10,6 +7,9 @@ using Xunit;
 
 namespace Game.Tests
 {
+	using static TestOutput;
+	using static TestServer;
+
 	/// <summary>
 	/// Jobs of the game's systems: settings and language, notifications and badges, rewarded ads,
 	/// course and bundle download, through the game's own menus and services.
@@ -17,14 +17,10 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class JobsSystemTests : IDisposable
 	{
-		private readonly string _dataPath;
-		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+		private readonly TestDataFolder _data = new TestDataFolder();
 
 		public JobsSystemTests()
 		{
-			_dataPath = Path.Combine(Path.GetTempPath(), "JobsSystemTests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(_dataPath);
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
 			Engine.Reset();
 			UnityService<AssetDownloader>.Instance.Reset();
 			UnityService<PersistentManager>.Instance.LoadPlayers();
@@ -33,24 +29,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Engine.Reset();
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-			Directory.Delete(_dataPath, true);
-		}
-
-		private static string CaptureConsole(Action action)
-		{
-			TextWriter original = Console.Out;
-			StringWriter capture = new StringWriter();
-			Console.SetOut(capture);
-			try
-			{
-				action();
-			}
-			finally
-			{
-				Console.SetOut(original);
-			}
-			return capture.ToString();
+			_data.Dispose();
 		}
 
 		/// <summary>
@@ -187,10 +166,7 @@ namespace Game.Tests
 		[Fact]
 		public void CourseDownloadFromABundleServerThatDoesNotAnswerEndsInFailure()
 		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			int port = FreePort();
 			Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, "http://127.0.0.1:" + port + "/");
 			try
 			{
@@ -223,10 +199,7 @@ namespace Game.Tests
 		[Fact]
 		public void CourseDownloadFetchesTheCourseBundlesFromTheBundleServerAndTheHoleThenLoadsFromThem()
 		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			int port = FreePort();
 			GameServerHost server = new GameServerHost(port);
 			server.Start();
 			Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, server.Url + "/bundles/");

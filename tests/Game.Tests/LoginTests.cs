@@ -1,9 +1,6 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -17,36 +14,23 @@ namespace Game.Tests
     [Collection("Engine")]
     public class LoginTests : IDisposable
     {
-        private readonly string _dataPath;
-        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-        private readonly GameServerHost _server;
+        private readonly TestDataFolder _data = new TestDataFolder();
+        private readonly TestServer _server;
 
         public LoginTests()
         {
-            _dataPath = Path.Combine(Path.GetTempPath(), "LoginTests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dataPath);
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
             Engine.Reset();
 
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            _server = new GameServerHost(port);
-            _server.Start();
-            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
+            _server = new TestServer();
             WWWCache.Instance.Reset();
             WWWCache.Instance.InitServerURL();
         }
 
         public void Dispose()
         {
-            _server.Stop();
-            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
-            WWWCache.Instance.Reset();
+            _server.Dispose();
             Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-            Directory.Delete(_dataPath, true);
+            _data.Dispose();
         }
 
         /// <summary>
@@ -123,7 +107,7 @@ namespace Game.Tests
             RunUntil(() => _server.State.Players[playerId].Profiles.ContainsKey("PlayerStats"));
 
             // The device's copy is lost; the account (PlayerPrefs) stays.
-            Directory.Delete(Path.Combine(_dataPath, "LocalUser"), true);
+            Directory.Delete(Path.Combine(_data.DataPath, "LocalUser"), true);
             int answers = StartGame();
 
             Assert.Equal(0, answers);

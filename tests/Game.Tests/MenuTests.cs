@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -193,25 +192,20 @@ namespace Game.Tests
 	[Collection("Engine")]
 	public class MainMenuTests : IDisposable
 	{
-		private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-		private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "MainMenuTests-" + Guid.NewGuid().ToString("N"));
+		private readonly TestDataFolder _data;
 		private readonly List<GameFlowContextGroup.ContextID> _requested = new List<GameFlowContextGroup.ContextID>();
 
 		public MainMenuTests()
 		{
 			Engine.Reset();
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+			_data = new TestDataFolder();
 			UnityService<AssetDownloader>.Instance.Reset();
 			UnityService<PersistentManager>.Instance.LoadPlayers();
 		}
 
 		public void Dispose()
 		{
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-			if (Directory.Exists(_dataPath))
-			{
-				Directory.Delete(_dataPath, true);
-			}
+			_data.Dispose();
 		}
 
 		/// <summary>

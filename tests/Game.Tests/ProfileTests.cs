@@ -17,20 +17,11 @@ namespace Game.Tests
     {
         private const string kPlayerFolder = "LocalUser";
 
-        private readonly string _dataPath;
-        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-
-        public ProfileTests()
-        {
-            _dataPath = Path.Combine(Path.GetTempPath(), "ProfileTests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dataPath);
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
-        }
+        private readonly TestDataFolder _data = new TestDataFolder();
 
         public void Dispose()
         {
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-            Directory.Delete(_dataPath, true);
+            _data.Dispose();
         }
 
         private static ProfileHandler LoadProfile()
@@ -60,7 +51,7 @@ namespace Game.Tests
 
             Assert.Equal(300, loaded.GetValue(WalletName.SoftCurrency));
             Assert.Equal(7, loaded.GetValue(WalletName.HardCurrency));
-            Assert.True(File.Exists(Path.Combine(_dataPath, kPlayerFolder, "Wallet")));
+            Assert.True(File.Exists(Path.Combine(_data.DataPath, kPlayerFolder, "Wallet")));
         }
 
         [Fact]
@@ -114,7 +105,7 @@ namespace Game.Tests
             handler.Data.SetLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L70_LoadMap);
             handler.Save();
 
-            string stored = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(_dataPath, "LoadingStatistics")));
+            string stored = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(_data.DataPath, "LoadingStatistics")));
             Assert.DoesNotContain("StepsCompletedOnce", stored);
             Assert.DoesNotContain("Version", stored);
 
@@ -133,7 +124,7 @@ namespace Game.Tests
             handler.Data.SetLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L60_LoadFTUE);
             handler.Save();
 
-            Assert.Contains("\"StepsCompletedOnce\"", File.ReadAllText(Path.Combine(_dataPath, "LoadingStatistics")));
+            Assert.Contains("\"StepsCompletedOnce\"", File.ReadAllText(Path.Combine(_data.DataPath, "LoadingStatistics")));
 
             FileHandler<LoadingStatistics> loaded = new FileHandler<LoadingStatistics>();
             loaded.OverrideEncryptPersistentData(false);
@@ -161,8 +152,8 @@ namespace Game.Tests
         [Fact]
         public void DamagedProfileFileStartsNew()
         {
-            Directory.CreateDirectory(Path.Combine(_dataPath, kPlayerFolder));
-            File.WriteAllBytes(Path.Combine(_dataPath, kPlayerFolder, "Wallet"), new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 });
+            Directory.CreateDirectory(Path.Combine(_data.DataPath, kPlayerFolder));
+            File.WriteAllBytes(Path.Combine(_data.DataPath, kPlayerFolder, "Wallet"), new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 });
 
             ProfileHandler profile = LoadProfile();
 

@@ -1,15 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+    using static TestServer;
+
     /// <summary>
     /// The game's server requests and push client against the game server's stand-in, started
     /// in-process on a free loopback port; the engine's frames drive WWWManager and RESTService.
@@ -19,52 +17,26 @@ namespace Game.Tests
     {
         private const string kPlayerId = "player-1";
 
-        private readonly GameServerHost _server;
+        private readonly TestServer _server;
 
         public ServerTests()
         {
             Engine.Reset();
-            _server = new GameServerHost(FreePort());
-            _server.Start();
-            UseServer(_server.Url);
+            _server = new TestServer();
+            WWWCache.Instance.InitServerURL();
             WWWCache.Instance.LoginUserId = kPlayerId;
         }
 
         public void Dispose()
         {
-            _server.Stop();
-            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
-            WWWCache.Instance.Reset();
+            _server.Dispose();
             Engine.Reset();
-        }
-
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private static void UseServer(string url)
         {
             Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, url);
             WWWCache.Instance.InitServerURL();
-        }
-
-        /// <summary>
-        /// Runs frames until done, for at most 20 seconds of real time (the answers come over HTTP).
-        /// </summary>
-        private static void RunUntil(Func<bool> done)
-        {
-            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < deadline, "timed out");
-                Engine.Run(1, 0.02f);
-                Thread.Sleep(2);
-            }
         }
 
         [Fact]

@@ -1,14 +1,12 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+    using static TestOutput;
+
     /// <summary>
     /// The game's services: marketing analytics reaching the analytics stand-ins; the IAP shop's
     /// purchases through the billing stand-in and their delivery; customization items bought.
@@ -21,18 +19,13 @@ namespace Game.Tests
         private const int kTopItem = 510;
         private const int kVipTopItem = 511;
 
-        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "ServicesTests-" + Guid.NewGuid().ToString("N"));
+        private TestDataFolder _data;
 
         public void Dispose()
         {
             GoogleIAB.TestOnlyApprovePurchases(false);
             WWWStashboard.SetServerStatus(ServerStatus.Unknown);
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-            if (Directory.Exists(_dataPath))
-            {
-                Directory.Delete(_dataPath, true);
-            }
+            _data?.Dispose();
         }
 
         /// <summary>
@@ -41,7 +34,7 @@ namespace Game.Tests
         private Wallet StartWithNewProfile()
         {
             Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+            _data = new TestDataFolder();
             UnityService<AssetDownloader>.Instance.Reset();
             UnityService<PersistentManager>.Instance.LoadPlayers();
             PurchaseCatalog.Instance.InitProductCatalog();
@@ -63,21 +56,6 @@ namespace Game.Tests
             Engine.Run(3, 0.1f);
             PurchaseProduct.Instance.OnConfirmed -= onConfirmed;
             return confirmed;
-        }
-        private static string CaptureConsole(Action action)
-        {
-            TextWriter original = Console.Out;
-            StringWriter capture = new StringWriter();
-            Console.SetOut(capture);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(original);
-            }
-            return capture.ToString();
         }
 
         [Fact]
@@ -169,13 +147,7 @@ namespace Game.Tests
         public void PaidPurchaseWhoseReceiptTheServerRefusesGivesNothing()
         {
             StartWithNewProfile();
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            GameServerHost server = new GameServerHost(port);
-            server.Start();
-            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, server.Url);
+            TestServer server = new TestServer();
             WWWCache.Instance.InitServerURL();
             try
             {
@@ -198,9 +170,7 @@ namespace Game.Tests
             }
             finally
             {
-                server.Stop();
-                Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
-                WWWCache.Instance.Reset();
+                server.Dispose();
             }
         }
     }

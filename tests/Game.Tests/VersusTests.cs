@@ -1,14 +1,12 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+    using static TestServer;
+
     /// <summary>
     /// Two players' 1-vs-1 matches through TurnBasedMatchManager against the game server's
     /// stand-in, started in-process on a free loopback port; one process plays both players by
@@ -25,59 +23,30 @@ namespace Game.Tests
         /// </summary>
         private const int kGameTypeId = 0;
 
-        private readonly GameServerHost _server;
-        private readonly string _previousDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-        private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "VersusTests-" + Guid.NewGuid().ToString("N"));
+        private readonly TestServer _server;
+        private readonly TestDataFolder _data;
 
         public VersusTests()
         {
             Engine.Reset();
-            _server = new GameServerHost(FreePort());
-            _server.Start();
-            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, _server.Url);
+            _server = new TestServer();
             WWWCache.Instance.InitServerURL();
             // The one profile of this device, whoever is logged in.
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+            _data = new TestDataFolder();
             UnityService<AssetDownloader>.Instance.Reset();
             UnityService<PersistentManager>.Instance.LoadPlayers();
         }
 
         public void Dispose()
         {
-            _server.Stop();
-            Environment.SetEnvironmentVariable(WWWCache.kServerUrlSetting, null);
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _previousDataPath);
-            WWWCache.Instance.Reset();
+            _server.Dispose();
             Engine.Reset();
-            if (Directory.Exists(_dataPath))
-            {
-                Directory.Delete(_dataPath, true);
-            }
+            _data.Dispose();
         }
 
         private static TurnBasedMatchManager Manager
         {
             get { return UnityService<TurnBasedMatchManager>.Instance; }
-        }
-
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private static void RunUntil(Func<bool> done)
-        {
-            DateTime deadline = DateTime.UtcNow.AddSeconds(20);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < deadline, "timed out");
-                Engine.Run(1, 0.02f);
-                Thread.Sleep(2);
-            }
         }
 
         /// <summary>
