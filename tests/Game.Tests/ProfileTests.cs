@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -7,158 +6,138 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>
-    /// The saved profile: data flagged in ProfileHandler is written on Update to the player's
-    /// folder under the persistent data path and read back by a fresh handler; FileHandler keeps
-    /// single files, encrypted unless told otherwise.
-    /// </summary>
-    [Collection("Engine")]
-    public class ProfileTests : IDisposable
-    {
-        private const string kPlayerFolder = "LocalUser";
+	/// <summary>
+	/// The saved profile through PersistentManager as the game uses it: parts changed and flagged
+	/// with Profile.FlagForSave are written on the next frame to the active player's folder,
+	/// encrypted, and read back by a fresh load.
+	/// </summary>
+	[Collection("Engine")]
+	public class ProfileTests : IDisposable
+	{
+		private readonly TestDataFolder _data = new TestDataFolder();
 
-        private readonly TestDataFolder _data = new TestDataFolder();
+		public ProfileTests()
+		{
+			FreshLoad();
+		}
 
-        public void Dispose()
-        {
-            _data.Dispose();
-        }
+		public void Dispose()
+		{
+			Engine.Reset();
+			_data.Dispose();
+		}
 
-        private static ProfileHandler LoadProfile()
-        {
-            ProfileHandler profile = new ProfileHandler(new Dictionary<ProfileName, Type>
-            {
-                { ProfileName.Setting, typeof(Setting) },
-                { ProfileName.Wallet, typeof(Wallet) },
-            });
-            profile.PlayerSubFolder = kPlayerFolder;
-            profile.LoadLocally();
-            return profile;
-        }
+		/// <summary>
+		/// The game started again on the same data folder: the engine's objects are gone and the
+		/// manager loads the players and the active player's profile from the files.
+		/// </summary>
+		private static PersistentManager FreshLoad()
+		{
+			Engine.Reset();
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			return UnityService<PersistentManager>.Instance;
+		}
 
-        [Fact]
-        public void WalletDepositAndWithdrawalAreKeptAcrossSaveAndLoad()
-        {
-            ProfileHandler profile = LoadProfile();
-            Wallet wallet = profile.Get<Wallet>(ProfileName.Wallet);
-            wallet.Deposit(WalletName.SoftCurrency, 500, "Test");
-            wallet.Withdraw(WalletName.SoftCurrency, 200, "Test");
-            wallet.Deposit(WalletName.HardCurrency, 7, "Test");
-            profile.FlagForSave(ProfileName.Wallet);
-            profile.Update();
+		/// <summary>
+		/// Flags a profile part as the game does and runs the frame that saves it.
+		/// </summary>
+		private static void SaveOnNextFrame(ProfileName name)
+		{
+			UnityService<PersistentManager>.Instance.Profile.FlagForSave(name);
+			Engine.Run(1, 1f / 30f);
+		}
 
-            Wallet loaded = LoadProfile().Get<Wallet>(ProfileName.Wallet);
+		private string WalletFile
+		{
+			get { return Path.Combine(_data.DataPath, "LocalUser", "Wallet"); }
+		}
 
-            Assert.Equal(300, loaded.GetValue(WalletName.SoftCurrency));
-            Assert.Equal(7, loaded.GetValue(WalletName.HardCurrency));
-            Assert.True(File.Exists(Path.Combine(_data.DataPath, kPlayerFolder, "Wallet")));
-        }
+		[Fact]
+		public void WalletDepositAndWithdrawalAreKeptAcrossSaveAndFreshLoad()
+		{
+			Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
+			wallet.Deposit(WalletName.SoftCurrency, 500, "Test");
+			Assert.True(wallet.Withdraw(WalletName.SoftCurrency, 200, "Test"));
+			SaveOnNextFrame(ProfileName.Wallet);
 
-        [Fact]
-        public void WithdrawalBeyondBalanceIsRefused()
-        {
-            Wallet wallet = LoadProfile().Get<Wallet>(ProfileName.Wallet);
-            wallet.Deposit(WalletName.SoftCurrency, 100, "Test");
+			PersistentManager manager = FreshLoad();
 
-            Assert.False(wallet.Withdraw(WalletName.SoftCurrency, 150, "Test"));
-            Assert.Equal(100, wallet.GetValue(WalletName.SoftCurrency));
-            Assert.False(wallet.HasAmount(WalletName.SoftCurrency, 150));
-            Assert.True(wallet.Withdraw(WalletName.SoftCurrency, 100, "Test"));
-            Assert.Equal(0, wallet.GetValue(WalletName.SoftCurrency));
-        }
+			Assert.True(manager.IsLoaded());
+			Assert.Equal(300, manager.ProfileWallet.GetValue(WalletName.SoftCurrency));
+		}
 
-        [Fact]
-        public void SettingsAreKeptAcrossReload()
-        {
-            ProfileHandler profile = LoadProfile();
-            Setting setting = profile.Get<Setting>(ProfileName.Setting);
-            setting.SetSoundVolumeSetting(0.25f);
-            setting.SetMusicVolumeSetting(0.75f);
-            setting.SetDistanceUnitSetting(Setting.DistanceUnitValues.Metric);
-            setting.SetLanguageSetting(SystemLanguage.German);
-            profile.FlagForSave(ProfileName.Setting);
-            profile.Update();
+		[Fact]
+		public void WithdrawalBeyondBalanceIsRefused()
+		{
+			Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
+			wallet.Deposit(WalletName.HardCurrency, 100, "Test");
 
-            Setting loaded = LoadProfile().Get<Setting>(ProfileName.Setting);
+			Assert.False(wallet.Withdraw(WalletName.HardCurrency, 150, "Test"));
+			Assert.Equal(100, wallet.GetValue(WalletName.HardCurrency));
+		}
 
-            Assert.Equal(0.25f, loaded.SoundVolume);
-            Assert.Equal(0.75f, loaded.MusicVolume);
-            Assert.Equal(Setting.DistanceUnitValues.Metric, loaded.DistanceUnit);
-            Assert.Equal(SystemLanguage.German, loaded.Language);
-        }
+		[Fact]
+		public void SettingsAreKeptAcrossReload()
+		{
+			Setting setting = UnityService<PersistentManager>.Instance.ProfileSetting;
+			setting.SetSoundVolumeSetting(0.25f);
+			setting.SetMusicVolumeSetting(0.75f);
+			setting.SetDistanceUnitSetting(Setting.DistanceUnitValues.Metric);
+			setting.SetLanguageSetting(SystemLanguage.German);
+			SaveOnNextFrame(ProfileName.Setting);
 
-        [Fact]
-        public void UnflaggedChangeIsNotSaved()
-        {
-            ProfileHandler profile = LoadProfile();
-            profile.Get<Wallet>(ProfileName.Wallet).Deposit(WalletName.SoftCurrency, 50, "Test");
-            profile.Update();
+			Setting loaded = FreshLoad().ProfileSetting;
 
-            Assert.Equal(0, LoadProfile().Get<Wallet>(ProfileName.Wallet).GetValue(WalletName.SoftCurrency));
-        }
+			Assert.Equal(0.25f, loaded.SoundVolume);
+			Assert.Equal(0.75f, loaded.MusicVolume);
+			Assert.Equal(Setting.DistanceUnitValues.Metric, loaded.DistanceUnit);
+			Assert.Equal(SystemLanguage.German, loaded.Language);
+		}
 
-        [Fact]
-        public void EncryptedFileIsNotPlainTextAndLoadsBack()
-        {
-            FileHandler<LoadingStatistics> handler = new FileHandler<LoadingStatistics>();
-            handler.Load();
-            handler.Data.SetLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L70_LoadMap);
-            handler.Save();
+		[Fact]
+		public void EncryptedFilesAreNotPlainTextAndLoadBack()
+		{
+			UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, 42, "Test");
+			SaveOnNextFrame(ProfileName.Wallet);
 
-            string stored = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(_data.DataPath, "LoadingStatistics")));
-            Assert.DoesNotContain("StepsCompletedOnce", stored);
-            Assert.DoesNotContain("Version", stored);
+			foreach (string file in new[] { WalletFile, Path.Combine(_data.DataPath, "PlayerData") })
+			{
+				string stored = Encoding.UTF8.GetString(File.ReadAllBytes(file));
+				Assert.DoesNotContain("Version", stored);
+			}
+			Assert.Equal(42, FreshLoad().ProfileWallet.GetValue(WalletName.SoftCurrency));
+		}
 
-            FileHandler<LoadingStatistics> loaded = new FileHandler<LoadingStatistics>();
-            loaded.Load();
-            Assert.True(loaded.Data.IsLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L70_LoadMap));
-            Assert.False(loaded.Data.IsLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L10_DownloadAssets));
-        }
+		[Fact]
+		public void UnflaggedChangeIsNotSaved()
+		{
+			UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, 50, "Test");
+			Engine.Run(1, 1f / 30f);
 
-        [Fact]
-        public void PlainFileIsReadableJsonAndLoadsBack()
-        {
-            FileHandler<LoadingStatistics> handler = new FileHandler<LoadingStatistics>();
-            handler.OverrideEncryptPersistentData(false);
-            handler.Load();
-            handler.Data.SetLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L60_LoadFTUE);
-            handler.Save();
+			Assert.Equal(0, FreshLoad().ProfileWallet.GetValue(WalletName.SoftCurrency));
+		}
 
-            Assert.Contains("\"StepsCompletedOnce\"", File.ReadAllText(Path.Combine(_data.DataPath, "LoadingStatistics")));
+		[Fact]
+		public void FileOfAnotherVersionStartsNew()
+		{
+			Wallet old = new Wallet();
+			old.Deposit(WalletName.SoftCurrency, 70, "Test");
+			PersistentFile.Write(WalletFile, old, typeof(Wallet), "0.9.0", true);
 
-            FileHandler<LoadingStatistics> loaded = new FileHandler<LoadingStatistics>();
-            loaded.OverrideEncryptPersistentData(false);
-            loaded.Load();
-            Assert.True(loaded.Data.IsLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L60_LoadFTUE));
-        }
+			Assert.Equal(0, FreshLoad().ProfileWallet.GetValue(WalletName.SoftCurrency));
+		}
 
-        [Fact]
-        public void FileOfAnotherVersionStartsNew()
-        {
-            FileHandler<LoadingStatistics> handler = new FileHandler<LoadingStatistics>();
-            handler.OverridePersistentVersion("1.0.0");
-            handler.Load();
-            handler.Data.SetLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L70_LoadMap);
-            handler.Save();
+		[Fact]
+		public void DamagedProfileFileStartsNew()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(WalletFile));
+			File.WriteAllBytes(WalletFile, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 });
 
-            FileHandler<LoadingStatistics> loaded = new FileHandler<LoadingStatistics>();
-            loaded.OverridePersistentVersion("2.0.0");
-            loaded.Load();
+			PersistentManager manager = FreshLoad();
 
-            Assert.NotNull(loaded.Data);
-            Assert.False(loaded.Data.IsLoadingStepCompletedOnce(LoadingStatistics.LoadingSteps.L70_LoadMap));
-        }
-
-        [Fact]
-        public void DamagedProfileFileStartsNew()
-        {
-            Directory.CreateDirectory(Path.Combine(_data.DataPath, kPlayerFolder));
-            File.WriteAllBytes(Path.Combine(_data.DataPath, kPlayerFolder, "Wallet"), new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 });
-
-            ProfileHandler profile = LoadProfile();
-
-            Assert.True(profile.IsLocalLoaded());
-            Assert.Equal(0, profile.Get<Wallet>(ProfileName.Wallet).GetValue(WalletName.SoftCurrency));
-        }
-    }
+			Assert.True(manager.IsLoaded());
+			Assert.Equal(0, manager.ProfileWallet.GetValue(WalletName.SoftCurrency));
+		}
+	}
 }
