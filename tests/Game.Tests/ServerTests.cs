@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -118,34 +119,26 @@ namespace Game.Tests
         [Fact]
         public void PushSubscriptionThenTriggeredEventReachesTheSubscriber()
         {
-            WWWRESTRequestSender sender = new WWWRESTRequestSender();
-            UnityService<RESTService>.Instance.AddSender(sender);
-            RESTProviderInfoFactory factory = new RESTProviderInfoFactory();
-            factory.DeviceToken = "device-token";
-            factory.AddBuilder(new SELLARIAServerPISubBuilder { PreferedSender = sender.Name });
-            RESTProviderInfo provider = factory.Build(SELLARIAServerPISubBuilder.kProviderInfoName);
+            using (new TestDataFolder())
+            {
+                // As the bootstrap object starts it; then the device gets its push registration id.
+                UnityService<NotificationManager>.Instance.Init();
+                SA_Singleton<GoogleCloudMessageService>.instance.registrationId = "device-token";
+                MenuBadgeManager badges = UnityService<MenuBadgeManager>.Instance;
 
-            IRESTRequest subscribe = Send(new RESTRequest(provider, "Subscribe", null, new Dictionary<string, object> { { "token", "device-token" } }));
-            string subscriberId = (string)((IDictionary)subscribe.ResponseBody)["subscriberId"];
+                // PNService's Update picks up the token and subscribes the device; the answer
+                // makes MenuBadgeManager subscribe to the player's entry-point event.
+                RunUntil(() => badges.IsReady && badges.IsSubscribedToMainEvent());
 
-            Send(new RESTRequest(provider, "SubscribeToEvent", new Dictionary<string, object> { { "id", subscriberId }, { "event", "dailyReady" } }, new Dictionary<string, object>()));
-            IRESTRequest trigger = Send(new RESTRequest(provider, "TriggerEvent", new Dictionary<string, object> { { "event", "dailyReady" } }, new Dictionary<string, object> { { "msg", "A new daily" } }));
+                IDictionary answer = null;
+                badges.TriggerOVOEvent(kPlayerId, new Dictionary<string, object> { { "msg", "Your turn" } }, request => answer = (IDictionary)request.ResponseBody);
+                RunUntil(() => answer != null);
 
-            Assert.Equal(1L, ((IDictionary)trigger.ResponseBody)["delivered"]);
-            Assert.Equal("A new daily", _server.State.Subscribers[subscriberId].Messages[0]["msg"].ToString());
-        }
-
-        /// <summary>
-        /// Commits the request to the RESTService and runs frames until it completed.
-        /// </summary>
-        private static IRESTRequest Send(RESTRequest request)
-        {
-            bool completed = false;
-            request.OnCompleted += r => completed = true;
-            request.OnFailed += r => Assert.Fail("request failed: " + r.Url);
-            UnityService<RESTService>.Instance.Commit(request);
-            RunUntil(() => completed);
-            return request;
+                Assert.Equal(1L, answer["delivered"]);
+                ServerSubscriber subscriber = Assert.Single(_server.State.Subscribers.Values);
+                Assert.Equal("device-token", subscriber.Token);
+                Assert.Equal("Your turn", subscriber.Messages[0]["msg"].ToString());
+            }
         }
     }
 }

@@ -4,7 +4,8 @@ namespace MiviDex.Game.PushNotifications {
     /// <summary>
     /// The device's notification services as the game sees them: received remote and local
     /// notifications, the push registration and the app badge. This build has no push service, so
-    /// a registration gives no device token and ends with a registration error.
+    /// a registration ends with a registration error; the device token is Google Cloud Messaging's
+    /// registration id, if any.
     /// </summary>
     public static class NotificationServicesFacade {
         #region ENUMS
@@ -48,9 +49,12 @@ namespace MiviDex.Game.PushNotifications {
             get { return _registrationError; }
         }
 
-        /// <summary>The push device token, or null while the device is not registered.</summary>
+        /// <summary>The push device token: the Google Cloud Messaging registration id as UTF-16 bytes (PNServer reads them back as Unicode), or null while the device is not registered.</summary>
         public static byte[] DeviceToken {
-            get { return null; }
+            get {
+                string registrationId = SA_Singleton<GoogleCloudMessageService>.instance.registrationId;
+                return string.IsNullOrEmpty(registrationId) ? null : System.Text.Encoding.Unicode.GetBytes(registrationId);
+            }
         }
         #endregion
 
