@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -125,23 +127,112 @@ namespace Game.Tests
             Assert.False(UnityService<CustomizeManager>.Instance.IsItemVIPLocked(kVipTopItem));
         }
 
+        /// <summary>
+        /// A screen's object as its scene holds it: the component, with each widget field that the
+        /// scene leaves unset filled by an object of its own (a widget's own widgets in turn), before
+        /// the component wakes.
+        /// </summary>
+        private static T SceneObject<T>(string name, Action<T> scene) where T : MonoBehaviour
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            T component = go.AddComponent<T>();
+            scene(component);
+            Fill(component, 1);
+            go.SetActive(true);
+            return component;
+        }
+
+        private static void Fill(Component component, int depth)
+        {
+            foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                Type type = field.FieldType;
+                if (type == typeof(string) && field.GetValue(component) == null)
+                {
+                    field.SetValue(component, string.Empty);
+                }
+                if ((type != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)) || field.GetValue(component) != null)
+                {
+                    continue;
+                }
+                GameObject go = new GameObject(field.Name);
+                if (type == typeof(GameObject) || type == typeof(Transform))
+                {
+                    field.SetValue(component, type == typeof(GameObject) ? go : go.transform);
+                    continue;
+                }
+                go.SetActive(false);
+                Component widget = go.AddComponent(type);
+                if (depth > 0)
+                {
+                    Fill(widget, depth - 1);
+                }
+                go.SetActive(true);
+                field.SetValue(component, widget);
+            }
+        }
+
+        /// <summary>
+        /// An item button of the screen, its image holding a material as the scene gives it.
+        /// </summary>
+        private static CustomizationMenuItem MenuItem(string name, CustomizationMenu owner)
+        {
+            CustomizationMenuItem item = SceneObject<CustomizationMenuItem>(name, i => i.Owner = owner);
+            item.Image.material = new Material();
+            return item;
+        }
+
+        /// <summary>
+        /// The golfer customization screen as its scene holds it: the six overview buttons, the
+        /// item button its lists are made of, the preview camera, and its select/buy button.
+        /// </summary>
+        private static CustomizationMenu OpenCustomization()
+        {
+            GameObject cameraPrefab = new GameObject("CustomizationCamera");
+            cameraPrefab.AddComponent<Camera>();
+            CustomizationMenu menu = SceneObject<CustomizationMenu>("CustomizationMenu", m =>
+            {
+                m.CustomizationCameraPrefab = cameraPrefab;
+                m.ItemPrefab = MenuItem("CustomizationMenuItem", m);
+                m.GlobalViewItemSelection = new List<CustomizationMenuItem>();
+                for (int i = 0; i < 6; i++)
+                {
+                    m.GlobalViewItemSelection.Add(MenuItem("GlobalItem" + i, m));
+                }
+                m.SpecificItemSelection = new List<CustomizationMenuItem>();
+                m.HairItemSelection = new List<CustomizationHairItem>();
+                m.CustomizationLights = new List<GameObject>();
+            });
+            UIButtonMessage select = menu.SelectButton.AddComponent<UIButtonMessage>();
+            select.target = menu.gameObject;
+            select.functionName = "OnItemButtonSelected";
+            Engine.Run(1, 0.05f);
+            return menu;
+        }
+
         [Fact]
-        public void BuyingACustomizationItemWithdrawsItsDiscountedPriceAndOwnsIt()
+        public void CustomizationScreenBuysTheFocusedItemForItsDiscountedPriceAndSavesIt()
         {
             Wallet wallet = StartWithNewProfile();
             wallet.Deposit(WalletName.SoftCurrency, 1000, "Test");
             CustomizeManager manager = UnityService<CustomizeManager>.Instance;
             manager.UpdateAllSaveItemsData();
             Assert.False(manager.IsItemOwned(kTopItem));
+            CustomizationMenu menu = OpenCustomization();
 
-            // As the customization screen's buy button does.
-            ItemInfo item = manager.GetItemInfo(kTopItem);
-            Assert.False(manager.IsItemVIPLocked(item.Id));
-            Assert.True(wallet.Withdraw(WalletName.SoftCurrency, item.SoftCurrencyPrice - item.ItemDiscount, "Customization Item"));
-            manager.UpdateOwnedSaveItem(item.Id, true, true);
+            // The player opens the tops, taps the item, then the buy button (each button's message).
+            menu.gameObject.SendMessage("OnTopClicked");
+            CustomizationMenuItem top = menu.SpecificItemSelection.Find(item => item.Info.Id == kTopItem);
+            top.gameObject.SendMessage("OnItemClicked", top.ItemButton);
+            menu.SelectButton.SendMessage("OnClick");
+            Engine.Run(2, 0.05f);
 
             Assert.Equal(600, wallet.GetValue(WalletName.SoftCurrency));
             Assert.True(manager.IsItemOwned(kTopItem));
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+            Assert.Equal(600, UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency));
+            Assert.True(UnityService<CustomizeManager>.Instance.IsItemOwned(kTopItem));
         }
         [Fact]
         public void PaidPurchaseWhoseReceiptTheServerRefusesGivesNothing()
