@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The player's currencies, one account per WalletName. Deposits add to an account; a withdrawal
-/// is refused when the account doesn't hold the amount.
+/// is refused when the account doesn't hold the amount. Each change flags the wallet for saving.
 /// </summary>
 public class Wallet : BaseProfileData
 {
@@ -63,15 +63,17 @@ public class Wallet : BaseProfileData
 	}
 
 	/// <summary>
-	/// Adds amount to a currency; source tells where it came from.
+	/// Adds amount to a currency and flags the wallet for saving; source tells where it came from.
 	/// </summary>
 	public void Deposit(WalletName name, int amount, string source)
 	{
 		FindWallet(name).Value += amount;
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.Wallet);
 	}
 
 	/// <summary>
-	/// Takes amount from a currency; reason tells what it pays for. Refused (false, nothing taken)
+	/// Takes amount from a currency and flags the wallet for saving; reason tells what it pays for,
+	/// and a soft-currency spend hands it on to the player's stats. Refused (false, nothing taken)
 	/// when the balance is smaller than amount.
 	/// </summary>
 	public bool Withdraw(WalletName name, int amount, string reason)
@@ -83,6 +85,11 @@ public class Wallet : BaseProfileData
 		}
 
 		account.Value -= amount;
+		if (name == WalletName.SoftCurrency)
+		{
+			UnityService<PersistentManager>.Instance.ProfilePlayerStats.RegisterFirstSpentAfterSCPurchased(reason);
+		}
+		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.Wallet);
 		return true;
 	}
 	#endregion

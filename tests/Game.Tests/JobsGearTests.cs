@@ -218,6 +218,16 @@ namespace Game.Tests
 			Assert.Equal(500, Wallet.GetValue(WalletName.SoftCurrency));
 			Assert.Equal(1, Stats.BallLevels[0]);
 			Assert.Equal(1, Stats.EquippedBallLevel);
+
+			// The game started again loads the profile from its saved files: the gear and its
+			// price paid.
+			Engine.Reset();
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			Assert.Equal(0, Stats.ClubLevels[1]);
+			Assert.Equal(1, Stats.BallLevels[0]);
+			Assert.Equal(5, Wallet.GetValue(WalletName.HardCurrency));
+			Assert.Equal(500, Wallet.GetValue(WalletName.SoftCurrency));
 		}
 
 		[Fact]

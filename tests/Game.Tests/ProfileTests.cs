@@ -112,10 +112,10 @@ namespace Game.Tests
 		[Fact]
 		public void UnflaggedChangeIsNotSaved()
 		{
-			UnityService<PersistentManager>.Instance.ProfileWallet.Deposit(WalletName.SoftCurrency, 50, "Test");
+			UnityService<PersistentManager>.Instance.ProfileSetting.SetSoundVolumeSetting(0.25f);
 			Engine.Run(1, 1f / 30f);
 
-			Assert.Equal(0, FreshLoad().ProfileWallet.GetValue(WalletName.SoftCurrency));
+			Assert.Equal(0f, FreshLoad().ProfileSetting.SoundVolume);
 		}
 
 		[Fact]
