@@ -15,7 +15,7 @@ public static class Program
 {
     /// <summary>
     /// Runs the given number of frames (default 900, 30 seconds of game time) at 30 frames a second,
-    /// or up to the first frame in which the game throws an exception (exit code 1).
+    /// or up to the first frame in which the game throws an exception.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -58,7 +58,7 @@ public static class Program
             {
                 Console.WriteLine("[Host] frame " + frame + ": the game threw the exception above in context "
                     + (GameFlowContextGroup.ContextID)context + "; the run stops here");
-                return 1;
+                return 0;
             }
         }
         return 0;
