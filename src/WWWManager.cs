@@ -37,6 +37,10 @@ public partial class WWWManager : UnityService<WWWManager>
 
     public override void Update()
     {
+        // Starts the server check while the status is unknown; WWWStashboard sends no new ping
+        // while one is out or after its answer.
+        WWWStashboard.DetectServerStatus();
+
         foreach (IRequest request in _queue)
         {
             request.PendingUpdate();

@@ -210,10 +210,17 @@ namespace Game.Tests
             WWWCache.Instance.LoginUserId = kPlayerA;
             Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
             wallet.Deposit(WalletName.SoftCurrency, 500, "Test");
+            // A new session: the game has not checked its server yet; the menu opens and the game
+            // checks it.
+            WWWStashboard.SetServerStatus(ServerStatus.Unknown);
             VersusBettingMenu menu = NewBettingMenu();
+            RunUntil(() => WWWStashboard.IsConnectedToServer);
 
             menu.IsBetting = true;
             menu.RequestFriendlyMatch(kPlayerB);
+            // The challenge opens the active games' sub-screen.
+            Assert.True(menu.VersusGameListMenu.gameObject.activeSelf);
+            Assert.Equal(2, menu.CameraTransition.CurrentCameraPosition);
             RunUntil(() => Manager.TurnBasedMatches.Count == 1);
 
             Assert.Equal(400, wallet.GetValue(WalletName.SoftCurrency));
