@@ -78,7 +78,7 @@ public class BaseDownloader<T> : UnityService<T> where T : BaseDownloader<T>
     /// <summary>True when the dictionary knows the bundle.</summary>
     protected bool IsExistInDictionary(string bundleId)
     {
-        return UnityService<BundleLibrary>.Instance.BundleInfos.ContainsKey(bundleId);
+        return UnityService<BundleLibrary>.Instance.GetBundleInfo(bundleId, false) != null;
     }
 
     protected virtual void OnLoadRemoteDictionaryFailed(BundleInfo bundleInfo, BundleInfo.ErrorCode errorCode, string error, object customData)

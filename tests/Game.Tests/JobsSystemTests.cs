@@ -249,6 +249,28 @@ namespace Game.Tests
 				Assert.All(launcher.LightMapArray, lightmap => Assert.NotNull(lightmap.lightmapFar));
 				Assert.NotNull(launcher.RenderSettingsObj.GetComponent<CourseRenderSettings>());
 				Assert.NotNull(launcher.SkyBoxMaterial);
+
+				// The course's next hole, started as the gear-up menu's Ready does, is already on
+				// the device.
+				LevelInfo nextLevel = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(21);
+				result = DownloadResult.Unknown;
+				UnityService<LevelDownloader>.Instance.DownloadLevel(nextLevel);
+				for (int frame = 0; frame < 200 && result == DownloadResult.Unknown; frame++)
+				{
+					Engine.Run(1, 0.1f);
+					System.Threading.Thread.Sleep(2);
+				}
+				Assert.Equal(DownloadResult.Succeeded, result);
+				UnityEngine.Object.Destroy(launcher.gameObject);
+				UnityService<TransientDataManager>.Instance.CurrentLevelInfo = nextLevel;
+				launcher = new GameObject("LevelLauncher").AddComponent<LevelLauncher>();
+				for (int frame = 0; frame < 200 && !launcher.IsReady(); frame++)
+				{
+					Engine.Run(1, 0.1f);
+					System.Threading.Thread.Sleep(2);
+				}
+				Assert.True(launcher.IsReady());
+				Assert.True(UnityService<BundleLibrary>.Instance.GetBundleInfo("Hole21", false).IsLoaded);
 			}
 			finally
 			{
