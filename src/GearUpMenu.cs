@@ -472,7 +472,7 @@ public class GearUpMenu : BaseMenu
 
                     if (EquippedBallLevelLabel != null)
                     {
-                        EquippedBallLevelLabel.text = ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel().LocalizeName;
+                        EquippedBallLevelLabel.text = _currentBall.GetEquippedBallLevel().LocalizeName;
                     }
 
                     _UIDirty = true;
@@ -661,9 +661,9 @@ public class GearUpMenu : BaseMenu
             // multipliers and bonus gives (350-200)/(400-200)=0.75. The minimum is not clamped, so
             // shorter drives give a negative value.
             RangeSlider.sliderValue = Math.Min((_driverClub.Length * PlayerStats.GetCombineLevel(_currentClub.GetAvailableClubLevel().RangeMultiplier,
-                ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel().RangeMultiplier) + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.Range) - UnitConvertor.GetActualRange(clubSetMinRange)) /
+                _currentBall.GetAvailableBallLevel().RangeMultiplier) + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.Range) - UnitConvertor.GetActualRange(clubSetMinRange)) /
                 (UnitConvertor .GetActualRange(clubSetMaxRange)- UnitConvertor .GetActualRange(clubSetMinRange)), 1f);
-            SetRangeValue(_currentClub.GetAvailableClubLevel(), ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel(), false);
+            SetRangeValue(_currentClub.GetAvailableClubLevel(), _currentBall.GetAvailableBallLevel(), false);
             SetStatLabelPosition(RangeLabel, RangeSlider);
 
             SnapSlider.sliderValue = Math.Min(_currentClub.GetAvailableClubLevel().SnapDifficulty + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.Contact), 1F);
@@ -671,18 +671,18 @@ public class GearUpMenu : BaseMenu
             SetStatLabelPosition(ContactStatLabel, SnapSlider);
 
             SpinSlider.sliderValue = Math.Min(PlayerStats.GetCombineLevel(
-                    _currentClub.GetAvailableClubLevel().Spin, ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel().Spin) + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.Spin), 1f);
-            SetSpinValue(_currentClub.GetAvailableClubLevel(), ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel(), false);
+                    _currentClub.GetAvailableClubLevel().Spin, _currentBall.GetAvailableBallLevel().Spin) + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.Spin), 1f);
+            SetSpinValue(_currentClub.GetAvailableClubLevel(), _currentBall.GetAvailableBallLevel(), false);
             SetStatLabelPosition(SpinStatLabel, SpinSlider);
 
             SidespinSlider.sliderValue = Math.Min(PlayerStats.GetCombineLevel(
-                    _currentClub.GetAvailableClubLevel().Sidespin, ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel().Sidespin) + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.SideSpin), 1f);
-            SetSideSpinValue(_currentClub.GetAvailableClubLevel(), ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel(), false);
+                    _currentClub.GetAvailableClubLevel().Sidespin, _currentBall.GetAvailableBallLevel().Sidespin) + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.SideSpin), 1f);
+            SetSideSpinValue(_currentClub.GetAvailableClubLevel(), _currentBall.GetAvailableBallLevel(), false);
             SetStatLabelPosition(SideSpinStatLabel, SidespinSlider);
 
             ControlSlider.sliderValue = Math.Min(PlayerStats.GetCombineLevel(
-                    _currentClub.GetAvailableClubLevel().SnapControl, ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel().SnapControl) + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.Control), 1f);
-            SetControlValue(_currentClub.GetAvailableClubLevel(), ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel(), false);
+                    _currentClub.GetAvailableClubLevel().SnapControl, _currentBall.GetAvailableBallLevel().SnapControl) + UnityService<CustomizeManager>.Instance.GetBonusOnItems(CustomizeManager.ItemBonusType.Control), 1f);
+            SetControlValue(_currentClub.GetAvailableClubLevel(), _currentBall.GetAvailableBallLevel(), false);
             SetStatLabelPosition(ControlStatLabel, ControlSlider);
 
 			// The preview bars are cleared so a stale upgrade preview never stays over the
@@ -860,7 +860,7 @@ public class GearUpMenu : BaseMenu
     private void DisplayUpgradeStats(bool buyClub)
     {
         var clubLevel = _currentClub.GetAvailableClubLevel();
-        var ballLevel = ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel();
+        var ballLevel = _currentBall.GetAvailableBallLevel();
 
         if (buyClub)
         {
@@ -1205,7 +1205,7 @@ public class GearUpMenu : BaseMenu
 		if (UnityService<PersistentManager>.Instance.ProfilePlayerStats.EquippedBallLevel > 0)
 		{
 			UnityService<AchievementHandler>.Instance.IncrementAchievement(AchievementIdentifier.GearUp.ToString());
-			if (UnityService<PersistentManager>.Instance.ProfilePlayerStats.EquippedBallLevel == ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetBallStats(nextBallLevel.Name).BallLevels.Count - 1)
+			if (UnityService<PersistentManager>.Instance.ProfilePlayerStats.EquippedBallLevel == ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetBallStats(nextBallLevel.Name).GetMaxBallLevelIndex())
 			{
 				UnityService<AchievementHandler>.Instance.IncrementAchievement(AchievementIdentifier.BallGearUp.ToString());
 			}
@@ -1351,7 +1351,7 @@ public class GearUpMenu : BaseMenu
                 if (go.name == BuyBallsButton.name)
                 {
                     // If the ball is not at its highest level
-                    if (_currentBall.BallLevels.IndexOf(ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel()) + 1 != _currentBall.BallLevels.Count)
+                    if (_currentBall.BallLevels.IndexOf(_currentBall.GetEquippedBallLevel()) + 1 != _currentBall.BallLevels.Count)
                     {
                         FadeWidget(go, time, alpha);
                     }
@@ -1778,7 +1778,7 @@ public class GearUpMenu : BaseMenu
 
                 if (EquippedBallLevelLabel != null)
                 {
-                    EquippedBallLevelLabel.text = ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetEquippedBallLevel().LocalizeName;
+                    EquippedBallLevelLabel.text = _currentBall.GetEquippedBallLevel().LocalizeName;
                 }
 
                 if (UnityService<TransientDataManager>.Instance.CurrentGameMode == TransientDataManager.GameMode.Daily)
