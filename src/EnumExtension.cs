@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Names of enum values for display, and the validity of the equipment and power-up types.
@@ -23,6 +24,14 @@ public static class EnumExtension
             }
         }
         return name;
+    }
+
+    /// <summary>
+    /// Display name of the power-up: its type's name in words ("NoWindNoLie" is "No Wind No Lie").
+    /// </summary>
+    public static string ToName(this PowerUpType powerUpType)
+    {
+        return Regex.Replace(powerUpType.ToString(), "(?<=[a-z])(?=[A-Z])", " ");
     }
 
     /// <summary>

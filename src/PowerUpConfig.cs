@@ -15,7 +15,7 @@ public class PowerUpConfig : DownloadableConfig<PowerUpConfig, UnityPowerUpConfi
             foreach (PowerUpStats stat in Config.PowerUpStatList)
             {
                 // Display names are derived from Type each time a load succeeds.
-                stat.LocalizeName = stat.Type.ToString();
+                stat.LocalizeName = stat.Type.ToName();
             }
         }
     }

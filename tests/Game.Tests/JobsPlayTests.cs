@@ -239,6 +239,7 @@ namespace Game.Tests
 
 			menu.Open();
 			menu.SetFocusItem(PowerUpType.PowerShot);
+			Assert.Equal("Power Shot", menu.PowerUpName.text);
 			menu.OnPowerUpSelected();
 			// The shot starts: the power-ups in use are taken from the inventory.
 			ManagerSingleton<SimulationManager>.Instance.Launch(new Vector3(0f, 0f, 100f), 0f, 0f, 1f);
