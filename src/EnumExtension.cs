@@ -35,6 +35,22 @@ public static class EnumExtension
     }
 
     /// <summary>
+    /// The cup size in full, e.g. "Medium cup".
+    /// </summary>
+    public static string ToLongDescription(this LevelInfo.Size size)
+    {
+        return size + " cup";
+    }
+
+    /// <summary>
+    /// The wind strength in full, e.g. "Light wind"; NoWind is "No wind".
+    /// </summary>
+    public static string ToLongDescription(this LevelInfo.WindSpeed windSpeed)
+    {
+        return windSpeed == LevelInfo.WindSpeed.NoWind ? "No wind" : windSpeed + " wind";
+    }
+
+    /// <summary>
     /// A real club: neither None nor COUNT.
     /// </summary>
     public static bool IsValid(this ClubType clubType)

@@ -302,7 +302,7 @@ public class VersusRoundParametersMenu : BaseMenu
 
     private void UpdateCupSize()
     {
-        CupSizeLabel.text = _cupSize.ToDescription();
+        CupSizeLabel.text = _cupSize.ToLongDescription();
     }
 
     private void UpdatePinPlacement()
@@ -317,7 +317,7 @@ public class VersusRoundParametersMenu : BaseMenu
 
     private void UpdateWind()
     {
-        WindLabel.text = _windSpeed.ToDescription();
+        WindLabel.text = _windSpeed.ToLongDescription();
     }
 
     private void UpdatePowerUpLimit()

@@ -264,5 +264,45 @@ namespace Game.Tests
             Assert.Equal(new[] { 0, 4, 8, 9 }, crunched.ShotReplays[0].BallTrajectory.ConvertAll(f => f.FrameNum).ToArray());
             Assert.Equal(10, replay.ShotReplays[0].BallTrajectory.Count);
         }
+
+        /// <summary>
+        /// The round parameters menu as its scene holds it: a label for each parameter, the lock
+        /// icon, the invite button and the course picture.
+        /// </summary>
+        private static VersusRoundParametersMenu NewRoundParametersMenu()
+        {
+            GameObject go = new GameObject("VersusRoundParametersMenu");
+            go.SetActive(false);
+            VersusRoundParametersMenu menu = go.AddComponent<VersusRoundParametersMenu>();
+            foreach (System.Reflection.FieldInfo field in typeof(VersusRoundParametersMenu).GetFields())
+            {
+                if (field.FieldType == typeof(UILabel))
+                {
+                    field.SetValue(menu, new GameObject(field.Name).AddComponent<UILabel>());
+                }
+            }
+            menu.CourseLockedIcon = new GameObject("CourseLockedIcon").AddComponent<UISprite>();
+            menu.InviteButtonGO = new GameObject("InviteButton");
+            menu.CoursePicture = new GameObject("CoursePicture").AddComponent<CourseTextureBufferSwitcher>();
+            menu.CoursePicture.gameObject.AddComponent<UITexture>().material = new Material();
+            go.SetActive(true);
+            return menu;
+        }
+
+        [Fact]
+        public void RoundParametersShowTheCupSizeAndWindInFullAsTheArrowsStepThem()
+        {
+            VersusRoundParametersMenu menu = NewRoundParametersMenu();
+
+            Assert.Equal("Medium cup", menu.CupSizeLabel.text);
+            Assert.Equal("Medium wind", menu.WindLabel.text);
+
+            menu.SendMessage("OnCupSizeRightSelected");
+            menu.SendMessage("OnWindRightSelected");
+            menu.SendMessage("OnWindRightSelected");
+
+            Assert.Equal("Large cup", menu.CupSizeLabel.text);
+            Assert.Equal("No wind", menu.WindLabel.text);
+        }
     }
 }
