@@ -40,7 +40,7 @@ public class CustomizeDictonnaryConfig : DownloadableConfig<CustomizeDictonnaryC
 	{
 		base.OnLoadConfigSucceeded(bundleInfo, customData);
 
-		BundleDefinition bundleAsset = Config;
+		BundleDefinition bundleAsset = (BundleDefinition)bundleInfo.Asset;
 		Items = new ItemInfo[bundleAsset.Objects.Length];
 
 		for (int i = 0; i < bundleAsset.Objects.Length; ++i)

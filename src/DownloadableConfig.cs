@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -27,15 +28,12 @@ public class DownloadableConfig<T1, T2> : ConfigPattern<T1, T2>
 	}
 
 	/// <summary>
-	/// Takes the asset of a loaded bundle. Subclasses finish their set-up here; bundleInfo is null
-	/// when the local copy was loaded.
+	/// Takes the asset of a loaded bundle (the local copy comes as an initial bundle holding it).
+	/// Subclasses finish their set-up here.
 	/// </summary>
 	protected virtual void OnLoadConfigSucceeded(BundleInfo bundleInfo, object customData)
 	{
-		if (bundleInfo != null)
-		{
-			_config = bundleInfo.Asset as T2;
-		}
+		_config = bundleInfo.Asset as T2;
 	}
 
 	private void OnLoadConfigFailed(BundleInfo bundleInfo, BundleInfo.ErrorCode errorCode, string error, object customData)
@@ -49,7 +47,10 @@ public class DownloadableConfig<T1, T2> : ConfigPattern<T1, T2>
 		_config = Resources.Load(AssetName, typeof(T2)) as T2;
 		if (_config != null)
 		{
-			OnLoadConfigSucceeded(null, null);
+			BundleInfo bundleInfo = new BundleInfo(AssetName, null, AssetName, BundleInfo.BundleTypes.NotAvailable, typeof(T2),
+			                                       false, true, true, null, 0, DateTime.UtcNow, null, null, null);
+			bundleInfo.Asset = _config;
+			OnLoadConfigSucceeded(bundleInfo, null);
 		}
 	}
 	#endregion
