@@ -1,33 +1,38 @@
-using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// Records the game's replays as videos and shares them. No video recorder is built into this
-/// game, so it never can record, and with no recorded video there is nothing to share or edit.
+/// Records the game's replays as videos through the Everyplay recorder, and shares them.
 /// </summary>
 public class EveryplayManager : UnityService<EveryplayManager>
 {
     /// <summary>
-    /// Whether a video of the last play can be recorded and shared: never, there is no recorder.
+    /// Whether a video of the play can be recorded and shared: the recorder says whether this
+    /// device supports recording.
     /// </summary>
     public bool CanRecord
     {
-        get { return false; }
+        get { return Everyplay.IsRecordingSupported(); }
     }
 
     /// <summary>
-    /// Shares the recorded video with the game's name and mode, the player and the score; with no
-    /// recording nothing is shared.
+    /// Shares the last recorded video with the game's name and mode, the player and the score.
     /// </summary>
     public void ShareVideo(string gameName, string gameMode, string playerName, string scoreDescription)
     {
-        Debug.Log("EveryplayManager - no recorded video to share for " + gameName + " / " + gameMode);
+        Dictionary<string, object> metadata = new Dictionary<string, object>();
+        metadata["game_name"] = gameName;
+        metadata["game_mode"] = gameMode;
+        metadata["player_name"] = playerName;
+        metadata["score"] = scoreDescription;
+        Everyplay.SetMetadata(metadata);
+        Everyplay.ShowSharingModal();
     }
 
     /// <summary>
-    /// Opens the recorded video in the editor; with no recording there is nothing to open.
+    /// Opens the last recorded video in the recorder's player to edit it.
     /// </summary>
     public void EditVideo()
     {
-        Debug.Log("EveryplayManager - no recorded video to edit");
+        Everyplay.PlayLastRecording();
     }
 }
