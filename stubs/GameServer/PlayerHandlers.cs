@@ -109,17 +109,5 @@ namespace GameServer
             }
             return ServerReply.Ok(new JsonObject { ["result"] = result });
         }
-
-        /// <summary>
-        /// PUT /players/{id}/friends/{friendId}: makes the two players friends of each other.
-        /// </summary>
-        public ServerReply AddFriend(ServerRequest request)
-        {
-            ServerPlayer player = _state.GetOrCreatePlayer(request.Path("id"));
-            ServerPlayer friend = _state.GetOrCreatePlayer(request.Path("friendId"));
-            player.Friends.Add(friend.Id);
-            friend.Friends.Add(player.Id);
-            return ServerReply.Ok(new JsonObject());
-        }
     }
 }

@@ -41,7 +41,6 @@ namespace GameServer
             table.Add("GET", "/players/{id}/friends", players.GetFriends);
             table.Add("GET", "/players/{id}/profile", players.GetProfile);
             table.Add("PUT", "/players/{id}/profile", players.SaveProfile);
-            table.Add("PUT", "/players/{id}/friends/{friendId}", players.AddFriend);
             table.Add("POST", "/leaderboards/{id}/scores", leaderboards.PostScore);
             table.Add("GET", "/leaderboards/{id}", leaderboards.GetLeaderboard);
             table.Add("GET", "/dailies", dailies.GetDailies);
