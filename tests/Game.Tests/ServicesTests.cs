@@ -110,7 +110,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PaidVipPackGivesTheMembershipAndUnlocksTheVipItems()
+        public void VipPopupsPurchaseButtonGivesTheMembershipAndUnlocksTheVipItems()
         {
             StartWithNewProfile();
             Assert.True(UnityService<CustomizeManager>.Instance.IsItemVIPLocked(kVipTopItem));
@@ -118,8 +118,15 @@ namespace Game.Tests
             Action onVip = () => vipRaised++;
             PurchaseCatalog.Instance.OnVipPurchased += onVip;
             GoogleIAB.TestOnlyApprovePurchases(true);
+            // The game's server out of reach: its receipt check is skipped.
+            WWWStashboard.SetServerStatus(ServerStatus.NotReachable);
 
-            BuyFromTheShop(kVipPack);
+            // The game offers VIP (as a VIP-only course does); the player taps the popup's purchase button.
+            MessagePopup.Instance.RequestVipMembershipPopup();
+            Engine.Run(10, 0.1f);
+            Assert.True(MessagePopup.Instance.IsShowing(MessagePopupType.VipMembership));
+            MessagePopup.Instance.transform.Find("VipMembershipPopup/PurchaseButton").gameObject.SendMessage("OnClick");
+            Engine.Run(3, 0.1f);
             PurchaseCatalog.Instance.OnVipPurchased -= onVip;
 
             Assert.Equal(1, vipRaised);
