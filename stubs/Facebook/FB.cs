@@ -1,4 +1,5 @@
-// Stand-in for the Facebook SDK (FB, FBResult, Facebook.HttpMethod): nobody is signed in, so every login, Graph API call and request dialog answers with an error.
+// Stand-in for the Facebook SDK (FB, FBResult, Facebook.HttpMethod): nobody is signed in, so every login, Graph API call and request dialog answers with an error, on the next frame.
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -43,12 +44,16 @@ public class FBResult
 
 /// <summary>
 /// The Facebook SDK. No user is logged in on this machine: a login ends in an error result and
-/// Graph API calls answer as the Graph API does without an access token.
+/// Graph API calls answer as the Graph API does without an access token. As the SDK does, each
+/// answer comes after the call has returned: on the next frame, from a hidden component that the
+/// first answer creates on a GameObject kept across scene loads.
 /// </summary>
 public static class FB
 {
     private const string kNoTokenError = "An active access token must be used to query information about the current user.";
     private const string kNoTokenBody = "{\"error\":{\"message\":\"" + kNoTokenError + "\",\"type\":\"OAuthException\",\"code\":2500}}";
+
+    private static FBAnswers _answers;
 
     /// <summary>
     /// Whether a user is logged in: never.
@@ -88,10 +93,7 @@ public static class FB
     /// </summary>
     public static void Login(string scope, FacebookDelegate callback)
     {
-        if (callback != null)
-        {
-            callback(new FBResult(string.Empty, "User cancelled login"));
-        }
+        Answer(callback, new FBResult(string.Empty, "User cancelled login"));
     }
 
     /// <summary>
@@ -121,9 +123,34 @@ public static class FB
 
     private static void AnswerNoToken(FacebookDelegate callback)
     {
-        if (callback != null)
-        {
-            callback(new FBResult(kNoTokenBody, kNoTokenError));
-        }
+        Answer(callback, new FBResult(kNoTokenBody, kNoTokenError));
     }
+
+    private static void Answer(FacebookDelegate callback, FBResult result)
+    {
+        if (callback == null)
+        {
+            return;
+        }
+        if (_answers == null)
+        {
+            GameObject go = new GameObject("FB");
+            Object.DontDestroyOnLoad(go);
+            _answers = go.AddComponent<FBAnswers>();
+        }
+        _answers.StartCoroutine(AnswerOnNextFrame(callback, result));
+    }
+
+    private static IEnumerator AnswerOnNextFrame(FacebookDelegate callback, FBResult result)
+    {
+        yield return null;
+        callback(result);
+    }
+}
+
+/// <summary>
+/// Runs the Facebook SDK's answers on the engine's frames.
+/// </summary>
+internal class FBAnswers : MonoBehaviour
+{
 }

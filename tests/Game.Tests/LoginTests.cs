@@ -145,19 +145,37 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FacebookLoginAttemptEndsInTheLoginFailedFeedback()
+        public void RefusedFacebookLoginFromTheMainMenuEndsInTheLoginFailedFeedbackAndTheMenuTakesInputAgain()
         {
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+            // The main menu as its scene holds it, with its Facebook login button.
+            GameObject menuObject = new GameObject("MainMenu");
+            menuObject.SetActive(false);
+            MainMenu menu = menuObject.AddComponent<MainMenu>();
+            GameObject buttonObject = new GameObject("FacebookLoginButton");
+            buttonObject.transform.parent = menuObject.transform;
+            menu.FacebookLoginBtn = buttonObject.AddComponent<FacebookLoginButton>();
+            menu.FacebookLoginBtn.UseInMainMenu = true;
+            menu.FacebookLoginBtn.ButtonRoot = buttonObject;
+            menuObject.SetActive(true);
+            menu.CheckWeekCompleted = false;
+            menu.InputAvailable = true;
+            Engine.Run(1, 0.1f);
             bool? succeeded = null;
             UserLogin.ErrorCode errorCode = UserLogin.ErrorCode.None;
             UserLogin.Instance.OnLoginCompleted += (bool ok, UserLogin.ErrorCode code) => { succeeded = ok; errorCode = code; };
 
-            UserLogin.Instance.LoginToFacebook(false);
+            // The player taps the button and refuses the login.
+            buttonObject.SendMessage("OnClick");
             Engine.Run(5, 0.1f);
 
             Assert.False(succeeded);
             Assert.Equal(UserLogin.ErrorCode.FacebookLoginFailed, errorCode);
             Assert.True(MessagePopup.IsActivated);
             Assert.False(FacebookManager.Instance.IsLoggedIn());
+            Assert.False(menu.FacebookLoginPending);
+            Assert.True(menu.InputAvailable);
         }
 
         [Fact]
