@@ -61,14 +61,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LogVisitMenuReachesBothAnalyticsSystemsWithTheMenuVisitEvent()
+        public void FirstBirdieIsSentToBothAnalyticsSystemsWithTheNextVisitOfTheMap()
         {
-            string output = CaptureConsole(() => UnityService<MarketingServices>.Instance.LogVisitMenu(Analytics.Menus.GearUp));
+            using (BootedGame game = new BootedGame())
+            {
+                game.Boot();
+                UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+                int par = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1).Par;
+                // The player's first birdie is recorded as the hole ends.
+                UnityService<PersistentManager>.Instance.ProfilePlayerScore.SetBestLevelShots(1, par - 1);
 
-            Assert.Contains("[GameAnalytics] CustomEvent", output);
-            Assert.Contains("\"event_id\":\"" + Analytics.EventId.MenuVisit + "\"", output);
-            Assert.Contains("[Swrve] event " + Analytics.EventId.MenuVisit, output);
-            Assert.Contains(Analytics.Menus.GearUp, output);
+                // Then the map opens, as its scene holds it.
+                string output = CaptureConsole(() => SceneObject<MapMenu>("MapMenu", m =>
+                {
+                    m.LevelPrefabs = new List<MapLevelController>();
+                    m.PropPrefabs = new List<MapPropController>();
+                }));
+
+                Assert.Contains("\"event_id\":\"" + Analytics.EventId.MenuVisit + "\"", output);
+                Assert.Contains("[GameAnalytics] CustomEvent {\"event_id\":\"" + Analytics.EventId.MenuVisitAnyMenuWithEvent + "first_birdie\"", output);
+                Assert.Contains("[Swrve] event " + Analytics.EventId.MenuVisitAnyMenuWithEvent + "first_birdie", output);
+            }
         }
 
         [Fact]
