@@ -11,6 +11,13 @@ public class MyClass
     public string TypeName;
     public DateTime Date;
 
+    /// <summary>
+    /// An empty entry, as the JSON reader makes it before filling its fields.
+    /// </summary>
+    public MyClass()
+    {
+    }
+
     public MyClass(string name, int value, Type type)
         : this(name, value, type, DateTime.MinValue)
     {

@@ -28,7 +28,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Page2SoftCurrencyButtonsDepositAndWithdrawFromTheWallet()
+        public void Page2SoftCurrencyButtonsDepositAndWithdrawFromTheWalletAndItsJsonButtonsRoundTrip()
         {
             UnityService<AssetDownloader>.Instance.Reset();
             UnityService<PersistentManager>.Instance.LoadPlayers();
@@ -47,6 +47,10 @@ namespace Game.Tests
             page.OnWithdrawSoftCurrencyClick();
 
             Assert.Equal(before, wallet.GetValue(WalletName.SoftCurrency));
+
+            // The JSON serialize button, then the deserialize button reading its text back.
+            page.OnJsonSerialzationClick();
+            page.OnJsonDeserialzationClick();
         }
 
         [Fact]
