@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// The saved state of one bonus job given to the player: which job, the day it was given, whether
@@ -18,73 +17,59 @@ public class BonusJobItem
         Completed
     }
 
-    [SerializeField]
-    private int _id;
-    [SerializeField]
-    private JobStatus _status;
-    [SerializeField]
-    private DateTime _dateGiven;
-    [SerializeField]
-    private int _resultProgression;
-    [SerializeField]
-    private int _gameCountProgression;
+    /// <summary>
+    /// Id of the job (BonusJobInfo.Id).
+    /// </summary>
+    public int Id;
+    /// <summary>
+    /// New until it is completed.
+    /// </summary>
+    public JobStatus Status;
+    /// <summary>
+    /// The day the job was given.
+    /// </summary>
+    public DateTime DateGiven;
+    /// <summary>
+    /// Results counted toward the job (pars, birdies, eagles...).
+    /// </summary>
+    public int ResultProgression;
+    /// <summary>
+    /// Games counted toward the job.
+    /// </summary>
+    public int GameCountProgression;
 
     /// <summary>
     /// A job given on the day, in the status.
     /// </summary>
     public BonusJobItem(int id, JobStatus status, DateTime dateGiven)
     {
-        _id = id;
-        _status = status;
-        _dateGiven = dateGiven;
-    }
-
-    /// <summary>
-    /// Id of the job (BonusJobInfo.Id).
-    /// </summary>
-    public int Id
-    {
-        get { return _id; }
-    }
-
-    /// <summary>
-    /// Results counted toward the job (pars, birdies, eagles...).
-    /// </summary>
-    public int ResultProgression
-    {
-        get { return _resultProgression; }
-    }
-
-    /// <summary>
-    /// Games counted toward the job.
-    /// </summary>
-    public int GameCountProgression
-    {
-        get { return _gameCountProgression; }
+        Id = id;
+        Status = status;
+        DateGiven = dateGiven;
     }
 
     public void SetStatus(JobStatus status)
     {
-        _status = status;
+        Status = status;
     }
 
     public bool IsNew()
     {
-        return _status == JobStatus.New;
+        return Status == JobStatus.New;
     }
 
     public bool IsCompleted()
     {
-        return _status == JobStatus.Completed;
+        return Status == JobStatus.Completed;
     }
 
     public void IncrementResultProgression()
     {
-        _resultProgression++;
+        ResultProgression++;
     }
 
     public void IncrementGameCountProgression()
     {
-        _gameCountProgression++;
+        GameCountProgression++;
     }
 }

@@ -140,6 +140,14 @@ namespace Game.Tests
             Engine.Run(1, 0.02f);
             Assert.True(jobs.CheckForNewJob());
             Assert.False(jobs.CheckForNewJob());
+
+            // The next session: the job held is read back from the saved profile.
+            Engine.Run(1, 0.02f);
+            Engine.Reset();
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+            jobs = UnityService<BonusJobsManager>.Instance;
+            Engine.Run(1, 0.02f);
             BonusJobInfo job = Assert.Single(jobs.GetSaveBonusJobInfo());
             Assert.Equal(0, job.FTUEOrder);
 
