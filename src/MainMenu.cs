@@ -157,6 +157,7 @@ public class MainMenu : TopMenu
     {
         base.OnAnimTweenInFinished();
         _hasVisitedMainMenuThisLaunch = true;
+        CheckForBonusJobFlashingFX();
 
         if (NFtueManager.Instance.InFtue)
         {
@@ -422,13 +423,15 @@ public class MainMenu : TopMenu
     }
 
     /// <summary>
-    /// Flashes the Jobs button while one of the player's bonus jobs is new.
+    /// Hands out the day's bonus jobs (in the tutorial, the jobs to show at startup) and flashes
+    /// the Jobs button when there are new ones; the button's tap stops it.
     /// </summary>
     public void CheckForBonusJobFlashingFX()
     {
-        bool hasNewJob = UnityService<BonusJobsManager>.Instance.GetSaveBonusJobInfo()
-            .Exists(job => UnityService<BonusJobsManager>.Instance.IsBonusJobNew(job.Id));
-        BonusJobFlashingFX.SetActive(hasNewJob);
+        if (UnityService<BonusJobsManager>.Instance.CheckForNewJob())
+        {
+            BonusJobFlashingFX.SetActive(true);
+        }
     }
     #endregion
 

@@ -132,14 +132,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BonusJobFromTheConfigIsCompletedByPlayAndPaysItsRewardOnce()
+        public void BonusJobOfALaterDayIsHandedOutByTheHubCompletedByPlayAndPaysItsRewardOnce()
         {
-            // The tutorial's jobs are done: the day's job comes from the config's daily jobs.
-            UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
+            // The tutorial and its jobs are done, the last job was given yesterday: the day's job
+            // comes from the config's daily jobs.
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
+            PlayerStats stats = UnityService<PersistentManager>.Instance.ProfilePlayerStats;
+            stats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
+            stats.LastGivenJobDateTime = WWWCache.Instance.GetServerTime().Date.AddDays(-1);
             BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
             Engine.Run(1, 0.02f);
-            Assert.True(jobs.CheckForNewJob());
-            Assert.False(jobs.CheckForNewJob());
+
+            // The hub slides in (as its context ends the slide): the job is handed out and the
+            // Jobs button flashes; a second visit the same day hands out nothing more.
+            MainMenu hub = SceneObjects.Build<MainMenu>(m => m.BonusJobFlashingFX.SetActive(false));
+            hub.SendMessage("OnAnimTweenInFinished");
+            Assert.True(hub.BonusJobFlashingFX.activeSelf);
+            hub.SendMessage("OnAnimTweenInFinished");
+            Assert.Single(jobs.GetSaveBonusJobInfo());
 
             // The next session: the job held is read back from the saved profile.
             Engine.Run(1, 0.02f);
@@ -257,12 +267,16 @@ namespace Game.Tests
         [Fact]
         public void NoBonusJobIsGivenWhileTheServerIsNotReachable()
         {
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
             UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
             BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
             Engine.Run(1, 0.02f);
             WWWStashboard.SetServerStatus(ServerStatus.NotReachable);
 
-            Assert.False(jobs.CheckForNewJob());
+            MainMenu hub = SceneObjects.Build<MainMenu>(m => m.BonusJobFlashingFX.SetActive(false));
+            hub.SendMessage("OnAnimTweenInFinished");
+
+            Assert.False(hub.BonusJobFlashingFX.activeSelf);
             Assert.Empty(jobs.GetSaveBonusJobInfo());
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using GameServer;
 using UnityEngine;
@@ -156,6 +157,53 @@ namespace Game.Tests
 					return context;
 				}
 			}
+		}
+	}
+
+	/// <summary>
+	/// A screen's object as its scene holds it: the component, with each widget field that the
+	/// scene fills (objects, transforms, components, and the game's own components' widgets in
+	/// turn) on an object of its own, then what the test fills, before the component wakes.
+	/// </summary>
+	internal static class SceneObjects
+	{
+		public static T Build<T>(Action<T> fill = null) where T : MonoBehaviour
+		{
+			return (T)Build(typeof(T), typeof(T).Name, 2, component => fill?.Invoke((T)component));
+		}
+
+		private static Component Build(Type type, string name, int depth, Action<Component> fill)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			Component component = go.AddComponent(type);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(component) != null && !(field.GetValue(component) is UnityEngine.Object))
+				{
+					continue;
+				}
+				if (field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(component, new GameObject(field.Name));
+				}
+				else if (field.FieldType == typeof(Transform))
+				{
+					field.SetValue(component, new GameObject(field.Name).transform);
+				}
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					bool ownType = field.FieldType.Assembly == typeof(PersistentManager).Assembly;
+					if (ownType && depth == 0)
+					{
+						continue;
+					}
+					field.SetValue(component, ownType ? Build(field.FieldType, field.Name, depth - 1, null) : new GameObject(field.Name).AddComponent(field.FieldType));
+				}
+			}
+			fill?.Invoke(component);
+			go.SetActive(true);
+			return component;
 		}
 	}
 }
