@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -132,61 +134,63 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BonusJobOfALaterDayIsHandedOutByTheHubCompletedByPlayAndPaysItsRewardOnce()
+        public void BonusJobsOfLaterDaysAreHandedOutByTheHubCompletedByPlayAndPayTheirRewardsOnce()
         {
-            // The tutorial and its jobs are done, the last job was given yesterday: the day's job
-            // comes from the config's daily jobs.
+            // The tutorial and its jobs are done, the last job was given three days ago: a job
+            // for each day, three, comes from the config's daily jobs.
             UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
             PlayerStats stats = UnityService<PersistentManager>.Instance.ProfilePlayerStats;
             stats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
-            stats.LastGivenJobDateTime = WWWCache.Instance.GetServerTime().Date.AddDays(-1);
+            stats.LastGivenJobDateTime = WWWCache.Instance.GetServerTime().Date.AddDays(-3);
             BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
             Engine.Run(1, 0.02f);
 
-            // The hub slides in (as its context ends the slide): the job is handed out and the
+            // The hub slides in (as its context ends the slide): the jobs are handed out and the
             // Jobs button flashes; a second visit the same day hands out nothing more.
             MainMenu hub = SceneObjects.Build<MainMenu>(m => m.BonusJobFlashingFX.SetActive(false));
             hub.SendMessage("OnAnimTweenInFinished");
             Assert.True(hub.BonusJobFlashingFX.activeSelf);
             hub.SendMessage("OnAnimTweenInFinished");
-            Assert.Single(jobs.GetSaveBonusJobInfo());
+            Assert.Equal(BonusJobsManager.MaxJobAtTheSameTime, jobs.GetSaveBonusJobInfo().Count);
 
-            // The next session: the job held is read back from the saved profile.
+            // The next session: the jobs held are read back from the saved profile.
             Engine.Run(1, 0.02f);
             Engine.Reset();
             UnityService<AssetDownloader>.Instance.Reset();
             UnityService<PersistentManager>.Instance.LoadPlayers();
             jobs = UnityService<BonusJobsManager>.Instance;
             Engine.Run(1, 0.02f);
-            BonusJobInfo job = Assert.Single(jobs.GetSaveBonusJobInfo());
-            Assert.Equal(0, job.FTUEOrder);
+            List<BonusJobInfo> held = jobs.GetSaveBonusJobInfo();
+            Assert.Equal(BonusJobsManager.MaxJobAtTheSameTime, held.Count);
+            Assert.All(held, job => Assert.Equal(0, job.FTUEOrder));
 
+            // Holes of the career, each an eagle, complete every career job held (each counts at
+            // most three results): each pays once.
+            List<BonusJobInfo> career = held.FindAll(job => job.GameMode == JobGameMode.SinglePlayer);
+            Assert.NotEmpty(career);
             UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.SinglePlayer;
             LevelInfo level = new LevelInfo();
             level.Par = 4;
             UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
             int before = Wallet.GetValue(WalletName.SoftCurrency);
-            int holes = 0;
-            while (jobs.GetBonusJobSaveData(job.Id) != null)
+            for (int hole = 0; hole < 4; hole++)
             {
-                Assert.True(++holes <= 3, "the job did not complete");
-                PlayBirdieToTheTally(jobs);
+                PlayEagleToTheTally(jobs);
             }
 
-            Assert.Equal(before + job.Reward, Wallet.GetValue(WalletName.SoftCurrency));
-            PlayBirdieToTheTally(jobs);
-            Assert.Equal(before + job.Reward, Wallet.GetValue(WalletName.SoftCurrency));
+            Assert.Equal(before + career.Sum(job => job.Reward), Wallet.GetValue(WalletName.SoftCurrency));
+            Assert.Equal(held.Count - career.Count, jobs.GetSaveBonusJobInfo().Count);
         }
 
         /// <summary>
-        /// A hole played in three on a par four, then the tally's bonus-job check and its popups,
+        /// A hole played in two on a par four, then the tally's bonus-job check and its popups,
         /// each closed with its continue button.
         /// </summary>
-        private static void PlayBirdieToTheTally(BonusJobsManager jobs)
+        private static void PlayEagleToTheTally(BonusJobsManager jobs)
         {
             ScoreManager score = UnityService<ScoreManager>.Instance;
             score.NewCourse(new int[] { 4 });
-            score.ShotsForLevel = 3;
+            score.ShotsForLevel = 2;
             jobs.CheckEndOfGameResult();
             bool done = false;
             Action onDone = () => done = true;
