@@ -678,6 +678,8 @@ public class TallyMenu : BaseMenu
         {
             if (currentDaily.CurrentState == WWWPlayer.Daily.State.Completed)
             {
+                // The score's rewards not paid yet (and the daily achievements).
+                currentDaily.ProcessDailyRewards();
                 if (!UnityService<DailyManager>.Instance.IsWeekOver())
                 {
                     // Posting to the leaderboard happens only when the daily is completed and the

@@ -67,9 +67,63 @@ namespace Game.Tests
             return manager;
         }
 
-        [Fact]
-        public void TodaysDailyFromTheServerIsPlayedAndCompletingItPaysItsRewardOnce()
+        /// <summary>
+        /// Each hole left of the current daily played one under par, then the tally that the game
+        /// shows after it, as its scene holds it, over the hole's HUD.
+        /// </summary>
+        private static void PlayTheDailyToTheTally(DailyManager manager)
         {
+            if (ManagerSingleton<HUDController>.Instance == null)
+            {
+                SceneObjects.Build<HUDController>(h =>
+                {
+                    h.FadeOutTexture.material = new Material();
+                    foreach (GameObject feedback in new GameObject[] { h.AimFeedbackEarly, h.AimFeedbackLate, h.AimFeedbackMissed, h.AimFeedbackGood, h.AimFeedbackPerfect })
+                    {
+                        new GameObject("Label").AddComponent<UILabel>().transform.parent = feedback.transform;
+                    }
+                });
+            }
+            while (!manager.IsLastLevelPlayed())
+            {
+                ManagerSingleton<HUDController>.Instance.gameObject.SetActive(true);
+                // The hole, a par four, as the daily menu loads it.
+                LevelInfo level = new LevelInfo();
+                level.LevelNumber = manager.GetNextLevelToPlay();
+                level.Par = 4;
+                UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
+                UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.Daily;
+                UnityService<ScoreManager>.Instance.ShotsForLevel = level.Par - 1;
+
+                TallyMenu tally = SceneObjects.Build<TallyMenu>(t =>
+                {
+                    t.FullStars = Widgets<UISprite>(3);
+                    t.Checkmarks = Widgets<UISprite>(3);
+                    t.CoinIcons = Widgets<UISprite>(3);
+                    t.CoinLabels = Widgets<UILabel>(3);
+                    t.ObjectiveLabels = Widgets<UILabel>(3);
+                    t.FbSharedButtons = new FacebookShareButton[] { SceneObjects.Build<FacebookShareButton>(), SceneObjects.Build<FacebookShareButton>() };
+                });
+                Engine.Run(1, 0.02f);
+                UnityEngine.Object.Destroy(tally.gameObject);
+                Engine.Run(1, 0.02f);
+            }
+        }
+
+        private static T[] Widgets<T>(int count) where T : Component
+        {
+            T[] widgets = new T[count];
+            for (int i = 0; i < count; i++)
+            {
+                widgets[i] = new GameObject(typeof(T).Name).AddComponent<T>();
+            }
+            return widgets;
+        }
+
+        [Fact]
+        public void TodaysDailyFromTheServerIsPlayedToTheTallyWhichPaysItsRewardOnce()
+        {
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
             DailyManager manager = FetchDailies();
             Assert.Equal(7, manager.Dailies.Count);
             WWWPlayer.Daily today = manager.TodayDaily;
@@ -78,16 +132,16 @@ namespace Game.Tests
             manager.CurrentDaily = today;
             Assert.Equal(today.Data.HoleToPlayIndex[0], manager.GetNextLevelToPlay());
             int before = Wallet.GetValue(WalletName.SoftCurrency);
-            while (!manager.IsLastLevelPlayed())
-            {
-                // As the tally does after each hole: one under par.
-                today.SetCurrentHoleInfoHasCompleted(-1, 100, 3);
-            }
-            today.ProcessDailyRewards();
-            today.ProcessDailyRewards();
+            PlayTheDailyToTheTally(manager);
 
             Assert.True(manager.IsCurrentDailyCompleted());
-            Assert.Equal(before + (int)today.GetSumOfAllRewards(), Wallet.GetValue(WalletName.SoftCurrency));
+            int paid = before + (int)today.GetSumOfAllRewards();
+            Assert.Equal(paid, Wallet.GetValue(WalletName.SoftCurrency));
+
+            // Tried again for the same score: its rewards are paid already.
+            today.RetryDaily();
+            PlayTheDailyToTheTally(manager);
+            Assert.Equal(paid, Wallet.GetValue(WalletName.SoftCurrency));
         }
 
         [Fact]
@@ -218,16 +272,14 @@ namespace Game.Tests
             RunUntil(() => achievements.GetAchievementByIdentifier(daily1) != null);
             AchievementHandler.LocalAchievementRecord record = achievements.GetAchievementByIdentifier(daily1);
 
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
             DailyManager manager = FetchDailies();
             WWWPlayer.Daily today = manager.TodayDaily;
             manager.CurrentDaily = today;
-            while (!manager.IsLastLevelPlayed())
-            {
-                today.SetCurrentHoleInfoHasCompleted(-1, 100, 3);
-            }
             int before = Wallet.GetValue(WalletName.SoftCurrency);
-            today.ProcessDailyRewards();
-            today.ProcessDailyRewards();
+            PlayTheDailyToTheTally(manager);
+            today.RetryDaily();
+            PlayTheDailyToTheTally(manager);
 
             Assert.True(achievements.IsAchievementComplete(daily1));
             Assert.Equal(before + (int)today.GetSumOfAllRewards() + record.RewardAmount, Wallet.GetValue(WalletName.SoftCurrency));

@@ -177,33 +177,41 @@ namespace Game.Tests
 			GameObject go = new GameObject(name);
 			go.SetActive(false);
 			Component component = go.AddComponent(type);
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			for (Type declaring = type; declaring != typeof(MonoBehaviour); declaring = declaring.BaseType)
 			{
-				if (field.GetValue(component) != null && !(field.GetValue(component) is UnityEngine.Object))
+				foreach (FieldInfo field in declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					continue;
-				}
-				if (field.FieldType == typeof(GameObject))
-				{
-					field.SetValue(component, new GameObject(field.Name));
-				}
-				else if (field.FieldType == typeof(Transform))
-				{
-					field.SetValue(component, new GameObject(field.Name).transform);
-				}
-				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-				{
-					bool ownType = field.FieldType.Assembly == typeof(PersistentManager).Assembly;
-					if (ownType && depth == 0)
-					{
-						continue;
-					}
-					field.SetValue(component, ownType ? Build(field.FieldType, field.Name, depth - 1, null) : new GameObject(field.Name).AddComponent(field.FieldType));
+					FillField(component, field, depth);
 				}
 			}
 			fill?.Invoke(component);
 			go.SetActive(true);
 			return component;
+		}
+
+		private static void FillField(Component component, FieldInfo field, int depth)
+		{
+			if (!(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) || (field.GetValue(component) != null && !(field.GetValue(component) is UnityEngine.Object)))
+			{
+				return;
+			}
+			if (field.FieldType == typeof(GameObject))
+			{
+				field.SetValue(component, new GameObject(field.Name));
+			}
+			else if (field.FieldType == typeof(Transform))
+			{
+				field.SetValue(component, new GameObject(field.Name).transform);
+			}
+			else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+			{
+				bool ownType = field.FieldType.Assembly == typeof(PersistentManager).Assembly;
+				if (ownType && depth == 0)
+				{
+					return;
+				}
+				field.SetValue(component, ownType ? Build(field.FieldType, field.Name, depth - 1, null) : new GameObject(field.Name).AddComponent(field.FieldType));
+			}
 		}
 	}
 }
