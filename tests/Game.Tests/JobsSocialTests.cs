@@ -278,6 +278,8 @@ namespace Game.Tests
             manager.CurrentDaily = today;
             int before = Wallet.GetValue(WalletName.SoftCurrency);
             PlayTheDailyToTheTally(manager);
+            // The daily also counts toward the achievement of seven.
+            Assert.Equal(1, achievements.GetAchievementByIdentifier(AchievementIdentifier.Daily7.ToString()).CurrentSteps);
             today.RetryDaily();
             PlayTheDailyToTheTally(manager);
 
