@@ -110,6 +110,9 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Widgets of a row that the scene gives a screen, each on an object of its own.
+        /// </summary>
         private static T[] Widgets<T>(int count) where T : Component
         {
             T[] widgets = new T[count];
@@ -205,7 +208,8 @@ namespace Game.Tests
             hub.SendMessage("OnAnimTweenInFinished");
             Assert.True(hub.BonusJobFlashingFX.activeSelf);
             hub.SendMessage("OnAnimTweenInFinished");
-            Assert.Equal(BonusJobsManager.MaxJobAtTheSameTime, jobs.GetSaveBonusJobInfo().Count);
+            List<int> given = jobs.GetSaveBonusJobInfo().ConvertAll(job => job.Id);
+            Assert.Equal(BonusJobsManager.MaxJobAtTheSameTime, given.Count);
 
             // The next session: the jobs held are read back from the saved profile.
             Engine.Run(1, 0.02f);
@@ -215,7 +219,7 @@ namespace Game.Tests
             jobs = UnityService<BonusJobsManager>.Instance;
             Engine.Run(1, 0.02f);
             List<BonusJobInfo> held = jobs.GetSaveBonusJobInfo();
-            Assert.Equal(BonusJobsManager.MaxJobAtTheSameTime, held.Count);
+            Assert.Equal(given, held.ConvertAll(job => job.Id));
             Assert.All(held, job => Assert.Equal(0, job.FTUEOrder));
 
             // Holes of the career, each an eagle, complete every career job held (each counts at
