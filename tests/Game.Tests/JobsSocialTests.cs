@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -65,9 +67,66 @@ namespace Game.Tests
             return manager;
         }
 
-        [Fact]
-        public void TodaysDailyFromTheServerIsPlayedAndCompletingItPaysItsRewardOnce()
+        /// <summary>
+        /// Each hole left of the current daily played one under par, then the tally that the game
+        /// shows after it, as its scene holds it, over the hole's HUD.
+        /// </summary>
+        private static void PlayTheDailyToTheTally(DailyManager manager)
         {
+            if (ManagerSingleton<HUDController>.Instance == null)
+            {
+                SceneObjects.Build<HUDController>(h =>
+                {
+                    h.FadeOutTexture.material = new Material();
+                    foreach (GameObject feedback in new GameObject[] { h.AimFeedbackEarly, h.AimFeedbackLate, h.AimFeedbackMissed, h.AimFeedbackGood, h.AimFeedbackPerfect })
+                    {
+                        new GameObject("Label").AddComponent<UILabel>().transform.parent = feedback.transform;
+                    }
+                });
+            }
+            while (!manager.IsLastLevelPlayed())
+            {
+                ManagerSingleton<HUDController>.Instance.gameObject.SetActive(true);
+                // The hole, a par four, as the daily menu loads it.
+                LevelInfo level = new LevelInfo();
+                level.LevelNumber = manager.GetNextLevelToPlay();
+                level.Par = 4;
+                UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
+                UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.Daily;
+                UnityService<ScoreManager>.Instance.ShotsForLevel = level.Par - 1;
+
+                TallyMenu tally = SceneObjects.Build<TallyMenu>(t =>
+                {
+                    t.FullStars = Widgets<UISprite>(3);
+                    t.Checkmarks = Widgets<UISprite>(3);
+                    t.CoinIcons = Widgets<UISprite>(3);
+                    t.CoinLabels = Widgets<UILabel>(3);
+                    t.ObjectiveLabels = Widgets<UILabel>(3);
+                    t.FbSharedButtons = new FacebookShareButton[] { SceneObjects.Build<FacebookShareButton>(), SceneObjects.Build<FacebookShareButton>() };
+                });
+                Engine.Run(1, 0.02f);
+                UnityEngine.Object.Destroy(tally.gameObject);
+                Engine.Run(1, 0.02f);
+            }
+        }
+
+        /// <summary>
+        /// Widgets of a row that the scene gives a screen, each on an object of its own.
+        /// </summary>
+        private static T[] Widgets<T>(int count) where T : Component
+        {
+            T[] widgets = new T[count];
+            for (int i = 0; i < count; i++)
+            {
+                widgets[i] = new GameObject(typeof(T).Name).AddComponent<T>();
+            }
+            return widgets;
+        }
+
+        [Fact]
+        public void TodaysDailyFromTheServerIsPlayedToTheTallyWhichPaysItsRewardOnce()
+        {
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
             DailyManager manager = FetchDailies();
             Assert.Equal(7, manager.Dailies.Count);
             WWWPlayer.Daily today = manager.TodayDaily;
@@ -76,16 +135,16 @@ namespace Game.Tests
             manager.CurrentDaily = today;
             Assert.Equal(today.Data.HoleToPlayIndex[0], manager.GetNextLevelToPlay());
             int before = Wallet.GetValue(WalletName.SoftCurrency);
-            while (!manager.IsLastLevelPlayed())
-            {
-                // As the tally does after each hole: one under par.
-                today.SetCurrentHoleInfoHasCompleted(-1, 100, 3);
-            }
-            today.ProcessDailyRewards();
-            today.ProcessDailyRewards();
+            PlayTheDailyToTheTally(manager);
 
             Assert.True(manager.IsCurrentDailyCompleted());
-            Assert.Equal(before + (int)today.GetSumOfAllRewards(), Wallet.GetValue(WalletName.SoftCurrency));
+            int paid = before + (int)today.GetSumOfAllRewards();
+            Assert.Equal(paid, Wallet.GetValue(WalletName.SoftCurrency));
+
+            // Tried again for the same score: its rewards are paid already.
+            today.RetryDaily();
+            PlayTheDailyToTheTally(manager);
+            Assert.Equal(paid, Wallet.GetValue(WalletName.SoftCurrency));
         }
 
         [Fact]
@@ -132,43 +191,64 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BonusJobFromTheConfigIsCompletedByPlayAndPaysItsRewardOnce()
+        public void BonusJobsOfLaterDaysAreHandedOutByTheHubCompletedByPlayAndPayTheirRewardsOnce()
         {
-            // The tutorial's jobs are done: the day's job comes from the config's daily jobs.
-            UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
+            // The tutorial and its jobs are done, the last job was given three days ago: a job
+            // for each day, three, comes from the config's daily jobs.
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
+            PlayerStats stats = UnityService<PersistentManager>.Instance.ProfilePlayerStats;
+            stats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
+            stats.LastGivenJobDateTime = WWWCache.Instance.GetServerTime().Date.AddDays(-3);
             BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
             Engine.Run(1, 0.02f);
-            Assert.True(jobs.CheckForNewJob());
-            Assert.False(jobs.CheckForNewJob());
-            BonusJobInfo job = Assert.Single(jobs.GetSaveBonusJobInfo());
-            Assert.Equal(0, job.FTUEOrder);
 
+            // The hub slides in (as its context ends the slide): the jobs are handed out and the
+            // Jobs button flashes; a second visit the same day hands out nothing more.
+            MainMenu hub = SceneObjects.Build<MainMenu>(m => m.BonusJobFlashingFX.SetActive(false));
+            hub.SendMessage("OnAnimTweenInFinished");
+            Assert.True(hub.BonusJobFlashingFX.activeSelf);
+            hub.SendMessage("OnAnimTweenInFinished");
+            List<int> given = jobs.GetSaveBonusJobInfo().ConvertAll(job => job.Id);
+            Assert.Equal(BonusJobsManager.MaxJobAtTheSameTime, given.Count);
+
+            // The next session: the jobs held are read back from the saved profile.
+            Engine.Run(1, 0.02f);
+            Engine.Reset();
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+            jobs = UnityService<BonusJobsManager>.Instance;
+            Engine.Run(1, 0.02f);
+            List<BonusJobInfo> held = jobs.GetSaveBonusJobInfo();
+            Assert.Equal(given, held.ConvertAll(job => job.Id));
+            Assert.All(held, job => Assert.Equal(0, job.FTUEOrder));
+
+            // Holes of the career, each an eagle, complete every career job held (each counts at
+            // most three results): each pays once.
+            List<BonusJobInfo> career = held.FindAll(job => job.GameMode == JobGameMode.SinglePlayer);
+            Assert.NotEmpty(career);
             UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.SinglePlayer;
             LevelInfo level = new LevelInfo();
             level.Par = 4;
             UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
             int before = Wallet.GetValue(WalletName.SoftCurrency);
-            int holes = 0;
-            while (jobs.GetBonusJobSaveData(job.Id) != null)
+            for (int hole = 0; hole < 4; hole++)
             {
-                Assert.True(++holes <= 3, "the job did not complete");
-                PlayBirdieToTheTally(jobs);
+                PlayEagleToTheTally(jobs);
             }
 
-            Assert.Equal(before + job.Reward, Wallet.GetValue(WalletName.SoftCurrency));
-            PlayBirdieToTheTally(jobs);
-            Assert.Equal(before + job.Reward, Wallet.GetValue(WalletName.SoftCurrency));
+            Assert.Equal(before + career.Sum(job => job.Reward), Wallet.GetValue(WalletName.SoftCurrency));
+            Assert.Equal(held.Count - career.Count, jobs.GetSaveBonusJobInfo().Count);
         }
 
         /// <summary>
-        /// A hole played in three on a par four, then the tally's bonus-job check and its popups,
+        /// A hole played in two on a par four, then the tally's bonus-job check and its popups,
         /// each closed with its continue button.
         /// </summary>
-        private static void PlayBirdieToTheTally(BonusJobsManager jobs)
+        private static void PlayEagleToTheTally(BonusJobsManager jobs)
         {
             ScoreManager score = UnityService<ScoreManager>.Instance;
             score.NewCourse(new int[] { 4 });
-            score.ShotsForLevel = 3;
+            score.ShotsForLevel = 2;
             jobs.CheckEndOfGameResult();
             bool done = false;
             Action onDone = () => done = true;
@@ -196,16 +276,16 @@ namespace Game.Tests
             RunUntil(() => achievements.GetAchievementByIdentifier(daily1) != null);
             AchievementHandler.LocalAchievementRecord record = achievements.GetAchievementByIdentifier(daily1);
 
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
             DailyManager manager = FetchDailies();
             WWWPlayer.Daily today = manager.TodayDaily;
             manager.CurrentDaily = today;
-            while (!manager.IsLastLevelPlayed())
-            {
-                today.SetCurrentHoleInfoHasCompleted(-1, 100, 3);
-            }
             int before = Wallet.GetValue(WalletName.SoftCurrency);
-            today.ProcessDailyRewards();
-            today.ProcessDailyRewards();
+            PlayTheDailyToTheTally(manager);
+            // The daily also counts toward the achievement of seven.
+            Assert.Equal(1, achievements.GetAchievementByIdentifier(AchievementIdentifier.Daily7.ToString()).CurrentSteps);
+            today.RetryDaily();
+            PlayTheDailyToTheTally(manager);
 
             Assert.True(achievements.IsAchievementComplete(daily1));
             Assert.Equal(before + (int)today.GetSumOfAllRewards() + record.RewardAmount, Wallet.GetValue(WalletName.SoftCurrency));
@@ -249,12 +329,16 @@ namespace Game.Tests
         [Fact]
         public void NoBonusJobIsGivenWhileTheServerIsNotReachable()
         {
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
             UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
             BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
             Engine.Run(1, 0.02f);
             WWWStashboard.SetServerStatus(ServerStatus.NotReachable);
 
-            Assert.False(jobs.CheckForNewJob());
+            MainMenu hub = SceneObjects.Build<MainMenu>(m => m.BonusJobFlashingFX.SetActive(false));
+            hub.SendMessage("OnAnimTweenInFinished");
+
+            Assert.False(hub.BonusJobFlashingFX.activeSelf);
             Assert.Empty(jobs.GetSaveBonusJobInfo());
         }
 
