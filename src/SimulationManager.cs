@@ -233,6 +233,7 @@ public class SimulationManager : ManagerSingleton<SimulationManager>
     {
         _currentStateMachineId = StateMachineId.None;
         EnableDriveAndPuttStateMachines(false);
+        ManagerSingleton<SimulationStats>.Instance.GameOver = true;
         if (OnGameOver != null)
         {
             OnGameOver();

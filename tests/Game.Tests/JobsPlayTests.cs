@@ -107,15 +107,69 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SinkingThePuttRecordsTheBestScoreAndTheParStar()
+		public void SinkingThePuttRecordsTheBestScoreAndTheParStarAndTheFlowGoesToTheTally()
 		{
-			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
-			PuttTowardTheCup(2f);
+			using (BootedGame game = new BootedGame())
+			{
+				GameFlowService flow = BootedPastTheTutorial(game);
+				PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
+				PuttTowardTheCup(2f, () => BackToTheHole(flow));
 
-			Assert.True(Ball.Instance.IsInsideHole);
-			Assert.Equal(ScoreManager.Score.HoleInOne, UnityService<ScoreManager>.Instance.FinalScoreForLevel);
-			Assert.Equal(1, score.GetBestLevelShots(1));
-			Assert.True(score.GetObjectivesEarnedPerLevel(1)[0]);
+				Assert.True(Ball.Instance.IsInsideHole);
+				Assert.Equal(ScoreManager.Score.HoleInOne, UnityService<ScoreManager>.Instance.FinalScoreForLevel);
+				Assert.Equal(1, score.GetBestLevelShots(1));
+				Assert.True(score.GetObjectivesEarnedPerLevel(1)[0]);
+
+				// The sink's effects, then the golfer's emotion; once it has played, the flow leaves the hole.
+				Golfer golfer = ManagerSingleton<Golfer>.Instance;
+				for (int frame = 0; frame < 500 && flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID) != GameFlowContextGroup.ContextID.Tally; frame++)
+				{
+					if (golfer.CurAnimState == Golfer.AnimState.Emotion && golfer.GolferAnimator.GetCurrentAnimatorStateInfo(0).nameHash != Animator.StringToHash("Emotion"))
+					{
+						golfer.GolferAnimator.Play(Golfer.AnimState.Emotion.ToString(), 0, 0f);
+					}
+					Engine.Run(1, kStep);
+				}
+				Assert.Equal(GameFlowContextGroup.ContextID.Tally, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+			}
+		}
+
+		/// <summary>
+		/// The game booted to its hole loading, for a player past the tutorial; the player steps
+		/// out to the shop, as the hole's power-up menu sends a player short of coins.
+		/// </summary>
+		private static GameFlowService BootedPastTheTutorial(BootedGame game)
+		{
+			Assert.Equal(GameFlowContextGroup.ContextID.Loading, game.Boot(LoadingMenuRoot));
+			UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+			GameFlowService flow = UnityService<GameFlowService>.Instance;
+			flow.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.IAPShop);
+			Engine.Run(3, kStep);
+			Assert.Equal(GameFlowContextGroup.ContextID.IAPShop, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+			return flow;
+		}
+
+		/// <summary>
+		/// Back from the shop to the loaded hole, which the flow plays on.
+		/// </summary>
+		private static void BackToTheHole(GameFlowService flow)
+		{
+			flow.RequestBackTransition(GameFlowContextGroup.kContextGroupID);
+			Engine.Run(3, kStep);
+			Assert.Equal(GameFlowContextGroup.ContextID.Loading, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+		}
+
+		/// <summary>
+		/// The loading scene's menu root, which the hole's loading reads from its first frame.
+		/// </summary>
+		private static void LoadingMenuRoot()
+		{
+			if (GameObject.FindGameObjectWithTag(GameConst.kTagMenu) == null)
+			{
+				GameObject root = new GameObject("LoadingMenu");
+				root.tag = GameConst.kTagMenu;
+				UnityEngine.Object.DontDestroyOnLoad(root);
+			}
 		}
 
 		[Fact]
@@ -131,9 +185,10 @@ namespace Game.Tests
 
 		/// <summary>
 		/// On a flat green of level 1, the ball putted straight at the cup 2 m ahead with the force;
-		/// the frames run until it stops, and two more for the end of the shot.
+		/// the frames run until it stops, and two more for the end of the shot. The flow's part, if
+		/// any, is done once the hole is there.
 		/// </summary>
-		private static void PuttTowardTheCup(float force)
+		private static void PuttTowardTheCup(float force, Action flow = null)
 		{
 			LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
 			UnityService<TransientDataManager>.Instance.SetupLevel(level, TransientDataManager.GameMode.SinglePlayer);
@@ -150,6 +205,7 @@ namespace Game.Tests
 			SphereCollider cupTrigger = cup.AddComponent<SphereCollider>();
 			cupTrigger.radius = 0.1f;
 			cupTrigger.isTrigger = true;
+			flow?.Invoke();
 			Engine.Run(1, kStep);
 
 			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
@@ -350,6 +406,8 @@ namespace Game.Tests
 				a.PerfectSnapSize = 100f;
 			});
 			Build<PuttingTarget>();
+			Build<GridTarget>();
+			Build<HoleTarget>();
 			Build<Golfer>(g =>
 			{
 				g.gameObject.AddComponent<Animator>();
@@ -370,7 +428,9 @@ namespace Game.Tests
 				AnimState<PuttSetupAnimState>(anim, Golfer.AnimState.PuttSetup);
 				AnimState<PuttStandAnimState>(anim, Golfer.AnimState.PuttStand);
 				AnimState<PuttInAnimState>(anim, Golfer.AnimState.PuttIn);
-				AnimState<EmotionAnimState>(anim, Golfer.AnimState.Emotion);
+				EmotionAnimState emotion = AnimState<EmotionAnimState>(anim, Golfer.AnimState.Emotion);
+				emotion.DefaultCameraTransform = Child<Transform>(anim);
+				emotion.CameraTransforms = new System.Collections.Generic.List<EmotionAnimState.AnimTransformInfo>();
 				g.GolferAnimPrefab = anim.transform;
 			});
 			Build<SimulationStats>();
