@@ -72,6 +72,9 @@ public abstract class AbstractMenu<T> : MonoBehaviour, IMenu where T : AbstractM
     protected virtual void Awake()
     {
         _instance = (T)this;
+        // The game also reaches its menus as managers, and a menu that hides itself on waking is
+        // not found in the scene.
+        ManagerSingleton<T>.Instance = (T)this;
         _isOpened = InitiallyOpened;
     }
 
@@ -80,6 +83,7 @@ public abstract class AbstractMenu<T> : MonoBehaviour, IMenu where T : AbstractM
         if (_instance == this)
         {
             _instance = null;
+            ManagerSingleton<T>.Instance = null;
         }
     }
     #endregion

@@ -293,7 +293,7 @@ namespace Game.Tests
 			new GameObject("shot started").AddComponent<SimulationShotStarted>();
 			PowerUpMenu menu = PowerUpMenu();
 
-			menu.Open();
+			TapThePowerUpButton(menu);
 			menu.SetFocusItem(PowerUpType.PowerShot);
 			menu.OnPowerUpSelected();
 			// The shot starts: the power-ups in use are taken from the inventory.
@@ -338,7 +338,7 @@ namespace Game.Tests
 			Level(TerrainManager.GroundType.Green);
 			PowerUpMenu menu = PowerUpMenu();
 
-			menu.Open();
+			TapThePowerUpButton(menu);
 			menu.SetFocusItem(PowerUpType.PowerShot);
 			menu.OnPowerUpSelected();
 
@@ -364,7 +364,9 @@ namespace Game.Tests
 			{
 				h.ChipPuttButton.AddComponent<UIButtonMessage>();
 				Child<UILabel>(h.ChipPuttButton);
-				h.PowerUpButton.AddComponent<UIButtonMessage>();
+				UIButtonMessage powerUpMessage = h.PowerUpButton.AddComponent<UIButtonMessage>();
+				powerUpMessage.target = h.gameObject;
+				powerUpMessage.functionName = "OnPowerUpClick";
 				Add<HUDPowerUpButton>(h.PowerUpButton);
 				h.FadeOutTexture.material = new Material();
 				// NGUI's camera: one unit is half the screen's height.
@@ -433,6 +435,7 @@ namespace Game.Tests
 				emotion.CameraTransforms = new System.Collections.Generic.List<EmotionAnimState.AnimTransformInfo>();
 				g.GolferAnimPrefab = anim.transform;
 			});
+			Build<PauseMenu>(p => Child<Transform>(p.gameObject).name = "Objectives");
 			Build<SimulationStats>();
 			Build<AmbianceManager>();
 			Build<PowerUpManager>();
@@ -478,6 +481,8 @@ namespace Game.Tests
 			terrain.ForceUpdateCurrentGround(Ball.Instance, Ball.Instance.RawPosition);
 			terrain.SetActiveCurrentGround(Ball.Instance);
 			SimulationStats.Instance.Reset();
+			// The hole's distance from the tee, as the level's setup measures it.
+			SimulationStats.Instance.DistanceToHole = (ManagerSingleton<Hole>.Instance.CachedTransform.position - Ball.Instance.CachedTransform.position).magnitude;
 			ClubSet clubs = Build<ClubSet>(c =>
 			{
 				Club driver = new GameObject("Driver").AddComponent<Club>();
@@ -490,7 +495,12 @@ namespace Game.Tests
 				putter.ClubId = Club.ClubIds.Putter;
 				putter.ClubType = Club.ClubTypes.Putter;
 				putter.Length = 20f;
-				c.Clubs = new Club[] { driver, putter };
+				// Off the tee, an iron takes the driver's place.
+				Club iron = new GameObject("Iron5").AddComponent<Club>();
+				iron.ClubId = Club.ClubIds.Iron5;
+				iron.ClubType = Club.ClubTypes.Iron;
+				iron.Length = 100f;
+				c.Clubs = new Club[] { driver, iron, putter };
 				c.WindRatioVsHeight = c.UpTimeScaleVsHeightRatio = c.DownTimeScaleVsHeightRatio = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
 				// The club's curves as the game's curve tool saves them in the club set (launch
 				// speed, apex and air time for a carry, in hundreds), from its flights at 10 to 40.
@@ -506,15 +516,17 @@ namespace Game.Tests
 				driver.PrecalculatedCurve.NoSpinApexHeight.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.093f, 0.0042f), new Keyframe(0.7f, 0.041f), new Keyframe(1.85f, 0.184f), new Keyframe(2.81f, 0.486f));
 				driver.PrecalculatedCurve.NoSpinAirTime.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.093f, 0.0068f), new Keyframe(0.7f, 0.029f), new Keyframe(1.85f, 0.069f), new Keyframe(2.81f, 0.11f));
 				driver.PrecalculatedCurve.NoSpinSpeedVsHeight.Add(new Club.DistanceCurveData());
+				iron.PrecalculatedCurve = driver.PrecalculatedCurve;
 			});
 		}
 
 		/// <summary>
-		/// The power-up menu with one shop item and stock label for each power-up of the config.
+		/// The power-up menu with one shop item and stock label for each power-up of the config,
+		/// held by the HUD and its power-up button.
 		/// </summary>
 		private static PowerUpMenu PowerUpMenu()
 		{
-			return Build<PowerUpMenu>(m =>
+			PowerUpMenu menu = Build<PowerUpMenu>(m =>
 			{
 				m.BuyButton.AddComponent<UIImageButton>();
 				Child<UISprite>(m.BuyButton);
@@ -528,6 +540,24 @@ namespace Game.Tests
 					m.PowerUpQuantities[i] = Child<UILabel>(m.gameObject);
 				}
 			});
+			ManagerSingleton<HUDController>.Instance.PowerUpMenu = menu;
+			ManagerSingleton<HUDController>.Instance.PowerUpButton.GetComponent<HUDPowerUpButton>().PowerUpMenu = menu;
+			return menu;
+		}
+
+		/// <summary>
+		/// The shot is prepared; once its wait for input shows the HUD's power-up button, the
+		/// button is tapped and the menu opens.
+		/// </summary>
+		private static void TapThePowerUpButton(PowerUpMenu menu)
+		{
+			Engine.Run(1, kStep);
+			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
+			Engine.Run(30, kStep);
+			ManagerSingleton<HUDController>.Instance.PowerUpButton.SendMessage("OnClick");
+			Engine.Run(30, kStep);
+			Assert.True(menu.IsOpened);
+			Assert.True(menu.gameObject.activeSelf);
 		}
 
 		/// <summary>
