@@ -39,7 +39,8 @@ public class StateMachine : MonoBehaviour
 /// A state machine component that drives the object of type T1 on the same GameObject. Its states
 /// are the components named after the values of the flags enum T2 (one bit each); the lowest value
 /// is the start state. Once a state is entered, by StartStateMachine or ChangeState, it gets the
-/// frame updates.
+/// frame updates. A machine with an idle state (named ...Idle, as the replay machine's) rests in it
+/// from its first frame when nothing has entered a state by then.
 /// </summary>
 public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 : struct, Enum
 {
@@ -47,6 +48,7 @@ public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 :
     private T1 _controlledObject;
     private Dictionary<T2, IState> _states;
     private T2 _startId;
+    private T2? _idleId;
     protected IState _currentState;
     #endregion Attributes
 
@@ -91,6 +93,14 @@ public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 :
     protected virtual void Awake()
     {
         RegisterStates();
+    }
+
+    protected virtual void Start()
+    {
+        if (_currentState == null && _idleId.HasValue)
+        {
+            ChangeState(_idleId.Value);
+        }
     }
 
     protected virtual void Update()
@@ -214,6 +224,10 @@ public class StateMachine<T1, T2> : StateMachine where T1 : Component where T2 :
             }
             _states[id] = (IState)state;
             _states[id].Init();
+            if (name.EndsWith("Idle"))
+            {
+                _idleId = id;
+            }
         }
         _step = ProcessionStep.Initialized;
     }

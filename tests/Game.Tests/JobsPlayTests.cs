@@ -74,25 +74,41 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ReplayPlaysBackTheRecordedBallPositions()
+		public void AVersusTurnsReplayDataPlaysBackInAFreshReplayHoleToTheRecordedRest()
 		{
+			// The turn: a drive played and recorded until the ball rests, and the hole's game over
+			// crunching the replay for the versus turn, whose data packs it.
+			LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
+			UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
 			Level(TerrainManager.GroundType.Tee);
-			UnityService<TransientDataManager>.Instance.CurrentLevelInfo = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
 			new GameObject("game started").AddComponent<SimulationGameStarted>();
 			new GameObject("ready").AddComponent<SimulationReady>();
+			new GameObject("game over").AddComponent<SimulationGameOver>();
 			ReplayManager replay = ManagerSingleton<ReplayManager>.Instance;
 			Engine.Run(1, kStep);
-			// A shot is played and recorded, frame by frame, until the ball rests.
 			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
 			replay.SetShotParameters(0.5f, new Vector3(0f, 0f, 100f), new Vector3(0f, 0f, 100f));
 			ManagerSingleton<SimulationManager>.Instance.Launch(new Vector3(0f, 0f, 100f), 0f, 0f, 1f);
 			Engine.Run(600, kStep);
 			Vector3 rest = Ball.Instance.CachedTransform.position;
 			replay.StopRecording();
-			Assert.Equal(1, replay.CurrentLevelReplay.ShotReplays.Count);
-			Ball.Instance.Spawn(Vector3.zero);
+			UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.Versus;
+			ManagerSingleton<SimulationManager>.Instance.GameOver();
+			string turnData = ReplayDataUtils.GetDeflatedBase64(UnityService<TransientDataManager>.Instance.CurrentLevelReplay);
 
-			replay.InitializeReplay();
+			// The opponent's hole: loaded afresh in replay mode with the replay read from the turn's
+			// data, as the versus menu starts it; its intro ends and the game starts.
+			Engine.Reset();
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
+			LevelReplay turn = ReplayDataUtils.GetReplayFromDeflatedBase64(turnData);
+			UnityService<TransientDataManager>.Instance.CurrentLevelReplay = turn;
+			UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.Replay;
+			Level(TerrainManager.GroundType.Tee);
+			new GameObject("game started").AddComponent<SimulationGameStarted>();
+			new GameObject("ready").AddComponent<SimulationReady>();
+			replay = ManagerSingleton<ReplayManager>.Instance;
 			Engine.Run(2, kStep);
 			ManagerSingleton<SimulationManager>.Instance.GameStarted();
 			Engine.Run(30, kStep);
@@ -102,7 +118,11 @@ namespace Game.Tests
 			Assert.True(Ball.Instance.CachedTransform.position.z > 5f);
 			Assert.NotEqual(rest, Ball.Instance.CachedTransform.position);
 
-			Engine.Run(600, kStep);
+			for (int frame = 0; frame < 1000 && !replay.ReplayDone; frame++)
+			{
+				Engine.Run(1, kStep);
+			}
+			Assert.True(replay.ReplayDone);
 			Assert.Equal(rest, Ball.Instance.CachedTransform.position);
 		}
 
