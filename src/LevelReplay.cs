@@ -26,6 +26,7 @@ public class LevelReplay
 
   public LevelReplay()
   {
+    GolferCustomization = new ReplayGolferCustomization();
     ShotReplays = new List<ShotReplay>();
   }
 

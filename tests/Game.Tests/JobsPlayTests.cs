@@ -103,6 +103,8 @@ namespace Game.Tests
 			UnityService<PersistentManager>.Instance.LoadPlayers();
 			UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
 			LevelReplay turn = ReplayDataUtils.GetReplayFromDeflatedBase64(turnData);
+			// The turn shows the opponent's golfer as it was dressed.
+			Assert.Equal(UnityService<PersistentManager>.Instance.ProfileCustomization.GetGolferParts().TopId, turn.GolferCustomization.PlayerParts.TopId);
 			UnityService<TransientDataManager>.Instance.CurrentLevelReplay = turn;
 			UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.Replay;
 			Level(TerrainManager.GroundType.Tee);
