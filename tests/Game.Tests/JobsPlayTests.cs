@@ -74,25 +74,43 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ReplayPlaysBackTheRecordedBallPositions()
+		public void AVersusTurnsReplayDataPlaysBackInAFreshReplayHoleToTheRecordedRest()
 		{
+			// The turn: a drive played and recorded until the ball rests, and the hole's game over
+			// crunching the replay for the versus turn, whose data packs it.
+			LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
+			UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
 			Level(TerrainManager.GroundType.Tee);
-			UnityService<TransientDataManager>.Instance.CurrentLevelInfo = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
 			new GameObject("game started").AddComponent<SimulationGameStarted>();
 			new GameObject("ready").AddComponent<SimulationReady>();
+			new GameObject("game over").AddComponent<SimulationGameOver>();
 			ReplayManager replay = ManagerSingleton<ReplayManager>.Instance;
 			Engine.Run(1, kStep);
-			// A shot is played and recorded, frame by frame, until the ball rests.
 			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
 			replay.SetShotParameters(0.5f, new Vector3(0f, 0f, 100f), new Vector3(0f, 0f, 100f));
 			ManagerSingleton<SimulationManager>.Instance.Launch(new Vector3(0f, 0f, 100f), 0f, 0f, 1f);
 			Engine.Run(600, kStep);
 			Vector3 rest = Ball.Instance.CachedTransform.position;
 			replay.StopRecording();
-			Assert.Equal(1, replay.CurrentLevelReplay.ShotReplays.Count);
-			Ball.Instance.Spawn(Vector3.zero);
+			UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.Versus;
+			ManagerSingleton<SimulationManager>.Instance.GameOver();
+			string turnData = ReplayDataUtils.GetDeflatedBase64(UnityService<TransientDataManager>.Instance.CurrentLevelReplay);
 
-			replay.InitializeReplay();
+			// The opponent's hole: loaded afresh in replay mode with the replay read from the turn's
+			// data, as the versus menu starts it; its intro ends and the game starts.
+			Engine.Reset();
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			UnityService<TransientDataManager>.Instance.CurrentLevelInfo = level;
+			LevelReplay turn = ReplayDataUtils.GetReplayFromDeflatedBase64(turnData);
+			// The turn shows the opponent's golfer as it was dressed.
+			Assert.Equal(UnityService<PersistentManager>.Instance.ProfileCustomization.GetGolferParts().TopId, turn.GolferCustomization.PlayerParts.TopId);
+			UnityService<TransientDataManager>.Instance.CurrentLevelReplay = turn;
+			UnityService<TransientDataManager>.Instance.CurrentGameMode = TransientDataManager.GameMode.Replay;
+			Level(TerrainManager.GroundType.Tee);
+			new GameObject("game started").AddComponent<SimulationGameStarted>();
+			new GameObject("ready").AddComponent<SimulationReady>();
+			replay = ManagerSingleton<ReplayManager>.Instance;
 			Engine.Run(2, kStep);
 			ManagerSingleton<SimulationManager>.Instance.GameStarted();
 			Engine.Run(30, kStep);
@@ -102,20 +120,78 @@ namespace Game.Tests
 			Assert.True(Ball.Instance.CachedTransform.position.z > 5f);
 			Assert.NotEqual(rest, Ball.Instance.CachedTransform.position);
 
-			Engine.Run(600, kStep);
+			for (int frame = 0; frame < 1000 && !replay.ReplayDone; frame++)
+			{
+				Engine.Run(1, kStep);
+			}
+			Assert.True(replay.ReplayDone);
 			Assert.Equal(rest, Ball.Instance.CachedTransform.position);
 		}
 
 		[Fact]
-		public void SinkingThePuttRecordsTheBestScoreAndTheParStar()
+		public void SinkingThePuttRecordsTheBestScoreAndTheParStarAndTheFlowGoesToTheTally()
 		{
-			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
-			PuttTowardTheCup(2f);
+			using (BootedGame game = new BootedGame())
+			{
+				GameFlowService flow = BootedPastTheTutorial(game);
+				PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
+				PuttTowardTheCup(2f, () => BackToTheHole(flow));
 
-			Assert.True(Ball.Instance.IsInsideHole);
-			Assert.Equal(ScoreManager.Score.HoleInOne, UnityService<ScoreManager>.Instance.FinalScoreForLevel);
-			Assert.Equal(1, score.GetBestLevelShots(1));
-			Assert.True(score.GetObjectivesEarnedPerLevel(1)[0]);
+				Assert.True(Ball.Instance.IsInsideHole);
+				Assert.Equal(ScoreManager.Score.HoleInOne, UnityService<ScoreManager>.Instance.FinalScoreForLevel);
+				Assert.Equal(1, score.GetBestLevelShots(1));
+				Assert.True(score.GetObjectivesEarnedPerLevel(1)[0]);
+
+				// The sink's effects, then the golfer's emotion; once it has played, the flow leaves the hole.
+				Golfer golfer = ManagerSingleton<Golfer>.Instance;
+				for (int frame = 0; frame < 500 && flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID) != GameFlowContextGroup.ContextID.Tally; frame++)
+				{
+					if (golfer.CurAnimState == Golfer.AnimState.Emotion && golfer.GolferAnimator.GetCurrentAnimatorStateInfo(0).nameHash != Animator.StringToHash("Emotion"))
+					{
+						golfer.GolferAnimator.Play(Golfer.AnimState.Emotion.ToString(), 0, 0f);
+					}
+					Engine.Run(1, kStep);
+				}
+				Assert.Equal(GameFlowContextGroup.ContextID.Tally, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+			}
+		}
+
+		/// <summary>
+		/// The game booted to its hole loading, for a player past the tutorial; the player steps
+		/// out to the shop, as the hole's power-up menu sends a player short of coins.
+		/// </summary>
+		private static GameFlowService BootedPastTheTutorial(BootedGame game)
+		{
+			Assert.Equal(GameFlowContextGroup.ContextID.Loading, game.Boot(LoadingMenuRoot));
+			UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+			GameFlowService flow = UnityService<GameFlowService>.Instance;
+			flow.RequestTransition(GameFlowContextGroup.kContextGroupID, (uint)GameFlowContextGroup.ContextID.IAPShop);
+			Engine.Run(3, kStep);
+			Assert.Equal(GameFlowContextGroup.ContextID.IAPShop, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+			return flow;
+		}
+
+		/// <summary>
+		/// Back from the shop to the loaded hole, which the flow plays on.
+		/// </summary>
+		private static void BackToTheHole(GameFlowService flow)
+		{
+			flow.RequestBackTransition(GameFlowContextGroup.kContextGroupID);
+			Engine.Run(3, kStep);
+			Assert.Equal(GameFlowContextGroup.ContextID.Loading, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+		}
+
+		/// <summary>
+		/// The loading scene's menu root, which the hole's loading reads from its first frame.
+		/// </summary>
+		private static void LoadingMenuRoot()
+		{
+			if (GameObject.FindGameObjectWithTag(GameConst.kTagMenu) == null)
+			{
+				GameObject root = new GameObject("LoadingMenu");
+				root.tag = GameConst.kTagMenu;
+				UnityEngine.Object.DontDestroyOnLoad(root);
+			}
 		}
 
 		[Fact]
@@ -131,9 +207,10 @@ namespace Game.Tests
 
 		/// <summary>
 		/// On a flat green of level 1, the ball putted straight at the cup 2 m ahead with the force;
-		/// the frames run until it stops, and two more for the end of the shot.
+		/// the frames run until it stops, and two more for the end of the shot. The flow's part, if
+		/// any, is done once the hole is there.
 		/// </summary>
-		private static void PuttTowardTheCup(float force)
+		private static void PuttTowardTheCup(float force, Action flow = null)
 		{
 			LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
 			UnityService<TransientDataManager>.Instance.SetupLevel(level, TransientDataManager.GameMode.SinglePlayer);
@@ -150,6 +227,7 @@ namespace Game.Tests
 			SphereCollider cupTrigger = cup.AddComponent<SphereCollider>();
 			cupTrigger.radius = 0.1f;
 			cupTrigger.isTrigger = true;
+			flow?.Invoke();
 			Engine.Run(1, kStep);
 
 			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
@@ -237,7 +315,7 @@ namespace Game.Tests
 			new GameObject("shot started").AddComponent<SimulationShotStarted>();
 			PowerUpMenu menu = PowerUpMenu();
 
-			menu.Open();
+			TapThePowerUpButton(menu);
 			menu.SetFocusItem(PowerUpType.PowerShot);
 			Assert.Equal("Power Shot", menu.PowerUpName.text);
 			menu.OnPowerUpSelected();
@@ -283,7 +361,7 @@ namespace Game.Tests
 			Level(TerrainManager.GroundType.Green);
 			PowerUpMenu menu = PowerUpMenu();
 
-			menu.Open();
+			TapThePowerUpButton(menu);
 			menu.SetFocusItem(PowerUpType.PowerShot);
 			menu.OnPowerUpSelected();
 
@@ -309,7 +387,9 @@ namespace Game.Tests
 			{
 				h.ChipPuttButton.AddComponent<UIButtonMessage>();
 				Child<UILabel>(h.ChipPuttButton);
-				h.PowerUpButton.AddComponent<UIButtonMessage>();
+				UIButtonMessage powerUpMessage = h.PowerUpButton.AddComponent<UIButtonMessage>();
+				powerUpMessage.target = h.gameObject;
+				powerUpMessage.functionName = "OnPowerUpClick";
 				Add<HUDPowerUpButton>(h.PowerUpButton);
 				h.FadeOutTexture.material = new Material();
 				// NGUI's camera: one unit is half the screen's height.
@@ -351,6 +431,8 @@ namespace Game.Tests
 				a.PerfectSnapSize = 100f;
 			});
 			Build<PuttingTarget>();
+			Build<GridTarget>();
+			Build<HoleTarget>();
 			Build<Golfer>(g =>
 			{
 				g.gameObject.AddComponent<Animator>();
@@ -371,9 +453,12 @@ namespace Game.Tests
 				AnimState<PuttSetupAnimState>(anim, Golfer.AnimState.PuttSetup);
 				AnimState<PuttStandAnimState>(anim, Golfer.AnimState.PuttStand);
 				AnimState<PuttInAnimState>(anim, Golfer.AnimState.PuttIn);
-				AnimState<EmotionAnimState>(anim, Golfer.AnimState.Emotion);
+				EmotionAnimState emotion = AnimState<EmotionAnimState>(anim, Golfer.AnimState.Emotion);
+				emotion.DefaultCameraTransform = Child<Transform>(anim);
+				emotion.CameraTransforms = new System.Collections.Generic.List<EmotionAnimState.AnimTransformInfo>();
 				g.GolferAnimPrefab = anim.transform;
 			});
+			Build<PauseMenu>(p => Child<Transform>(p.gameObject).name = "Objectives");
 			Build<SimulationStats>();
 			Build<AmbianceManager>();
 			Build<PowerUpManager>();
@@ -419,6 +504,8 @@ namespace Game.Tests
 			terrain.ForceUpdateCurrentGround(Ball.Instance, Ball.Instance.RawPosition);
 			terrain.SetActiveCurrentGround(Ball.Instance);
 			SimulationStats.Instance.Reset();
+			// The hole's distance from the tee, as the level's setup measures it.
+			SimulationStats.Instance.DistanceToHole = (ManagerSingleton<Hole>.Instance.CachedTransform.position - Ball.Instance.CachedTransform.position).magnitude;
 			ClubSet clubs = Build<ClubSet>(c =>
 			{
 				Club driver = new GameObject("Driver").AddComponent<Club>();
@@ -431,7 +518,12 @@ namespace Game.Tests
 				putter.ClubId = Club.ClubIds.Putter;
 				putter.ClubType = Club.ClubTypes.Putter;
 				putter.Length = 20f;
-				c.Clubs = new Club[] { driver, putter };
+				// Off the tee, an iron takes the driver's place.
+				Club iron = new GameObject("Iron5").AddComponent<Club>();
+				iron.ClubId = Club.ClubIds.Iron5;
+				iron.ClubType = Club.ClubTypes.Iron;
+				iron.Length = 100f;
+				c.Clubs = new Club[] { driver, iron, putter };
 				c.WindRatioVsHeight = c.UpTimeScaleVsHeightRatio = c.DownTimeScaleVsHeightRatio = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
 				// The club's curves as the game's curve tool saves them in the club set (launch
 				// speed, apex and air time for a carry, in hundreds), from its flights at 10 to 40.
@@ -447,15 +539,17 @@ namespace Game.Tests
 				driver.PrecalculatedCurve.NoSpinApexHeight.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.093f, 0.0042f), new Keyframe(0.7f, 0.041f), new Keyframe(1.85f, 0.184f), new Keyframe(2.81f, 0.486f));
 				driver.PrecalculatedCurve.NoSpinAirTime.Curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.093f, 0.0068f), new Keyframe(0.7f, 0.029f), new Keyframe(1.85f, 0.069f), new Keyframe(2.81f, 0.11f));
 				driver.PrecalculatedCurve.NoSpinSpeedVsHeight.Add(new Club.DistanceCurveData());
+				iron.PrecalculatedCurve = driver.PrecalculatedCurve;
 			});
 		}
 
 		/// <summary>
-		/// The power-up menu with one shop item and stock label for each power-up of the config.
+		/// The power-up menu with one shop item and stock label for each power-up of the config,
+		/// held by the HUD and its power-up button.
 		/// </summary>
 		private static PowerUpMenu PowerUpMenu()
 		{
-			return Build<PowerUpMenu>(m =>
+			PowerUpMenu menu = Build<PowerUpMenu>(m =>
 			{
 				m.BuyButton.AddComponent<UIImageButton>();
 				Child<UISprite>(m.BuyButton);
@@ -469,6 +563,24 @@ namespace Game.Tests
 					m.PowerUpQuantities[i] = Child<UILabel>(m.gameObject);
 				}
 			});
+			ManagerSingleton<HUDController>.Instance.PowerUpMenu = menu;
+			ManagerSingleton<HUDController>.Instance.PowerUpButton.GetComponent<HUDPowerUpButton>().PowerUpMenu = menu;
+			return menu;
+		}
+
+		/// <summary>
+		/// The shot is prepared; once its wait for input shows the HUD's power-up button, the
+		/// button is tapped and the menu opens.
+		/// </summary>
+		private static void TapThePowerUpButton(PowerUpMenu menu)
+		{
+			Engine.Run(1, kStep);
+			ManagerSingleton<SimulationManager>.Instance.PrepareForNextShot();
+			Engine.Run(30, kStep);
+			ManagerSingleton<HUDController>.Instance.PowerUpButton.SendMessage("OnClick");
+			Engine.Run(30, kStep);
+			Assert.True(menu.IsOpened);
+			Assert.True(menu.gameObject.activeSelf);
 		}
 
 		/// <summary>
