@@ -146,12 +146,19 @@ namespace Game.Tests
 			Assert.Equal(GolferGender.Female, UnityService<PersistentManager>.Instance.ProfileCustomization.Gender);
 			Assert.True(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasSeenGenderSelectionMenu);
 
-			// My Golfer: the top bought earlier is owned, and the screen's select button wears it.
+			// My Golfer: the top bought earlier is owned; the player opens the tops, taps it, then
+			// the select button, which wears it.
 			CustomizeManager customize = UnityService<CustomizeManager>.Instance;
 			customize.UpdateAllSaveItemsData();
 			customize.UpdateOwnedSaveItem(1507, true, true);
 			Assert.True(customize.IsItemOwned(1507));
-			customize.SetNewItemInProfileCustomization(customize.GetItemInfo(1507));
+			CustomizationMenu screen = ServicesTests.OpenCustomization();
+			screen.gameObject.SendMessage("OnTopClicked");
+			CustomizationMenuItem top = screen.SpecificItemSelection.Find(item => item.Info.Id == 1507);
+			top.gameObject.SendMessage("OnItemClicked", top.ItemButton);
+			Engine.Run(2, 0.05f);
+			screen.SelectButton.SendMessage("OnClick");
+			Engine.Run(2, 0.05f);
 			customize.SaveCustomization(false);
 
 			Restart();

@@ -187,7 +187,7 @@ namespace Game.Tests
         /// The golfer customization screen as its scene holds it: the six overview buttons, the
         /// item button its lists are made of, the preview camera, and its select/buy button.
         /// </summary>
-        private static CustomizationMenu OpenCustomization()
+        internal static CustomizationMenu OpenCustomization()
         {
             GameObject cameraPrefab = new GameObject("CustomizationCamera");
             cameraPrefab.AddComponent<Camera>();
