@@ -270,7 +270,7 @@ public class CustomizeManager : UnityService<CustomizeManager>
     }
 
     /// <summary>
-    /// Wears an item in its category's slot.
+    /// Wears an item in its category's slot, and saves the customization on the device.
     /// </summary>
     public void SetNewItemInProfileCustomization(ItemInfo item)
     {
@@ -284,14 +284,16 @@ public class CustomizeManager : UnityService<CustomizeManager>
             case ItemCategory.Head: parts.HeadId = item.Id; break;
             case ItemCategory.Shoes: parts.ShoeId = item.Id; break;
         }
+        SaveCustomization(false);
     }
 
     /// <summary>
-    /// Wears a hair.
+    /// Wears a hair, and saves the customization on the device.
     /// </summary>
     public void SetNewHairInProfileCustomization(HairItemInfo hair)
     {
         Profile.GetGolferParts().HairId = hair.Id;
+        SaveCustomization(false);
     }
 
     /// <summary>

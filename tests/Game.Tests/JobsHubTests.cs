@@ -159,7 +159,6 @@ namespace Game.Tests
 			Engine.Run(2, 0.05f);
 			screen.SelectButton.SendMessage("OnClick");
 			Engine.Run(2, 0.05f);
-			customize.SaveCustomization(false);
 
 			Restart();
 			Customization golfer = UnityService<PersistentManager>.Instance.ProfileCustomization;
