@@ -82,17 +82,18 @@ namespace Game.Tests
             CourseInfo course = Map.GetCourseInfoByLevelNumber(20);
             Assert.Same(Map.GetCourseInfoByCourseIndex(1), course);
             Assert.Equal("Hawaii", course.CourseThemeName);
-            Assert.Equal(12, course.GetCoursePar());
+            Assert.Equal(18, course.Levels.Count);
+            Assert.Equal(72, course.GetCoursePar());
         }
 
         [Fact]
         public void ALevelNumberOfNoCourseFindsNothing()
         {
-            // Level 4 would be hole 4 of the first course, which has three holes.
-            Assert.Null(Map.GetLevelInfoByLevelNumber(4));
-            Assert.Equal(-1, Map.GetCourseIndexByLevelNumber(4));
-            Assert.Null(Map.GetCourseInfoByLevelNumber(4));
-            Assert.Equal(0, Map.GetCourseNumber(4));
+            // Level 55 would be hole 1 of a fourth course, which there isn't.
+            Assert.Null(Map.GetLevelInfoByLevelNumber(55));
+            Assert.Equal(-1, Map.GetCourseIndexByLevelNumber(55));
+            Assert.Null(Map.GetCourseInfoByLevelNumber(55));
+            Assert.Equal(0, Map.GetCourseNumber(55));
         }
 
         [Fact]
