@@ -35,10 +35,16 @@ public class CourseSelectPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the course in the popup.
+    /// Shows the course in the popup; with setDataToTransientDataManager it becomes the current
+    /// course, whose map Travel shows.
     /// </summary>
     public void InitInfo(CourseInfo courseInfo, bool keepCurrentCourseSelected, bool setDataToTransientDataManager)
     {
+        if (setDataToTransientDataManager)
+        {
+            UnityService<TransientDataManager>.Instance.CurrentCourseIndex = courseInfo.CourseNumber - 1;
+            UnityService<TransientDataManager>.Instance.CurrentCourseInfo = courseInfo;
+        }
         CurrentFocusMenuCourseInfo = courseInfo;
         CourseItem.Owner = this;
         CourseItem.InitInfo(courseInfo, keepCurrentCourseSelected, setDataToTransientDataManager);

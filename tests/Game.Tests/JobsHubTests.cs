@@ -167,7 +167,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ACourseUnlocksForItsFeeOnceItsStarsAreEarnedAndStaysLockedWithoutThem()
+		public void ACourseUnlocksForItsFeeOnceItsStarsAreEarnedAndAfterARestartItsTravelShowsItsMapOfEighteenHoles()
 		{
 			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
 			Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
@@ -190,6 +190,93 @@ namespace Game.Tests
 			Assert.True(score.IsCourseUnlocked(1));
 			Assert.Equal(1000, wallet.GetValue(WalletName.SoftCurrency));
 			Assert.Equal(1, UnityService<TransientDataManager>.Instance.CurrentCourseIndex);
+
+			// A fresh start: Career opens the popup on the course last chosen, and its Travel shows
+			// that course's map, its two sections filled with its 18 holes.
+			UnityService<PersistentManager>.Instance.Update();
+			Engine.Reset();
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<GameFlowService>.Instantiate();
+			Engine.Run(1, 0.05f);
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			Assert.Null(UnityService<TransientDataManager>.Instance.CurrentCourseInfo);
+			CourseSelectPopup popup = (CourseSelectPopup)SceneObject(typeof(CourseSelectPopup), "CourseSelectPopup", 3);
+			CourseInfo last = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses[UnityService<PersistentManager>.Instance.ProfilePlayerStats.LastCourseIndexSelected];
+			popup.InitInfo(last, true, true);
+			popup.InitLastCourseInfoIndex(last);
+			popup.CourseItem.gameObject.SendMessage("OnUnlockCourseSelected");
+
+			MapMenu mapMenu = (MapMenu)SceneObject(typeof(MapMenu), "MapMenu", 2);
+			mapMenu.LevelPrefabs = new System.Collections.Generic.List<MapLevelController>();
+			for (int i = 0; i < 18; i++)
+			{
+				mapMenu.LevelPrefabs.Add(MapHole(i, mapMenu));
+			}
+			GameObject map = new GameObject("MapScrollingManager");
+			map.SetActive(false);
+			map.AddComponent<UIDraggablePanel>();
+			MapScrollingManager scrolling = map.AddComponent<MapScrollingManager>();
+			scrolling.ComingSoonPanel = new GameObject("ComingSoonPanel");
+			scrolling.BeginSectionCourse = MapSection(1, map.transform, mapMenu);
+			scrolling.EndSectionCourse = MapSection(2, map.transform, mapMenu);
+			scrolling.BeginSectionCourse.OtherSection = scrolling.EndSectionCourse;
+			scrolling.EndSectionCourse.OtherSection = scrolling.BeginSectionCourse;
+			map.SetActive(true);
+			UnityService<MapMenuController>.Instance.InitMapMenu(null);
+
+			Assert.Same(hawaii, UnityService<TransientDataManager>.Instance.CurrentCourseInfo);
+			Assert.Equal(2, scrolling.BeginSectionCourse.CourseIdx);
+			Assert.Equal(18, hawaii.Levels.Count);
+			for (int i = 0; i < 18; i++)
+			{
+				Assert.Equal(19 + i, mapMenu.LevelPrefabs[i].CurrentLevelInfo.LevelNumber);
+			}
+		}
+
+		/// <summary>
+		/// A hole's button of the map, as the map scene holds it: its collider, its widgets, no
+		/// friends' pictures.
+		/// </summary>
+		private static MapLevelController MapHole(int index, MapMenu mapMenu)
+		{
+			GameObject go = new GameObject("Hole" + (index + 1));
+			go.SetActive(false);
+			go.AddComponent<BoxCollider>();
+			MapLevelController hole = go.AddComponent<MapLevelController>();
+			hole.MapMenu = mapMenu;
+			hole.FriendsPicture = new System.Collections.Generic.List<UITexture>();
+			hole.FriendsShadow = new System.Collections.Generic.List<UISprite>();
+			hole.ScaleTweener = new GameObject("ScaleTweener").AddComponent<TweenScale>();
+			foreach (FieldInfo field in typeof(MapLevelController).GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(hole) == null && field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(hole, new GameObject(field.Name));
+				}
+				else if (field.GetValue(hole) == null && typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					field.SetValue(hole, new GameObject(field.Name).AddComponent(field.FieldType));
+				}
+			}
+			go.SetActive(true);
+			return hole;
+		}
+
+		/// <summary>
+		/// A section of the map's scrolling background, as the map scene holds it.
+		/// </summary>
+		private static UIInfinitelyScrollingGridElement MapSection(int mapNumber, Transform parent, MapMenu mapMenu)
+		{
+			GameObject go = new GameObject("Section" + mapNumber);
+			go.SetActive(false);
+			go.transform.parent = parent;
+			go.AddComponent<BoxCollider>();
+			UIInfinitelyScrollingGridElement section = go.AddComponent<UIInfinitelyScrollingGridElement>();
+			section.MapNumber = mapNumber;
+			section.MapMenu = mapMenu;
+			section.Background = new GameObject("Background").AddComponent<UITexture>();
+			go.SetActive(true);
+			return section;
 		}
 
 		[Fact]
