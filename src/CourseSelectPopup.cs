@@ -157,7 +157,8 @@ public class CourseSelectPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the popup, scaling it in.
+    /// Shows the popup, scaling it in; once it is in, the tutorial's step that waits for it (the
+    /// clubhouse to buy) plays.
     /// </summary>
     public void Open()
     {
@@ -165,7 +166,13 @@ public class CourseSelectPopup : MonoBehaviour
         gameObject.SetActive(true);
         BackgroundCollider.enabled = true;
         transform.localScale = Vector3.zero;
-        HOTween.To(transform, TransitionTime, new TweenParms().Prop("localScale", Vector3.one).Ease(TransitionEaseOpen));
+        HOTween.To(transform, TransitionTime, new TweenParms().Prop("localScale", Vector3.one).Ease(TransitionEaseOpen).OnComplete(() =>
+        {
+            if (NFtueManager.Instance.InFtue)
+            {
+                NFtueManager.Instance.ExecuteTutorial("BuyClubhouse");
+            }
+        }));
     }
 
     /// <summary>

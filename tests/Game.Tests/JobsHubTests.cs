@@ -280,7 +280,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheTutorialsGenderAndHoleStagesPlayedOnTheirScreensAreSavedAndGoOnAtTheCareerLockAfterARestart()
+		public void TheTutorialsGenderAndHoleStagesAreSavedAndGoOnAtTheCareerLockWhoseCareerTapOpensTheClubhouseToBuy()
 		{
 			using (BootedGame game = new BootedGame())
 			{
@@ -313,7 +313,70 @@ namespace Game.Tests
 				Assert.True(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasSeenGenderSelectionMenu);
 				NFtueManager.Instance.ExecuteTutorial();
 				Assert.Equal(FtueProgress.FtueStage.BreakCareerLock.ToString(), NFtueManager.Instance.GetTagId);
+
+				// A player who quits on the main menu's career lock finds the main menu at the next
+				// start, the lock's step having given the player stats the tutorial's flag (the hole's
+				// tally, which leads there first, needs the hole's scenes).
+				UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+				Engine.Run(5, 1f / 30f);
+				Assert.Equal(GameFlowContextGroup.ContextID.Main, game.Boot(KeepSceneRoots));
+
+				// The main menu: its slide-in ends on the career lock broken; the player taps Career and
+				// the course select popup opens, where the caddy points at the clubhouse to buy.
+				MainMenu menu = HubMenu();
+				menu.gameObject.SendMessage("OnAnimTweenInFinished");
+				Engine.Run(10, 0.1f);
+				Assert.True(Ftue.AllowMainMenuButtons[3]);
+				menu.gameObject.SendMessage("OnCareerSelected");
+				Engine.Run(10, 0.1f);
+
+				Assert.True(menu.CourseSelectPopup.IsOpened);
+				Assert.Equal("BuyClubhouse", NFtueManager.Instance.GetTaId);
+				Assert.False(menu.CourseSelectPopup.BackgroundCollider.enabled);
+				Assert.Equal(Localization.instance.Get("id_ftue_buyfirstcourse"), CaddyPopup.Instance.MessageLabel.text);
 			}
+		}
+
+		/// <summary>
+		/// The main menu as its scene holds it: its five hub buttons (collider, blinking highlight,
+		/// lock icon, widgets dimmed while locked, focus), its widgets and the course select popup.
+		/// </summary>
+		private static MainMenu HubMenu()
+		{
+			GameObject go = new GameObject("MainMenu");
+			go.SetActive(false);
+			MainMenu menu = go.AddComponent<MainMenu>();
+			menu.CourseSelectPopup = (CourseSelectPopup)SceneObject(typeof(CourseSelectPopup), "CourseSelectPopup", 3);
+			menu.ButtonColliders = new Collider[5];
+			menu.BottomButtonColliders = new Collider[0];
+			menu.FtueBlinkingButtons = new Animation[5];
+			menu.FtueLockIcons = new Animation[5];
+			menu.FtueDisabledButtons = new MainMenu.FtueDisabledButton[5];
+			menu.FtueFocusOnButtons = new GameObject[5];
+			for (int i = 0; i < 5; i++)
+			{
+				menu.ButtonColliders[i] = new GameObject("Button" + i).AddComponent<BoxCollider>();
+				GameObject blink = new GameObject("Blink" + i);
+				blink.AddComponent<UITexture>();
+				menu.FtueBlinkingButtons[i] = blink.AddComponent<Animation>();
+				menu.FtueLockIcons[i] = new GameObject("Lock" + i).AddComponent<Animation>();
+				menu.FtueDisabledButtons[i] = new MainMenu.FtueDisabledButton { Widgets = new UIWidget[] { new GameObject("Icon" + i).AddComponent<UISprite>() } };
+				menu.FtueFocusOnButtons[i] = new GameObject("Focus" + i);
+			}
+			foreach (FieldInfo field in typeof(MainMenu).GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(menu) == null && field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(menu, new GameObject(field.Name));
+				}
+				else if (field.GetValue(menu) == null && typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					field.SetValue(menu, field.FieldType.Assembly == typeof(MainMenu).Assembly ? SceneObject(field.FieldType, field.Name, 1) : new GameObject(field.Name).AddComponent(field.FieldType));
+				}
+			}
+			go.SetActive(true);
+			menu.InputAvailable = true;
+			return menu;
 		}
 
 		/// <summary>
