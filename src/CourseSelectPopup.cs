@@ -35,10 +35,16 @@ public class CourseSelectPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the course in the popup.
+    /// Shows the course in the popup; with setDataToTransientDataManager it becomes the current
+    /// course, whose map Travel shows.
     /// </summary>
     public void InitInfo(CourseInfo courseInfo, bool keepCurrentCourseSelected, bool setDataToTransientDataManager)
     {
+        if (setDataToTransientDataManager)
+        {
+            UnityService<TransientDataManager>.Instance.CurrentCourseIndex = courseInfo.CourseNumber - 1;
+            UnityService<TransientDataManager>.Instance.CurrentCourseInfo = courseInfo;
+        }
         CurrentFocusMenuCourseInfo = courseInfo;
         CourseItem.Owner = this;
         CourseItem.InitInfo(courseInfo, keepCurrentCourseSelected, setDataToTransientDataManager);
@@ -151,7 +157,8 @@ public class CourseSelectPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the popup, scaling it in.
+    /// Shows the popup, scaling it in; once it is in, the tutorial's step that waits for it (the
+    /// clubhouse to buy) plays.
     /// </summary>
     public void Open()
     {
@@ -159,7 +166,13 @@ public class CourseSelectPopup : MonoBehaviour
         gameObject.SetActive(true);
         BackgroundCollider.enabled = true;
         transform.localScale = Vector3.zero;
-        HOTween.To(transform, TransitionTime, new TweenParms().Prop("localScale", Vector3.one).Ease(TransitionEaseOpen));
+        HOTween.To(transform, TransitionTime, new TweenParms().Prop("localScale", Vector3.one).Ease(TransitionEaseOpen).OnComplete(() =>
+        {
+            if (NFtueManager.Instance.InFtue)
+            {
+                NFtueManager.Instance.ExecuteTutorial("BuyClubhouse");
+            }
+        }));
     }
 
     /// <summary>

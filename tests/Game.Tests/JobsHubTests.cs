@@ -146,13 +146,19 @@ namespace Game.Tests
 			Assert.Equal(GolferGender.Female, UnityService<PersistentManager>.Instance.ProfileCustomization.Gender);
 			Assert.True(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasSeenGenderSelectionMenu);
 
-			// My Golfer: the top bought earlier is owned, and the screen's select button wears it.
+			// My Golfer: the top bought earlier is owned; the player opens the tops, taps it, then
+			// the select button, which wears it.
 			CustomizeManager customize = UnityService<CustomizeManager>.Instance;
 			customize.UpdateAllSaveItemsData();
 			customize.UpdateOwnedSaveItem(1507, true, true);
 			Assert.True(customize.IsItemOwned(1507));
-			customize.SetNewItemInProfileCustomization(customize.GetItemInfo(1507));
-			customize.SaveCustomization(false);
+			CustomizationMenu screen = ServicesTests.OpenCustomization();
+			screen.gameObject.SendMessage("OnTopClicked");
+			CustomizationMenuItem top = screen.SpecificItemSelection.Find(item => item.Info.Id == 1507);
+			top.gameObject.SendMessage("OnItemClicked", top.ItemButton);
+			Engine.Run(2, 0.05f);
+			screen.SelectButton.SendMessage("OnClick");
+			Engine.Run(2, 0.05f);
 
 			Restart();
 			Customization golfer = UnityService<PersistentManager>.Instance.ProfileCustomization;
@@ -161,7 +167,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ACourseUnlocksForItsFeeOnceItsStarsAreEarnedAndStaysLockedWithoutThem()
+		public void ACourseUnlocksForItsFeeOnceItsStarsAreEarnedAndAfterARestartItsTravelShowsItsMapOfEighteenHoles()
 		{
 			PlayerScore score = UnityService<PersistentManager>.Instance.ProfilePlayerScore;
 			Wallet wallet = UnityService<PersistentManager>.Instance.ProfileWallet;
@@ -184,10 +190,97 @@ namespace Game.Tests
 			Assert.True(score.IsCourseUnlocked(1));
 			Assert.Equal(1000, wallet.GetValue(WalletName.SoftCurrency));
 			Assert.Equal(1, UnityService<TransientDataManager>.Instance.CurrentCourseIndex);
+
+			// A fresh start: Career opens the popup on the course last chosen, and its Travel shows
+			// that course's map, its two sections filled with its 18 holes.
+			UnityService<PersistentManager>.Instance.Update();
+			Engine.Reset();
+			UnityService<AssetDownloader>.Instance.Reset();
+			UnityService<GameFlowService>.Instantiate();
+			Engine.Run(1, 0.05f);
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			Assert.Null(UnityService<TransientDataManager>.Instance.CurrentCourseInfo);
+			CourseSelectPopup popup = (CourseSelectPopup)SceneObject(typeof(CourseSelectPopup), "CourseSelectPopup", 3);
+			CourseInfo last = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses[UnityService<PersistentManager>.Instance.ProfilePlayerStats.LastCourseIndexSelected];
+			popup.InitInfo(last, true, true);
+			popup.InitLastCourseInfoIndex(last);
+			popup.CourseItem.gameObject.SendMessage("OnUnlockCourseSelected");
+
+			MapMenu mapMenu = (MapMenu)SceneObject(typeof(MapMenu), "MapMenu", 2);
+			mapMenu.LevelPrefabs = new System.Collections.Generic.List<MapLevelController>();
+			for (int i = 0; i < 18; i++)
+			{
+				mapMenu.LevelPrefabs.Add(MapHole(i, mapMenu));
+			}
+			GameObject map = new GameObject("MapScrollingManager");
+			map.SetActive(false);
+			map.AddComponent<UIDraggablePanel>();
+			MapScrollingManager scrolling = map.AddComponent<MapScrollingManager>();
+			scrolling.ComingSoonPanel = new GameObject("ComingSoonPanel");
+			scrolling.BeginSectionCourse = MapSection(1, map.transform, mapMenu);
+			scrolling.EndSectionCourse = MapSection(2, map.transform, mapMenu);
+			scrolling.BeginSectionCourse.OtherSection = scrolling.EndSectionCourse;
+			scrolling.EndSectionCourse.OtherSection = scrolling.BeginSectionCourse;
+			map.SetActive(true);
+			UnityService<MapMenuController>.Instance.InitMapMenu(null);
+
+			Assert.Same(hawaii, UnityService<TransientDataManager>.Instance.CurrentCourseInfo);
+			Assert.Equal(2, scrolling.BeginSectionCourse.CourseIdx);
+			Assert.Equal(18, hawaii.Levels.Count);
+			for (int i = 0; i < 18; i++)
+			{
+				Assert.Equal(19 + i, mapMenu.LevelPrefabs[i].CurrentLevelInfo.LevelNumber);
+			}
+		}
+
+		/// <summary>
+		/// A hole's button of the map, as the map scene holds it: its collider, its widgets, no
+		/// friends' pictures.
+		/// </summary>
+		private static MapLevelController MapHole(int index, MapMenu mapMenu)
+		{
+			GameObject go = new GameObject("Hole" + (index + 1));
+			go.SetActive(false);
+			go.AddComponent<BoxCollider>();
+			MapLevelController hole = go.AddComponent<MapLevelController>();
+			hole.MapMenu = mapMenu;
+			hole.FriendsPicture = new System.Collections.Generic.List<UITexture>();
+			hole.FriendsShadow = new System.Collections.Generic.List<UISprite>();
+			hole.ScaleTweener = new GameObject("ScaleTweener").AddComponent<TweenScale>();
+			foreach (FieldInfo field in typeof(MapLevelController).GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(hole) == null && field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(hole, new GameObject(field.Name));
+				}
+				else if (field.GetValue(hole) == null && typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					field.SetValue(hole, new GameObject(field.Name).AddComponent(field.FieldType));
+				}
+			}
+			go.SetActive(true);
+			return hole;
+		}
+
+		/// <summary>
+		/// A section of the map's scrolling background, as the map scene holds it.
+		/// </summary>
+		private static UIInfinitelyScrollingGridElement MapSection(int mapNumber, Transform parent, MapMenu mapMenu)
+		{
+			GameObject go = new GameObject("Section" + mapNumber);
+			go.SetActive(false);
+			go.transform.parent = parent;
+			go.AddComponent<BoxCollider>();
+			UIInfinitelyScrollingGridElement section = go.AddComponent<UIInfinitelyScrollingGridElement>();
+			section.MapNumber = mapNumber;
+			section.MapMenu = mapMenu;
+			section.Background = new GameObject("Background").AddComponent<UITexture>();
+			go.SetActive(true);
+			return section;
 		}
 
 		[Fact]
-		public void TheTutorialsGenderAndHoleStagesPlayedOnTheirScreensAreSavedAndGoOnAtTheCareerLockAfterARestart()
+		public void TheTutorialsGenderAndHoleStagesAreSavedAndGoOnAtTheCareerLockWhoseCareerTapOpensTheClubhouseToBuy()
 		{
 			using (BootedGame game = new BootedGame())
 			{
@@ -220,7 +313,70 @@ namespace Game.Tests
 				Assert.True(UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasSeenGenderSelectionMenu);
 				NFtueManager.Instance.ExecuteTutorial();
 				Assert.Equal(FtueProgress.FtueStage.BreakCareerLock.ToString(), NFtueManager.Instance.GetTagId);
+
+				// A player who quits on the main menu's career lock finds the main menu at the next
+				// start, the lock's step having given the player stats the tutorial's flag (the hole's
+				// tally, which leads there first, needs the hole's scenes).
+				UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+				Engine.Run(5, 1f / 30f);
+				Assert.Equal(GameFlowContextGroup.ContextID.Main, game.Boot(KeepSceneRoots));
+
+				// The main menu: its slide-in ends on the career lock broken; the player taps Career and
+				// the course select popup opens, where the caddy points at the clubhouse to buy.
+				MainMenu menu = HubMenu();
+				menu.gameObject.SendMessage("OnAnimTweenInFinished");
+				Engine.Run(10, 0.1f);
+				Assert.True(Ftue.AllowMainMenuButtons[3]);
+				menu.gameObject.SendMessage("OnCareerSelected");
+				Engine.Run(10, 0.1f);
+
+				Assert.True(menu.CourseSelectPopup.IsOpened);
+				Assert.Equal("BuyClubhouse", NFtueManager.Instance.GetTaId);
+				Assert.False(menu.CourseSelectPopup.BackgroundCollider.enabled);
+				Assert.Equal(Localization.instance.Get("id_ftue_buyfirstcourse"), CaddyPopup.Instance.MessageLabel.text);
 			}
+		}
+
+		/// <summary>
+		/// The main menu as its scene holds it: its five hub buttons (collider, blinking highlight,
+		/// lock icon, widgets dimmed while locked, focus), its widgets and the course select popup.
+		/// </summary>
+		private static MainMenu HubMenu()
+		{
+			GameObject go = new GameObject("MainMenu");
+			go.SetActive(false);
+			MainMenu menu = go.AddComponent<MainMenu>();
+			menu.CourseSelectPopup = (CourseSelectPopup)SceneObject(typeof(CourseSelectPopup), "CourseSelectPopup", 3);
+			menu.ButtonColliders = new Collider[5];
+			menu.BottomButtonColliders = new Collider[0];
+			menu.FtueBlinkingButtons = new Animation[5];
+			menu.FtueLockIcons = new Animation[5];
+			menu.FtueDisabledButtons = new MainMenu.FtueDisabledButton[5];
+			menu.FtueFocusOnButtons = new GameObject[5];
+			for (int i = 0; i < 5; i++)
+			{
+				menu.ButtonColliders[i] = new GameObject("Button" + i).AddComponent<BoxCollider>();
+				GameObject blink = new GameObject("Blink" + i);
+				blink.AddComponent<UITexture>();
+				menu.FtueBlinkingButtons[i] = blink.AddComponent<Animation>();
+				menu.FtueLockIcons[i] = new GameObject("Lock" + i).AddComponent<Animation>();
+				menu.FtueDisabledButtons[i] = new MainMenu.FtueDisabledButton { Widgets = new UIWidget[] { new GameObject("Icon" + i).AddComponent<UISprite>() } };
+				menu.FtueFocusOnButtons[i] = new GameObject("Focus" + i);
+			}
+			foreach (FieldInfo field in typeof(MainMenu).GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(menu) == null && field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(menu, new GameObject(field.Name));
+				}
+				else if (field.GetValue(menu) == null && typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					field.SetValue(menu, field.FieldType.Assembly == typeof(MainMenu).Assembly ? SceneObject(field.FieldType, field.Name, 1) : new GameObject(field.Name).AddComponent(field.FieldType));
+				}
+			}
+			go.SetActive(true);
+			menu.InputAvailable = true;
+			return menu;
 		}
 
 		/// <summary>
