@@ -401,11 +401,17 @@ public class AmbianceManager : ManagerSingleton<AmbianceManager>
 		SetCharacterBacklight();
 		SetRayLightObjects();
 
-		// currentLevelInfo is dereferenced here with no null check, unlike InitLightmaps, which
-		// returns early on null.
-		InitRenderSettings(currentLevelInfo);
+		// currentLevelInfo may be null: render settings and skybox are skipped then, and
+		// InitLightmaps returns early on null.
+		if (currentLevelInfo != null)
+		{
+			InitRenderSettings(currentLevelInfo);
+		}
 		InitLightmaps(currentLevelInfo);
-		InitSkybox(currentLevelInfo);
+		if (currentLevelInfo != null)
+		{
+			InitSkybox(currentLevelInfo);
+		}
 	}
 
 	private void InitRenderSettings(LevelInfo currentLevelInfo)
