@@ -135,6 +135,7 @@ public class BallCurve : MonoBehaviour {
         }
 
         int vertexIndex = 0;
+        bool cutOff = false;
         var prevCurvePoint = _trajectory.InitialPosition;
 
         // In segment mode this writes the start point of the first segment.
@@ -166,6 +167,7 @@ public class BallCurve : MonoBehaviour {
                     _lineRenderer[vertexIndex - 1].SetPosition(1, n);
 
                 }
+                cutOff = true;
 
                 break;
             } else {
@@ -191,7 +193,7 @@ public class BallCurve : MonoBehaviour {
         // drawn.
         if (_useOptimalTarget) {
             for (int i = 0; i < _lineRenderer.Count; i++) {
-                if (i < vertexCount) {
+                if (i < (cutOff ? vertexCount : vertexCount - 1)) {
                     _lineRenderer[i].enabled = true;
                 } else {
                     _lineRenderer[i].enabled = false;
