@@ -329,6 +329,7 @@ public abstract class BaseAnimState : MonoBehaviour
             forward = new Vector3(markerPosition.x, Ball.Instance.CachedTransform.position.y, markerPosition.z) - Ball.Instance.CachedTransform.position;
         }
 
+        forward.y = 0f;
         forward = forward.normalized;
         // Offset x goes along this right vector and z along forward, both measured from the ball.
         Vector3 right = Vector3.Cross(forward, Vector3.up).normalized;
