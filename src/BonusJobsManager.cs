@@ -347,7 +347,7 @@ public class BonusJobsManager : UnityService<BonusJobsManager>
         // FtueJobCount skips the tutorial jobs, which come first in the list, so only daily jobs
         // are drawn. UnityEngine.Random.Range with int arguments never returns the max value. When
         // the drawn slot is already taken, the method draws again.
-        int randomId = UnityEngine.Random.Range(FtueJobCount, BonusJobsInfo.Count - 1);
+        int randomId = UnityEngine.Random.Range(FtueJobCount, BonusJobsInfo.Count);
         if (jobTaken[randomId] == false)
         {
             bonusJobInfoToReturn = BonusJobsInfo[randomId];

@@ -193,14 +193,16 @@ namespace Game.Tests
         [Fact]
         public void BonusJobsOfLaterDaysAreHandedOutByTheHubCompletedByPlayAndPayTheirRewardsOnce()
         {
-            // The tutorial and its jobs are done, the last job was given three days ago: a job
-            // for each day, three, comes from the config's daily jobs.
+            // The tutorial and its jobs are done, the last job, the eagle one, was given two days
+            // ago and is still held: a job for each day, two, comes from the config's other daily
+            // jobs, whichever the draw gives.
             UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
             PlayerStats stats = UnityService<PersistentManager>.Instance.ProfilePlayerStats;
             stats.CurrentFTUEJobIndex = (int)BonusJobsManager.FTUEJobType.COUNT;
-            stats.LastGivenJobDateTime = WWWCache.Instance.GetServerTime().Date.AddDays(-3);
+            stats.LastGivenJobDateTime = WWWCache.Instance.GetServerTime().Date.AddDays(-2);
             BonusJobsManager jobs = UnityService<BonusJobsManager>.Instance;
             Engine.Run(1, 0.02f);
+            jobs.AddNewBonusJob(jobs.BonusJobsInfo.Find(job => job.FTUEOrder == 0 && job.EagleCount > 0), stats.LastGivenJobDateTime);
 
             // The hub slides in (as its context ends the slide): the jobs are handed out and the
             // Jobs button flashes; a second visit the same day hands out nothing more.
