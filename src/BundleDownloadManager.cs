@@ -85,10 +85,10 @@ public class BundleDownloadManager : UnityService<BundleDownloadManager>
         internal void OnBundleLoadFailed(BundleInfo bundleInfo, BundleInfo.ErrorCode errorCode, string error, object customData)
         {
             ++_errorCount;
-            // The group's failure callback fires here only when the first bundle of the group to
-            // finish is a failure; later failures only add to the count, and CheckCompletion
+            // The group's failure callback fires here once, on the group's first failure, whatever
+            // finished before it; later failures only add to the count, and CheckCompletion
             // reports no further failure when errors occurred.
-            if (_errorCount == 1 && TotalCompleted == 1 && _onBundleLoadFailed != null)
+            if (_errorCount == 1 && _onBundleLoadFailed != null)
             {
                 _onBundleLoadFailed(MainBundleInfo, errorCode, error, _customData);
             }
