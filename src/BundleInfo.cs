@@ -452,13 +452,22 @@ public class BundleInfo
     {
         if (wipeDependencies)
         {
-            foreach (string dependency in LocalDependencies)
+            bool hadLocalBundle = _hasLocalBundle;
+            _hasLocalBundle = false;
+            try
             {
-                BundleInfo assetInfoDependency = UnityService<BundleLibrary>.Instance.GetBundleInfo(dependency, true);
-                if (assetInfoDependency != null && !assetInfoDependency.IsADependencyOnALocalBundle())
+                foreach (string dependency in LocalDependencies)
                 {
-                    assetInfoDependency.WipeLocalAsset(wipeDependencies, deleteEvenInitial, unloadAsset);
+                    BundleInfo assetInfoDependency = UnityService<BundleLibrary>.Instance.GetBundleInfo(dependency, true);
+                    if (assetInfoDependency != null && !assetInfoDependency.IsADependencyOnALocalBundle())
+                    {
+                        assetInfoDependency.WipeLocalAsset(wipeDependencies, deleteEvenInitial, unloadAsset);
+                    }
                 }
+            }
+            finally
+            {
+                _hasLocalBundle = hadLocalBundle;
             }
         }
 
