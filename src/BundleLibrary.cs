@@ -587,22 +587,23 @@ public class BundleLibrary
 				while (assetLoader.MoveNext())
 					yield return assetLoader.Current;
 				// Load the combined dictionaries into available asset-dictionary
-				int numOfModification = MergeDictionary((remote.Asset as UnityBundleDictionary).Dictionary, false);
+				UnityBundleDictionary remoteDictionary = remote.Asset as UnityBundleDictionary;
+				int numOfModification = remoteDictionary != null ? MergeDictionary(remoteDictionary.Dictionary, false) : 0;
 				// -1 is the merge's signal for a binary-version mismatch. Nothing was merged, yet
 				// the catalog still counts as downloaded below.
 				if (numOfModification == -1)
 					_remoteBundleDictionaryVersionMismatched = true;
 				// Check the bundle
-				if (remote.Asset != null)
+				if (remoteDictionary != null)
 				{
+					// The flag is set before FindNewContent runs on this path, so the counts here
+					// describe the merged state.
+					_remoteBundleDictionaryDownloaded = true;
 					if (numOfModification > 0)
 					{
 						++_dictionaryVersion;
 						FindNewContent();
 					}
-					// The flag is set after FindNewContent runs on this path, so the counts here
-					// can be left at zero until the next recount.
-					_remoteBundleDictionaryDownloaded = true;
 					if (OnRemoteDictionarySucceeded != null)
 						OnRemoteDictionarySucceeded(remote, null);
 					// Unload temporary bundle dictionary if any
