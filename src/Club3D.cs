@@ -183,6 +183,11 @@ public class Club3D : MonoBehaviour
 			
 	private void CalculateClubOffset(bool adjustOverGround)
 	{
+		if (this._clubHeadTransform == null)
+		{
+			return;
+		}
+		
 		// Negative means the club head is below the ball, which is taken as ground level.
 		var offset = _clubHeadTransform.position.y - Ball.Instance.CachedTransform.position.y;
 				
