@@ -223,8 +223,8 @@ public class CourseTextureSwitcher : MonoBehaviour
 		CourseTextureInfo courseTextureInfo = customData as CourseTextureInfo ;
 		if ( bundleInfo != null && bundleInfo.Asset != null && courseTextureInfo != null )
 		{
-			// A reply for a course other than the latest request is dropped without being unloaded
-			// or recorded.
+			// A reply for a course other than the latest request is dropped and its bundle unloaded,
+			// unless it is the bundle already shown.
 			if ( courseTextureInfo.CourseIndex == _courseIndexRequested )
 			{
 				Texture backgroundTex = bundleInfo.Asset as Texture ;
@@ -239,6 +239,10 @@ public class CourseTextureSwitcher : MonoBehaviour
 				_isReady = true ;
 
 				Activate( true ) ;
+			}
+			else if ( bundleInfo != _courseTextureBundleInfo )
+			{
+				bundleInfo.UnloadBundle( true ) ;
 			}
 		}
 		else
