@@ -50,14 +50,14 @@ public class DebugMenuPage7 : DebugMenuPageBase
     }
 
     /// <summary>
-    /// Only dailies already reporting IsCompleted are re-completed and re-rewarded; unfinished ones
+    /// Only dailies not yet reporting IsCompleted are completed and rewarded; finished ones
     /// are left untouched. Every match is posted to its own leaderboard.
     /// </summary>
     private void OnCompleteAllDaily()
     {
         for (int i = 0; i < UnityService<DailyManager>.Instance.Dailies.Count; i++)
         {
-			if(UnityService<DailyManager>.Instance.Dailies[i].IsCompleted())
+			if(!UnityService<DailyManager>.Instance.Dailies[i].IsCompleted())
 			{
                 // CurrentDaily is set before posting because the score, point and leaderboard id
                 // are read through it.
