@@ -161,6 +161,7 @@ public class DetectTrees : MonoBehaviour {
                     {
                         TreeData newTree =  MakeTreeTransparent(mainTreeObject);
                         listOfTrees.Add(newTree);
+                        listOfTreesBlockingTrajectory.Add(newTree);
                     }
                 }
 
