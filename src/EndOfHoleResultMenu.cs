@@ -545,7 +545,7 @@ public class EndOfHoleResultMenu : MonoBehaviour
 			opponentLeadingGO.SetActive(false);
 			FacebookShareButton.EndOfHole = true;
 		}
-		else if (_continueMode == ContinueMode.ProceedToPresentReward && num2 == 0 && UnityService<TransientDataManager>.Instance.IsRankedGame())
+		else if (_continueMode == ContinueMode.ProceedToPresentReward && num2 == 0 && !string.IsNullOrEmpty(opponentPlayerId) && UnityService<TransientDataManager>.Instance.IsRankedGame())
 		{
 			ProcessEndOfRankedMatch(false);
 			leadingGO.SetActive(false);

@@ -287,6 +287,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARankedFirstHoleLeftUnfinishedCostsOneRankBall()
+		{
+			// A competitive player with three balls starts a new ranked match: no match id yet,
+			// no opponent, and the hole ends without the ball sunk.
+			PlayerStats stats = UnityService<PersistentManager>.Instance.ProfilePlayerStats;
+			stats.RankLevel = 20;
+			stats.SetRankBallsCollected(3);
+			WWWPlayer.TurnBasedMatchCreationData creationData = new WWWPlayer.TurnBasedMatchCreationData();
+			creationData.IsRandomOpponent = true;
+			creationData.LevelsToPlay.Add(1);
+			UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.CustomData = creationData;
+			LevelInfo level = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber(1);
+			UnityService<TransientDataManager>.Instance.SetupLevel(level, TransientDataManager.GameMode.Versus);
+			UnityService<TransientDataManager>.Instance.CurrentVersusMode = TransientDataManager.VersusMode.Ranked;
+			Build<SimulationStats>();
+
+			Build<EndOfHoleResultMenu>(m =>
+			{
+				m.P1Avatar = Add<WebImageDisplay>(Child<Transform>(m.gameObject).gameObject);
+				m.P2Avatar = Add<WebImageDisplay>(Child<Transform>(m.gameObject).gameObject);
+				m.FbSharedButtons = Children<FacebookShareButton>(m.gameObject, 2);
+			});
+
+			Assert.Equal(20, stats.RankLevel);
+			Assert.Equal(2, stats.RankBallsCollected);
+		}
+
+		[Fact]
 		public void AQuickPullReleasedIsCancelledWithoutAShot()
 		{
 			Level(TerrainManager.GroundType.Tee);
