@@ -564,7 +564,7 @@ public class FacebookShareButton : MonoBehaviour
 			// Expects a body like {"data":[{"permission":"publish_actions","status":"granted"},
 			// ...]}; the loop stops at the first granted publish_actions entry.
 			Dictionary<string, object> permissions = Json.Deserialize(permissionsResult.Text) as Dictionary<string, object>;
-			if (permissions.ContainsKey("data")) 
+			if (permissions != null && permissions.ContainsKey("data")) 
 			{
 				List<object> permissionsList = permissions["data"] as List<object>;
 				if (permissionsList != null) 
