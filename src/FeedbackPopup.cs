@@ -73,7 +73,10 @@ public class FeedbackPopup : MonoBehaviour
     {
         // Start runs on first activation, so IsInit stays false until Init or Show has been called
         // once.
-        _genericFeedback.Init();
+        if (!_genericFeedback.IsInit)
+        {
+            _genericFeedback.Init();
+        }
     }
 
     /// <summary>
@@ -211,8 +214,12 @@ public class FeedbackPopup : MonoBehaviour
     {
         // Reattach on every Show, since the preferred UI camera can change between scenes.
         AttachToActiveUICam();
-        // Activating before setup lets Start run on the first Show before the popup is opened.
+        // Activating before setup, and initialising here when needed, so the popup is set up before it is opened.
         gameObject.SetActive(true);
+        if (!IsInit())
+        {
+            _genericFeedback.Init();
+        }
 
         switch (message.Type)
         {
@@ -320,9 +327,9 @@ public class FeedbackPopup : MonoBehaviour
 
         foreach (Camera cam in Camera.allCameras)
         {
-            // The first camera listed is always taken, whatever its layer or state. Later cameras
+            // A camera is taken only when it is active and on the UI layer. Later cameras
             // replace it only when they are active, on the UI layer and deeper.
-            if (ncam == null)
+            if (ncam == null && cam.gameObject.activeInHierarchy && cam.gameObject.layer == GameConst.kGameUILayerMask)
             {
                 ncam = cam;
             }
