@@ -489,7 +489,7 @@ public abstract class FollowCameraState : BaseCameraState
 		// Attach target, so the camera can be perfectly placed (removes the jitter)
 		CachedTransform.AttachToParent( _attachedTarget, true );
 		// Placing the camera as a child of the target lets it move exactly with the target.
-		CachedTransform.localPosition = _attachedTarget.localPosition + GetSnapFollowOffset( FollowOffset );
+		CachedTransform.localPosition = GetSnapFollowOffset( FollowOffset );
 	}
 
 	private void SetupSnapSmoothFollow()
