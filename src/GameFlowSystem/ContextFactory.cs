@@ -53,15 +53,14 @@ namespace GameFlowSystem
     protected abstract Context CreateContext(uint aContextUid);
 
     /// <summary>
-    /// Creates every registered context without checking the map. Calling it after GetContext has
-    /// created one fails, because the new context replaces nothing and AddContext rejects nothing,
-    /// so instead the earlier instance is overwritten.
+    /// Creates every registered context that wasn't already created. Contexts created earlier by
+    /// GetContext are kept.
     /// </summary>
     public TaskHandle CreateAllContexts()
     {
       foreach (uint lContextUid in mContextUidList)
       {
-        AddContext(lContextUid, CreateContext(lContextUid));
+        CreateContextIfNecessary(lContextUid);
       }
 
       return mContextGroup.Domain.DoneTaskHandle;
