@@ -340,6 +340,7 @@ public class GearUpMenu : BaseMenu
 
 	void OnDestroy()
 	{
+        UnityService<LevelDownloader>.Instance.OnDownloadCompleted -= OnDownloadCompleted;
         ClubSetPrefab = null;
 		BallPrefab = null;
 		StandardClubSetPrefab = null;
