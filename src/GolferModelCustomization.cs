@@ -333,11 +333,15 @@ public class GolferModelCustomization : MonoBehaviour
 						materials[index].mainTexture = texture;
 					}
 					// a hat/hair mesh
-					else if ( customize.MeshType == MeshType.Hat )
+					else if ( customize.MeshType == MeshType.Hat && _hat != null )
 					{
-						// Only the root MeshRenderer is looked up here, unlike the local path,
-						// which also searches the children.
+						// The root MeshRenderer is looked up first, then the children, as on the
+						// local path.
 						MeshRenderer meshRenderer = _hat.GetComponent<MeshRenderer>();
+						if ( meshRenderer == null )
+						{
+							meshRenderer = _hat.GetComponentInChildren<MeshRenderer>();
+						}
 						Material[] hatMaterials = meshRenderer.materials;
 						if ( _hatTexture != null )
 						{
@@ -462,6 +466,10 @@ public class GolferModelCustomization : MonoBehaviour
 				if ( assetInfo.Asset == null || customize == null )
 				{
 					--_loadingBundleItemCount;
+					if ( customize != null && customize.HatItem != null )
+					{
+						_loadingBundleItemCount -= GetHatTextureCountToLoad( customize.HatItem );
+					}
 					LoadingBundleItemCountChanged( _loadingBundleItemCount );
 					return;
 				}
@@ -502,10 +510,14 @@ public class GolferModelCustomization : MonoBehaviour
 
 	void OnLoadPrefabBundleFailed( BundleInfo bundleInfo, BundleInfo.ErrorCode errorCode, string errorMsg, object customData )
 	{
-		--_loadingBundleItemCount;
-		LoadingBundleItemCountChanged( _loadingBundleItemCount );
-
 		CustomizeManager.BundleItemCustomData customize = customData as CustomizeManager.BundleItemCustomData;
+
+		--_loadingBundleItemCount;
+		if ( customize != null && customize.HatItem != null )
+		{
+			_loadingBundleItemCount -= GetHatTextureCountToLoad( customize.HatItem );
+		}
+		LoadingBundleItemCountChanged( _loadingBundleItemCount );
 	}
 
 	/// <summary>
