@@ -127,6 +127,7 @@ public class HUDController : AbstractMenu<HUDController>
 	private UISlicedSprite _shotMarkerArrow;
 	private float _shotMarkerCursorScale;
 	private Vector3 _ballBaseScreenPos;
+	private float? _goldSpriteBaseX;
 	private UILabel _chipPuttButtonLabel;
 	private UIButtonMessage _chipPuttButtonMessage;
 	private Transform _chipPuttButtonCachedTransform;
@@ -972,10 +973,14 @@ public class HUDController : AbstractMenu<HUDController>
 				this.VersusPrize.gameObject.SetActive(true);
 				this.PrizeLabel.text = winReward.AddCommaBetweenThousand();
 				// The gold icon is shifted left by half of the label's width beyond its own x, to
-				// keep the icon and the number grouped. The shift is relative to the current
-				// position, so it adds up each time this branch runs.
+				// keep the icon and the number grouped. The shift is taken from the icon's original
+				// position, so it does not add up when this branch runs again.
 				float prizeOffset = (StringUtils.GetLabelSizeX(this.PrizeLabel) - this.PrizeLabel.transform.localPosition.x) / 2f;
-				this.GoldSprite.localPosition = new Vector3(this.GoldSprite.localPosition.x - prizeOffset, this.GoldSprite.localPosition.y, this.GoldSprite.localPosition.z);
+				if (!this._goldSpriteBaseX.HasValue)
+				{
+					this._goldSpriteBaseX = this.GoldSprite.localPosition.x;
+				}
+				this.GoldSprite.localPosition = new Vector3(this._goldSpriteBaseX.Value - prizeOffset, this.GoldSprite.localPosition.y, this.GoldSprite.localPosition.z);
 			}
 		}
 		else
@@ -1331,9 +1336,9 @@ public class HUDController : AbstractMenu<HUDController>
 		{
 			HOTween.To(this.HandIndicator, this.IndicatorFadeOutTime, new TweenParms().Prop("alpha", 0f));
 			this.TextureScrollerScript.gameObject.SetActive(false);
-			// CancelInvoke with no arguments also cancels any other pending Invoke on this
-			// component, including a scheduled ChipPuttFadeIn.
-			base.CancelInvoke();
+			// Only the scroller animation is cancelled, so other pending Invokes on this
+			// component, such as a scheduled ChipPuttFadeIn, still run.
+			base.CancelInvoke("Indicator3dAnimation");
 		}
 	}
 	public void Indicator3dAnimation()
