@@ -90,6 +90,10 @@ public class LeaderboardConvertor
 			// Display that it's too much
 			points = 999999;
 		}
+		if (points < 0)
+		{
+			points = 0;
+		}
 
 		try
 		{
