@@ -426,9 +426,9 @@ public abstract class LeaderboardWidgetBase<T> : MonoBehaviour where T : ShortLe
 	
 	        // The gap to the last shown value is divided by the average value step over the
 	        // unshown entries; for example, (1000 - 400) / (1000 / (10 - 3)) = 600 / 142 = 4,
-	        // clamped afterwards. A zero divisor throws, for example when lastTopEntryValue is
+	        // clamped afterwards. The step is kept at least one, for example when lastTopEntryValue is
 	        // smaller than the unshown count.
-	        myCalculatedRank = (lastTopEntryValue - myValue) / (lastTopEntryValue / (lbCount - (_playerSlots.Count - 1)));
+	        myCalculatedRank = (lastTopEntryValue - myValue) / Mathf.Max(1, lastTopEntryValue / (lbCount - (_playerSlots.Count - 1)));
 	        _mySlot.rank = Mathf.Clamp(myCalculatedRank, lastTopRank, lbCount);
 		}
         else
@@ -438,8 +438,8 @@ public abstract class LeaderboardWidgetBase<T> : MonoBehaviour where T : ShortLe
 	}
 	
 	/// <summary>
-	/// A positive result means slot1 ranks below slot2: a lower score, or more points on an equal
-	/// score, ranks lower.
+	/// A positive result means slot1 ranks above slot2: a lower score, or more points on an equal
+	/// score, ranks higher.
 	/// </summary>
 	protected virtual int ComparePlayerSlotValues(LeaderboardPlayerSlot slot1, LeaderboardPlayerSlot slot2)
 	{
@@ -468,8 +468,8 @@ public abstract class LeaderboardWidgetBase<T> : MonoBehaviour where T : ShortLe
 	}
 	
 	/// <summary>
-	/// Sorting comparer that matches ComparePlayerSlotValues: a higher score comes first, and on an
-	/// equal score fewer points come first, so it sorts from best rank down.
+	/// Sorting comparer that matches ComparePlayerSlotValues: a lower score comes first, and on an
+	/// equal score more points come first, so it sorts from best rank down.
 	/// </summary>
 	protected virtual int PlayerSlotComparer(LeaderboardPlayerSlot x, LeaderboardPlayerSlot y)
 	{
