@@ -21,8 +21,8 @@ public class LeaderboardWidgetDaily : LeaderboardWidgetBase<ShortLeaderboardDisp
 	private bool _isLeagueLeaderboard;
 	private bool _isWeeklyLeaderboard;
     /// <summary>
-    /// Counts requests since setup, so the weekly board can tell its first response (replace) from
-    /// later ones (append).
+    /// Counts online requests since setup, so the weekly board can tell its first response
+    /// (replace) from later ones (append).
     /// </summary>
     private int _requestCount;
 
@@ -47,10 +47,10 @@ public class LeaderboardWidgetDaily : LeaderboardWidgetBase<ShortLeaderboardDisp
 	 */
 	protected override void SendLeaderboardRequest()
 	{
-		// Counted before the offline check, so an offline call still moves the count past 1.
-		++_requestCount;
+		// Only requests sent online are counted, so an offline call leaves the next response first.
 		if (WWWStashboard.IsConnectedToServer)
 		{
+			++_requestCount;
 			FetchDailyLeaderboard();
 		}
 		else
