@@ -525,14 +525,14 @@ public class LevelDownloader : BaseDownloader<LevelDownloader>
     //------------------------------------------------------------------------------------
     private bool IsAllBundlesExistInDictionary()
     {
-        // Starts false and ORs each result, so this returns true as soon as any single bundle is
-        // in the dictionary and false for an empty list.
-        bool result = false;
+        // Starts true and ANDs each result, so this returns false as soon as any single bundle is
+        // missing from the dictionary and true for an empty list.
+        bool result = true;
         for (int level = 0; level < _allBundleIdList.Count; ++level)
         {
             for (int bundle = 0; bundle < _allBundleIdList[level].Count; ++bundle)
             {
-                result |= IsExistInDictionary(_allBundleIdList[level][bundle]);
+                result &= IsExistInDictionary(_allBundleIdList[level][bundle]);
             }
         }
         return result;
