@@ -415,9 +415,9 @@ public class LevelManager : ManagerSingleton<LevelManager>
 			// LONG TEE MARKER
 			ManagerSingleton<LongTee>.Instance.UpdateTransfoToMarker();
 		
-			// Tee yaw is reflected only when the level info says mirror. For example, 30° becomes
+			// Tee yaw is reflected whenever the level geometry is mirrored. For example, 30° becomes
 			// 330°.
-			if(UnityService<TransientDataManager>.Instance.CurrentLevelInfo.IsMirror == true)
+			if(isMirror == true)
 			{
 				Vector3 shortTeeRot = ManagerSingleton<ShortTee>.Instance.transform.eulerAngles;
 				shortTeeRot.y = 360 - shortTeeRot.y;
@@ -430,14 +430,7 @@ public class LevelManager : ManagerSingleton<LevelManager>
 		}
 
 		// AmbianceManager Final Setup
-		if (UnityService<TransientDataManager>.Instance.CurrentLevelInfo == null)
-		{
-			FinalizeHoleAmbiance(DebugIsMirror);
-		}
-		else
-		{
-			FinalizeHoleAmbiance(UnityService<TransientDataManager>.Instance.CurrentLevelInfo.IsMirror);
-		}
+		FinalizeHoleAmbiance(isMirror);
 	}
 
 	/// <summary>
