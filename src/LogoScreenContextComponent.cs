@@ -189,8 +189,8 @@ public class LogoScreenContextComponent : ContextComponent
 
     void UpdateDetectDeviceGen()
     {
-        // While the popup is open this returns at once. The uid is never cleared, so after its
-        // callback the state has already moved on.
+        // While the popup is open this returns at once. Its callback clears the uid and moves the
+        // state on.
         if(!string.IsNullOrEmpty(_notOptimizedPopupUid))
             return;
         LogLoadingStep(LoadingStatistics.LoadingSteps.L40_DetectDeviceGeneration);
@@ -207,6 +207,7 @@ public class LogoScreenContextComponent : ContextComponent
 
     void NotOptimizedDecivePopupCallback(int buttonIndex, string buttonText)
     {
+        _notOptimizedPopupUid = null;
         GoToNextRunState(); 
     }
 

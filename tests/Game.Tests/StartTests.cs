@@ -47,5 +47,41 @@ namespace Game.Tests
 
             Assert.Equal(GameFlowContextGroup.ContextID.Main, _game.Boot());
         }
+
+        [Fact]
+        public void OnADeviceTheGameIsNotOptimizedForTheWarningIsAnsweredAtEachBootAndTheRebootEndsToo()
+        {
+            // The device's graphics are among those the game is not optimized for.
+            Action notOptimizedDevice = () =>
+            {
+                if (DeviceConfig.Instance.IsLoaded() && !DeviceConfig.Instance.IsNotOptimizedDevice())
+                {
+                    DeviceConfig.Instance.Config.NotOptimizedDevices.Add(SystemInfo.graphicsDeviceVersion);
+                }
+            };
+            // A returning player's boot, which ends in the main menu.
+            _game.Boot(notOptimizedDevice);
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+            UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasSeenGenderSelectionMenu();
+            SaveFrames();
+            Assert.Equal(GameFlowContextGroup.ContextID.Main, _game.Boot(notOptimizedDevice));
+
+            // The reboot returns to the logo screen, which warns again; its OK goes on as before.
+            GameFlowService flow = UnityService<GameFlowService>.Instance;
+            GameFlowContextGroup.Reboot();
+            TestServer.RunUntil(() => flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID) == GameFlowContextGroup.ContextID.Boot);
+            bool warned = false;
+            TestServer.RunUntil(() =>
+            {
+                if (MessagePopup.IsActivated)
+                {
+                    warned = true;
+                    MessagePopup.Instance.OnMiddleButtonClick();
+                }
+                return LogInManager.Instance.IsDone && flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID) != GameFlowContextGroup.ContextID.Boot;
+            });
+            Assert.True(warned);
+            Assert.Equal(GameFlowContextGroup.ContextID.Main, flow.GetCurrentContext(GameFlowContextGroup.kContextGroupID));
+        }
     }
 }
