@@ -23,6 +23,11 @@ public class MenuSound
         {
             this.RegisterUIComponent<UIButtonMessage>(go);
             this.RegisterUIComponent<UIButton>(go);
+
+            // The root is added once, after both component types have been handled. When a later
+            // call checks it, IsAlreadyRegistered makes the whole call do nothing, even for buttons added after it.
+            if (!IsAlreadyRegistered(go))
+                _registeredGO.Add(go);
         }
     }
 
@@ -47,9 +52,7 @@ public class MenuSound
 
             _registeredGO.Add(component.gameObject);
         }
-        // The root is added once for each component type. When a later call checks it,
-        // IsAlreadyRegistered makes the whole call do nothing, even for buttons added after it.
-        _registeredGO.Add(go);
+        // The root itself is recorded by RegisterDefaultSound once both component types are handled.
     }
 
 
