@@ -86,9 +86,10 @@ public class MessageListener : IMessageListener
 
 	public void UnRegisterMessage(string message)
 	{
-		// Leaves this listener's callback table untouched. Registering the same message again
-		// appends the callback, so the earlier one also fires.
+		// Also drops this listener's callbacks for the message, so registering it again starts
+		// with only the new callback.
 		UnityService<MessageManager>.Instance.RemoveListener(this, message);
+		_messagesCallbacksDictionary.Remove(Message.GetMessageHash(message));
 	}
 
 	public void UnRegisterAllMessages()
@@ -171,7 +172,7 @@ public class PooledGameObjectMessageListener : PooledGameObject
 
 	public void UnRegisterMessage(string message)
 	{
-		UnityService<MessageManager>.Instance.RemoveListener(_messageListener, message);
+		_messageListener.UnRegisterMessage(message);
 	}
 
 	public void UnRegisterAllMessages()
