@@ -64,11 +64,14 @@ namespace MiviDex.Game.PushNotifications {
                     string tokenString = ConvertToken(deviceToken);
                     // IsSubscribing is set before the request is built. If
                     // CreateSubscriptionRequest returns null, no handler is attached to clear it,
-                    // so later Subscribe calls do nothing until Resubscribe or another reset path.
+                    // so it is cleared here.
                     IsSubscribing = true;
                     IRESTRequest request = CreateSubscriptionRequest(tokenString);
                     if (request != null) {
                         UnityService<RESTService>.Instance.Commit(request);
+                    }
+                    else {
+                        IsSubscribing = false;
                     }
                 }
                 else {
