@@ -185,7 +185,7 @@ public class PNPayloadDispatcher : MenuBadgeManager.PayloadDispatcher
       int new_compare = CompareVersion(key_value_pair.Key, current_version);
       if (new_compare >= 0)
       {
-        if (new_compare < min_compare || min_compare == -1)
+        if (min_compare == -1 || CompareVersion(key_value_pair.Key, chosen_key) < 0)
         {
           min_compare = new_compare;
           chosen_key = key_value_pair.Key;
@@ -207,7 +207,7 @@ public class PNPayloadDispatcher : MenuBadgeManager.PayloadDispatcher
       int new_compare = CompareVersion(key_value_pair.Key, current_version);
       if (new_compare <= 0)
       {
-        if (new_compare < max_compare || max_compare == 1)
+        if (max_compare == 1 || CompareVersion(key_value_pair.Key, chosen_key) > 0)
         {
           max_compare = new_compare;
           chosen_key = key_value_pair.Key;
