@@ -154,7 +154,7 @@ public class ParallelBuffer<T>
     {
         lock (_processAccessLock)
         {
-            if (CanProcess)
+            if (CanProcess && PendingItemCount > 0)
             {
                 T item = Pop();
                 if (IsProcessing(item))
