@@ -797,7 +797,7 @@ public class PlayerScore : BaseProfileData
 			}
 			// Building resumes after the levels already present, so levels added to the objectives
 			// file since the last run get containers too.
-			int levelIndex = ObjectivesEarned.Count - 1;
+			int levelIndex = ObjectivesEarned.Count;
 			if(levelIndex < 0)
 				levelIndex = 0;
 
