@@ -744,6 +744,11 @@ public class PlayerStats : BaseProfileData
 		{
 			WWWPlayer.TurnBasedMatch match = UnityService<TurnBasedMatchManager>.Instance.GetMatch(matchId);
 
+			if (match == null && (gameResult == TurnBasedMatchManager.TurnBasedMatchWinning.Tied || gameResult == TurnBasedMatchManager.TurnBasedMatchWinning.Winning))
+			{
+				return rewardReceived;
+			}
+
 			bool giveReward = false;
 			bool isTie = false;
 
@@ -768,7 +773,7 @@ public class PlayerStats : BaseProfileData
 
 			if (giveReward)
 			{
-				// GetReward is called on the result of GetMatch with no null check. A tie pays
+				// A missing match returns earlier, before the reward is marked. A tie pays
 				// half using integer division, for example 75 becomes 37.
 				rewardReceived = match.GetReward(bonusFriendlyReward);
 
@@ -920,6 +925,10 @@ public class PlayerStats : BaseProfileData
 		EquippedClubName = name;
 		// The name must exist in the club config, because the returned index goes straight into
 		// ClubLevels. An equipped item that is not bought gets level -1.
+		while (ClubLevels.Count < ConfigPattern<ClubConfig, UnityClubConfig>.Instance.Config.ClubStatList.Count)
+		{
+			ClubLevels.Add(-1);
+		}
 		EquippedClubLevel = ClubLevels[ConfigPattern<ClubConfig, UnityClubConfig>.Instance.GetClubStatsIndex(name)];
 		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
@@ -969,6 +978,10 @@ public class PlayerStats : BaseProfileData
 	public void SetEquippedBallName(string name)
 	{
 		EquippedBallName = name;
+		while (BallLevels.Count < ConfigPattern<BallConfig, UnityBallConfig>.Instance.Config.BallStatList.Count)
+		{
+			BallLevels.Add(-1);
+		}
 		EquippedBallLevel = BallLevels[ConfigPattern<BallConfig, UnityBallConfig>.Instance.GetBallStatsIndex(name)];
 		UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerStats);
 	}
