@@ -150,10 +150,9 @@ public class RESTRequestProgress {
             _detail = detail;
             this.NotifyOnChanged(change);
 
-            // Completed/failed fire only when the state alone changes. Going from Waiting/None to
-            // Error/Invalid changes both and raises no OnFailed, and the first Set never raises
-            // it.
-            if (change == Changes.State) {
+            // Completed/failed fire whenever the state itself changes, whether or not the detail
+            // changes with it.
+            if (_previousProgress.State != state) {
                 switch (state) {
                     case RESTRequestProgress.States.Failed:
                     case RESTRequestProgress.States.Error:

@@ -363,8 +363,6 @@ internal class RESTRequestSender : IRESTRequestSender {
                 detail = this.WebExceptionStatusToDetails(task.Exception.Status);
             }
 
-            // Error set straight from Progressing with detail None changes both values, so
-            // progress OnFailed does not fire; listeners need OnChanged or ProcessResponse.
             restRequest.Progress.Set(RESTRequestProgress.States.Error, detail);
 
             this.NotifyRequestFailure(restRequest, null, RequestErrorCode.FatalError);
