@@ -271,10 +271,18 @@ internal class RESTRequestSender : IRESTRequestSender {
                 httpRequest.ContentType = "application/json; charset=utf-8";
 
                 // GetRequestStream runs on the calling thread and may block while connecting.
-                using (StreamWriter streamWriter = new StreamWriter(httpRequest.GetRequestStream())) {
-                    string json = MiniJSON.Json.Serialize(dataValues);
-                    streamWriter.Write(json);
-                    streamWriter.Flush();
+                try {
+                    using (StreamWriter streamWriter = new StreamWriter(httpRequest.GetRequestStream())) {
+                        string json = MiniJSON.Json.Serialize(dataValues);
+                        streamWriter.Write(json);
+                        streamWriter.Flush();
+                    }
+                } catch (Exception exception) {
+                    RESTLogger.Out.Exception(exception);
+                    WebException webException = exception as WebException;
+                    restRequest.Progress.Set(RESTRequestProgress.States.Error, webException != null ? this.WebExceptionStatusToDetails(webException.Status) : RESTRequestProgress.Details.UnexpectedException);
+                    this.NotifyRequestFailure(restRequest, null, RequestErrorCode.FatalError);
+                    yield break;
                 }
             }
         }
@@ -375,28 +383,30 @@ internal class RESTRequestSender : IRESTRequestSender {
         // Set before the body is read, so listeners see Receiving for the read.
         restRequest.Progress.Set(RESTRequestProgress.States.Progressing, RESTRequestProgress.Details.Receiving);
 
-        if (success) {
-            // Reads the body and raises OnSuccess or OnFailure, even on success, since 4xx/5xx
-            // codes not listed in GetErrorCode count as OK.
-            this.HandleResponse(restRequest, httpResponse);
-            restRequest.Progress.Set(RESTRequestProgress.States.Completed, RESTRequestProgress.Details.Done);
-        } else {
-            if (task.Exception != null) {
-                RESTLogger.Out.Error("An exception has occurred while getting data! :" + task.Exception.Message);
-                RESTLogger.Out.Exception(task.Exception);
-
-                // HTTP error responses still have their body read, so the server's error message
-                // reaches ResponseBody.
+        try {
+            if (success) {
+                // Reads the body and raises OnSuccess or OnFailure, even on success, since 4xx/5xx
+                // codes not listed in GetErrorCode count as OK.
                 this.HandleResponse(restRequest, httpResponse);
-                restRequest.Progress.Set(RESTRequestProgress.States.Failed, this.WebExceptionStatusToDetails(task.Exception.Status));
+                restRequest.Progress.Set(RESTRequestProgress.States.Completed, RESTRequestProgress.Details.Done);
             } else {
-                RESTLogger.Out.Error("An unknown error has occurred while getting data from task!");
-                restRequest.Progress.Set(RESTRequestProgress.States.Failed, RESTRequestProgress.Details.Unknown);
-            }
-        }
+                if (task.Exception != null) {
+                    RESTLogger.Out.Error("An exception has occurred while getting data! :" + task.Exception.Message);
+                    RESTLogger.Out.Exception(task.Exception);
 
-        _taskBuffer.Resolve(task);
-        this.ProcessNextTask();
+                    // HTTP error responses still have their body read, so the server's error message
+                    // reaches ResponseBody.
+                    this.HandleResponse(restRequest, httpResponse);
+                    restRequest.Progress.Set(RESTRequestProgress.States.Failed, this.WebExceptionStatusToDetails(task.Exception.Status));
+                } else {
+                    RESTLogger.Out.Error("An unknown error has occurred while getting data from task!");
+                    restRequest.Progress.Set(RESTRequestProgress.States.Failed, RESTRequestProgress.Details.Unknown);
+                }
+            }
+        } finally {
+            _taskBuffer.Resolve(task);
+            this.ProcessNextTask();
+        }
     }
     #endregion
 
@@ -477,7 +487,7 @@ internal class RESTRequestSender : IRESTRequestSender {
     }
 
     /// <summary>
-    /// Status codes not listed count as success, including 400, 401, 403 and 301.
+    /// Status codes not listed count as success, including 301.
     /// </summary>
     private RequestErrorCode GetErrorCode(HttpStatusCode code) {
         switch (code) {
@@ -492,6 +502,10 @@ internal class RESTRequestSender : IRESTRequestSender {
             case HttpStatusCode.NotFound://404
                 return RequestErrorCode.NotFound;
 
+            case HttpStatusCode.BadRequest:// 400
+            case HttpStatusCode.Unauthorized:// 401
+            case HttpStatusCode.Forbidden:// 403
+            case HttpStatusCode.MethodNotAllowed:// 405
             case HttpStatusCode.LengthRequired:// 411
             case HttpStatusCode.PreconditionFailed:// 412
             case HttpStatusCode.RequestEntityTooLarge:// 413
@@ -534,11 +548,15 @@ internal class RESTRequestSender : IRESTRequestSender {
 
         // Reads the response with the StreamReader's default encoding, not the charset the
         // response gives.
-        string responseFromServer = reader.ReadToEnd();
+        string responseFromServer;
 
-        reader.Close();
-        dataStream.Close();
-        response.Close();
+        try {
+            responseFromServer = reader.ReadToEnd();
+        } finally {
+            reader.Close();
+            dataStream.Close();
+            response.Close();
+        }
 
         if (responseFromServer == null) {
             return string.Empty;
