@@ -82,6 +82,8 @@ public class ServerDataContainer
     private void OnMatchDataReceived(WWWPlayer.TurnBasedMatchGameDataContainer _requestTurnBasedMatchDataContainer, string matchID)
     {
         var item = UnityService<TurnBasedMatchManager>.Instance.TurnBasedMatches.Find(t => t.Id == matchID);
+        if (item == null)
+            return;
         List<int> levelsForMatch = UnityService<TurnBasedMatchManager>.Instance.GetLevelsForMatch(ConfigPattern<VersusGameDataSettings, VersusGameSettings>.Instance.GetHoleSettingsForGameType(item.GameTypeId));
 
         ResponseData responseData = new ResponseData();
