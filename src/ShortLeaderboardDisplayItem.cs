@@ -39,6 +39,8 @@ public class ShortLeaderboardDisplayItem : ShortLeaderboardDisplayItemBase
 	/// </summary>
 	public override void DisplayScore(LeaderboardPlayerSlot slot)
 	{
+		Score.gameObject.SetActive(true);
+		Points.gameObject.SetActive(true);
 		if (slot.value1 != null)
 		{
 			// Score is over par, add "+" char before number
