@@ -93,7 +93,7 @@ public abstract class ShortLeaderboardDisplayItemBase : MonoBehaviour
 		// Without an avatar url the whole picture container is hidden.
 		if (!String.IsNullOrEmpty(slot.avatarURI))
 		{
-			gameObject.SetActive(true);
+			PictureContainer.gameObject.SetActive(true);
 			Image.LoadImageFromUrl(null, slot.avatarURI);
 		}
 		else
@@ -143,12 +143,13 @@ public abstract class ShortLeaderboardDisplayItemBase : MonoBehaviour
 		{
 			// Display mark instead of rank
 			Mark.SetActive(true);
-			// The rank label is hidden here but never shown again in this method.
+			// The rank label is hidden here and shown again for non-appended slots.
 			Rank.gameObject.SetActive(false);
 		}
 		else
 		{
 			Mark.SetActive(false);
+			Rank.gameObject.SetActive(true);
 		}
 	}
 
