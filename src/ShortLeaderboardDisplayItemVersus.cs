@@ -27,11 +27,13 @@ public class ShortLeaderboardDisplayItemVersus : ShortLeaderboardDisplayItemBase
 	public override void DisplayPlayerNotStarted()
 	{
 		base.DisplayPlayerNotStarted();
+		VersusReward.gameObject.SetActive(true);
 		VersusReward.text = "-";
 	}
 	
 	public override void DisplayScore(LeaderboardPlayerSlot slot)
 	{
+		VersusReward.gameObject.SetActive(true);
 		if (slot.value1 != null)
 		{
 			// Reward with thousands separators; a null value shows as "-".
