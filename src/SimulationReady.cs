@@ -9,10 +9,7 @@ public class SimulationReady : MonoBehaviour, ISimulationCallback {
 	
 	public void OnDestroy()
 	{
-		if (ManagerSingleton<SimulationManager>.Instance != null)
-		{
-			SimulationManager.OnReady -= OnSimulationReady;
-		}
+		SimulationManager.OnReady -= OnSimulationReady;
 	}
 	
 	public void Restart() {
