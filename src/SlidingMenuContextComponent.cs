@@ -64,8 +64,8 @@ public class SlidingMenuContextComponent : BaseSlidingMenuContextComponent
                 if (allGameObjects[i].name == "MovingCamera")
                     movingCamera = allGameObjects[i].camera;
 
-            // The warning does not stop execution, so the GetComponents call below still runs when
-            // no camera was found.
+            // The warning does not stop execution; when no camera was found, no tweeners are
+            // searched.
             if (movingCamera == null)
             {
                 Error.AddWarning("Services",
@@ -73,7 +73,7 @@ public class SlidingMenuContextComponent : BaseSlidingMenuContextComponent
                                  Error.Severity.Warning);
             }
 
-            UITweener[] tweeners = movingCamera.GetComponents<UITweener>();
+            UITweener[] tweeners = movingCamera != null ? movingCamera.GetComponents<UITweener>() : new UITweener[0];
             foreach (UITweener curTweener in tweeners)
             {
                 // 1567 picks the enter tweener and 1568 picks the exit tweener. If several
@@ -99,7 +99,8 @@ public class SlidingMenuContextComponent : BaseSlidingMenuContextComponent
             }
 
             // Activate the tweener by enter the sliding menu.
-            _enterTweener.Play(true);
+            if (_enterTweener != null)
+                _enterTweener.Play(true);
             MenuSoundHelper.PlaySlideSFX();
         }
     }
