@@ -51,7 +51,7 @@ public class SmartTipsDataSettings : DownloadableConfig<SmartTipsDataSettings, S
 
 	/// <summary>
 	/// Collects the tip types whose star range holds starCount, then picks one matching tip at
-	/// random. An empty result makes Random.Range return 0 and the indexing throw.
+	/// random. An empty result returns null.
 	/// </summary>
 	public SmartTipsData GetSmartTipsData(int starCount, int currentCourseIndex)
 	{
@@ -80,6 +80,9 @@ public class SmartTipsDataSettings : DownloadableConfig<SmartTipsDataSettings, S
 				i--;
 			}
 		}
+
+		if (_currentTipsToDisplay.Count == 0)
+			return null;
 
 		int randomIndex = UnityEngine.Random.Range(0, _currentTipsToDisplay.Count);
 		
