@@ -33,6 +33,7 @@ public class StateResolveConflictsOnStart : State<LogInStateMachine, LogInManage
 	
 	public override void Out ()
 	{
+        UnityService<PersistentManager>.Instance.Profile.OnRequestInputOnlineOrLocal -= RequestInputOnlineOrLocal;
 	}
 
     private void RequestInputOnlineOrLocal(System.Action<bool> callback)
