@@ -102,6 +102,7 @@ public class TerrainBuilder : MonoBehaviour
     {
         // Source triangles coloured exactly kCollisionColor join this group, so they are not
         // rendered and enter the collider twice.
+        _meshes.Clear();
         _meshes[kCollisionColor] = new MeshHelper(kCollisionColor);
 
         var tris = MeshToBuild.triangles;
