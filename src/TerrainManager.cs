@@ -860,6 +860,7 @@ public class TerrainManager : MonoBehaviour
 
 			hitGroundInfo.groundType	 = GroundType.OutOfBound;
 			hitGroundInfo.groundDetail = GroundDetail.UnavailableZone;
+			hit.distance = Mathf.Infinity;
 
 			return hit;
 		}
@@ -1072,7 +1073,7 @@ public class TerrainManager : MonoBehaviour
 		GroundTypeInfo	hitGroundInfo;
 		hit = DetectDownwardCollision(null, null, rayPos, out hitGroundInfo);
 
-		if (IsValidGroundType(hitGroundInfo.groundType))
+		if (IsValidGroundType(hitGroundInfo.groundType) && hit.collider != null)
 		{
 			hitGroundType = hitGroundInfo.groundType;
 			return hit.point;
@@ -1086,7 +1087,7 @@ public class TerrainManager : MonoBehaviour
 		GroundTypeInfo	hitGroundType;
 		RaycastHit hit = DetectDownwardCollision(null, null, rayPos, out hitGroundType);
 
-		if (IsValidGroundType(hitGroundType.groundType))
+		if (IsValidGroundType(hitGroundType.groundType) && hit.collider != null)
 		{
 			return hit.normal;
 		}
