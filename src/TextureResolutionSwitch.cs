@@ -30,9 +30,9 @@ public class TextureResolutionSwitch : MonoBehaviour
 
             bool isHDDevice = DeviceInfo.IsHD();
             string textureName = _textureName +(isHDDevice ? "_HD" : "_SD");
-            // Loads only when the current texture name differs, so a texture already right is
-            // kept.
-            if (!textureName.Equals(_uiTexture.mainTexture.name))
+            // Loads only when no texture is set or the current texture name differs, so a texture
+            // already right is kept.
+            if (_uiTexture.mainTexture == null || !textureName.Equals(_uiTexture.mainTexture.name))
             {
                 // Load the proper resolution asset
                 Texture2D newTexture = Resources.Load("GUI/Texture/" + textureName, typeof(Texture2D)) as Texture2D;
