@@ -807,7 +807,7 @@ public class TickerController
         public override string ToString()
         {
             // Seven comma-separated fields with the status as an int; Deserialize reads the same
-            // order. No field may contain a comma, or the fields shift.
+            // order. Only the opponent name may contain a comma; Deserialize takes it from the middle.
             return string.Format("{0},{1},{2},{3},{4},{5},{6}", matchID, score, fromParForLevel, points, opponentName, (int)matchStatus, isMultipleHoles.ToString());
         }
 
@@ -819,9 +819,9 @@ public class TickerController
             score = split[1];
             fromParForLevel = split[2];
             points = int.Parse(split[3]);
-            opponentName = split[4];
-            matchStatus = (TurnBasedMatchManager.MatchState)int.Parse(split[5]);
-            isMultipleHoles = bool.Parse(split[6]);
+            opponentName = string.Join(",", split, 4, split.Length - 6);
+            matchStatus = (TurnBasedMatchManager.MatchState)int.Parse(split[split.Length - 2]);
+            isMultipleHoles = bool.Parse(split[split.Length - 1]);
         }
     }
 
@@ -846,7 +846,7 @@ public class TickerController
         {
             string gFact = string.Empty;
 
-            Debug.Log(UnityService<DailyManager>.Instance.Dailies.Count);
+            Debug.Log(UnityService<DailyManager>.Instance.Dailies != null ? UnityService<DailyManager>.Instance.Dailies.Count : 0);
             if (UnityService<DailyManager>.Instance.Dailies != null && UnityService<DailyManager>.Instance.Dailies.Count > 0)
             {
                 if (UnityService<DailyManager>.Instance.LastCompletedDaily == null)
