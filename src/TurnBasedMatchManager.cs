@@ -378,7 +378,7 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 			UnityService<WWWManager>.Instance.Commit( request );
 		}
 
-		if ( _legacyMatchesCount == 0 && _isActiveLegacyMatchesFetched && _isAutoMatchingLegacyMatchesFetched )
+		if ( _legacyMatchesCount == _legacyMatchesRemovedCount && _isActiveLegacyMatchesFetched && _isAutoMatchingLegacyMatchesFetched )
 		{
 			OnLegacyMatchRemoved( _legacyMatchesRemovedCount );
 		}
@@ -395,6 +395,8 @@ public class TurnBasedMatchManager : UnityService<TurnBasedMatchManager>
 	private void GetActiveGhostMatchesCompleted( RequestResult result, OVOGetMatchesRequest request )
 	{
 		_processingGhostMatches = true;
+		_ghostMatchesLastRetrieval = 0f;
+		_ghostMatchesTotalRefund = 0;
 		if ( result == RequestResult.Succeeded && request.RequestTurnBasedMatches.Content != null )
 		{
 			SetMatchList( request.RequestTurnBasedMatches );
