@@ -214,6 +214,7 @@ public class UIInfinitelyScrollingGridElement : MonoBehaviour
     private void LoadCourseTextureFromBundle(int mapNumber, string courseTextureName, bool updateIfAvailable)
     {
         UnloadCourseTexture();
+        this._isUsingResourceTexture = false;
 
         // Only the newest request is kept; a bundle arriving for an older map number is ignored
         // and reported as failed.
