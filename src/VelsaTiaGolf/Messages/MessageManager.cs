@@ -175,9 +175,9 @@ namespace VelsaTiaGolf.Messages
 
         public void DispatchMessage(IMessage message)
         {
-            // A listener that unregisters while being dispatched changes this list and makes the
-            // foreach throw.
-            foreach (IMessageListener messageListener in _messageListenersList)
+            // A listener that unregisters while being dispatched changes this list, so a copy of it
+            // is iterated.
+            foreach (IMessageListener messageListener in _messageListenersList.ToArray())
             {
                 if (messageListener != null)
                 {
