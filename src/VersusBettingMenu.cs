@@ -608,6 +608,7 @@ public class VersusBettingMenu : BaseMenu
 		else if (!string.IsNullOrEmpty(this._currentMatchId) && matchId == this._currentMatchId)
 		{
 			this.VersusGameDetailsMenu.Init(matchId);
+			this.VersusGameDetailsMenu.VersusGameData.SetScorecardMatchInfo(UnityService<TurnBasedMatchManager>.Instance.GetMatch(matchId));
 		}
 	}
 	
@@ -1064,7 +1065,7 @@ public class VersusBettingMenu : BaseMenu
 		LevelInfo nextLevelInfo;
 		this.RetrieveNextLevelInfo(true, matchId, out nextLevelNumber, out nextLevelInfo);
 		
-		UnityService<TransientDataManager>.Instance.CurrentGameTypeId = this._currentGameTypeId;
+		UnityService<TransientDataManager>.Instance.CurrentGameTypeId = UnityService<TurnBasedMatchManager>.Instance.GetMatch(matchId).GameTypeId;
 		UnityService<TransientDataManager>.Instance.CurrentLevelInfo = new LevelInfo(nextLevelInfo);
 		UnityService<TransientDataManager>.Instance.CurrentCourseIndex = GameProgressionMapSettings.Instance.GetCourseIndexByLevelNumber(nextLevelInfo.LevelNumber);
 		UnityService<TransientDataManager>.Instance.CurrentCourseInfo = GameProgressionMapSettings.Instance.GetCourseInfoByCourseIndex(
