@@ -33,10 +33,19 @@ public class VideoShareButton : MonoBehaviour
         }
 
         ResetVideoCustomData();
+
+        Everyplay.WasClosed += WasClosed;
+        Everyplay.UploadDidStart += UploadDidStart;
+        Everyplay.UploadDidProgress += UploadDidProgress;
+        Everyplay.UploadDidComplete += UploadDidComplete;
     }
     
     private void OnDestroy()
     {
+        Everyplay.WasClosed -= WasClosed;
+        Everyplay.UploadDidStart -= UploadDidStart;
+        Everyplay.UploadDidProgress -= UploadDidProgress;
+        Everyplay.UploadDidComplete -= UploadDidComplete;
     }
 
     private void ResetVideoCustomData()

@@ -1,4 +1,5 @@
 // Stand-in for the Everyplay SDK's video recorder (Everyplay): there is no recorder on this machine, so recording is not supported and nothing is ever recorded to share or play.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +10,15 @@ using UnityEngine;
 public static class Everyplay
 {
     private static readonly Dictionary<string, object> _metadata = new Dictionary<string, object>();
+
+    /// <summary>Raised when the sharing view closes.</summary>
+    public static event Action WasClosed;
+    /// <summary>Raised when a video upload starts, with the video's id.</summary>
+    public static event Action<int> UploadDidStart;
+    /// <summary>Raised as a video upload goes on, with the video's id and the part sent.</summary>
+    public static event Action<int, float> UploadDidProgress;
+    /// <summary>Raised when a video upload ends, with the video's id.</summary>
+    public static event Action<int> UploadDidComplete;
 
     /// <summary>
     /// Whether this device can record video: not here, there is no recorder.
@@ -30,7 +40,8 @@ public static class Everyplay
     }
 
     /// <summary>
-    /// Opens the sharing view of the last recording; with no recording there is nothing to share.
+    /// Opens the sharing view of the last recording; with no recording there is nothing to share
+    /// or upload, so the view closes at once.
     /// </summary>
     public static void ShowSharingModal()
     {
@@ -40,6 +51,10 @@ public static class Everyplay
             pairs.Add(entry.Key + "=" + entry.Value);
         }
         Debug.Log("[Everyplay] no recording to share {" + string.Join(", ", pairs) + "}");
+        if (WasClosed != null)
+        {
+            WasClosed();
+        }
     }
 
     /// <summary>
