@@ -297,7 +297,7 @@ namespace WWWPlayer
                     return x.PlayerId == playerId;
                 });
 
-            if (position >= 0 && Data.Data.PlayerRankLevels.Count > 0)
+            if (position >= 0 && position < Data.Data.PlayerRankLevels.Count)
             {
                 return Data.Data.PlayerRankLevels[position];
             }
