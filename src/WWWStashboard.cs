@@ -64,8 +64,8 @@ public static class WWWStashboard
 	{
 		// Reads only the server status, not device reachability. It is NotReachable here when the
 		// internet check passes but the ping failed.
-		get {	return ServerCurrentStatus == ServerStatus.NotReachable ||
-												ServerCurrentStatus == ServerStatus.ServerNotAvailable; }
+		get {	return _serverCurrentStatus == ServerStatus.NotReachable ||
+												_serverCurrentStatus == ServerStatus.ServerNotAvailable; }
 	}
 
 	public static void DetectServerStatus()
