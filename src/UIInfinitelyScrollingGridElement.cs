@@ -247,9 +247,17 @@ public class UIInfinitelyScrollingGridElement : MonoBehaviour
                 OnImageLoadCompleted(true);
             }
         }
-        else if (OnImageLoadCompleted != null)
+        else
         {
-            OnImageLoadCompleted(false);
+            // A reply that isn't shown is unloaded, unless it is the bundle already shown.
+            if (bundleInfo != null && bundleInfo != _courseTextureBundleInfo)
+            {
+                bundleInfo.UnloadBundle(true);
+            }
+            if (OnImageLoadCompleted != null)
+            {
+                OnImageLoadCompleted(false);
+            }
         }
         // Cleared after any reply, so a late reply for the same map number counts as stale.
         _mapNumberRequested = -1;
