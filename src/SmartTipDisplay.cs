@@ -34,6 +34,12 @@ public class SmartTipDisplay : MonoBehaviour
     {
         int courseIndex = tour ? 2 : (club ? 1 : (society ? 0 : -1));
         SmartTipsData tip = ConfigPattern<SmartTipsDataSettings, SmartTipsSettings>.Instance.GetSmartTipsData(starCount, courseIndex);
+        // No tip matches the stars and courses: none is shown.
+        if (tip == null)
+        {
+            TipLabel.text = string.Empty;
+            return;
+        }
 
         TipLabel.text = Localization.instance.Get(tip.Id);
         TipTexture.transform.localScale = tip.IllustrationSize;

@@ -167,6 +167,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SmartTipForMoreStarsThanAnyRangeShowsNoTip()
+		{
+			SmartTipDisplay display = new GameObject("SmartTip").AddComponent<SmartTipDisplay>();
+			display.TipLabel = new GameObject("TipLabel").AddComponent<UILabel>();
+			display.TipTexture = new GameObject("TipTexture").AddComponent<UITexture>();
+
+			display.SetSmartTipFromLevel(28, true, true, true);
+			Engine.Run(1, 0.1f);
+
+			Assert.Equal(string.Empty, display.TipLabel.text);
+			Assert.False(display.IsCurrentSmartTipReady());
+		}
+
+		[Fact]
 		public void TextureScrollerWaitsItsDelayThenSlidesTheOffsetToTheTarget()
 		{
 			GameObject go = new GameObject("Scroller");
