@@ -219,6 +219,7 @@ public class TallyMenu : BaseMenu
 
     private void OnDestroy()
     {
+        UnityService<LevelDownloader>.Instance.OnDownloadCompleted -= OnDownloadCompleted;
         UnityService<ScoreManager>.Instance.ResetCurrentLevelScore();
         CourseTexture = null;
 
@@ -350,7 +351,7 @@ public class TallyMenu : BaseMenu
                         }
                         else
                         {
-                            // Handler is added per download and never removed in this class.
+                            // Handler is added per download and removed in OnDestroy.
                             UnityService<LevelDownloader>.Instance.OnDownloadCompleted += OnDownloadCompleted;
                             UnityService<LevelDownloader>.Instance.DownloadLevel(nextLevel);
                         }
