@@ -145,6 +145,7 @@ public class VersusMainMenu : BaseMenu
 		UnityService<TurnBasedMatchManager>.Instance.MatchScoresChanged -= OnMatchScoresChanged;
 		UnityService<TurnBasedMatchManager>.Instance.JoinRequestCompleted -= OnJoinRequestCompleted;
 		UnityService<TurnBasedMatchManager>.Instance.MatchDataReceived -= OnRetryMatchDataReceived;
+		UnityService<LevelDownloader>.Instance.OnDownloadCompleted -= OnDownloadCompleted;
 		
 		NotConnectedTexture.material = null;
 		NotConnectedTexture = null;
@@ -715,8 +716,8 @@ public class VersusMainMenu : BaseMenu
 			}
 			else
 			{
-				// The handler is never removed here, so every download started from this menu adds
-				// another subscription.
+				// The handler is removed only in OnDestroy, so every download started from this menu
+				// adds another subscription.
 				UnityService<LevelDownloader>.Instance.OnDownloadCompleted += OnDownloadCompleted;
 				UnityService<LevelDownloader>.Instance.DownloadLevel(nextLevelInfo);
 			}
