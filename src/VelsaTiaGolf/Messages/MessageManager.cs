@@ -106,11 +106,13 @@ namespace VelsaTiaGolf.Messages
         }
 
         /// <summary>
-        /// Removes the listener from the manager only; its stored callbacks remain.
+        /// Removes the listener from the manager and drops its stored callbacks for the message, so
+        /// registering it again starts with only the new callback.
         /// </summary>
         public void UnRegisterMessage(string message)
         {
             UnityService<MessageManager>.Instance.RemoveListener(this, message);
+            this._messagesCallbacksDictionary.Remove(Message.GetMessageHash(message));
         }
 
         public void UnRegisterAllMessages()
@@ -207,7 +209,7 @@ namespace VelsaTiaGolf.Messages
 
         public void UnRegisterMessage(string message)
         {
-            UnityService<MessageManager>.Instance.RemoveListener(this._messageListener, message);
+            this._messageListener.UnRegisterMessage(message);
         }
 
         public void UnRegisterAllMessages()
