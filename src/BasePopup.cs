@@ -65,7 +65,7 @@ public class BasePopup : MonoBehaviour
         Camera uiCamera = null;
         foreach (Camera camera in Camera.allCameras)
         {
-            if (uiCamera == null)
+            if (uiCamera == null && camera.gameObject.activeInHierarchy && camera.gameObject.layer == GameConst.kGameUILayerMask)
             {
                 uiCamera = camera;
             }
