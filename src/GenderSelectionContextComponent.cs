@@ -88,14 +88,14 @@ public class GenderSelectionContextComponent : BaseSlidingMenuContextComponent
             foreach (GameObject go in menuGameObjs)
             {
                 // The camera must be named "MovingCamera" and tagged MenuSlideCamera. Otherwise
-                // followCamera stays null, and the next line throws.
+                // followCamera stays null, and no tweeners are searched.
                 if (go.name == "MovingCamera")
                 {
                     followCamera = go.camera;
                 }
             }
 
-            UITweener[] tweeners = followCamera.GetComponents<UITweener>();
+            UITweener[] tweeners = followCamera != null ? followCamera.GetComponents<UITweener>() : new UITweener[0];
             
             foreach (UITweener tween in tweeners)
             {
@@ -111,7 +111,10 @@ public class GenderSelectionContextComponent : BaseSlidingMenuContextComponent
             }
 
             // Playing the enter tween eventually sends OnAnimTweenInFinished, which enables input.
-            _enterTweener.Play(true);
+            if (_enterTweener != null)
+            {
+                _enterTweener.Play(true);
+            }
         }
     }
 
