@@ -34,6 +34,7 @@ public class StateResolveConflictsOnUpdate : State<LogInStateMachine, LogInManag
 
     public override void Out()
     {
+        UnityService<PersistentManager>.Instance.Profile.OnRequestInputOnlineOrLocal -= RequestInputOnlineOrLocal;
     }
 
     private void RequestInputOnlineOrLocal(System.Action<bool> callback)
