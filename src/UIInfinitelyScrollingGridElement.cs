@@ -214,6 +214,7 @@ public class UIInfinitelyScrollingGridElement : MonoBehaviour
     private void LoadCourseTextureFromBundle(int mapNumber, string courseTextureName, bool updateIfAvailable)
     {
         UnloadCourseTexture();
+        this._isUsingResourceTexture = false;
 
         // Only the newest request is kept; a bundle arriving for an older map number is ignored
         // and reported as failed.
@@ -246,9 +247,17 @@ public class UIInfinitelyScrollingGridElement : MonoBehaviour
                 OnImageLoadCompleted(true);
             }
         }
-        else if (OnImageLoadCompleted != null)
+        else
         {
-            OnImageLoadCompleted(false);
+            // A reply that isn't shown is unloaded, unless it is the bundle already shown.
+            if (bundleInfo != null && bundleInfo != _courseTextureBundleInfo)
+            {
+                bundleInfo.UnloadBundle(true);
+            }
+            if (OnImageLoadCompleted != null)
+            {
+                OnImageLoadCompleted(false);
+            }
         }
         // Cleared after any reply, so a late reply for the same map number counts as stale.
         _mapNumberRequested = -1;
