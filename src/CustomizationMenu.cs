@@ -592,7 +592,7 @@ public class CustomizationMenu : BaseMenu
 		{
 			// The price paid is the soft-currency price minus the discount. For a price of 500 and
 			// a discount of 100, 400 coins are needed and withdrawn.
-			int num = this._focusItem.SoftCurrencyPrice - this._focusItem.ItemDiscount;
+			int price = this._focusItem.SoftCurrencyPrice - this._focusItem.ItemDiscount;
 			UnityService<MarketingServices>.Instance.LogCustomizationItemPurchaseStarted(this._focusItem.ItemName);
 			// The VIP lock is checked before funds, so a VIP-locked item always shows the
 			// membership popup even if the player can afford it.
@@ -600,7 +600,7 @@ public class CustomizationMenu : BaseMenu
 			{
 				MessagePopup.Instance.RequestVipMembershipPopup();
 			}
-			else if (UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency) < num)
+			else if (UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency) < price)
 			{
 				this.DisplayStorePopup();
 				UnityService<MarketingServices>.Instance.LogNotEnoughSCCustomizationItem(this._focusItem.Id);
@@ -614,7 +614,7 @@ public class CustomizationMenu : BaseMenu
 					NFtueManager.Instance.ForceCompletingTutorialActionGroup(FtueProgress.FtueStage.BuyItem.ToString(), true);
 					UnityService<BonusJobsManager>.Instance.CompleteFTUEBonusJob(BonusJobsManager.FTUEJobType.BuyCustoItem, true);
 				}
-				UnityService<PersistentManager>.Instance.ProfileWallet.Withdraw(WalletName.SoftCurrency, num, "Customization Item");
+				UnityService<PersistentManager>.Instance.ProfileWallet.Withdraw(WalletName.SoftCurrency, price, "Customization Item");
 				UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.Wallet);
 				Utilities.SetTopUIDirty();
 				// Only the bought item's button is switched to owned and selected; every other
@@ -693,9 +693,9 @@ public class CustomizationMenu : BaseMenu
 	private void DisplayStorePopup()
 	{
 		MessagePopup.OnButtonClickHandler handler = new MessagePopup.OnButtonClickHandler(this.StorePopupCallback);
-		string @string = Localization.instance.Get("id_not_enough_money_title");
-		string string2 = Localization.instance.Get("id_not_enough_money_popupMsg");
-		MessagePopup.Instance.Show(string2, Localization.instance.Get("id_common_no"), Localization.instance.Get("id_common_yes"), handler, @string, false);
+		string title = Localization.instance.Get("id_not_enough_money_title");
+		string message = Localization.instance.Get("id_not_enough_money_popupMsg");
+		MessagePopup.Instance.Show(message, Localization.instance.Get("id_common_no"), Localization.instance.Get("id_common_yes"), handler, title, false);
 	}
 
 	/// <summary>
@@ -764,18 +764,18 @@ public class CustomizationMenu : BaseMenu
 		this.SpecificItemSelection = new List<CustomizationMenuItem>();
 		// Marks which slots are claimed by an explicit MenuDisplayOrder, so unordered items only
 		// take the free slots left over.
-		bool[] array = new bool[list.Count];
+		bool[] claimedSlots = new bool[list.Count];
 		for (int i = 0; i < list.Count; i++)
 		{
 			if (list[i].MenuDisplayOrder > 0)
 			{
 				// MenuDisplayOrder is 1-based; 0 or less means "no fixed position". Two items with
 				// the same order both claim one slot, and one slot is then left null.
-				array[list[i].MenuDisplayOrder - 1] = true;
+				claimedSlots[list[i].MenuDisplayOrder - 1] = true;
 			}
 			this.SpecificItemSelection.Add(null);
 		}
-		int num = -1;
+		int focusPosition = -1;
 		for (int j = 0; j < list.Count; j++)
 		{
 			CustomizationMenuItem customizationMenuItem = UnityEngine.Object.Instantiate(this.ItemPrefab) as CustomizationMenuItem;
@@ -804,11 +804,11 @@ public class CustomizationMenu : BaseMenu
 			{
 				// Unordered items fill the lowest free slot in list order. With 4 items where one
 				// has order 2, the others land in slots 0, 2 and 3.
-				for (int k = 0; k < array.Length; k++)
+				for (int k = 0; k < claimedSlots.Length; k++)
 				{
-					if (!array[k])
+					if (!claimedSlots[k])
 					{
-						array[k] = true;
+						claimedSlots[k] = true;
 						if (k < 10)
 						{
 							customizationMenuItem.gameObject.name = "0" + k + customizationMenuItem.gameObject.name;
@@ -823,14 +823,14 @@ public class CustomizationMenu : BaseMenu
 				}
 			}
 		}
-		// num ends up as the 1-based position of the focused item, or stays -1 if it is not in the
+		// focusPosition ends up as the 1-based position of the focused item, or stays -1 if it is not in the
 		// list.
 		for (int l = 0; l < this.SpecificItemSelection.Count; l++)
 		{
 			if (this._focusItem.Id == this.SpecificItemSelection[l].Info.Id)
 			{
-				num = l;
-				num++;
+				focusPosition = l;
+				focusPosition++;
 				break;
 			}
 		}
@@ -848,21 +848,21 @@ public class CustomizationMenu : BaseMenu
 		this.SpecificViewItemsSelectionPanel.SetActive(true);
 		// The grid is treated as two columns, so rows = ceil(count / 2). For 7 items that is 4
 		// rows; the focused item at position 5 sits in row ceil(5 / 2) = 3.
-		float num2 = (float)list.Count / 2f;
-		int num3 = (int)Math.Ceiling((double)num2);
-		float num4 = (float)num / 2f;
-		int num5 = (int)Math.Ceiling((double)num4);
+		float halfItemCount = (float)list.Count / 2f;
+		int rowCount = (int)Math.Ceiling((double)halfItemCount);
+		float halfFocusPosition = (float)focusPosition / 2f;
+		int focusRow = (int)Math.Ceiling((double)halfFocusPosition);
 		Vector3 localPosition = this.ItemsGrid.transform.localPosition;
 		// The focused item being in the last row would scroll it past the bottom, so the scroll is
 		// pulled back by one row. For 7 items with the focus at position 7, the row is 4, which
 		// equals the row count, so it becomes 3.
-		if (num5 == num3)
+		if (focusRow == rowCount)
 		{
-			num5--;
+			focusRow--;
 		}
-		// The grid is scrolled up by one cellHeight per row. With num at -1 the row is ceil(-0.5)
+		// The grid is scrolled up by one cellHeight per row. With focusPosition at -1 the row is ceil(-0.5)
 		// = 0, so there is no scroll.
-		localPosition.y += this.ItemsGrid.cellHeight * (float)num5;
+		localPosition.y += this.ItemsGrid.cellHeight * (float)focusRow;
 		this.ItemsGrid.transform.localPosition = localPosition;
 		MenuSoundHelper.PlayAcceptSFX();
 	}
@@ -889,12 +889,12 @@ public class CustomizationMenu : BaseMenu
 						// The bar shows at least 1 % once any step is done, so progress is
 						// visible. For 1 of 200 steps, 0.005 is raised to 0.01; with 0 steps it
 						// stays empty.
-						float num = 0f;
+						float completion = 0f;
 						if (achievementByIdentifier.CurrentSteps > 0)
 						{
-							num = Mathf.Max((float)achievementByIdentifier.CurrentSteps / (float)achievementByIdentifier.StepsToCompletion, 0.01f);
+							completion = Mathf.Max((float)achievementByIdentifier.CurrentSteps / (float)achievementByIdentifier.StepsToCompletion, 0.01f);
 						}
-						this.LockedCompletionBar.fillAmount = num;
+						this.LockedCompletionBar.fillAmount = completion;
 						this.LockedDescription.text = achievementByIdentifier.UnachievedDescription;
 					}
 					else

@@ -283,17 +283,17 @@ public class VersusGameDataSlot : MonoBehaviour
 		this.Player1NameLabel.gameObject.SetActive(true);
 		this.Player2NameLabel.gameObject.SetActive(true);
 		TurnBasedMatchManager.MatchState matchState = UnityService<TurnBasedMatchManager>.Instance.GetMatchState(match.Id);
-		bool flag = UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasReceivedVersusReward(match.Id);
-		bool flag2 = (matchState == TurnBasedMatchManager.MatchState.GameComplete && flag) || matchState == TurnBasedMatchManager.MatchState.OpponentDeclined || matchState == TurnBasedMatchManager.MatchState.OpponentTimedOut || matchState == TurnBasedMatchManager.MatchState.OpponentLeft || matchState == TurnBasedMatchManager.MatchState.ITimedOut;
-		bool flag3 = matchState == TurnBasedMatchManager.MatchState.MyTurn || (matchState == TurnBasedMatchManager.MatchState.GameComplete && !flag);
-		bool flag4 = matchState == TurnBasedMatchManager.MatchState.MyTurn || matchState == TurnBasedMatchManager.MatchState.NotMyTurn;
-		this.PlayButton.SetActive(flag3 && (UnityService<TurnBasedMatchManager>.Instance.HasMatchData(this._matchId) || (match.IsFriendlyMatch() && update)));
+		bool rewardReceived = UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasReceivedVersusReward(match.Id);
+		bool isFinished = (matchState == TurnBasedMatchManager.MatchState.GameComplete && rewardReceived) || matchState == TurnBasedMatchManager.MatchState.OpponentDeclined || matchState == TurnBasedMatchManager.MatchState.OpponentTimedOut || matchState == TurnBasedMatchManager.MatchState.OpponentLeft || matchState == TurnBasedMatchManager.MatchState.ITimedOut;
+		bool showPlayButton = matchState == TurnBasedMatchManager.MatchState.MyTurn || (matchState == TurnBasedMatchManager.MatchState.GameComplete && !rewardReceived);
+		bool isInProgress = matchState == TurnBasedMatchManager.MatchState.MyTurn || matchState == TurnBasedMatchManager.MatchState.NotMyTurn;
+		this.PlayButton.SetActive(showPlayButton && (UnityService<TurnBasedMatchManager>.Instance.HasMatchData(this._matchId) || (match.IsFriendlyMatch() && update)));
 		this.AcceptButton.SetActive(matchState == TurnBasedMatchManager.MatchState.IAmInvited);
 		this.DeclineButton.SetActive(matchState == TurnBasedMatchManager.MatchState.IAmInvited);
 		this.ViewScoreCardLabel.gameObject.SetActive(matchState != TurnBasedMatchManager.MatchState.IAmInvited);
-		this.DoneButton.SetActive(flag2);
+		this.DoneButton.SetActive(isFinished);
 		this.SetHeaderDisplay(versusGameData);
-		if (flag2)
+		if (isFinished)
 		{
 			this.FinalStatusLabel.text = UnityService<TurnBasedMatchManager>.Instance.GetMatchStatusString(this._matchId);
 			this.FinalStatus.SetActive(true);
@@ -308,8 +308,8 @@ public class VersusGameDataSlot : MonoBehaviour
 			this.FinalStatus.SetActive(false);
 			this.DisplayHolesProgress(true, match);
 			this.DisplayWinner(false, null);
-			this.DisplayLeader(flag4, match);
-			if (flag3)
+			this.DisplayLeader(isInProgress, match);
+			if (showPlayButton)
 			{
 				this.PlayButtonLabel.text = UnityService<TurnBasedMatchManager>.Instance.GetMatchStatusString(this._matchId);
 				this.RegularStatus.SetActive(false);
@@ -347,18 +347,18 @@ public class VersusGameDataSlot : MonoBehaviour
 		this.Player1NameLabel.gameObject.SetActive(true);
 		this.Player2NameLabel.gameObject.SetActive(true);
 		TurnBasedMatchManager.MatchState matchState = UnityService<TurnBasedMatchManager>.Instance.GetMatchState(match.Id);
-		bool flag = UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasReceivedVersusReward(match.Id);
-		bool flag2 = (matchState == TurnBasedMatchManager.MatchState.GameComplete && flag) || matchState == TurnBasedMatchManager.MatchState.OpponentDeclined || matchState == TurnBasedMatchManager.MatchState.OpponentTimedOut || matchState == TurnBasedMatchManager.MatchState.OpponentLeft || matchState == TurnBasedMatchManager.MatchState.ITimedOut;
-		bool flag3 = matchState == TurnBasedMatchManager.MatchState.MyTurn || (matchState == TurnBasedMatchManager.MatchState.GameComplete && !flag);
-		bool flag4 = matchState == TurnBasedMatchManager.MatchState.MyTurn || matchState == TurnBasedMatchManager.MatchState.NotMyTurn;
-		this.PlayButton.SetActive(flag3);
+		bool rewardReceived = UnityService<PersistentManager>.Instance.ProfilePlayerStats.HasReceivedVersusReward(match.Id);
+		bool isFinished = (matchState == TurnBasedMatchManager.MatchState.GameComplete && rewardReceived) || matchState == TurnBasedMatchManager.MatchState.OpponentDeclined || matchState == TurnBasedMatchManager.MatchState.OpponentTimedOut || matchState == TurnBasedMatchManager.MatchState.OpponentLeft || matchState == TurnBasedMatchManager.MatchState.ITimedOut;
+		bool showPlayButton = matchState == TurnBasedMatchManager.MatchState.MyTurn || (matchState == TurnBasedMatchManager.MatchState.GameComplete && !rewardReceived);
+		bool isInProgress = matchState == TurnBasedMatchManager.MatchState.MyTurn || matchState == TurnBasedMatchManager.MatchState.NotMyTurn;
+		this.PlayButton.SetActive(showPlayButton);
 		this.AcceptButton.SetActive(false);
 		this.DeclineButton.SetActive(false);
 		this.DoneButton.SetActive(false);
 		this.ViewScoreCardLabel.gameObject.SetActive(false);
 		this.InfoButton.SetActive(false);
 		this.SetHeaderDisplay(versusGameData);
-		if (flag2)
+		if (isFinished)
 		{
 			this.FinalStatusLabel.text = UnityService<TurnBasedMatchManager>.Instance.GetMatchStatusString(this._matchId);
 			this.FinalStatus.SetActive(true);
@@ -373,8 +373,8 @@ public class VersusGameDataSlot : MonoBehaviour
 			this.FinalStatus.SetActive(false);
 			this.DisplayHolesProgress(true, match);
 			this.DisplayWinner(false, null);
-			this.DisplayLeader(flag4, match);
-			if (flag3)
+			this.DisplayLeader(isInProgress, match);
+			if (showPlayButton)
 			{
 				this.PlayButtonLabel.text = UnityService<TurnBasedMatchManager>.Instance.GetMatchStatusString(this._matchId);
 				this.RegularStatus.SetActive(false);
