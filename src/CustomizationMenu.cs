@@ -437,8 +437,7 @@ public class CustomizationMenu : BaseMenu
 
 	private void SetupCharacterDisplay()
 	{
-		CharacterDisplay.OnBodyLoadedHandler onBodyLoadedHandler = new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB);
-		this._characterDisplay.InitBodyMesh(this._topItem, this._bottomItem, this._gloveItem, this._shoeItem, this._headItem, onBodyLoadedHandler);
+		this._characterDisplay.InitBodyMesh(this._topItem, this._bottomItem, this._gloveItem, this._shoeItem, this._headItem, new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB));
 	}
 
 	/// <summary>
@@ -949,14 +948,12 @@ public class CustomizationMenu : BaseMenu
 					if (itemInfo.ItemCategory == ItemCategory.Top && itemInfo.TopBodyTypeSupport != focusItem.TopBodyTypeSupport)
 					{
 						flag = false;
-						CharacterDisplay.OnBodyLoadedHandler onBodyLoadedHandler = new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB);
-						this._characterDisplay.InitBodyMesh(itemInfo, this._bottomItem, this._gloveItem, this._shoeItem, this._headItem, onBodyLoadedHandler);
+						this._characterDisplay.InitBodyMesh(itemInfo, this._bottomItem, this._gloveItem, this._shoeItem, this._headItem, new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB));
 					}
 					if (itemInfo.ItemCategory == ItemCategory.Bottom && itemInfo.BottomBodyTypeSupport != focusItem.BottomBodyTypeSupport)
 					{
 						flag = false;
-						CharacterDisplay.OnBodyLoadedHandler onBodyLoadedHandler2 = new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB);
-						this._characterDisplay.InitBodyMesh(this._topItem, itemInfo, this._gloveItem, this._shoeItem, this._headItem, onBodyLoadedHandler2);
+						this._characterDisplay.InitBodyMesh(this._topItem, itemInfo, this._gloveItem, this._shoeItem, this._headItem, new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB));
 					}
 					if (flag)
 					{
@@ -1024,14 +1021,12 @@ public class CustomizationMenu : BaseMenu
 					if (this._selectedItemMenu.Info.ItemCategory == ItemCategory.Top && this._selectedItemMenu.Info.TopBodyTypeSupport != this._focusItem.TopBodyTypeSupport)
 					{
 						flag = false;
-						CharacterDisplay.OnBodyLoadedHandler onBodyLoadedHandler = new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB);
-						this._characterDisplay.InitBodyMesh(this._selectedItemMenu.Info, this._bottomItem, this._gloveItem, this._shoeItem, this._headItem, onBodyLoadedHandler);
+						this._characterDisplay.InitBodyMesh(this._selectedItemMenu.Info, this._bottomItem, this._gloveItem, this._shoeItem, this._headItem, new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB));
 					}
 					if (this._selectedItemMenu.Info.ItemCategory == ItemCategory.Bottom && this._selectedItemMenu.Info.BottomBodyTypeSupport != this._focusItem.BottomBodyTypeSupport)
 					{
 						flag = false;
-						CharacterDisplay.OnBodyLoadedHandler onBodyLoadedHandler2 = new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB);
-						this._characterDisplay.InitBodyMesh(this._topItem, this._selectedItemMenu.Info, this._gloveItem, this._shoeItem, this._headItem, onBodyLoadedHandler2);
+						this._characterDisplay.InitBodyMesh(this._topItem, this._selectedItemMenu.Info, this._gloveItem, this._shoeItem, this._headItem, new CharacterDisplay.OnBodyLoadedHandler(this.OnBodyLoadedCB));
 					}
 					if (flag)
 					{
