@@ -160,8 +160,7 @@ public class AchievementHandler : UnityService<AchievementHandler> {
 	{
 		if(_achievementList != null)
 		{
-			LocalAchievementRecord record = _achievementList.Find(x => x.Identifier == identifier);
-			return record;
+			return _achievementList.Find(x => x.Identifier == identifier);
 		}
 		else
 			return null;

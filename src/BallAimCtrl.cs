@@ -388,8 +388,7 @@ public class BallAimCtrl : AbstractMenu<BallAimCtrl>
 	float GetGoodPerfPower(float snapPosition)
 	{
 		float sz = (_targetCircleSize - _innerCircleSize) / 2;
-		float retVal = kSweetZoneBase + kSweetZoneRange * (1.0f - Mathf.Abs(sz - (snapPosition - _innerCircleSize)) / sz);
-		return retVal;
+		return kSweetZoneBase + kSweetZoneRange * (1.0f - Mathf.Abs(sz - (snapPosition - _innerCircleSize)) / sz);
 	}
 	
     /// <summary>

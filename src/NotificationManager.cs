@@ -68,8 +68,7 @@ public class NotificationManager : UnityService<NotificationManager>
 
   private UrbanAirshipPISubBuilder CreateUABuilder()
   {
-	  UrbanAirshipPISubBuilder builder = new UrbanAirshipPISubBuilder();
-	  return builder;
+	  return new UrbanAirshipPISubBuilder();
   }
 
    private bool _firstBadgeUpdate = false;

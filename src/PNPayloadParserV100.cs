@@ -279,8 +279,7 @@ public class PNPayloadParserV100 : MenuBadgeManager.PayloadParser
 
         try
         {
-            int value = System.Convert.ToInt32(score);
-            return value;
+            return System.Convert.ToInt32(score);
         }
         catch (Exception)
         {
