@@ -67,9 +67,9 @@ public class DebugMenuPage2 : DebugMenuPageBase
 
 	public void OnWithdrawSoftCurrencyClick()
 	{
-		// Cast once before any withdrawal so the else branch can take exactly the remaining
+		// Read once before any withdrawal so the else branch can take exactly the remaining
 		// balance. For example, a balance of 2500 (below 6000) withdraws 2500 and leaves 0.
-		int cachedSoftCurrency = (int)UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency);
+		int cachedSoftCurrency = UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency);
 
 		if (UnityService<PersistentManager>.Instance.ProfileWallet.GetValue(WalletName.SoftCurrency) >= kDeltaCurrency)
 		{

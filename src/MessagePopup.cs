@@ -1555,7 +1555,7 @@ public class MessagePopup : BasePopup
                 {
                     // Exceptions thrown by the caller's callback are swallowed so the sound still
                     // plays and the manager stays usable.
-                    OnLastButtonClick((int)_leftButton.Index, _leftButton.Label.text);
+                    OnLastButtonClick(_leftButton.Index, _leftButton.Label.text);
                 }
                 catch (Exception)
                 {
@@ -1577,7 +1577,7 @@ public class MessagePopup : BasePopup
             {
                 try
                 {
-                    OnLastButtonClick((int)_middleButton.Index, _middleButton.Label.text);
+                    OnLastButtonClick(_middleButton.Index, _middleButton.Label.text);
                 }
                 catch (Exception)
                 {
@@ -1597,7 +1597,7 @@ public class MessagePopup : BasePopup
             {
                 try
                 {
-                    OnLastButtonClick((int)_rightButton.Index, _rightButton.Label.text);
+                    OnLastButtonClick(_rightButton.Index, _rightButton.Label.text);
                 }
                 catch (Exception)
                 {

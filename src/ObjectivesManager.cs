@@ -82,7 +82,7 @@ public class ObjectivesManager : UnityService<ObjectivesManager>
                  objectiveData.ObjectivesTypes.Add(ObjectiveData.ObjectiveActionType.par);
              }
 
-             objectiveData.Score = (int)int.Parse(entries[_tabCounter]); ++_tabCounter;
+             objectiveData.Score = int.Parse(entries[_tabCounter]); ++_tabCounter;
 
 
              string shotTypeValue = entries[_tabCounter];

@@ -49,7 +49,7 @@ public class WeeklyLeaderboardTimer : MonoBehaviour
             {
                // Hours is the hour part of the span; within one day it equals the whole hours
                // left.
-               WeeklyTimer.text = string.Format(Localization.instance.Get("id_weekly_ends_in"), (int)remainingTime.Hours, Localization.instance.Get("id_time_hours"));
+               WeeklyTimer.text = string.Format(Localization.instance.Get("id_weekly_ends_in"), remainingTime.Hours, Localization.instance.Get("id_time_hours"));
             }
             else
             {
