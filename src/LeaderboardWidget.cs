@@ -153,7 +153,7 @@ public class LeaderboardWidget : LeaderboardWidgetBase<ShortLeaderboardDisplayIt
 		// skipped.
 		if(_level != null)
 		{
-			GOLF1676Fix(score, _level.LevelNumber);
+			RestoreLevelShotsFromLeaderboardScore(score, _level.LevelNumber);
 		}
 		
 		return new LeaderboardPlayerSlot(
@@ -215,11 +215,11 @@ public class LeaderboardWidget : LeaderboardWidgetBase<ShortLeaderboardDisplayIt
 		displayItem.DisplayPlayerCompleted(slot);
 	}
 	
-	//issue #1676 - Leaderboard: fixes wrong hole score
+	//Leaderboard: fixes wrong hole score
 	//in single play, when no shots are recorded for the level,
 	//the shots are restored from the leaderboard score
 	//	return => we modify the ProfileScore, not the LB
-	private void GOLF1676Fix(int? score, int levelNumber)
+	private void RestoreLevelShotsFromLeaderboardScore(int? score, int levelNumber)
 	{
 		if(UnityService<TransientDataManager>.Instance.CurrentGameMode == TransientDataManager.GameMode.SinglePlayer
 		   && UnityService<PersistentManager>.Instance.ProfilePlayerScore.LevelShots[levelNumber-1] == 0)

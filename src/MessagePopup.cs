@@ -758,7 +758,7 @@ public class MessagePopup : BasePopup
             _inTransitionIn = true;
         }
 
-        // ON-3257: Localize 'OK'
+        // Localize 'OK'
         string btnText = Localization.instance.Get("id_daily_done");
 
         ShowBase(string.Empty, string.Empty, MessagePopupType.DailyCompleted);
@@ -812,7 +812,7 @@ public class MessagePopup : BasePopup
             _inTransitionIn = true;
         }
 
-        // ON-3257: Localize buttons
+        // Localize buttons
         string leftBtnText = Localization.instance.Get("id_common_no");
         string rightBtnText = Localization.instance.Get("id_common_yes");
 
@@ -884,7 +884,7 @@ public class MessagePopup : BasePopup
             _inTransitionIn = true;
         }
 
-        // ON-3257: Localize buttons
+        // Localize buttons
         string leftBtnText = Localization.instance.Get("id_common_no");
         string rightBtnText = Localization.instance.Get("id_common_yes");
 
@@ -990,7 +990,7 @@ public class MessagePopup : BasePopup
             _inTransitionIn = true;
         }
 
-        // ON-1260: Localize 'OK'
+        // Localize 'OK'
         string btnText = Localization.instance.Get("id_common_ok");
 
         _middleButton.ShowButton(btnText, 0);
