@@ -504,7 +504,7 @@ public class MenuBadgeManager : UnityService<MenuBadgeManager>
 		request.SetupRequest(
 			string.Format(Localization.instance.Get("id_versus_turn_notify_reminder_1"), username),
 			opponentID,
-			8,
+			GameConst.kVersusTurn1stReminderDelayInHours,
 			string.Format("{0}:{1}:{2}", opponentID, match.Id, "01")
 			);
 		UnityService<WWWManager>.Instance.Commit(request);
@@ -512,7 +512,7 @@ public class MenuBadgeManager : UnityService<MenuBadgeManager>
 		request2.SetupRequest(
 			string.Format(Localization.instance.Get("id_versus_turn_notify_reminder_2"), username),
 			opponentID,
-			20,
+			GameConst.kVersusTurn2ndReminderDelayInHours,
 			string.Format("{0}:{1}:{2}", opponentID, match.Id, "02")
 			);
 		UnityService<WWWManager>.Instance.Commit(request2);
