@@ -17,7 +17,7 @@ public class ObjectivesEarnedBitfield
 
 	public bool VerifyBitfield()
 	{
-		int numBits = (ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses.Length * 18) * 3; // xNumBits = xCourses * xLevels * xObjectives
+		int numBits = (ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses.Length * GameConst.kLevelsInCourse) * GameConst.kObjectivesPerLevel; // xNumBits = xCourses * xLevels * xObjectives
 		bool bRes = true;
 		// Grows the list to cover every course; existing chunks are kept, and false means chunks
 		// were added.
@@ -76,7 +76,7 @@ public class ObjectivesEarnedBitfield
 
 		int levelNumZeroBased = levelNum - 1;
 		// Example: level 11, objective 2 gives bit 32, which is chunk 1, bit 0.
-		int bitIndex = levelNumZeroBased * 3 + objectiveIndex;
+		int bitIndex = levelNumZeroBased * GameConst.kObjectivesPerLevel + objectiveIndex;
 		objectiveChunkIndex = Mathf.FloorToInt((float)bitIndex / (float)_chunkSize);
 		objectiveChunkBitIndex = bitIndex - objectiveChunkIndex * _chunkSize;
 

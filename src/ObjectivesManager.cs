@@ -32,7 +32,7 @@ public class ObjectivesManager : UnityService<ObjectivesManager>
      if(ObjectivesForHole != null)
        ObjectivesForHole.Clear();
      
-     for(int i = 0; i < ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses.Length * 18; ++i)
+     for(int i = 0; i < ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses.Length * GameConst.kLevelsInCourse; ++i)
        ObjectivesForHole.Add( new List<ObjectiveData>() );
 
      TextAsset objectiveAsset = UnityService<AssetDownloader>.Instance.GetTextAsset(TextAssetLoader.Category.Objective);

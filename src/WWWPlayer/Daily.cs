@@ -112,7 +112,7 @@ namespace WWWPlayer
 
                 // CourseIndex is 1-based with 18 holes per course: course 3, hole 5 gives level (3
                 // - 1) * 18 + 5 = 41.
-                LevelInfo levelInfo = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber((Data.CourseIndex - 1) * 18 + Data.HoleToPlayIndex[ii]);
+                LevelInfo levelInfo = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber((Data.CourseIndex - 1) * GameConst.kLevelsInCourse + Data.HoleToPlayIndex[ii]);
                 // A hole with no level info is played unmirrored.
                 if (levelInfo != null)
                 {
@@ -146,7 +146,7 @@ namespace WWWPlayer
 
                 HoleToPlay[ii].HoleToPlayIndex = Data.HoleToPlayIndex[ii];
 
-                LevelInfo levelInfo = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber((Data.CourseIndex - 1) * 18 + Data.HoleToPlayIndex[ii]);
+                LevelInfo levelInfo = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.GetLevelInfoByLevelNumber((Data.CourseIndex - 1) * GameConst.kLevelsInCourse + Data.HoleToPlayIndex[ii]);
                 if (levelInfo != null)
                 {
                     HoleToPlay[ii].IsMirror = levelInfo.IsMirror;
@@ -371,7 +371,7 @@ namespace WWWPlayer
         /// </summary>
         public int GetPlayableHoleIndex()
         {
-            return HoleToPlay[CurrentHoleIndex].HoleToPlayIndex + (Data.CourseIndex - 1) * 18;
+            return HoleToPlay[CurrentHoleIndex].HoleToPlayIndex + (Data.CourseIndex - 1) * GameConst.kLevelsInCourse;
         }
 
         public LevelInfo.HoleDifficulty GetHoleDifficulty()
