@@ -173,7 +173,7 @@ public class LeaderboardLegacyConvertor
 	{
 		CourseInfo lastCourse = ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses[ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses.Length - 1];
         // Only the upper bounds of course and level are checked; values below 1 are not.
-        if (courseNumber <= lastCourse.CourseNumber && relativeLevelNumber - 1 < 18) // 18 because base index 0
+        if (courseNumber <= lastCourse.CourseNumber && relativeLevelNumber - 1 < GameConst.kLevelsInCourse) // 18 because base index 0
 		{
 			return ConfigPattern<GameProgressionMapSettings, GameProgressionCourseSettings>.Instance.Courses[courseNumber - 1].Levels[relativeLevelNumber - 1].Par;
 		}

@@ -243,7 +243,7 @@ public class MapLevelController : MonoBehaviour
         bool isActiveLevel = false;
 
         // is active HOLE
-        if (lastUnlockedHole == 18 && UnityService<PersistentManager>.Instance.ProfilePlayerScore.GetBestLevelShots(levelInfo.LevelNumber) > 0
+        if (lastUnlockedHole == GameConst.kLevelsInCourse && UnityService<PersistentManager>.Instance.ProfilePlayerScore.GetBestLevelShots(levelInfo.LevelNumber) > 0
             && UnityService<PersistentManager>.Instance.ProfilePlayerScore.GetNbObjectivesEarnedPerLevel(levelInfo.LevelNumber) > 0)
         {
             isActiveLevel = true;
@@ -473,7 +473,7 @@ public class MapLevelController : MonoBehaviour
             int displayIndexCurrentHole = CurrentLevelInfo.GetDisplayIndexForCurrentHole();
             // The last hole of an 18-hole course has no next hole on the same map, so it skips
             // shrinking the first friend picture and unlocks straight away.
-            if (displayIndexCurrentHole % 18 != 0 && FriendsPicture.Count > 0)
+            if (displayIndexCurrentHole % GameConst.kLevelsInCourse != 0 && FriendsPicture.Count > 0)
             {
                 Tweener currentTween = HOTween.To(FriendsPicture[0].transform.parent, PictureDelay, new TweenParms().Prop("localScale", Vector3.zero));
                 // The next hole unlocks only after the picture has shrunk to zero.
@@ -499,16 +499,16 @@ public class MapLevelController : MonoBehaviour
         
         // After the last hole of a course the wrap index unlocks without animation, and the club
         // house refreshes.
-        if (displayIndexCurrentHole % 18 == 0)
+        if (displayIndexCurrentHole % GameConst.kLevelsInCourse == 0)
         {
             // The next prefab index wraps at 18, so this relies on LevelPrefabs holding 18 entries
             // per map.
-            MapMenu.LevelPrefabs[(MapMenu.LevelPrefabs.IndexOf(this) + 1) % 18].Unlock(withIncrement: !ThrewDebugHud, withAnim: false);
+            MapMenu.LevelPrefabs[(MapMenu.LevelPrefabs.IndexOf(this) + 1) % GameConst.kLevelsInCourse].Unlock(withIncrement: !ThrewDebugHud, withAnim: false);
 			MapMenu.ClubHouse.ClubHouseRefresh();
         }
         else
         {
-            MapMenu.LevelPrefabs[(MapMenu.LevelPrefabs.IndexOf(this) + 1) % 18].Unlock(withAnim: true, withIncrement: !ThrewDebugHud);
+            MapMenu.LevelPrefabs[(MapMenu.LevelPrefabs.IndexOf(this) + 1) % GameConst.kLevelsInCourse].Unlock(withAnim: true, withIncrement: !ThrewDebugHud);
         }
                 
         SetUIActiveState(CurrentLevelInfo);

@@ -424,7 +424,7 @@ public class MapMenu : TopMenu
                         // Courses hold 18 levels each, and integer division maps a global level
                         // number to a 0-based course. For example, 17 gives 0, 20 gives 1 and 36
                         // gives 2.
-                        int friendsLastCourse = scoreData.LastUnlockedLevel / 18;
+                        int friendsLastCourse = scoreData.LastUnlockedLevel / GameConst.kLevelsInCourse;
 
                         // A friend ahead of or behind the shown course is not placed on it.
                         if (friendsLastCourse > lastUnlockedCourse)
@@ -440,7 +440,7 @@ public class MapMenu : TopMenu
                             // Converts the friend's global level number into a hole number within
                             // the shown course. For example, LastUnlockedLevel 20 gives
                             // friendsLastCourse 1, and 20 - (18 * 1 - 1) = 3.
-                            lastUnlockLevelNumber = scoreData.LastUnlockedLevel - (18 * friendsLastCourse - 1);
+                            lastUnlockLevelNumber = scoreData.LastUnlockedLevel - (GameConst.kLevelsInCourse * friendsLastCourse - 1);
                         }
                     }
 
@@ -501,7 +501,7 @@ public class MapMenu : TopMenu
     private bool IsCourseCompleted(int courseIndex, PlayerScore scoreData)
     {
         // A course counts as completed only when all 18 holes qualify.
-        if (GetNbUnlockLevelForCourse(courseIndex, scoreData) == 18)
+        if (GetNbUnlockLevelForCourse(courseIndex, scoreData) == GameConst.kLevelsInCourse)
         {
             return true;
         }
@@ -518,8 +518,8 @@ public class MapMenu : TopMenu
     {
         int nbUnlockLevel = 0;
         // Level numbers are 1-based and global. For example, course 1 covers levels 19 to 36.
-        int currentTestedLevelNumber = ((courseIndex) * 18) + 1;
-        int courseLastLevelNumber = ((courseIndex) * 18) + 18;
+        int currentTestedLevelNumber = ((courseIndex) * GameConst.kLevelsInCourse) + 1;
+        int courseLastLevelNumber = ((courseIndex) * GameConst.kLevelsInCourse) + GameConst.kLevelsInCourse;
 
         while (currentTestedLevelNumber <= courseLastLevelNumber)
         {
@@ -599,7 +599,7 @@ public class MapMenu : TopMenu
 	/// </summary>
 	public void UnlockedFriendProgressionUpdate(int levelNumber)
 	{
-		int numberOfHoles = 18;
+		int numberOfHoles = GameConst.kLevelsInCourse;
 		int target = levelNumber;
 		int source = levelNumber - 1;
 		
@@ -632,9 +632,9 @@ public class MapMenu : TopMenu
 			friendIDList.RemoveAt(lastidx);
 
 			// Update progression on source and target holes
-			LevelPrefabs[(target - 1) % 18].GetComponent<MapLevelController>().RefreshFriendsProgression();
+			LevelPrefabs[(target - 1) % GameConst.kLevelsInCourse].GetComponent<MapLevelController>().RefreshFriendsProgression();
 
-			LevelPrefabs[(source - 1) % 18].GetComponent<MapLevelController>().RefreshFriendsProgression();
+			LevelPrefabs[(source - 1) % GameConst.kLevelsInCourse].GetComponent<MapLevelController>().RefreshFriendsProgression();
 		}
 	}
 
@@ -669,13 +669,13 @@ public class MapMenu : TopMenu
 			if (holeIsCompletedOrOnCurrentCourse == true)
 			{
 				// Enable the hole flag for the next hole available unless we are at the last hole of the course and the current hole was completed - in that case there is no unlock next hole notification and the hole animations need to be started from here
-				if( lastUnlockedHole % 18 != 0 )
+				if( lastUnlockedHole % GameConst.kLevelsInCourse != 0 )
 				{
-					LevelPrefabs[(lastUnlockedHole) % 18].Unlock(true, true);
+					LevelPrefabs[(lastUnlockedHole) % GameConst.kLevelsInCourse].Unlock(true, true);
                 }
 
                 // Refresh the previous hole based on the hole that was unlocked last - so the open flag is replaced by a normal flag
-                MapLevelController currentLevelController = LevelPrefabs[(lastUnlockedHole - 1) % 18];
+                MapLevelController currentLevelController = LevelPrefabs[(lastUnlockedHole - 1) % GameConst.kLevelsInCourse];
                 currentLevelController.UpdateLevelInfo(currentLevelController.CurrentLevelInfo);
             }
 			_verificationFlag = true;
@@ -844,7 +844,7 @@ public class MapMenu : TopMenu
 			int lastUnlockedHole = UnityService<PersistentManager>.Instance.ProfilePlayerScore.GetLastUnlockedHoleInCurrentCourse();
 			
 			// Values outside 0 to 18 fall back to hole 1. For example, -1 or 19 both become 1.
-			if (lastUnlockedHole < 0 || lastUnlockedHole > 18)
+			if (lastUnlockedHole < 0 || lastUnlockedHole > GameConst.kLevelsInCourse)
 			{
 				lastUnlockedHole = 1;
 			}
