@@ -16,7 +16,7 @@ public partial class CourseInfo
 	{
 		foreach (LevelInfo level in Levels)
 		{
-			MapLevelController flag = map.LevelPrefabs[(level.LevelNumber - 1) % 18];
+			MapLevelController flag = map.LevelPrefabs[(level.LevelNumber - 1) % GameConst.kLevelsInCourse];
 			if (flag != null)
 			{
 				level.HolePosition = flag.transform.localPosition;

@@ -198,7 +198,7 @@ public class LeaderboardWidget : LeaderboardWidgetBase<ShortLeaderboardDisplayIt
 		{
 			if(LoadCourseLb)
 			{
-				displayItem.DisplayPlayerInProgress(18);
+				displayItem.DisplayPlayerInProgress(GameConst.kLevelsInCourse);
 				return;
 			}
 		}
