@@ -53,7 +53,7 @@ public class TransientDataManager : UnityService<TransientDataManager>
     /// One flag per objective of the current level, reset by Restart; the array is exposed
     /// directly, so callers change it in place.
     /// </summary>
-    private bool[] _earnedObjectivesThisLevel = new bool[3];
+    private bool[] _earnedObjectivesThisLevel = new bool[GameConst.kObjectivesPerLevel];
     private bool _duringLevelLoading = false;
     private bool _loadingTextDirty = false;
     private string _loadingText = string.Empty;
