@@ -331,67 +331,67 @@ public class EndOfHoleResultMenu : MonoBehaviour
 		string player2Id = currentTurnBasedMatch.GetPlayer2Id();
 		string opponentPlayerId = currentTurnBasedMatch.GetOpponentPlayerId();
 		// The local player can be either player 1 or player 2. Every label, highlight and effect
-		// below is picked through this flag, so "own" and "opponent" always refer to the logged-in
+		// below is picked through isPlayer1, so "own" and "opponent" always refer to the logged-in
 		// user.
-		bool flag = player1Id == WWWCache.Instance.LoginUserId;
-		// flag2 controls whether the running leader is shown. It turns false when the opponent is
+		bool isPlayer1 = player1Id == WWWCache.Instance.LoginUserId;
+		// showMatchLeader controls whether the running leader is shown. It turns false when the opponent is
 		// unknown, or when this player has no recorded turn at all.
-		bool flag2 = true;
+		bool showMatchLeader = true;
 		if (NFtueManager.Instance.InFtue)
 		{
-			NFtueManager.Instance.IsVsPlayer1 = flag;
+			NFtueManager.Instance.IsVsPlayer1 = isPlayer1;
 		}
 		P1LeadingObject.SetActive(false);
 		P2LeadingObject.SetActive(false);
-		UILabel pointsLabel = (flag ? P1PointsLabel : P2PointsLabel);
-		UILabel scoreLabel = (flag ? P1ScoreLabel : P2ScoreLabel);
-		UILabel scoreCardScoreLabel = (flag ? P1TotalScoreLabel : P2TotalScoreLabel);
-		UILabel scoreCardPointsLabel = (flag ? P1TotalPointsLabel : P2TotalPointsLabel);
-		GameObject leadingGO = (flag ? P1LeadingObject : P2LeadingObject);
-		ParticleSystem avatarGlowFx = (flag ? P1AvatarGlowFX : P2AvatarGlowFX);
-		UILabel opponentPointsLabel = ((!flag) ? P1PointsLabel : P2PointsLabel);
-		UILabel opponentScoreLabel = ((!flag) ? P1ScoreLabel : P2ScoreLabel);
-		UILabel opponentScoreCardScoreLabel = ((!flag) ? P1TotalScoreLabel : P2TotalScoreLabel);
-		UILabel opponentScoreCardPointsLabel = ((!flag) ? P1TotalPointsLabel : P2TotalPointsLabel);
-		GameObject opponentLeadingGO = ((!flag) ? P1LeadingObject : P2LeadingObject);
-		ParticleSystem opponentAvatarGlowFx = ((!flag) ? P1AvatarGlowFX : P2AvatarGlowFX);
+		UILabel pointsLabel = (isPlayer1 ? P1PointsLabel : P2PointsLabel);
+		UILabel scoreLabel = (isPlayer1 ? P1ScoreLabel : P2ScoreLabel);
+		UILabel scoreCardScoreLabel = (isPlayer1 ? P1TotalScoreLabel : P2TotalScoreLabel);
+		UILabel scoreCardPointsLabel = (isPlayer1 ? P1TotalPointsLabel : P2TotalPointsLabel);
+		GameObject leadingGO = (isPlayer1 ? P1LeadingObject : P2LeadingObject);
+		ParticleSystem avatarGlowFx = (isPlayer1 ? P1AvatarGlowFX : P2AvatarGlowFX);
+		UILabel opponentPointsLabel = ((!isPlayer1) ? P1PointsLabel : P2PointsLabel);
+		UILabel opponentScoreLabel = ((!isPlayer1) ? P1ScoreLabel : P2ScoreLabel);
+		UILabel opponentScoreCardScoreLabel = ((!isPlayer1) ? P1TotalScoreLabel : P2TotalScoreLabel);
+		UILabel opponentScoreCardPointsLabel = ((!isPlayer1) ? P1TotalPointsLabel : P2TotalPointsLabel);
+		GameObject opponentLeadingGO = ((!isPlayer1) ? P1LeadingObject : P2LeadingObject);
+		ParticleSystem opponentAvatarGlowFx = ((!isPlayer1) ? P1AvatarGlowFX : P2AvatarGlowFX);
 		P1Avatar.BindNameLabel(P1NameLabel, MaxNamePixelWidth);
 		P1Avatar.LoadFriendPicture(player1Id);
 		P2Avatar.BindNameLabel(P2NameLabel, MaxNamePixelWidth);
 		P2Avatar.LoadFriendPicture(player2Id);
 		Utilities.DisplayCharacterRank(currentTurnBasedMatch.GetPlayer1Rank(), P1RankLabel, P1MedalSprite);
 		Utilities.DisplayCharacterRank(currentTurnBasedMatch.GetPlayer2Rank(), P2RankLabel, P2MedalSprite);
-		int num;
-		int num2;
-		int? num3 = null;
+		int points;
+		int strokes;
+		int? ownGolfScore = null;
 		// A stored turn result for this hole wins over the live ScoreManager values, so replays
 		// and screens shown again display the sent result.
-		WWWPlayer.TurnBasedMatchTurnResultData turnBasedMatchTurnResultData = UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatchFullGameData.TurnData.Find((WWWPlayer.TurnBasedMatchTurnResultData x) => x.PlayerId == WWWCache.Instance.LoginUserId && x.LevelNumber == UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber);
-		if (turnBasedMatchTurnResultData != null)
+		WWWPlayer.TurnBasedMatchTurnResultData ownTurnResult = UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatchFullGameData.TurnData.Find((WWWPlayer.TurnBasedMatchTurnResultData x) => x.PlayerId == WWWCache.Instance.LoginUserId && x.LevelNumber == UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber);
+		if (ownTurnResult != null)
 		{
-			num = turnBasedMatchTurnResultData.Points;
-			num2 = turnBasedMatchTurnResultData.Strokes;
+			points = ownTurnResult.Points;
+			strokes = ownTurnResult.Strokes;
 		}
 		else if (ManagerSingleton<SimulationStats>.Instance.BallIsSunk && !_timedOutDuringTurn)
 		{
-			num = UnityService<ScoreManager>.Instance.PointsForLevel;
-			num2 = UnityService<ScoreManager>.Instance.ShotsForLevel;
+			points = UnityService<ScoreManager>.Instance.PointsForLevel;
+			strokes = UnityService<ScoreManager>.Instance.ShotsForLevel;
 		}
 		else
 		{
-			num = 0;
-			num2 = 0;
+			points = 0;
+			strokes = 0;
 			// When the hole was not finished, the match leader can still be shown if this player
 			// has any earlier turn recorded.
-			flag2 = UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatchFullGameData.TurnData.Find((WWWPlayer.TurnBasedMatchTurnResultData x) => x.PlayerId == WWWCache.Instance.LoginUserId) != null;
+			showMatchLeader = UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatchFullGameData.TurnData.Find((WWWPlayer.TurnBasedMatchTurnResultData x) => x.PlayerId == WWWCache.Instance.LoginUserId) != null;
 		}
-		// Zero strokes mean there is no result for this hole. num3 then stays null, and the
+		// Zero strokes mean there is no result for this hole. ownGolfScore then stays null, and the
 		// comparison with the opponent is skipped.
-		if (num2 > 0)
+		if (strokes > 0)
 		{
-			num3 = UnityService<ScoreManager>.Instance.GetGolfScore(UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber, num2);
-			pointsLabel.text = num.ToString();
-			scoreLabel.text = UnityService<ScoreManager>.Instance.GetGolfScoreStr(UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber, num2);
+			ownGolfScore = UnityService<ScoreManager>.Instance.GetGolfScore(UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber, strokes);
+			pointsLabel.text = points.ToString();
+			scoreLabel.text = UnityService<ScoreManager>.Instance.GetGolfScoreStr(UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber, strokes);
 			scoreCardScoreLabel.text = currentTurnBasedMatch.Data.Data.GetGolfScoreStringForPlayerId(WWWCache.Instance.LoginUserId);
 			scoreCardPointsLabel.text = currentTurnBasedMatch.Data.Data.GetGolfPointsStringForPlayerId(WWWCache.Instance.LoginUserId);
 		}
@@ -411,37 +411,37 @@ public class EndOfHoleResultMenu : MonoBehaviour
 		}
 		if (!string.IsNullOrEmpty(opponentPlayerId))
 		{
-			WWWPlayer.TurnBasedMatchTurnResultData turnBasedMatchTurnResultData2 = UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatchFullGameData.TurnData.Find((WWWPlayer.TurnBasedMatchTurnResultData x) => x.PlayerId == opponentPlayerId && x.LevelNumber == UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber);
-			if (turnBasedMatchTurnResultData2 != null)
+			WWWPlayer.TurnBasedMatchTurnResultData opponentTurnResult = UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatchFullGameData.TurnData.Find((WWWPlayer.TurnBasedMatchTurnResultData x) => x.PlayerId == opponentPlayerId && x.LevelNumber == UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber);
+			if (opponentTurnResult != null)
 			{
-				if (turnBasedMatchTurnResultData2.Strokes > 0)
+				if (opponentTurnResult.Strokes > 0)
 				{
-					int golfScore = UnityService<ScoreManager>.Instance.GetGolfScore(turnBasedMatchTurnResultData2.LevelNumber, turnBasedMatchTurnResultData2.Strokes);
-					opponentScoreLabel.text = UnityService<ScoreManager>.Instance.GetGolfScoreStr(turnBasedMatchTurnResultData2.LevelNumber, turnBasedMatchTurnResultData2.Strokes);
-					opponentPointsLabel.text = turnBasedMatchTurnResultData2.Points.ToString();
-					opponentScoreCardScoreLabel.text = currentTurnBasedMatch.Data.Data.GetGolfScoreStringForPlayerId(turnBasedMatchTurnResultData2.PlayerId);
-					opponentScoreCardPointsLabel.text = currentTurnBasedMatch.Data.Data.GetGolfPointsStringForPlayerId(turnBasedMatchTurnResultData2.PlayerId);
+					int golfScore = UnityService<ScoreManager>.Instance.GetGolfScore(opponentTurnResult.LevelNumber, opponentTurnResult.Strokes);
+					opponentScoreLabel.text = UnityService<ScoreManager>.Instance.GetGolfScoreStr(opponentTurnResult.LevelNumber, opponentTurnResult.Strokes);
+					opponentPointsLabel.text = opponentTurnResult.Points.ToString();
+					opponentScoreCardScoreLabel.text = currentTurnBasedMatch.Data.Data.GetGolfScoreStringForPlayerId(opponentTurnResult.PlayerId);
+					opponentScoreCardPointsLabel.text = currentTurnBasedMatch.Data.Data.GetGolfPointsStringForPlayerId(opponentTurnResult.PlayerId);
 					// The lower golf score gets the leading colour. When the golf scores are
 					// equal, the higher points get it. Exact ties colour neither side.
-					if (num3.HasValue)
+					if (ownGolfScore.HasValue)
 					{
-						if (num3.Value == golfScore)
+						if (ownGolfScore.Value == golfScore)
 						{
-							if (num != turnBasedMatchTurnResultData2.Points)
+							if (points != opponentTurnResult.Points)
 							{
-								if (num > turnBasedMatchTurnResultData2.Points)
+								if (points > opponentTurnResult.Points)
 								{
 									scoreLabel.color = LeadingColor;
 									pointsLabel.color = LeadingColor;
 								}
-								else if (num < turnBasedMatchTurnResultData2.Points)
+								else if (points < opponentTurnResult.Points)
 								{
 									opponentScoreLabel.color = LeadingColor;
 									opponentPointsLabel.color = LeadingColor;
 								}
 							}
 						}
-						else if (num3.Value < golfScore)
+						else if (ownGolfScore.Value < golfScore)
 						{
 							scoreLabel.color = LeadingColor;
 							pointsLabel.color = LeadingColor;
@@ -474,10 +474,10 @@ public class EndOfHoleResultMenu : MonoBehaviour
 			opponentScoreLabel.text = "-";
 			opponentScoreCardPointsLabel.text = "-";
 			opponentScoreCardScoreLabel.text = "-";
-			flag2 = false;
+			showMatchLeader = false;
 			// With no opponent yet and no strokes on a ranked first hole, the match is resolved as
 			// a loss right here. The end-of-match block below cannot run without an opponent.
-			if (num2 <= 0 && _continueMode == ContinueMode.ProceedToPresentReward && UnityService<TransientDataManager>.Instance.IsRankedGame())
+			if (strokes <= 0 && _continueMode == ContinueMode.ProceedToPresentReward && UnityService<TransientDataManager>.Instance.IsRankedGame())
 			{
 				ProcessEndOfRankedMatch(false);
 			}
@@ -493,7 +493,7 @@ public class EndOfHoleResultMenu : MonoBehaviour
 			UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetVersusMatchInProgressId(string.Empty);
 		}
 		HoleNumberLabel.text = Localization.instance.Get("id_daily_hole") + " " + UnityService<TurnBasedMatchManager>.Instance.CurrentTurnBasedMatch.GetLevelOrderInMatch(UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber);
-		if (flag2)
+		if (showMatchLeader)
 		{
 			TurnBasedMatchManager.TurnBasedMatchWinning winningOrLosing = UnityService<TurnBasedMatchManager>.Instance.GetWinningOrLosing(currentTurnBasedMatch.Id);
 			if (winningOrLosing == TurnBasedMatchManager.TurnBasedMatchWinning.Winning)
@@ -513,9 +513,9 @@ public class EndOfHoleResultMenu : MonoBehaviour
 		// shown, the wager is paid, the weekly score is posted, and ranked progress is applied.
 		if (!string.IsNullOrEmpty(currentTurnBasedMatch.Id) && UnityService<TurnBasedMatchManager>.Instance.GetNextLevelToPlay(currentTurnBasedMatch.Id, WWWCache.Instance.LoginUserId) == -1 && UnityService<TurnBasedMatchManager>.Instance.GetNextLevelToPlay(currentTurnBasedMatch.Id, currentTurnBasedMatch.GetOpponentPlayerId()) == -1)
 		{
-			TurnBasedMatchManager.TurnBasedMatchWinning winningOrLosing2 = UnityService<TurnBasedMatchManager>.Instance.GetWinningOrLosing(currentTurnBasedMatch.Id);
+			TurnBasedMatchManager.TurnBasedMatchWinning matchResult = UnityService<TurnBasedMatchManager>.Instance.GetWinningOrLosing(currentTurnBasedMatch.Id);
 			VSLabel.gameObject.SetActive(false);
-			switch (winningOrLosing2)
+			switch (matchResult)
 			{
 			case TurnBasedMatchManager.TurnBasedMatchWinning.Winning:
 				GameWinWidget.SetActive(true);
@@ -532,20 +532,20 @@ public class EndOfHoleResultMenu : MonoBehaviour
 				break;
 			}
 			// The reward is stored in TransientDataManager so later screens can read it.
-			_bettingReward = UnityService<PersistentManager>.Instance.ProfilePlayerStats.GiveVersusReward(currentTurnBasedMatch.Id, winningOrLosing2, true);
+			_bettingReward = UnityService<PersistentManager>.Instance.ProfilePlayerStats.GiveVersusReward(currentTurnBasedMatch.Id, matchResult, true);
 			UnityService<TransientDataManager>.Instance.CurrentBettingReward = _bettingReward;
 			PostVersusLeaderboard();
 			if (_continueMode == ContinueMode.ProceedToPresentReward && UnityService<TransientDataManager>.Instance.IsRankedGame())
 			{
 				// A tie counts as a victory for ranked progression.
-				ProcessEndOfRankedMatch(winningOrLosing2 == TurnBasedMatchManager.TurnBasedMatchWinning.Winning || winningOrLosing2 == TurnBasedMatchManager.TurnBasedMatchWinning.Tied);
+				ProcessEndOfRankedMatch(matchResult == TurnBasedMatchManager.TurnBasedMatchWinning.Winning || matchResult == TurnBasedMatchManager.TurnBasedMatchWinning.Tied);
 			}
 			// The running "leading" markers are hidden once the final result widget is shown.
 			leadingGO.SetActive(false);
 			opponentLeadingGO.SetActive(false);
 			FacebookShareButton.EndOfHole = true;
 		}
-		else if (_continueMode == ContinueMode.ProceedToPresentReward && num2 == 0 && !string.IsNullOrEmpty(opponentPlayerId) && UnityService<TransientDataManager>.Instance.IsRankedGame())
+		else if (_continueMode == ContinueMode.ProceedToPresentReward && strokes == 0 && !string.IsNullOrEmpty(opponentPlayerId) && UnityService<TransientDataManager>.Instance.IsRankedGame())
 		{
 			ProcessEndOfRankedMatch(false);
 			leadingGO.SetActive(false);
@@ -574,7 +574,7 @@ public class EndOfHoleResultMenu : MonoBehaviour
 		WWWPlayer.TurnBasedMatchFullGameTurnDataSorted sortedTurnData = currentTurnBasedMatch.Data.Data.GetSortedTurnData();
 		string player1Id = currentTurnBasedMatch.GetPlayer1Id();
 		ScoreCard.SetActive(true);
-		int num = 1;
+		int rowNumber = 1;
 		int shotsP = 0;
 		int pointsP = 0;
 		int shotsOpp = 0;
@@ -621,32 +621,32 @@ public class EndOfHoleResultMenu : MonoBehaviour
 					}
 				}
 			}
-			component.LevelNumLabel.text = num.ToString();
-			num++;
+			component.LevelNumLabel.text = rowNumber.ToString();
+			rowNumber++;
 			if (anyPerformanceKnownP && anyPerformanceKnownOpp)
 			{
-				bool? flag = null;
+				bool? player1Leads = null;
 				// Lower golf score wins the hole, so a negative difference means player 1 leads;
 				// only when the scores are equal do points decide. For example, shots 3 against 4
 				// gives -1, so player 1 leads; 4 against 4 with points 120 against 90 also gives
-				// player 1 the lead. Equal score and equal points leave the flag null and mark no
+				// player 1 the lead. Equal score and equal points leave player1Leads null and mark no
 				// leader.
-				int num2 = shotsP - shotsOpp;
-				if (num2 == 0)
+				int scoreDifference = shotsP - shotsOpp;
+				if (scoreDifference == 0)
 				{
-					int num3 = pointsP - pointsOpp;
-					if (num3 != 0)
+					int pointsDifference = pointsP - pointsOpp;
+					if (pointsDifference != 0)
 					{
-						flag = num3 > 0;
+						player1Leads = pointsDifference > 0;
 					}
 				}
 				else
 				{
-					flag = num2 < 0;
+					player1Leads = scoreDifference < 0;
 				}
-				if (flag.HasValue)
+				if (player1Leads.HasValue)
 				{
-					component.UpdateLeadingInformations(flag.Value);
+					component.UpdateLeadingInformations(player1Leads.Value);
 				}
 			}
 			_holesResult.Add(component);
@@ -733,15 +733,15 @@ public class EndOfHoleResultMenu : MonoBehaviour
 	{
 		InGameSound.Instance.PlayEndingMusic(isVictory);
 		ConfigPattern<RankedPlayDataSettings, RankedPlaySettings>.Instance.UpdateRankAndBalls(isVictory, out _oldRankLevel, out _oldBallCount, out _newRankLevel, out _newBallCount);
-		string bigMedalMaterialNameForRank = ConfigPattern<RankedPlayDataSettings, RankedPlaySettings>.Instance.GetBigMedalMaterialNameForRank(_oldRankLevel);
-		string bigMedalMaterialNameForRank2 = ConfigPattern<RankedPlayDataSettings, RankedPlaySettings>.Instance.GetBigMedalMaterialNameForRank(_newRankLevel);
-		if (!string.IsNullOrEmpty(bigMedalMaterialNameForRank))
+		string oldRankMaterialName = ConfigPattern<RankedPlayDataSettings, RankedPlaySettings>.Instance.GetBigMedalMaterialNameForRank(_oldRankLevel);
+		string newRankMaterialName = ConfigPattern<RankedPlayDataSettings, RankedPlaySettings>.Instance.GetBigMedalMaterialNameForRank(_newRankLevel);
+		if (!string.IsNullOrEmpty(oldRankMaterialName))
 		{
-			_rankMedalMaterials[0] = Resources.Load(bigMedalMaterialNameForRank, typeof(Material)) as Material;
+			_rankMedalMaterials[0] = Resources.Load(oldRankMaterialName, typeof(Material)) as Material;
 		}
-		if (!string.IsNullOrEmpty(bigMedalMaterialNameForRank2))
+		if (!string.IsNullOrEmpty(newRankMaterialName))
 		{
-			_rankMedalMaterials[1] = Resources.Load(bigMedalMaterialNameForRank2, typeof(Material)) as Material;
+			_rankMedalMaterials[1] = Resources.Load(newRankMaterialName, typeof(Material)) as Material;
 		}
 		SetRankedProgressionMessage(isVictory);
 	}
@@ -914,28 +914,28 @@ public class EndOfHoleResultMenu : MonoBehaviour
 	/// </summary>
 	public void PostVersusLeaderboard()
 	{
-		PlayerScore.LeaderboardScoreToPost leaderboardScoreToPost = new PlayerScore.LeaderboardScoreToPost();
-		leaderboardScoreToPost.Value1 = UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentWeeklyVersusReward;
-		leaderboardScoreToPost.LeaderboardId = LeaderboardConvertor.GenerateCurrentVersusLeaderboardId(false);
-		PlayerScore.LeaderboardScoreToPost leaderboardScoreToPost2 = new PlayerScore.LeaderboardScoreToPost();
-		leaderboardScoreToPost2.Value1 = UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentWeeklyVersusReward;
-		leaderboardScoreToPost2.LeaderboardId = LeaderboardConvertor.GenerateCurrentVersusLeaderboardId(true);
+		PlayerScore.LeaderboardScoreToPost noLeagueScore = new PlayerScore.LeaderboardScoreToPost();
+		noLeagueScore.Value1 = UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentWeeklyVersusReward;
+		noLeagueScore.LeaderboardId = LeaderboardConvertor.GenerateCurrentVersusLeaderboardId(false);
+		PlayerScore.LeaderboardScoreToPost leagueScore = new PlayerScore.LeaderboardScoreToPost();
+		leagueScore.Value1 = UnityService<PersistentManager>.Instance.ProfilePlayerStats.CurrentWeeklyVersusReward;
+		leagueScore.LeaderboardId = LeaderboardConvertor.GenerateCurrentVersusLeaderboardId(true);
 		if (WWWStashboard.HasFailedToConnectServer)
 		{
 			ShowCanNotPostScorePopup(UnityService<InternetChecker>.Instance.IsInternetNotReachable);
-			UnityService<PersistentManager>.Instance.ProfilePlayerScore.AddToPendingVersusLeaderboardScore(leaderboardScoreToPost);
-			UnityService<PersistentManager>.Instance.ProfilePlayerScore.AddToPendingVersusLeaderboardScore(leaderboardScoreToPost2);
+			UnityService<PersistentManager>.Instance.ProfilePlayerScore.AddToPendingVersusLeaderboardScore(noLeagueScore);
+			UnityService<PersistentManager>.Instance.ProfilePlayerScore.AddToPendingVersusLeaderboardScore(leagueScore);
 			UnityService<PersistentManager>.Instance.Profile.FlagForSave(ProfileName.PlayerScore);
 			return;
 		}
 		PostScoreRequest postScoreRequest = new PostScoreRequest();
-		postScoreRequest.SetupRequest(LeaderboardName.COUNT, leaderboardScoreToPost.Value1, leaderboardScoreToPost.LeaderboardId);
-		postScoreRequest.SaveScoreInfo(leaderboardScoreToPost);
+		postScoreRequest.SetupRequest(LeaderboardName.COUNT, noLeagueScore.Value1, noLeagueScore.LeaderboardId);
+		postScoreRequest.SaveScoreInfo(noLeagueScore);
 		postScoreRequest.OnCompleted += OnPostScoreToLeaderboardRequestComplete;
 		UnityService<WWWManager>.Instance.Commit(postScoreRequest);
 		postScoreRequest = new PostScoreRequest();
-		postScoreRequest.SetupRequest(LeaderboardName.COUNT, leaderboardScoreToPost2.Value1, leaderboardScoreToPost2.LeaderboardId);
-		postScoreRequest.SaveScoreInfo(leaderboardScoreToPost2);
+		postScoreRequest.SetupRequest(LeaderboardName.COUNT, leagueScore.Value1, leagueScore.LeaderboardId);
+		postScoreRequest.SaveScoreInfo(leagueScore);
 		postScoreRequest.OnCompleted += OnPostScoreToLeaderboardRequestComplete;
 		UnityService<WWWManager>.Instance.Commit(postScoreRequest);
 	}
