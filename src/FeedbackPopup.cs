@@ -73,7 +73,7 @@ public class FeedbackPopup : MonoBehaviour
     {
         // Start runs on first activation, so IsInit stays false until Init or Show has been called
         // once.
-        if (!_genericFeedback.IsInit)
+        if (!IsInit())
         {
             _genericFeedback.Init();
         }
