@@ -62,9 +62,6 @@ public class BonusJobsPopup : MonoBehaviour
     public void OpenMenu()
     {
 
-        // Set before the early return, so a call while already open or busy still marks the popup
-        // as opening; CloseMenu does nothing while this is true.
-        IsOpening = true;
         if (NFtueManager.Instance.InFtue) {
             NFtueManager.Instance.NonContextMenuName = "JobsMenu";
         }
@@ -72,6 +69,10 @@ public class BonusJobsPopup : MonoBehaviour
         // Repeated calls while open or animating must not restart the tween or rebuild the slots.
         if (IsOpened || IgnoreInputs)
             return;
+
+        // Set only once the open really starts, so a call while already open or busy leaves it
+        // as it is; CloseMenu does nothing while this is true.
+        IsOpening = true;
 
         UnityService<ScheduledNotification>.Instance.MarkAsRead(ScheduledNotification.kNewJobsIds);
 

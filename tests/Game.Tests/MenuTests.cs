@@ -266,6 +266,45 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void JobsTappedAgainOnTheOpenJobsPopupStillLetsItClose()
+		{
+			UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
+			MainMenu menu = NewMainMenu();
+			menu.BonusJobFlashingFX = new GameObject("BonusJobFlashingFX");
+			BonusJobsPopup popup = new GameObject("BonusJobsPopup").AddComponent<BonusJobsPopup>();
+			popup.TransitionTime = 0.3f;
+			popup.Title = new GameObject("Title").AddComponent<UILabel>();
+			popup.Description = new GameObject("Description").AddComponent<UILabel>();
+			popup.NoJobLabel = new GameObject("NoJob").AddComponent<UILabel>();
+			popup.Background = new GameObject("Background").AddComponent<UITexture>();
+			popup.BonusJobsDisplay2Jobs = new GameObject("2Jobs");
+			popup.BonusJobsDisplay1or3Jobs = new GameObject("1or3Jobs");
+			for (int i = 0; i < 2 + BonusJobsManager.MaxJobAtTheSameTime; ++i)
+			{
+				BonusJobDisplayItem item = new GameObject("Job").AddComponent<BonusJobDisplayItem>();
+				item.Title = item.gameObject.AddComponent<UILabel>();
+				item.Reward = item.Title;
+				item.Description = item.Title;
+				item.Progression = item.Title;
+				item.TitleRibbon = item.gameObject.AddComponent<UISprite>();
+				item.SeparationLine = item.TitleRibbon;
+				item.RewardIcon = new GameObject("RewardIcon");
+				(i < 2 ? popup.BonusJobsDisplay2JobsItemsList : popup.BonusJobsDisplay1or3JobsItemsList).Add(item);
+			}
+			menu.BonusJobsPopup = popup;
+
+			menu.SendMessage("OnJobsSelected");
+			Engine.Run(5, 0.1f);
+			Assert.True(popup.IsOpened);
+			menu.SendMessage("OnJobsSelected");
+			popup.CloseMenu();
+			Engine.Run(5, 0.1f);
+
+			Assert.False(popup.IsOpened);
+			Assert.False(popup.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void HubButtonLockedByTheTutorialAsksForNothingUntilTheTutorialUnlocksIt()
 		{
 			MainMenu menu = NewMainMenu();
