@@ -770,6 +770,9 @@ public class NFtueManager : UnityService<NFtueManager>
 
     private void GetTa()
     {
+        // A callback armed by an earlier call whose action was skipped must not advance whatever
+        // stage is current now; the loop below arms it again when the last action is reached.
+        OnPostTaExecuted = null;
         TutorialAction[] actions = null;
         FtueProgress.FtueStageState nextStage = FtueProgress.FtueStageState.None;
 
@@ -949,7 +952,7 @@ public class NFtueManager : UnityService<NFtueManager>
     private void PostTaAction(System.Action action)
     {
         // Wraps the callback so it runs once, clears itself and flags a save. A skipped
-        // ExecuteTutorial leaves it armed for the next call.
+        // ExecuteTutorial leaves it armed only until the next call's GetTa clears it.
         OnPostTaExecuted = () =>
         {
             action();

@@ -124,6 +124,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void StageCompletedByItsMenuAfterItsStepWasPassedOverLeavesTheNextStageStartedAfterItsFirstStep()
+		{
+			UnityService<GameFlowService>.Instantiate();
+			Engine.Run(1, 0.05f);
+			UnityService<PersistentManager>.Instance.LoadPlayers();
+			Ftue.CheckFtueData();
+			for (FtueProgress.FtueStage stage = FtueProgress.FtueStage.SelectGender; stage <= FtueProgress.FtueStage.VisitMyGolfer; stage++)
+			{
+				Ftue.UpdateFtueStageState(stage.ToString(), FtueProgress.FtueStageState.Completed);
+			}
+			NFtueManager.Instance.Setup();
+
+			// Away from the golfer's customization, the purchase step, the stage's last, waits.
+			NFtueManager.Instance.ExecuteTutorial();
+			Assert.Equal("BuyItem", NFtueManager.Instance.GetTaId);
+
+			// As the golfer's customization completes it on a purchase.
+			NFtueManager.Instance.ForceCompletingTutorialActionGroup(FtueProgress.FtueStage.BuyItem.ToString(), true);
+			Assert.Equal(FtueProgress.FtueStageState.Completed, StateOf(FtueProgress.FtueStage.BuyItem));
+
+			// As the jobs popup opens: the versus lock's first step runs, its second is still to come.
+			NFtueManager.Instance.NonContextMenuName = NFtueManager.kJobsMenu;
+			NFtueManager.Instance.ExecuteTutorial();
+			Assert.Equal("EnteringNewJobPlayVersus", NFtueManager.Instance.GetTaId);
+			Assert.Equal(FtueProgress.FtueStageState.Started, StateOf(FtueProgress.FtueStage.BreakVersusLock));
+		}
+
+		[Fact]
 		public void GenderPickedOnTheGenderScreenIsTheProfilesAndAnOwnedItemEquippedDressesThatGolfer()
 		{
 			UnityService<GameFlowService>.Instantiate();
