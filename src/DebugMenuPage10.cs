@@ -32,7 +32,6 @@ public class DebugMenuPage10 : DebugMenuPageBase
     UpdateScheduleTime();
     UpdateNumberOfEvents();
 
-    UpdateServerDebugUI();
     if (Cheats.UseMirrorsDevDebuggingServer)
     {
       // With the mirror server in use, the override is set to COUNT, which stands for no listed
@@ -44,6 +43,7 @@ public class DebugMenuPage10 : DebugMenuPageBase
       // Otherwise the picker starts from whichever server the client is connected to.
       Cheats.ConnectedServerOverride = WWWCache.Instance.ServerEnv.ToEnum<ServerName>();
     }
+    UpdateServerDebugUI();
 
     // -1 means no override yet, so the picker is seeded from the profile's real value before it is
     // shown.

@@ -21,6 +21,8 @@ namespace Game.Tests
         public void Dispose()
         {
             Cheats.ConnectedServerOverride = ServerName.COUNT;
+            Cheats.WeekNumberOverride = -1;
+            Cheats.CurrentLeagueOverride = -1;
             Environment.SetEnvironmentVariable("GAME_SERVER_URL_STAGE", null);
             WWWCache.Instance.InitServerURL();
             Engine.Reset();
@@ -73,6 +75,40 @@ namespace Game.Tests
             Assert.Equal("Stage", WWWCache.Instance.ServerEnv);
             Assert.Equal("http://127.0.0.1:5099", WWWCache.Instance.ServerURL);
             Assert.Equal((uint)GameFlowContextGroup.ContextID.Boot, UnityService<GameFlowService>.Instance.GetNextContextUid(GameFlowContextGroup.kContextGroupID));
+        }
+
+        [Fact]
+        public void Page10OpensShowingTheConnectedServerRatherThanAStalePick()
+        {
+            UnityService<AssetDownloader>.Instance.Reset();
+            UnityService<PersistentManager>.Instance.LoadPlayers();
+            WWWCache.Instance.InitServerURL();
+            GameObject pageObject = new GameObject("DebugMenuPage10");
+            DebugMenuPage10 page = pageObject.AddComponent<DebugMenuPage10>();
+            page.UseMirrorsDevSlider = pageObject.AddComponent<UIInitSlider>();
+            page.UseMirrorsDevSlider.Slider = pageObject.AddComponent<UISlider>();
+            page.TimeToFireNotif = new GameObject("TimeToFire").AddComponent<UILabel>();
+            page.NumberOfEvents = new GameObject("NumberOfEvents").AddComponent<UILabel>();
+            page.ServerNameValue = NewValue("ServerName");
+            page.ConnectServerButton = new GameObject("ConnectServer").AddComponent<UIButton>();
+            page.WeekNumberOverrideValue = NewValue("WeekNumber");
+            page.CurrentLeagueOverrideValue = NewValue("CurrentLeague");
+            page.LastWeekYearOverrideValue = NewValue("LastWeekYear");
+            page.DailyDayOverrideValue = NewValue("DailyDay");
+            // A server picked earlier and never connected to.
+            Cheats.ConnectedServerOverride = ServerName.Dev;
+
+            page.OnOpen();
+
+            Assert.Equal("Live", WWWCache.Instance.ServerEnv);
+            Assert.Equal("Live", page.ServerNameValue.ValueLabel.text);
+        }
+
+        private static UIValue NewValue(string name)
+        {
+            UIValue value = new GameObject(name).AddComponent<UIValue>();
+            value.ValueLabel = value.gameObject.AddComponent<UILabel>();
+            return value;
         }
 
         [Fact]
