@@ -72,10 +72,11 @@ public class ScoreBonusManager : UnityService<ScoreBonusManager>
             {
                 for (int i = 0; i < scoreLandOnGreens.Count; i++)
                 {
-                    // Distance bands are in feet, lower bound included and upper bound excluded,
-                    // so 30 feet falls in the 30 to 60 band and not in 0 to 30.
-                    if ((distanceInFeet >= scoreLandOnGreens[i].MinDistance)
-                        && (distanceInFeet < scoreLandOnGreens[i].MaxDistance))
+                    // Distance bands are in the entry's Units, lower bound included and upper bound
+                    // excluded, so 30 feet falls in a 30 to 60 feet band and not in 0 to 30.
+                    float entryDistance = scoreLandOnGreens[i].Units == ScoreBonusLandGreen.DistanceUnits.Yards ? distance : distanceInFeet;
+                    if ((entryDistance >= scoreLandOnGreens[i].MinDistance)
+                        && (entryDistance < scoreLandOnGreens[i].MaxDistance))
                     {
                         scoreBonus = scoreLandOnGreens[i];
                         id = ScoreBonusData.LandOnGreen.IndexOf(scoreBonus);

@@ -74,6 +74,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LandingOnTheGreenPaysTheBandOfAnEntryInYards()
+		{
+			using (new TestDataFolder())
+			{
+				UnityService<AssetDownloader>.Instance.Reset();
+				UnityService<PersistentManager>.Instance.LoadPlayers();
+				UnityService<ScoreManager>.Instance.NewCourse(new int[] { 4 });
+				ScoreBonusLandGreen closest = UnityService<ScoreBonusManager>.Instance.ScoreBonusData.LandOnGreen[0];
+				closest.Units = ScoreBonusLandGreen.DistanceUnits.Yards;
+				try
+				{
+					// Two yards from the pin on a birdie chance, as the HUD passes it: inside the
+					// 0 to 3 yards band.
+					string bonus = UnityService<ScoreBonusManager>.Instance.SetLandOnGreenScore(2f, TerrainManager.GroundType.Green, ScoreManager.Score.Birdie);
+
+					Assert.Equal(closest.ScoreValue.ToString(), bonus);
+				}
+				finally
+				{
+					closest.Units = ScoreBonusLandGreen.DistanceUnits.Feet;
+				}
+			}
+		}
+
+		[Fact]
 		public void FlyThroughCameraPassesItsNodesAndCallsBackAtTheEnd()
 		{
 			GameObject nodes = new GameObject("spline");
