@@ -45,10 +45,10 @@ public class EndOfWeekPopupSequence {
         // Only context 20u runs the reward chain; it is also the context WeekExpiredPopupCallback
         // transitions to, so the new week is picked up there on a later call.
         if (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == 20u) {
+            SetupCurrentEndOfWeekReward();
+
             // Defer the switching of accumulated values for the week till after the popup is done
             UnityService<PersistentManager>.Instance.ProfilePlayerStats.LastWeekDate = today;
-
-            SetupCurrentEndOfWeekReward();
             ShowDailyRewardPopup();
         }
         else if (UnityService<GameFlowService>.Instance.GetCurrentContextUid(GameFlowContextGroup.kContextGroupID) == 16u ||

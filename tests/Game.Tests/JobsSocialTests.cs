@@ -40,6 +40,7 @@ namespace Game.Tests
         public void Dispose()
         {
             _server.Dispose();
+            Cheats.ServerTimeOverride = null;
             Engine.Reset();
             _data.Dispose();
         }
@@ -188,6 +189,37 @@ namespace Game.Tests
 
             int leagueReward = ConfigPattern<LeagueDataConfig, LeagueConfig>.Instance.GetCurrentLeagueWithType(LeagueType.Wood).DailyFirstPositionReward;
             Assert.Equal(before + leagueReward, Wallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        [Fact]
+        public void EndOfWeekRewardAfterTheYearEndCarriesTheEndedWeeksDate()
+        {
+            using (BootedGame game = new BootedGame())
+            {
+                // A returning player's start, which ends in the main menu's context.
+                game.Boot();
+                UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasCompletedFtue();
+                UnityService<PersistentManager>.Instance.ProfilePlayerStats.SetHasSeenGenderSelectionMenu();
+                Engine.Run(5, 1f / 30f);
+                Assert.Equal(GameFlowContextGroup.ContextID.Main, game.Boot());
+
+                // The week ended in the last days of a year, with a versus match played; today is
+                // the first day of the next year, past the week's last daily.
+                PlayerStats stats = UnityService<PersistentManager>.Instance.ProfilePlayerStats;
+                DailyManager manager = FetchDailies();
+                DateTime today = new DateTime(manager.LastDaily.EndTime.Year + 1, 1, 1, 12, 0, 0, DateTimeKind.Utc);
+                DateTime weekEnded = today.AddDays(-7);
+                stats.LastWeekDate = weekEnded;
+                stats.isLastWeekDateValid = true;
+                stats.CurrentWeeklyVersusGamesPlayed = 1;
+                Cheats.ServerTimeOverride = today;
+
+                new EndOfWeekPopupSequence().VerifyWeeklyPopup();
+                RunUntil(() => UnityEngine.Object.FindObjectOfType<WeeklyPopup>()?.WeeklyReward != null);
+
+                // The versus reward's popup looks up the ended week's board.
+                Assert.Equal(weekEnded, UnityEngine.Object.FindObjectOfType<WeeklyPopup>().WeeklyReward.LastWeekDate);
+            }
         }
 
         [Fact]
