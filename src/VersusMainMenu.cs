@@ -707,6 +707,7 @@ public class VersusMainMenu : BaseMenu
 		if (UnityService<TurnBasedMatchManager>.Instance.HasMatchData(_selectedSlot))
 		{
         	DisableInputs();
+			UnityService<TurnBasedMatchManager>.Instance.SelectMatch(_selectedSlot);
 			int nextLevelNumber;
 			LevelInfo nextLevelInfo;
 			RetrieveNextLevelInfo(false, _selectedSlot, out nextLevelNumber, out nextLevelInfo);

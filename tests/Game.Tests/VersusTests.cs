@@ -231,6 +231,55 @@ namespace Game.Tests
             Engine.Run(1, 0.02f);
         }
 
+        /// <summary>
+        /// A friendly match of A's on the one hole that B has joined and played first, sending the
+        /// replay of that hole: A's turn is to replay it.
+        /// </summary>
+        private static string MatchWithBsReplayOn(int levelNum)
+        {
+            WWWCache.Instance.LoginUserId = kPlayerA;
+            int count = Manager.TurnBasedMatches.Count;
+            WWWPlayer.TurnBasedMatchCreationData data = FriendlyBet();
+            data.LevelsToPlay[0] = levelNum;
+            Manager.IssueChallenge(kPlayerB, data);
+            RunUntil(() => Manager.TurnBasedMatches.Count == count + 1);
+            string matchId = Manager.TurnBasedMatches[count].Id;
+
+            ListMatchesAs(kPlayerB);
+            Manager.JoinMatch(matchId);
+            RunUntil(() => Manager.GetMatchState(matchId) == TurnBasedMatchManager.MatchState.MyTurn);
+            Manager.AddAndSendTurnData(matchId, levelNum, 3, 100, null, true, new LevelReplay { LevelNum = levelNum });
+            RunUntil(() => UnityService<PersistentManager>.Instance.ProfilePendingNetworkRequests.GetPendingNetworkRequest(matchId) == null);
+            return matchId;
+        }
+
+        /// <summary>
+        /// The versus main menu as its scene holds it, its Facebook button with its component.
+        /// </summary>
+        private static VersusMainMenu NewMainMenu()
+        {
+            return SceneObjects.Build<VersusMainMenu>(m => m.FacebookButton.AddComponent<FacebookLoginButton>());
+        }
+
+        [Fact]
+        public void PlayOnAMatchOtherThanTheCurrentOneStartsTheSelectedMatchsHole()
+        {
+            string onCourse2 = MatchWithBsReplayOn(20);
+            string onCourse1 = MatchWithBsReplayOn(1);
+            ListMatchesAs(kPlayerA);
+            // The match on the course to download was selected earlier.
+            Manager.SelectMatch(onCourse2);
+            VersusMainMenu menu = NewMainMenu();
+
+            menu.OnSlotSelected(onCourse1);
+            menu.OnPlayGameSelected();
+
+            // The hole of the match picked, built in, starts without a download.
+            Assert.Equal(onCourse1, Manager.CurrentTurnBasedMatch.Id);
+            Assert.Equal(1, UnityService<TransientDataManager>.Instance.CurrentLevelInfo.LevelNumber);
+            Assert.Equal(TransientDataManager.GameMode.Replay, UnityService<TransientDataManager>.Instance.CurrentGameMode);
+        }
+
         [Fact]
         public void ReplaySurvivesTheDeflateAndBase64RoundTrip()
         {
