@@ -700,7 +700,8 @@ public class VersusMainMenu : BaseMenu
     
     /// <summary>
     /// Does nothing until the slot has match data. Inputs stay disabled from here, so a second tap
-    /// cannot start the level twice; only the invalid-match popup turns them back on.
+    /// cannot start the level twice; only the invalid-match popup and a download that does not
+    /// succeed turn them back on.
     /// </summary>
     private void ProceedToLevelInfoMenu()
     {
@@ -717,8 +718,7 @@ public class VersusMainMenu : BaseMenu
 			}
 			else
 			{
-				// The handler is removed only in OnDestroy, so every download started from this menu
-				// adds another subscription.
+				// Subscribes for one completion; OnDownloadCompleted unsubscribes itself.
 				UnityService<LevelDownloader>.Instance.OnDownloadCompleted += OnDownloadCompleted;
 				UnityService<LevelDownloader>.Instance.DownloadLevel(nextLevelInfo);
 			}
@@ -727,9 +727,14 @@ public class VersusMainMenu : BaseMenu
     
     private void OnDownloadCompleted(DownloadResult result)
     {
+       UnityService<LevelDownloader>.Instance.OnDownloadCompleted -= OnDownloadCompleted;
        if ( result == DownloadResult.Succeeded )
        {
 		    StartGame( _selectedSlot );
+       }
+       else
+       {
+		    EnableInputs();
        }
     }
     

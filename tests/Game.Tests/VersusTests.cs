@@ -281,6 +281,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayTakesInputAgainAfterTheHolesDownloadFails()
+        {
+            Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, "http://127.0.0.1:" + FreePort() + "/");
+            try
+            {
+                string onCourse2 = MatchWithBsReplayOn(20);
+                ListMatchesAs(kPlayerA);
+                VersusMainMenu menu = NewMainMenu();
+                DownloadResult result = DownloadResult.Unknown;
+                UnityService<LevelDownloader>.Instance.OnDownloadCompleted += r => result = r;
+                Action endOfDownload = () => RunUntil(() =>
+                {
+                    if (MessagePopup.IsActivated)
+                    {
+                        // The player closes the error.
+                        MessagePopup.Instance.OnMiddleButtonClick();
+                    }
+                    return result != DownloadResult.Unknown;
+                });
+
+                menu.OnSlotSelected(onCourse2);
+                menu.OnPlayGameSelected();
+                endOfDownload();
+                Assert.Equal(DownloadResult.Failed, result);
+
+                // A second tap downloads the hole again.
+                result = DownloadResult.Unknown;
+                menu.OnPlayGameSelected();
+                endOfDownload();
+                Assert.Equal(DownloadResult.Failed, result);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(BundleConfig.kBundleUrlSetting, null);
+            }
+        }
+
+        [Fact]
         public void ReplaySurvivesTheDeflateAndBase64RoundTrip()
         {
             LevelReplay replay = new LevelReplay();
