@@ -338,8 +338,8 @@ public class TallyMenu : BaseMenu
                 else
                 {
                     // The next daily hole loads only when the connection check returns true.
-                    // Downloaded holes load when the download reports success; on failure the
-                    // screen stays put.
+                    // Downloaded holes load when the download reports success. When the check or
+                    // the download fails, the buttons take input again so Continue can be retried.
                     var popupIsShown = UnityService<WWWManager>.Instance.CheckPopupConnection();
                     if (popupIsShown)
                     {
@@ -351,10 +351,15 @@ public class TallyMenu : BaseMenu
                         }
                         else
                         {
-                            // Handler is added per download and removed in OnDestroy.
+                            // Handler is added per download and removed when the download ends
+                            // (or in OnDestroy).
                             UnityService<LevelDownloader>.Instance.OnDownloadCompleted += OnDownloadCompleted;
                             UnityService<LevelDownloader>.Instance.DownloadLevel(nextLevel);
                         }
+                    }
+                    else
+                    {
+                        _enableInput = true;
                     }
                 }
                 break;
@@ -422,9 +427,14 @@ public class TallyMenu : BaseMenu
     
     private void OnDownloadCompleted(DownloadResult result)
     {
+        UnityService<LevelDownloader>.Instance.OnDownloadCompleted -= OnDownloadCompleted;
         if (result == DownloadResult.Succeeded)
         {
             LoadNextDailyLevel();
+        }
+        else
+        {
+            _enableInput = true;
         }
     }
 

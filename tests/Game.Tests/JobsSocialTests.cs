@@ -70,9 +70,10 @@ namespace Game.Tests
 
         /// <summary>
         /// Each hole left of the current daily played one under par, then the tally that the game
-        /// shows after it, as its scene holds it, over the hole's HUD.
+        /// shows after it, as its scene holds it, over the hole's HUD; what the player does there,
+        /// if given, before it closes.
         /// </summary>
-        private static void PlayTheDailyToTheTally(DailyManager manager)
+        private static void PlayTheDailyToTheTally(DailyManager manager, Action<TallyMenu> atTheTally = null)
         {
             if (ManagerSingleton<HUDController>.Instance == null)
             {
@@ -106,6 +107,7 @@ namespace Game.Tests
                     t.FbSharedButtons = new FacebookShareButton[] { SceneObjects.Build<FacebookShareButton>(), SceneObjects.Build<FacebookShareButton>() };
                 });
                 Engine.Run(1, 0.02f);
+                atTheTally?.Invoke(tally);
                 UnityEngine.Object.Destroy(tally.gameObject);
                 Engine.Run(1, 0.02f);
             }
@@ -146,6 +148,45 @@ namespace Game.Tests
             today.RetryDaily();
             PlayTheDailyToTheTally(manager);
             Assert.Equal(paid, Wallet.GetValue(WalletName.SoftCurrency));
+        }
+
+        [Fact]
+        public void ContinueAtTheTallyOfADailyHoleWhileTheServerIsNotReachableCanBeTappedAgain()
+        {
+            UnityService<PersistentManager>.Instance.ProfileFtue.UpdateFtueStageState(FtueProgress.FtueStage.CompleteDaily.ToString(), FtueProgress.FtueStageState.Completed);
+            DailyManager manager = FetchDailies();
+            manager.CurrentDaily = manager.TodayDaily;
+            bool tapped = false;
+            PlayTheDailyToTheTally(manager, tally =>
+            {
+                if (tapped || manager.IsLastLevelPlayed())
+                {
+                    return;
+                }
+                tapped = true;
+                // The build woke the versus result panel, which the scene keeps hidden under the
+                // tally in a daily: it leaves, and with it its listener of the popup sequence.
+                UnityEngine.Object.Destroy(tally.EndOfHoleResult.gameObject);
+                Engine.Run(1, 0.02f);
+                tally.InputSelected = (sender, args) => true;
+                tally.SetInputEnabled(true);
+
+                // At the first hole's tally the server is down: each tap of Continue shows the
+                // offline popup, which the player answers.
+                WWWStashboard.SetServerStatus(ServerStatus.NotReachable);
+                for (int tap = 0; tap < 2; tap++)
+                {
+                    tally.SendMessage("OnContinueSelected");
+                    Engine.Run(5, 0.1f);
+                    Transform popup = MessagePopup.Instance.transform.Find("GenericPopup");
+                    Assert.True(MessagePopup.Instance.IsShowing());
+                    Assert.Equal(Localization.instance.Get("id_versus_no_internet_connection"), popup.Find("MessageLabel").GetComponent<UILabel>().text);
+                    popup.Find("Button Middle").gameObject.SendMessage("OnClick");
+                    Engine.Run(5, 0.1f);
+                }
+            });
+
+            Assert.True(tapped);
         }
 
         [Fact]
