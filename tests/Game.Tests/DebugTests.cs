@@ -83,18 +83,7 @@ namespace Game.Tests
             UnityService<AssetDownloader>.Instance.Reset();
             UnityService<PersistentManager>.Instance.LoadPlayers();
             WWWCache.Instance.InitServerURL();
-            GameObject pageObject = new GameObject("DebugMenuPage10");
-            DebugMenuPage10 page = pageObject.AddComponent<DebugMenuPage10>();
-            page.UseMirrorsDevSlider = pageObject.AddComponent<UIInitSlider>();
-            page.UseMirrorsDevSlider.Slider = pageObject.AddComponent<UISlider>();
-            page.TimeToFireNotif = new GameObject("TimeToFire").AddComponent<UILabel>();
-            page.NumberOfEvents = new GameObject("NumberOfEvents").AddComponent<UILabel>();
-            page.ServerNameValue = NewValue("ServerName");
-            page.ConnectServerButton = new GameObject("ConnectServer").AddComponent<UIButton>();
-            page.WeekNumberOverrideValue = NewValue("WeekNumber");
-            page.CurrentLeagueOverrideValue = NewValue("CurrentLeague");
-            page.LastWeekYearOverrideValue = NewValue("LastWeekYear");
-            page.DailyDayOverrideValue = NewValue("DailyDay");
+            DebugMenuPage10 page = SceneObjects.Build<DebugMenuPage10>();
             // A server picked earlier and never connected to.
             Cheats.ConnectedServerOverride = ServerName.Dev;
 
@@ -102,13 +91,6 @@ namespace Game.Tests
 
             Assert.Equal("Live", WWWCache.Instance.ServerEnv);
             Assert.Equal("Live", page.ServerNameValue.ValueLabel.text);
-        }
-
-        private static UIValue NewValue(string name)
-        {
-            UIValue value = new GameObject(name).AddComponent<UIValue>();
-            value.ValueLabel = value.gameObject.AddComponent<UILabel>();
-            return value;
         }
 
         [Fact]
